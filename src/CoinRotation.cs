@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class CoinRotation : MonoBehaviour {
+
+    void OnTriggerEnter(Collider col)
+    {
+        CollectableType collect = col.GetComponent<CollectableType>();
+        // A pickup restarts its animations at most once every 10 seconds, even if many triggers
+        // detect it.
+        if (collect != null &&  Time.time - collect.detectedTime > 10)
+        {
+            collect.detectedTime = Time.time;
+            
+            // The three animation flags are checked one by one, so one pickup may restart more
+            // than one animation.
+            if (collect.itemRotate == true)
+            {
+                collect.ItemInitRotate();
+                
+            }
+            if (collect.itemBackRotate == true)
+            {
+                collect.ItemBackInitRotate();
+            }
+            if(collect.itemBackScale == true)
+            {
+                collect.ItemBackInitScale();
+            }
+        }
+    }
+
+    
+	 
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class FadeIn : MonoBehaviour {
+
+	private TweenAlpha tweener;
+
+	// Use this for initialization
+	void Start () {
+		tweener = GetComponent<TweenAlpha>();
+	}
+	
+	/// <summary>
+	/// OnEnable can run before Start on the first activation, so the tweener may still be null
+	/// here.
+	/// </summary>
+	void OnEnable() {
+		if(tweener != null)
+		{
+			tweener.PlayForward();
+		}
+	}
+
+	void OnDisable() {
+		tweener.ResetToBeginning();
+	}
+}

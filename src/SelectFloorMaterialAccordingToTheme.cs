@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Enabling this component changes nothing.
+/// </summary>
+public class SelectFloorMaterialAccordingToTheme : MonoBehaviour
+{
+    private void OnEnable()
+    {
+    }
+}
