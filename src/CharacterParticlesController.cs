@@ -356,7 +356,7 @@ public class CharacterParticlesController : MonoBehaviour
     /// takes precedence over an obstacle hit. A single crashCoroutine field tracks whichever one
     /// was started last.
     /// </summary>
-    public void EnableCrash(Vector3 obstaclePos, bool isFrontCrash, bool isCrashSideWithCar, bool isNitroActive)
+    public void EnableCrash(Vector3 obstaclePos, bool isFrontCrash = true, bool isCrashSideWithCar = false, bool isNitroActive = false)
     {
         if (isNitroActive)
         {

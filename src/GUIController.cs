@@ -3513,10 +3513,10 @@ public class GUIController : MonoBehaviour {
 		boxPackBill.SetActive(false);
 		
 		// Hides any shop models left on from an earlier reward, so only the new item is visible.
-		foreach (Purchases.Vehicle vehicle in Purchases.PurchasesManager.Instance.Vehicles) {
+		foreach (Purchases.VehicleData vehicle in Purchases.PurchasesManager.Instance.Vehicles) {
 			vehicle.ShopInfo.DisableModelIfInstantiated();
 		}
-		foreach(Purchases.Character character in Purchases.PurchasesManager.Instance.Characters) {
+		foreach(Purchases.CharacterData character in Purchases.PurchasesManager.Instance.Characters) {
 			character.ShopInfo.DisableModelIfInstantiated();
 		}
 	}
@@ -3555,10 +3555,10 @@ public class GUIController : MonoBehaviour {
 		boxPackCoin.SetActive(false);
 		boxPackBill.SetActive(false);
 
-		foreach (Purchases.Vehicle vehicle in Purchases.PurchasesManager.Instance.Vehicles) {
+		foreach (Purchases.VehicleData vehicle in Purchases.PurchasesManager.Instance.Vehicles) {
 			vehicle.ShopInfo.DisableModelIfInstantiated();
 		}
-		foreach(Purchases.Character character in Purchases.PurchasesManager.Instance.Characters) {
+		foreach(Purchases.CharacterData character in Purchases.PurchasesManager.Instance.Characters) {
 			character.ShopInfo.DisableModelIfInstantiated();
 		}
 
@@ -3635,10 +3635,10 @@ public class GUIController : MonoBehaviour {
 			break;
 		}
 
-		foreach (Purchases.Vehicle vehicle in Purchases.PurchasesManager.Instance.Vehicles) {
+		foreach (Purchases.VehicleData vehicle in Purchases.PurchasesManager.Instance.Vehicles) {
 			vehicle.ShopInfo.DisableModelIfInstantiated();
 		}
-		foreach(Purchases.Character character in Purchases.PurchasesManager.Instance.Characters) {
+		foreach(Purchases.CharacterData character in Purchases.PurchasesManager.Instance.Characters) {
 			character.ShopInfo.DisableModelIfInstantiated();
 		}
 		boxOpenTime = Time.time;

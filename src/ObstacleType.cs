@@ -357,7 +357,7 @@ public class ObstacleType : Item {
 	/// Spawns a thrown copy of the item and hides the original; sideways direction is clamped to
 	/// ±0.1 so the copy flies mostly along z and y.
 	/// </summary>
-	public void ThrowClon (Item it, Vector3 dir, float magnitude, float torque, float timeDestroy, bool clonPhysics) {
+	public void ThrowClon (Item it, Vector3 dir, float magnitude, float torque, float timeDestroy, bool clonPhysics = false) {
 		dir = dir.normalized;
 		float maxXSpeed = 0.1f;
 		if (dir.x > maxXSpeed) dir.x = maxXSpeed;

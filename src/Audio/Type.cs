@@ -1,0 +1,8 @@
+namespace Audio
+{
+    public enum Type
+    {
+        Music,
+        Gameplay
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BusHorn : MonoBehaviour
+{
+    protected Item item;
+
+    protected virtual bool IsNear()
+    {
+        return false;
+    }
+}

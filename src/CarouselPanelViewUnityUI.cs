@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CarouselPanelViewUnityUI : MonoBehaviour
+{
+    public RawImage icon;
+    public RawImage image;
+    public int order;
+    public string url;
+    public string title;
+}
