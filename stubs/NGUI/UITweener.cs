@@ -34,7 +34,6 @@ public abstract class UITweener : MonoBehaviour
 
 	public float tweenFactor { get { return mFactor; } set { mFactor = Math.Clamp(value, 0f, 1f); } }
 
-	void Reset() { if (!mStarted) { SetStartToCurrentValue(); SetEndToCurrentValue(); } }
 	protected virtual void Start() { DoUpdate(); }
 	void Update() { DoUpdate(); }
 	void OnDisable() { mStarted = false; }
