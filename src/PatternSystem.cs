@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,19 +17,60 @@ public class PatternSystem : MonoBehaviour
     public int CurrentThemeId { get; private set; }
     public int CurrentItemPatternIndex { get; private set; }
 
+    [Serializable]
+    public class PatternItem
+    {
+        public Item.TypeItem type;
+        public int lane;
+        public float distance;
+    }
+
+    [Serializable]
+    public class Pattern
+    {
+        public string name;
+        public bool tutorial;
+        public PatternItem[] items;
+    }
+
+    public int patternsPerFrame = 1;
+    public List<Pattern> patterns = new List<Pattern>();
+    private Pattern[] patternsToLoad;
+    private bool loadingComplete;
+
     void Awake()
     {
         instance = this;
     }
 
+    void Start()
+    {
+        PatternData data = Resources.Load<PatternData>("Patterns");
+        patternsToLoad = data != null ? data.patterns : new Pattern[0];
+        StartCoroutine(LoadPatterns());
+    }
+
+    private IEnumerator LoadPatterns()
+    {
+        while (patterns.Count < patternsToLoad.Length)
+        {
+            for (int i = 0; i < patternsPerFrame && patterns.Count < patternsToLoad.Length; i++)
+                patterns.Add(patternsToLoad[patterns.Count]);
+            yield return null;
+        }
+        loadingComplete = true;
+        if (OnLoadingComplete != null)
+            OnLoadingComplete();
+    }
+
     public bool GetLoadingComplete()
     {
-        return false;
+        return loadingComplete;
     }
 
     public float GetLoadingPercent()
     {
-        return 0;
+        return patternsToLoad == null || patternsToLoad.Length == 0 ? (loadingComplete ? 100 : 0) : 100f * patterns.Count / patternsToLoad.Length;
     }
 
     public List<GameObject> GetActiveObstacles()
