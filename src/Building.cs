@@ -1,73 +1,99 @@
 using UnityEngine;
 
+// A crossroad: the cars crossing under it (its child items), its z extent and, each time it is
+// laid, a fresh choice of the lines where the cars stop for the runners.
 public class Building : MonoBehaviour
 {
+    public float crossHalfWidth = 5f;
+
+    private GameController.CrossStop stop;
+    private bool crashed;
+    private bool stopRightDone;
+    private bool stopLeftDone;
+    private CrossMovingObstacle rightItemToStop;
+    private CrossMovingObstacle leftItemToStop;
+
+    void OnEnable()
+    {
+        crashed = false;
+        ChooseStop();
+    }
+
     public Item[] GetItems()
     {
-        return null;
+        return GetComponentsInChildren<Item>();
     }
 
     public Vector3 GetCrossMin()
     {
-        return Vector3.zero;
+        return transform.position - new Vector3(0, 0, crossHalfWidth);
     }
 
     public Vector3 GetCrossMax()
     {
-        return Vector3.zero;
+        return transform.position + new Vector3(0, 0, crossHalfWidth);
     }
 
     public void ChooseStop()
     {
+        GameController.CrossStop[] stops = GameController.instace.crossStops;
+        stop = stops != null && stops.Length > 0 ? stops[Random.Range(0, stops.Length)] : new GameController.CrossStop();
+        stopRightDone = stopLeftDone = false;
+        rightItemToStop = leftItemToStop = null;
     }
 
     public GameController.CrossStop GetStop()
     {
-        return null;
+        return stop;
     }
 
     public bool GetCrashed()
     {
-        return false;
+        return crashed;
     }
 
     public void SetCrashed(bool crashed)
     {
+        this.crashed = crashed;
     }
 
     public bool GetStopRightDone()
     {
-        return false;
+        return stopRightDone;
     }
 
     public void SetStopRightDone(bool done)
     {
+        stopRightDone = done;
     }
 
     public bool GetStopLeftDone()
     {
-        return false;
+        return stopLeftDone;
     }
 
     public void SetStopLeftDone(bool done)
     {
+        stopLeftDone = done;
     }
 
     public CrossMovingObstacle GetRightItemToStop()
     {
-        return null;
+        return rightItemToStop;
     }
 
     public void SetRightItemToStop(CrossMovingObstacle item)
     {
+        rightItemToStop = item;
     }
 
     public CrossMovingObstacle GetLeftItemToStop()
     {
-        return null;
+        return leftItemToStop;
     }
 
     public void SetLeftItemToStop(CrossMovingObstacle item)
     {
+        leftItemToStop = item;
     }
 }

@@ -1,11 +1,29 @@
 using UnityEngine;
 
+// Sounds the horn of a crossing car once each time a runner comes near it.
 public class BusHorn : MonoBehaviour
 {
+    public string hornSound = "Horn";
+    public float nearDistance = 15f;
+
     protected Item item;
+    private bool near;
+
+    void Awake()
+    {
+        item = GetComponent<Item>();
+    }
+
+    void Update()
+    {
+        bool isNear = item.IsItemActive() && GameAttribute.gameAttribute.isPlaying && IsNear();
+        if (isNear && !near)
+            SoundManager.Instance.Play(hornSound);
+        near = isNear;
+    }
 
     protected virtual bool IsNear()
     {
-        return false;
+        return Mathf.Abs(GameController.instace.GetPlayerController().transform.position.z - transform.position.z) < nearDistance;
     }
 }

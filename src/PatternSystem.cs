@@ -11,8 +11,9 @@ public class PatternSystem : MonoBehaviour
     public event Action OnThemeChanged;
     public event Action OnLoadingComplete;
 
-    public int themeMinTime;
-    public int themeMaxTime;
+    public int themeMinTime = 45;
+    public int themeMaxTime = 75;
+    public int themesCount = 3;
 
     public int CurrentThemeId { get; private set; }
     public int CurrentItemPatternIndex { get; private set; }
@@ -38,9 +39,34 @@ public class PatternSystem : MonoBehaviour
     private Pattern[] patternsToLoad;
     private bool loadingComplete;
 
+    // Patterns are laid from startDistance ahead of the player up to layAhead, patternGap apart;
+    // what falls recycleBehind behind the player goes back to its pool.
+    public float startDistance = 30f;
+    public float layAhead = 150f;
+    public float patternGap = 12f;
+    public float recycleBehind = 10f;
+
+    private class Laid
+    {
+        public Item.TypeItem type;
+        public GameObject obj;
+    }
+
+    private readonly Dictionary<Item.TypeItem, List<GameObject>> pools = new Dictionary<Item.TypeItem, List<GameObject>>();
+    private readonly List<Laid> laid = new List<Laid>();
+    private readonly List<KeyValuePair<float, int>> laidPatterns = new List<KeyValuePair<float, int>>();
+    private readonly List<GameObject> activeObstacles = new List<GameObject>();
+    private float nextZ;
+    private bool layFromPlayer = true;
+    private int patternCount;
+    private bool tutorial;
+    private float themeTime;
+    private float nextThemeTime;
+
     void Awake()
     {
         instance = this;
+        CurrentItemPatternIndex = -1;
     }
 
     void Start()
@@ -73,32 +99,193 @@ public class PatternSystem : MonoBehaviour
         return patternsToLoad == null || patternsToLoad.Length == 0 ? (loadingComplete ? 100 : 0) : 100f * patterns.Count / patternsToLoad.Length;
     }
 
+    void Update()
+    {
+        GameController gc = GameController.instace;
+        if (gc == null || gc.GetPlayerController() == null || !loadingComplete || !GameAttribute.gameAttribute.isPlaying)
+            return;
+        float playerZ = gc.GetPlayerController().transform.position.z;
+        if (gc.PlayerIsRunning())
+        {
+            gc.billTime += Time.deltaTime;
+            gc.missionSymbolTime += Time.deltaTime;
+            gc.magicBoxTime += Time.deltaTime;
+            gc.collectTime += Time.deltaTime;
+            themeTime += Time.deltaTime;
+            if (themeTime >= nextThemeTime)
+                ChangeTheme((CurrentThemeId + 1) % Mathf.Max(1, themesCount));
+        }
+        if (layFromPlayer)
+        {
+            nextZ = playerZ + startDistance;
+            layFromPlayer = false;
+        }
+        while (nextZ < playerZ + layAhead && LayPattern())
+        {
+        }
+        for (int i = laid.Count - 1; i >= 0; i--)
+        {
+            if (laid[i].obj.transform.position.z < playerZ - recycleBehind)
+                Recycle(i);
+        }
+        while (laidPatterns.Count > 1 && laidPatterns[1].Key <= playerZ)
+            laidPatterns.RemoveAt(0);
+        CurrentItemPatternIndex = laidPatterns.Count > 0 && laidPatterns[0].Key <= playerZ ? laidPatterns[0].Value : -1;
+    }
+
+    private bool LayPattern()
+    {
+        List<int> candidates = new List<int>();
+        for (int i = 0; i < patterns.Count; i++)
+        {
+            if (patterns[i].tutorial == tutorial)
+                candidates.Add(i);
+        }
+        if (candidates.Count == 0)
+            return false;
+        int index = tutorial ? candidates[patternCount % candidates.Count] : candidates[UnityEngine.Random.Range(0, candidates.Count)];
+        float length = 0;
+        foreach (PatternItem pi in patterns[index].items)
+        {
+            length = Mathf.Max(length, pi.distance);
+            if (!tutorial && !TimedItemDue(pi.type))
+                continue;
+            GameObject obj = Take(pi.type);
+            if (obj == null)
+                continue;
+            obj.transform.position = new Vector3(pi.lane * GameController.instace.GetSizeLaneX(), obj.transform.position.y, nextZ + pi.distance);
+            obj.SetActive(true);
+            foreach (Item it in obj.GetComponentsInChildren<Item>(true))
+            {
+                it.CurrentPatternIndex = index;
+                it.Enable();
+            }
+        }
+        laidPatterns.Add(new KeyValuePair<float, int>(nextZ, index));
+        nextZ += length + patternGap;
+        patternCount++;
+        return true;
+    }
+
+    // Bills, collect items and magic boxes come after their minimum time and with their odds,
+    // mission symbols after theirs; the chosen one starts its timer again.
+    private bool TimedItemDue(Item.TypeItem type)
+    {
+        GameController gc = GameController.instace;
+        switch (type)
+        {
+            case Item.TypeItem.Bill:
+                if (gc.billTime < gc.billMinTime || UnityEngine.Random.Range(0f, 100f) >= gc.billOdds)
+                    return false;
+                gc.billTime = 0;
+                return true;
+            case Item.TypeItem.Collect:
+                if (gc.collectTime < gc.collectMinTime || UnityEngine.Random.Range(0f, 100f) >= gc.collectOdds)
+                    return false;
+                gc.collectTime = 0;
+                return true;
+            case Item.TypeItem.Magic_Box:
+                if (gc.magicBoxTime < gc.magicBoxMinTime || UnityEngine.Random.Range(0f, 100f) >= gc.magicBoxOdds)
+                    return false;
+                gc.magicBoxTime = 0;
+                return true;
+            case Item.TypeItem.Mission:
+                if (gc.missionSymbolTime < gc.missionSymbolMinTime)
+                    return false;
+                gc.missionSymbolTime = 0;
+                return true;
+        }
+        return true;
+    }
+
+    private GameObject Take(Item.TypeItem type)
+    {
+        List<GameObject> pool;
+        if (!pools.TryGetValue(type, out pool))
+            pools[type] = pool = new List<GameObject>();
+        GameObject obj;
+        if (pool.Count > 0)
+        {
+            obj = pool[pool.Count - 1];
+            pool.RemoveAt(pool.Count - 1);
+        }
+        else
+        {
+            GameObject prefab = Resources.Load<GameObject>("Items/" + type);
+            if (prefab == null)
+                return null;
+            obj = Instantiate(prefab);
+        }
+        laid.Add(new Laid { type = type, obj = obj });
+        return obj;
+    }
+
+    private void Recycle(int i)
+    {
+        Laid l = laid[i];
+        laid.RemoveAt(i);
+        foreach (Item it in l.obj.GetComponentsInChildren<Item>(true))
+            it.Disable();
+        l.obj.SetActive(false);
+        pools[l.type].Add(l.obj);
+    }
+
+    private void ChangeTheme(int themeId)
+    {
+        themeTime = 0;
+        nextThemeTime = UnityEngine.Random.Range(themeMinTime, themeMaxTime);
+        if (themeId == CurrentThemeId)
+            return;
+        CurrentThemeId = themeId;
+        if (OnThemeChanged != null)
+            OnThemeChanged();
+    }
+
     public List<GameObject> GetActiveObstacles()
     {
-        return null;
+        return activeObstacles;
     }
 
     public void AddActiveObstacle(GameObject obstacle)
     {
+        if (!activeObstacles.Contains(obstacle))
+            activeObstacles.Add(obstacle);
     }
 
     public void RemoveActiveObstacle(GameObject obstacle)
     {
+        activeObstacles.Remove(obstacle);
     }
 
+    // A new race: laying starts again ahead of the player, in tutorial patterns if the tutorial
+    // runs, and the theme goes back to the first.
     public void ResetCounters()
     {
+        tutorial = GameController.instace.IsDoingTutorial();
+        patternCount = 0;
+        layFromPlayer = true;
+        laidPatterns.Clear();
+        CurrentItemPatternIndex = -1;
+        ChangeTheme(0);
     }
 
+    // A save-me: the road is laid again from where the player stands, and a tutorial starts its
+    // patterns over.
     public void ResetCountersSaveMe()
     {
+        patternCount = 0;
+        layFromPlayer = true;
+        laidPatterns.Clear();
     }
 
     public void Reseted()
     {
+        for (int i = laid.Count - 1; i >= 0; i--)
+            Recycle(i);
     }
 
     public void TutorialDone()
     {
+        tutorial = false;
     }
 }
