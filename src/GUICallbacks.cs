@@ -1,7 +1,11 @@
 using UnityEngine;
+using AlleTro;
+using Purchases;
 
 public class GUICallbacks : MonoBehaviour
 {
+    public const string StudioMail = "support@wellanorgames.com";
+
     public static GUICallbacks instance;
     public static GUICallbacks Instance { get { return instance; } }
 
@@ -12,17 +16,35 @@ public class GUICallbacks : MonoBehaviour
 
     public void OnClickPlay()
     {
+        GUIController.instance.Play();
     }
 
     public void OnClickMail()
     {
+        AppEventHandlerData data = AppEventHandlerData.Instance;
+        Bridge.sendMail(data.GameName + " " + data.BundleVersion, StudioMail);
     }
 
+    /// <summary>
+    /// Pays the save-me in bucks and continues the race. When bucks are short, a buck pack is
+    /// offered, and buying it from here pays the save-me again (ShopCharacter.BuyPackBills).
+    /// </summary>
     public void OnClickGPSaveMe()
     {
+        if (ShopCharacter.instance.TryToBuyWithGameCurrency(CurrencyType.Buck, GameController.instace.GetSaveMeCost(), "SaveMe", "SaveMe"))
+            ContinueRace();
+        else
+            GameData.SaveBuyingNutsFromSaveMe(true);
     }
 
     public void OnGPSaveMeVideoComplete()
     {
+        ContinueRace();
+    }
+
+    private void ContinueRace()
+    {
+        GUIController.instance.SaveMeOff();
+        GameController.instace.SaveMe();
     }
 }

@@ -59,6 +59,7 @@ public class GameData : MonoBehaviour
 		// counts as a record again.
 		if (GameAttribute.gameAttribute.distance > HighScore) {
 			SaveHighScore ((int)GameAttribute.gameAttribute.distance);
+			OnNewHighScoreAchieved ();
 
 			if(AppEventHandler.IsPlayerGameCenterAuthenticated())
 			{

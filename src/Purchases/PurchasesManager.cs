@@ -59,15 +59,15 @@ namespace Purchases
 
         public void UnlockCarBox(int index)
         {
-            // The box flag is saved, but the unlock itself is not saved and not logged.
+            // The box flag and the unlock are both saved; the unlock is not logged.
             GameData.SaveUnlockCarBox(true, index);
-            UnlockVehicle(index, false, false);
+            UnlockVehicle(index, false);
         }
 
         public void UnlockSkinBox(int index)
         {
             GameData.SaveUnlockSkinBox(true, index);
-            UnlockCharacter(index, false, false);
+            UnlockCharacter(index, false);
         }
 
         public void UnlockAllVehicles(bool logAnalytics = true)

@@ -125,6 +125,16 @@ namespace UnityEngine
             finally { InFrame = inFixed = inEnd = false; }
         }
 
+        /// <summary>Host: the app goes to the background (true) or comes back (false); sends OnApplicationPause(paused) and OnApplicationFocus(!paused) to the enabled MonoBehaviours.</summary>
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (var n in new[] { "OnApplicationPause", "OnApplicationFocus" })
+                foreach (var mb in live.ToArray())
+                    if (mb.on && !mb.dead)
+                        foreach (var m in Msgs.Named(mb.GetType(), n))
+                            if (m.GetParameters().Length == 1) Call(m, mb, new object[] { n == "OnApplicationPause" ? paused : !paused });
+        }
+
         /// <summary>Destroys every object (also DontDestroyOnLoad ones; registered prefabs stay unless clearAssets), resets time, input, physics, the active scene and Resources' load cache.</summary>
         public static void Reset(bool clearAssets = false)
         {

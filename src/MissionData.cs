@@ -1,0 +1,8 @@
+using UnityEngine;
+
+// The score-multiplier missions, loaded from Resources "Missions": groups in order, each with its
+// missions (progress key, objective, kind and I2 term).
+public class MissionData : ScriptableObject
+{
+    public Missions.Group[] groups;
+}
