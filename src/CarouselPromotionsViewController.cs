@@ -939,8 +939,8 @@ public class CarouselPromotionsViewController : CrossPromotionsViewController
     }
 
     /// <summary>
-    /// Joins the non-null bundle ids in the current order and hashes the result, so a change in set
-    /// or order counts as a new promotion set.
+    /// Joins the non-null bundle ids in the current order and hashes the result with MD5, which stays
+    /// the same across runs, so a change in set or order counts as a new promotion set.
     /// </summary>
     public int GetPromotionsHashCode()
     {
@@ -954,7 +954,7 @@ public class CarouselPromotionsViewController : CrossPromotionsViewController
             }
         }
 
-        result = temp.GetHashCode();
+        result = BitConverter.ToInt32(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(temp)), 0);
 
         return result;
     }

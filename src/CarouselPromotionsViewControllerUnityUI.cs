@@ -962,7 +962,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
 
     /// <summary>
     /// Built from the bundle ids in the current list order, so reordering the same promotions
-    /// changes the hash. Null items and null ids are skipped.
+    /// changes the hash. Null items and null ids are skipped. MD5 keeps the hash the same across runs.
     /// </summary>
     public int GetPromotionsHashCode()
     {
@@ -974,7 +974,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
                 text += promotionItem.bundleId;
             }
         }
-        return text.GetHashCode();
+        return BitConverter.ToInt32(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(text)), 0);
     }
 
     private int ComparePanelsOrder(RectTransform panelA, RectTransform panelB)

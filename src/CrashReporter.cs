@@ -16,6 +16,7 @@ public class CrashReporter : MonoBehaviour
 
     private void Start()
     {
+        initExceptionHandling();
     }
 
     /// <summary>

@@ -98,7 +98,11 @@ namespace Parse
                     if (e.TryGetProperty("__type", out type) && type.GetString() == "Date")
                         return DateTime.Parse(e.GetProperty("iso").GetString(), null, System.Globalization.DateTimeStyles.RoundtripKind);
                     if (e.TryGetProperty("__type", out type) && type.GetString() == "File")
-                        return new ParseFile(e.GetProperty("name").GetString(), e.GetProperty("data").GetBytesFromBase64());
+                    {
+                        var f = new ParseFile(e.GetProperty("name").GetString(), e.GetProperty("data").GetBytesFromBase64());
+                        f.SaveAsync();
+                        return f;
+                    }
                     return e.EnumerateObject().ToDictionary(p => p.Name, p => Read(p.Value));
                 default: return null;
             }
