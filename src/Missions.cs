@@ -16,7 +16,7 @@ public class Missions : MonoBehaviour
 
     public LanguageSource GetLanguageSource()
     {
-        return null;
+        return LocalizationManager.Sources[0];
     }
 
     public string GetKey(int mission)

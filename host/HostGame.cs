@@ -1,0 +1,175 @@
+// The host's API for the program and the tests: start the game, run commands, find live components.
+using System;
+using System.Collections;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+using Random = UnityEngine.Random;
+
+public static class HostGame
+{
+	public static readonly Assembly Game = typeof(GameController).Assembly;
+	static readonly Vector2 center = new Vector2(Screen.width / 2f, Screen.height / 2f);
+
+	/// <summary>Fresh engine and plug-ins, PlayerPrefs in prefsFile (a new temp file when null), seeded Random; loads scene 0 (the loader).</summary>
+	public static void Start(string prefsFile = null, int seed = 0)
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		PluginStandIns.Reset();
+		EngineLoop.Reset(true);
+		ResetStatics();
+		PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		Random.InitState(seed);
+		Resources.Missing = (path, type) => typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) ? null : Placeholders.Asset(type, path);
+		SceneManager.ClearRegistrations();
+		SceneManager.Register("Loader", Scenes.BuildLoader);
+		SceneManager.Register("GamePlay", Scenes.BuildGamePlay);
+		Scenes.RegisterPrefabs();
+		SceneManager.LoadScene(0);
+	}
+
+	// What a new process would have: the game's static fields back to their initial values.
+	static void ResetStatics()
+	{
+		foreach (var t in Game.GetTypes())
+		{
+			if (t.ContainsGenericParameters || t.IsEnum) continue;
+			foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			t.TypeInitializer?.Invoke(null, null);
+		}
+	}
+
+	/// <summary>Runs frames until GamePlay is up and the main menu panel is shown (at most 600 frames).</summary>
+	public static void ToMenu()
+	{
+		for (int i = 0; i < 600 && !InMenu(); i++) EngineLoop.Step();
+		if (!InMenu()) throw new InvalidOperationException("the main menu did not open");
+	}
+
+	static bool InMenu()
+	{
+		var gui = GUIController.instance;
+		return SceneManager.GetActiveScene().name == "GamePlay" && gui != null && gui.panelIni != null && gui.panelIni.activeInHierarchy;
+	}
+
+	/// <summary>The live (else any scene) component of type T.</summary>
+	public static T Find<T>() where T : Object => (T)Find(typeof(T));
+
+	static Object Find(Type t) => Object.FindObjectOfType(t) ?? Resources.FindObjectsOfTypeAll(t).FirstOrDefault(o => !(o is Component c) || !IsPrefab(c.gameObject));
+
+	static bool IsPrefab(GameObject g) { for (var t = g.transform; t != null; t = t.parent) if (t.gameObject.IsPrefab) return true; return false; }
+
+	/// <summary>Runs command lines; returns what they and the game printed.</summary>
+	public static string Run(string commands)
+	{
+		var sb = new StringWriter();
+		var outer = EngineLoop.Out;
+		EngineLoop.Out = new Tee(sb, outer);
+		try
+		{
+			foreach (var raw in commands.Split('\n'))
+			{
+				string line = raw.Trim();
+				if (line.Length == 0 || line.StartsWith("#")) continue;
+				if (line == "quit") { EngineLoop.Out.WriteLine("quit"); break; }
+				try { Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
+				catch (Exception e) { Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e); }
+			}
+		}
+		finally { EngineLoop.Out = outer; }
+		return sb.ToString();
+	}
+
+	static void Command(string[] a)
+	{
+		var o = EngineLoop.Out;
+		switch (a[0])
+		{
+			case "frames": EngineLoop.Run(int.Parse(a[1])); break;
+			case "seconds": EngineLoop.RunSeconds(float.Parse(a[1])); break;
+			case "click": Click(a[1], a.Length > 2 ? string.Join(" ", a.Skip(2)) : null); break;
+			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineLoop.Step(); break;
+			case "touch": Tap(new Vector2(float.Parse(a[1]), float.Parse(a[2]))); break;
+			case "swipe": Swipe(a[1]); break;
+			case "state": o.Write(State()); break;
+			case "prefs": foreach (var kv in PlayerPrefs.All.OrderBy(k => k.Key, StringComparer.Ordinal)) o.WriteLine(kv.Key + "=" + System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture)); break;
+			default: o.WriteLine("unknown command: " + string.Join(" ", a)); break;
+		}
+	}
+
+	/// <summary>What an NGUI button's onClick does: calls Component.Method on the live component, the argument converted to the parameter's type.</summary>
+	static void Click(string target, string arg)
+	{
+		int dot = target.LastIndexOf('.');
+		string tn = target.Substring(0, dot), mn = target.Substring(dot + 1);
+		Type t = Game.GetTypes().FirstOrDefault(x => x.Name == tn || x.FullName == tn) ?? throw new ArgumentException("no component " + tn);
+		int n = arg == null ? 0 : 1;
+		var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+			.FirstOrDefault(x => x.Name == mn && x.GetParameters().Count(p => !p.IsOptional) <= n && n <= x.GetParameters().Length) ?? throw new ArgumentException("no method " + target);
+		object self = m.IsStatic ? null : Find(t) ?? throw new ArgumentException("no live " + tn);
+		object[] args = m.GetParameters().Select((p, i) => i < n ? Convert(arg, p.ParameterType) : p.DefaultValue).ToArray();
+		EngineLoop.Out?.WriteLine("> click " + target + (arg == null ? "" : " " + arg));
+		object r;
+		try { r = m.Invoke(self, args); }
+		catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return; }
+		if (r is IEnumerator e2 && self is MonoBehaviour mb) mb.StartCoroutine(e2);
+	}
+
+	static object Convert(string s, Type t) =>
+		t.IsEnum ? Enum.Parse(t, s, true) : t == typeof(string) ? s : System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+
+	static void Tap(Vector2 p)
+	{
+		Input.SetMouse(true, p);
+		Input.SetTouches(new Touch { position = p, phase = TouchPhase.Began, tapCount = 1 });
+		EngineLoop.Step();
+		Input.SetMouse(false, p);
+		Input.SetTouches(new Touch { position = p, phase = TouchPhase.Ended, tapCount = 1 });
+		EngineLoop.Step();
+	}
+
+	/// <summary>A drag of a third of the screen from the centre over 4 frames, as mouse and as one touch.</summary>
+	static void Swipe(string dir)
+	{
+		Vector2 d = dir == "left" ? Vector2.left : dir == "right" ? Vector2.right : dir == "up" ? Vector2.up : dir == "down" ? Vector2.down : throw new ArgumentException("swipe " + dir);
+		d *= Screen.width / 3f;
+		for (int i = 0; i <= 4; i++)
+		{
+			Vector2 p = center + d * (i / 4f);
+			Input.SetMouse(i < 4, p);
+			Input.SetTouches(new Touch { position = p, deltaPosition = i == 0 ? Vector2.zero : d / 4f, deltaTime = EngineLoop.FrameStep, tapCount = 1, phase = i == 0 ? TouchPhase.Began : i == 4 ? TouchPhase.Ended : TouchPhase.Moved });
+			EngineLoop.Step();
+		}
+	}
+
+	/// <summary>Scene, open panels, race values, saved totals and high score.</summary>
+	public static string State()
+	{
+		var sb = new StringBuilder("scene: " + SceneManager.GetActiveScene().name + "\n");
+		var gui = GUIController.instance;
+		if (gui != null)
+			sb.Append("panels: " + string.Join(" ", typeof(GUIController).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.Where(f => f.Name.StartsWith("panel") && f.FieldType == typeof(GameObject) && f.GetValue(gui) is GameObject g && g && g.activeInHierarchy).Select(f => f.Name)) + "\n");
+		var ga = GameAttribute.gameAttribute;
+		if (ga != null && GameController.instace != null && GameController.instace.IsPlaying())
+			sb.Append(FormattableString.Invariant($"distance: {ga.distance:0.0} speed: {ga.speed:0.00} life: {ga.life} coins: {ga.coin} bills: {ga.bill}\n"));
+		sb.Append("saved coins: " + GameData.LoadCoin() + " bills: " + GameData.LoadBill() + " high score: " + GameData.LoadHighScore() + "\n");
+		return sb.ToString();
+	}
+
+	sealed class Tee : TextWriter
+	{
+		readonly TextWriter a, b;
+		public Tee(TextWriter a, TextWriter b) { this.a = a; this.b = b; }
+		public override Encoding Encoding => Encoding.UTF8;
+		public override void Write(char c) { a.Write(c); b?.Write(c); }
+		public override void Write(string s) { a.Write(s); b?.Write(s); }
+		public override void WriteLine(string s) { a.WriteLine(s); b?.WriteLine(s); }
+	}
+}

@@ -1,0 +1,264 @@
+// The host's scenes, built in code: scene 0 (the loader), "GamePlay" (the game's components, their links and tunings) and the prefabs the scripts instantiate.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Type = System.Type;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Scenes
+{
+	/// <summary>Every sound name the code plays.</summary>
+	public static readonly List<string> Sounds = new List<string> { "MainMusic", "Bank", "BoxOpen", "BoxReward", "BuyClick", "CoinsFalling", "CoinsFallingCrash", "CountDown",
+		"EnemyHit", "Explossion", "ExplossiveBarrelHitGround", "GetCoin", "GetCoinBag", "GetCoinPitch", "Go", "Hit", "HitDead", "HitThrowObj", "InitSkid", "InitSkidBang",
+		"NewRecord", "Nitro", "ObstacleFalling", "ObstacleFallingCrash", "PoliceStopAdvice", "Rain", "SaveMe", "Score", "Swap", "Thunder", "UseItem" };
+
+	public static GameObject Go(string name, Transform parent = null, params Type[] comps)
+	{
+		var g = new GameObject(name);
+		if (parent != null) g.transform.SetParent(parent, false);
+		foreach (var t in comps) g.AddComponent(t);
+		return g;
+	}
+
+	/// <summary>Sets a field (also private or inherited) by name.</summary>
+	public static void Set(object o, string field, object value)
+	{
+		for (var t = o.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(o, value); return; }
+		}
+		throw new MissingFieldException(o.GetType().Name, field);
+	}
+
+	static T[] Blanks<T>(GameObject owner, string name, int n) where T : Object =>
+		Enumerable.Range(0, n).Select(i => (T)Placeholders.Blank(typeof(T), owner, name + i)).ToArray();
+
+	public static void BuildLoader()
+	{
+		var ps = Go("PatternSystemManager", null, typeof(PatternSystem), typeof(PersistentObjectTrhoughScenes)).GetComponent<PatternSystem>();
+		ps.themeMinTime = 45;
+		ps.themeMaxTime = 75;
+		var loader = Go("GameLoader", null, typeof(GameLoader)).GetComponent<GameLoader>();
+		Set(loader, "patternSystem", ps);
+		Set(loader, "loadBar", Go("LoadBar", loader.transform, typeof(UISlider)).GetComponent<UISlider>());
+	}
+
+	public static void BuildGamePlay()
+	{
+		var root = new List<GameObject>();
+		GameObject Obj(string name, params Type[] comps) { var g = Go(name, null, comps); root.Add(g); return g; }
+
+		var cam = Obj("Main Camera", typeof(Camera), typeof(AudioListener), typeof(Animation), typeof(CameraFollow));
+		cam.tag = "MainCamera";
+		var camAnim = cam.GetComponent<Animation>();
+		camAnim.AddClip(new AnimationClip { name = "Ini", length = 2f }, "Ini");
+		var follow = cam.GetComponent<CameraFollow>();
+		follow.distanceDefault = 6f;
+		follow.distanceSmall = 4.5f;
+
+		var ga = Obj("GameSingleton", typeof(GameAttribute));
+		var gcObj = Obj("GameController", typeof(GameController), typeof(BossManager));
+		var gc = gcObj.GetComponent<GameController>();
+		gc.cameraFol = follow;
+		Set(gc, "enemyRandom", new List<ControllerEnemyRandom>());
+		Set(gc, "nearCrossDistAfter", 20f);
+		gcObj.GetComponent<BossManager>().BossAppearanceProbability = 100;
+
+		var sound = Obj("SoundManager", typeof(SoundManager)).GetComponent<SoundManager>();
+		var lib = new Audio.AudioLibrary();
+		Set(lib, "audioLibrary", Sounds.Select(n =>
+		{
+			var a = new Audio.Audio(n.EndsWith("Music") ? Audio.Type.Music : Audio.Type.Gameplay, Go(n, sound.transform, typeof(AudioSource)).GetComponent<AudioSource>());
+			Set(a, "name", n);
+			return a;
+		}).ToArray());
+		Set(sound, "audioLibrary", lib);
+
+		Obj("GUIResolution", typeof(GUIResolution)).GetComponent<GUIResolution>().deviceList =
+			new[] { new GUIResolution.Device { name = "Phone", width = Screen.width, height = Screen.height, pixelSize = 1f } };
+		Obj("FrameRateController", typeof(FrameRateController), typeof(FPSDisplay));
+		Obj("AppEventHandler", typeof(AppEventHandler));
+		Obj("BoosterManager", typeof(BoosterManager));
+		// The particle pool's effects: one prefab with a ParticleSystem and two children (the first tagged "ParticleChild").
+		var pool = Obj("CharacterParticlesPool", typeof(CharacterParticlesPool)).GetComponent<CharacterParticlesPool>();
+		var effect = Go("Effect", null, typeof(ParticleSystem));
+		effect.IsPrefab = true;
+		Go("Child0", effect.transform, typeof(ParticleSystem)).tag = "ParticleChild";
+		Go("Child1", effect.transform, typeof(ParticleSystem));
+		foreach (var f in typeof(CharacterParticlesPool).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("Prefab"))) f.SetValue(pool, effect);
+		Obj("EnemyManager", typeof(EnemyManager));
+		var em = EnemyManagerSetup(root[root.Count - 1].GetComponent<EnemyManager>());
+
+		var shop = Obj("ShopCharacter", typeof(ShopCharacter)).GetComponent<ShopCharacter>();
+		shop.NitroMaxLevel = shop.ShieldMaxLevel = shop.MultiplierMaxLevel = 5;
+		ShopCharacter.ItemData Coins(int p) => new ShopCharacter.ItemData { price = p, priceType = Purchases.CurrencyType.Coin };
+		shop.nitroLevels = new[] { 100, 200, 400, 800, 1600 }.Select(Coins).ToArray();
+		shop.shieldLevels = new[] { 150, 300, 600, 1200, 2400 }.Select(Coins).ToArray();
+		shop.multScoreLevels = new[] { 200, 400, 800, 1600, 3200 }.Select(Coins).ToArray();
+		shop.shield = Coins(250);
+		shop.fullMultiply = Coins(300);
+		shop.impulse = Coins(200);
+		shop.box = Coins(500);
+		shop.missionPrice = Enumerable.Repeat(500, 60).ToArray();
+		shop.maxFreeBoxes = 3;
+		shop.freeBoxWaitPeriod = 30;
+		shop.freeBoxResetPeriod = 24;
+
+		var menu = Obj("MainMenuSceneController", typeof(MainMenuSceneController)).GetComponent<MainMenuSceneController>();
+		Set(menu, "vehicleMainMenuAnimation", new AnimationClip { name = "MainMenu", length = 2f });
+		Set(menu, "vehicleRaceAnimation", new AnimationClip { name = "Race", length = 1f });
+
+		var missions = Obj("Missions", typeof(Missions), typeof(DailyMission), typeof(CollectMission));
+		missions.GetComponent<DailyMission>().rewards = new[] { (DailyMission.RewardType.Coin, 100), (DailyMission.RewardType.Coin, 200), (DailyMission.RewardType.Bill, 2), (DailyMission.RewardType.Coin, 500), (DailyMission.RewardType.Box, 1) }
+			.Select(r => new DailyMission.Reward { item = r.Item1, amount = r.Item2 }).ToArray();
+		missions.GetComponent<CollectMission>().missions = new[] { (10, CollectMission.RewardType.Coin, 500), (20, CollectMission.RewardType.Impulse, 2), (30, CollectMission.RewardType.Bill, 5) }
+			.Select(m => new CollectMission.Mission { amount = m.Item1, reward = new CollectMission.Reward { item = m.Item2, amount = m.Item3 } }).ToArray();
+
+		var curved = Obj("SettingMaterial", typeof(SettingMaterial), typeof(SkySelectorByTheme)).GetComponent<SettingMaterial>();
+		curved.materials = new[] { "Road", "Buildings", "Props", "Vehicles" }.Select(n => new Material { name = n }).ToArray();
+		Obj("Floor", typeof(SetStartingFloorMaterial));
+		Obj("Cross", typeof(SelectCrossMaterialsAccordingToTheme));
+
+		var hud = Obj("HUD", typeof(UsePowerUpViewController), typeof(UpgradesPowerUpController), typeof(PowerUpDisplayController), typeof(BoosterTimerViewController));
+		hud.GetComponent<BoosterTimerViewController>().boosterTimerElements = new[] { Item.TypeItem.ItemSprint, Item.TypeItem.ItemBooster, Item.TypeItem.ItemMagnet, Item.TypeItem.ItemShield }
+			.Select(t => new BoosterTimerViewController.BoosterTimerElements { typeItem = t, iconName = t.ToString(), multiplierIconName = t + "Multiplier" }).ToArray();
+
+		// The GUI: its panels (the shop's carousels live in the car and skin panels), then the components the panels hold.
+		var guiObj = Obj("GUI", typeof(GUIController), typeof(GUICallbacks));
+		var gui = guiObj.GetComponent<GUIController>();
+		var panels = typeof(GUIController).GetFields().Where(f => f.Name.StartsWith("panel") && f.FieldType == typeof(GameObject)).ToDictionary(f => f.Name, f =>
+		{
+			var p = Go(f.Name, guiObj.transform);
+			p.IsPlaceholder = true;
+			f.SetValue(gui, p);
+			return p;
+		});
+		void Under(string parent, params string[] kids) { foreach (var k in kids) panels[k].transform.SetParent(panels[parent].transform, false); }
+		Under("panelPlayer", "panelCar", "panelSkin", "panelUpgrades");
+		Under("panelMission", "panelMissionGP", "panelMissionDaily", "panelMissionCollect");
+		Under("panelShop", "panelCoins", "panelBills", "panelBuyConsum", "panelBuyBox", "panelBuyBoxInfo");
+		Under("panelPlay", "panelConsumibles");
+		foreach (var p in panels.Values) p.SetActive(false);
+		panels["panelSkin"].SetActive(true);
+
+		var cars = Carousel(panels["panelCar"], typeof(VehicleSelectorOnCircularScroll), typeof(UI.UpgradesController));
+		var upgrades = cars.GetComponent<UI.UpgradesController>();
+		upgrades.spriteSize = 2f;
+		upgrades.maxLevelPriceText = "MAX";
+		Carousel(panels["panelSkin"], typeof(SkinSelectorOnCircularScroll));
+
+		Go("RateMe", panels["panelRateMe"].transform, typeof(RateMePanel), typeof(RateUs));
+		Go("Banners", panels["panelUpgrades"].transform, typeof(ShopBannerController), typeof(ShopBoostBannerController), typeof(OfferController));
+		Obj("TimerOffer", typeof(TimerOfferController));
+		Set(root[root.Count - 1].GetComponent<TimerOfferController>(), "racesBetweenOfferPopUps", 3);
+		Obj("SocialReward", typeof(SocialRewardController));
+		Obj("Promotions", typeof(CarouselPromotionsViewController), typeof(IconPromotionsViewController));
+		Obj("BoxTimer", typeof(BoxTimer));
+		Obj("Debug", typeof(DebugController));
+
+		// GUIController's lists of widgets get a few entries each (rows, days, banners, pack labels).
+		foreach (var f in typeof(GUIController).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			if (f.FieldType.IsArray && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()) && (f.GetValue(gui) as Array)?.Length is null or 0)
+			{
+				var a = Array.CreateInstance(f.FieldType.GetElementType(), 5);
+				for (int i = 0; i < 5; i++) a.SetValue(Placeholders.Blank(f.FieldType.GetElementType(), guiObj, f.Name + i), i);
+				f.SetValue(gui, a);
+			}
+		foreach (var g in root) Placeholders.Fill(g);
+	}
+
+	static GameObject Carousel(GameObject panel, params Type[] selector)
+	{
+		var g = Go(selector[0].Name, panel.transform, selector);
+		var scroll = g.AddComponent<CircularScroll>();
+		var element = Go("Element", null, typeof(CircularScrollElement));
+		element.IsPrefab = true;
+		Go("Pedestal", element.transform);
+		Set(scroll, "dragPrefab", element.GetComponent<CircularScrollElement>());
+		Set(scroll, "dragElementsCount", 3);
+		Set(scroll, "centerTransform", Go("Center", g.transform).transform);
+		Set(scroll, "distanceBetweenElements", 2f);
+		Set(scroll, "dragAmount", 0.01f);
+		Set(scroll, "recenterSpeed", 5f);
+		Set(scroll, "scaleFactorWhenNotSelected", 0.7f);
+		Set(scroll, "secondsOfInertMovement", 0.3f);
+		Set(scroll, "scrollSelectorController", g.GetComponent(selector[0]));
+		Placeholders.Fill(element);
+		g.AddComponent<BoxCollider>();
+		return g;
+	}
+
+	static EnemyManager EnemyManagerSetup(EnemyManager em)
+	{
+		Set(em, "randomEnemyPrefabs", new[] { Resources.Load<GameObject>("Enemies/Random") });
+		Set(em, "followerEnemyPrefab", Resources.Load<GameObject>("Enemies/Follower"));
+		Set(em, "specialEnemyPrefab", Resources.Load<GameObject>("Enemies/XL"));
+		return em;
+	}
+
+	static GameObject Prefab(string path, string tag, params Type[] comps)
+	{
+		var g = new GameObject(path.Substring(path.LastIndexOf('/') + 1)) { IsPrefab = true, tag = tag };
+		foreach (var t in comps) g.AddComponent(t);
+		var body = g.GetComponent<Rigidbody>();
+		if (body != null) { body.isKinematic = true; body.useGravity = false; }
+		Resources.Register(path, g);
+		return g;
+	}
+
+	static GameObject Car(string path, string tag, params Type[] comps)
+	{
+		var g = Prefab(path, tag, comps.Concat(new[] { typeof(BoxCollider), typeof(Rigidbody), typeof(AudioSource) }).ToArray());
+		var model = Go("Model", g.transform, typeof(Animator), typeof(Animation));
+		model.tag = "IdleAnimIni";
+		var anim = model.GetComponent<Animation>();
+		foreach (var n in new[] { "MainMenu", "Race" }) anim.AddClip(new AnimationClip { name = n, length = 1f }, n);
+		Go("WheelFront", model.transform, typeof(WheelRotation));
+		Go("WheelBack", model.transform, typeof(WheelRotation));
+		Go("Shadow", model.transform).tag = "Shadow";
+		g.GetComponent<BoxCollider>().size = new Vector3(1.8f, 1.5f, 4f);
+		return g;
+	}
+
+	/// <summary>Vehicles and shop models (by the Purchases Manager's paths), enemies, and the pattern items under "Items/&lt;TypeItem&gt;".</summary>
+	public static void RegisterPrefabs()
+	{
+		var pm = Purchases.PurchasesManager.Instance;
+		foreach (var v in pm.Vehicles)
+		{
+			Car((string)Field(v, "vehicleResourcesPath"), "Player", typeof(Controller));
+			Prefab((string)Field(v.ShopInfo, "modelResourcesPath"), "Untagged", typeof(MeshRenderer));
+		}
+		foreach (var c in pm.Characters) Prefab((string)Field(c.ShopInfo, "modelResourcesPath"), "Untagged", typeof(Animator), typeof(SkinnedMeshRenderer));
+		Car("Enemies/Follower", "Enemy", typeof(ControllerEnemyFollow));
+		Car("Enemies/Random", "Enemy", typeof(ControllerEnemyRandom), typeof(ObstacleType));
+		Car("Enemies/XL", "Enemy", typeof(ControllerEnemyRandom), typeof(ObstacleType));
+		var kinds = new Dictionary<Item.TypeItem, Type>
+		{
+			{ Item.TypeItem.Obstacle, typeof(Obstacle) }, { Item.TypeItem.Obstacle_Barricade, typeof(Barricade) }, { Item.TypeItem.Moving_Obstacle, typeof(MovingObstacle) },
+			{ Item.TypeItem.Cross_Moving_Obstacle, typeof(CrossMovingObstacle) }, { Item.TypeItem.Vertical_Obstacle, typeof(VerticalObstacle) },
+			{ Item.TypeItem.Vertical_Coins, typeof(VerticalCoins) }, { Item.TypeItem.Throw, typeof(Throw) }, { Item.TypeItem.TunnelWall, typeof(TunnelWall) },
+		};
+		foreach (Item.TypeItem t in Enum.GetValues(typeof(Item.TypeItem)))
+		{
+			if (t == Item.TypeItem.Null) continue;
+			var g = Prefab("Items/" + t, "Item", typeof(BoxCollider), kinds.TryGetValue(t, out var k) ? k : typeof(Item));
+			g.GetComponent<BoxCollider>().isTrigger = true;
+			g.GetComponent<Item>().itemType = t;
+		}
+		foreach (var g in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.IsPrefab && g.transform.parent == null)) Placeholders.Fill(g);
+	}
+
+	static object Field(object o, string name)
+	{
+		for (var t = o.GetType(); t != null; t = t.BaseType)
+		{
+			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+			if (f != null) return f.GetValue(o);
+		}
+		return null;
+	}
+}
