@@ -75,6 +75,7 @@ public static class Placeholders
 		if (concrete.TryGetValue(t, out var c)) t = c;
 		if (t.IsAbstract || t.IsInterface) return null;
 		var g = Child(owner, name);
+		if (typeof(UIRect).IsAssignableFrom(t)) g.transform.parent.gameObject.AddComponent<UIWidget>();
 		if (t.Assembly == HostGame.Game) g.SetActive(false);
 		var comp = t == typeof(Transform) ? g.transform : g.AddComponent(t);
 		if (t.Assembly == HostGame.Game && depth < 3) FillFields(comp, g, depth);

@@ -123,7 +123,11 @@ public static class Scenes
 		Obj("Cross", typeof(SelectCrossMaterialsAccordingToTheme));
 
 		var hud = Obj("HUD", typeof(UsePowerUpViewController), typeof(UpgradesPowerUpController), typeof(PowerUpDisplayController), typeof(BoosterTimerViewController));
-		hud.GetComponent<BoosterTimerViewController>().boosterTimerElements = new[] { Item.TypeItem.ItemSprint, Item.TypeItem.ItemBooster, Item.TypeItem.ItemMagnet, Item.TypeItem.ItemShield }
+		var timers = hud.GetComponent<BoosterTimerViewController>();
+		timers.sprintSpark = Go("SprintSpark", Go("SprintMask", hud.transform, typeof(SpriteMask)).transform);
+		timers.boosterSpark = Go("BoosterSpark", Go("BoosterMask", hud.transform, typeof(SpriteMask)).transform);
+		timers.sprintSpark.IsPlaceholder = timers.boosterSpark.IsPlaceholder = true;
+		timers.boosterTimerElements = new[] { Item.TypeItem.ItemSprint, Item.TypeItem.ItemBooster, Item.TypeItem.ItemMagnet, Item.TypeItem.ItemShield }
 			.Select(t => new BoosterTimerViewController.BoosterTimerElements { typeItem = t, iconName = t.ToString(), multiplierIconName = t + "Multiplier" }).ToArray();
 
 		// The GUI: its panels (the shop's carousels live in the car and skin panels), then the components the panels hold.
@@ -142,6 +146,9 @@ public static class Scenes
 		Under("panelShop", "panelCoins", "panelBills", "panelBuyConsum", "panelBuyBox", "panelBuyBoxInfo");
 		Under("panelPlay", "panelConsumibles");
 		foreach (var p in panels.Values) p.SetActive(false);
+		gui.box = Go("Box", guiObj.transform, typeof(Animation));
+		gui.box.IsPlaceholder = true;
+		foreach (var n in new[] { "Open", "Idle" }) gui.box.GetComponent<Animation>().AddClip(new AnimationClip { name = n, length = 1f }, n);
 		panels["panelSkin"].SetActive(true);
 
 		var cars = Carousel(panels["panelCar"], typeof(VehicleSelectorOnCircularScroll), typeof(UI.UpgradesController));
@@ -201,7 +208,7 @@ public static class Scenes
 
 	static GameObject Prefab(string path, string tag, params Type[] comps)
 	{
-		var g = new GameObject(path.Substring(path.LastIndexOf('/') + 1)) { IsPrefab = true, tag = tag };
+		var g = new GameObject(path.Substring(path.LastIndexOf('/') + 1)) { IsPrefab = true, tag = tag, layer = Math.Max(0, LayerMask.NameToLayer(tag)) };
 		foreach (var t in comps) g.AddComponent(t);
 		var body = g.GetComponent<Rigidbody>();
 		if (body != null) { body.isKinematic = true; body.useGravity = false; }
@@ -248,6 +255,7 @@ public static class Scenes
 			var g = Prefab("Items/" + t, "Item", typeof(BoxCollider), kinds.TryGetValue(t, out var k) ? k : typeof(Item));
 			g.GetComponent<BoxCollider>().isTrigger = true;
 			g.GetComponent<Item>().itemType = t;
+			if (t == Item.TypeItem.Coin) g.AddComponent<Coin>();
 		}
 		foreach (var g in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.IsPrefab && g.transform.parent == null)) Placeholders.Fill(g);
 	}
