@@ -86,8 +86,8 @@ public class Controller : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // Child triggers (the magnet) report here too; only what touches the car's own box counts.
-        if (box != null && !box.bounds.Intersects(other.bounds))
+        // Child triggers (the magnet) report here too; only what touches the car's own box counts. Thrown clones pass through.
+        if (box != null && !box.bounds.Intersects(other.bounds) || other.gameObject.layer == LayerMask.NameToLayer("Throw"))
             return;
         if (other.GetComponent<Controller>() != null)
         {
