@@ -96,22 +96,21 @@ public class Controller : MonoBehaviour
             return;
         }
         Item it = other.GetComponentInParent<Item>();
-        if (it == null)
-            return;
-        if (IsPlayer && it.itemType.ToString().StartsWith("TunnelEntrance") && !tunnel)
-        {
-            tunnel = true;
-            if (OnEnterTunnel != null)
-                OnEnterTunnel();
-        }
-        GetItem(it);
+        if (it != null)
+            GetItem(it);
     }
 
-    void OnTriggerExit(Collider other)
+    // Sent by the Tunnel pieces.
+    void EnterTunnel()
     {
-        Item it = other.GetComponentInParent<Item>();
-        if (it != null && it.itemType.ToString().StartsWith("TunnelExit"))
-            tunnel = false;
+        if (!tunnel && OnEnterTunnel != null)
+            OnEnterTunnel();
+        tunnel = true;
+    }
+
+    void ExitTunnel()
+    {
+        tunnel = false;
     }
 
     public virtual void EnableUpdateAction()
@@ -224,7 +223,6 @@ public class Controller : MonoBehaviour
         }
         if (it.itemType != Item.TypeItem.Bill)
             particles.EnableItem(it.transform.position);
-        it.Disable();
     }
 
     static int Times(Item.TypeItem t)
