@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Timing of the booster items, as GameController times its other items: a booster may be laid
-/// once boosterMinTime seconds of race time have passed since the last one, with boosterOdds
-/// percent.
+/// Timing of the booster items, kept like GameController's item timers: the timer counts race
+/// time while the player runs, and a booster may be laid once it reaches boosterMinTime, with
+/// boosterOdds percent.
 /// </summary>
 public class BoosterManager : MonoBehaviour
 {
@@ -11,6 +11,7 @@ public class BoosterManager : MonoBehaviour
 
     public float boosterMinTime = 20f;
     public float boosterOdds = 50f;
+
     private float boosterTime;
 
     void Awake()
@@ -18,8 +19,14 @@ public class BoosterManager : MonoBehaviour
         Instance = this;
     }
 
+    void Update()
+    {
+        if (GameController.instace.IsInitialized() && GameController.instace.PlayerIsRunning())
+            boosterTime += Time.deltaTime;
+    }
+
     /// <summary>
-    /// Like the other item timers, the first booster waits a third longer.
+    /// Like the other item timers, the first booster of a race waits a third longer.
     /// </summary>
     public void InitBoosterTimes()
     {
@@ -27,14 +34,13 @@ public class BoosterManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Asked when a booster could be laid; a yes starts the next interval.
+    /// Asked when a booster item could be laid; a yes starts the timer again.
     /// </summary>
     public bool CanPlaceBooster()
     {
-        float raceTime = GameController.instace.raceTime;
-        if (raceTime - boosterTime <= boosterMinTime || Random.Range(0f, 100f) >= boosterOdds)
+        if (boosterTime < boosterMinTime || Random.Range(0f, 100f) >= boosterOdds)
             return false;
-        boosterTime = raceTime;
+        boosterTime = 0;
         return true;
     }
 }
