@@ -1,6 +1,7 @@
 // The host's API for the program and the tests: start the game, run commands, find live components.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -33,16 +34,16 @@ public static class HostGame
 		SceneManager.LoadScene(0);
 	}
 
-	// What a new process would have: the game's static fields back to their initial values.
+	// What a new process would have: the game's static fields back to their first values (a type
+	// initializer cannot be run again, so the values are kept from the first start).
+	static Dictionary<FieldInfo, object> initialStatics;
 	static void ResetStatics()
 	{
-		foreach (var t in Game.GetTypes())
-		{
-			if (t.ContainsGenericParameters || t.IsEnum) continue;
-			foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			t.TypeInitializer?.Invoke(null, null);
-		}
+		if (initialStatics == null)
+			initialStatics = Game.GetTypes().Where(t => !t.ContainsGenericParameters && !t.IsEnum)
+				.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null) is Object ? null : f.GetValue(null));
+		foreach (var kv in initialStatics) kv.Key.SetValue(null, kv.Value);
 	}
 
 	/// <summary>Runs frames until GamePlay is up and the main menu panel is shown (at most 600 frames).</summary>
