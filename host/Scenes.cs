@@ -28,7 +28,7 @@ public static class Scenes
 		for (var t = o.GetType(); t != null; t = t.BaseType)
 		{
 			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(o, value); return; }
+			if (f != null) { f.SetValue(o, f.FieldType.IsEnum && value is int i ? Enum.ToObject(f.FieldType, i) : value); return; }
 		}
 		throw new MissingFieldException(o.GetType().Name, field);
 	}
@@ -155,12 +155,28 @@ public static class Scenes
 		var upgrades = cars.GetComponent<UI.UpgradesController>();
 		upgrades.spriteSize = 2f;
 		upgrades.maxLevelPriceText = "MAX";
-		Carousel(panels["panelSkin"], typeof(SkinSelectorOnCircularScroll));
+		var skins = Carousel(panels["panelSkin"], typeof(SkinSelectorOnCircularScroll));
 
-		Go("RateMe", panels["panelRateMe"].transform, typeof(RateMePanel), typeof(RateUs));
-		Go("Banners", panels["panelUpgrades"].transform, typeof(ShopBannerController), typeof(ShopBoostBannerController), typeof(OfferController));
-		Obj("TimerOffer", typeof(TimerOfferController));
-		Set(root[root.Count - 1].GetComponent<TimerOfferController>(), "racesBetweenOfferPopUps", 3);
+		// The rate-me prompt holds its panel as first child; the starter-pack offer banner serves the timed offer, the offer view and the prompt.
+		var rate = Obj("RateMe", typeof(RateMePanel), typeof(RateUs));
+		panels["panelRateMe"].transform.SetParent(rate.transform, false);
+		ShopBannerController Banner(string name, int type, string pack)
+		{
+			var b = Obj(name, typeof(ShopBannerController)).GetComponent<ShopBannerController>();
+			Set(b, "bannerType", type);
+			Set(b, "productId", "com.lc.samurai.assassin.free." + pack);
+			return b;
+		}
+		var starter = Banner("StarterBanner", 2, "starterpackoffer");
+		var unlockAll = Banner("UnlockAllBanner", 1, "unlockalloffer");
+		Set(cars.GetComponent<VehicleSelectorOnCircularScroll>(), "unlockAllItemsController", unlockAll);
+		Set(skins.GetComponent<SkinSelectorOnCircularScroll>(), "unlockAllItemsController", unlockAll);
+		Set(rate.GetComponent<RateMePanel>(), "shopBannerController", starter);
+		Set(Go("Offer", panels["panelUpgrades"].transform, typeof(ShopBoostBannerController), typeof(OfferController)).GetComponent<OfferController>(), "referencedBanner", starter);
+		var timed = Obj("TimerOffer", typeof(TimerOfferController)).GetComponent<TimerOfferController>();
+		Set(timed, "offerPopUp", starter);
+		Set(timed, "racesBetweenOfferPopUps", 3);
+		Set(timed, "offerTimeInHours", 24);
 		Obj("SocialReward", typeof(SocialRewardController));
 		Obj("Promotions", typeof(CarouselPromotionsViewController), typeof(IconPromotionsViewController));
 		Obj("BoxTimer", typeof(BoxTimer));
