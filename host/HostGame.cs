@@ -14,6 +14,7 @@ using Random = UnityEngine.Random;
 public static class HostGame
 {
 	public static readonly Assembly Game = typeof(GameController).Assembly;
+	static int seed;
 	static readonly Vector2 center = new Vector2(Screen.width / 2f, Screen.height / 2f);
 
 	/// <summary>Fresh engine and plug-ins, PlayerPrefs in prefsFile (a new temp file when null), seeded Random; loads scene 0 (the loader).</summary>
@@ -24,7 +25,7 @@ public static class HostGame
 		EngineLoop.Reset(true);
 		ResetStatics();
 		PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
-		Random.InitState(seed);
+		Random.InitState(HostGame.seed = seed);
 		Resources.Missing = (path, type) => typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) ? null : Placeholders.Asset(type, path);
 		SceneManager.ClearRegistrations();
 		SceneManager.Register("Loader", Scenes.BuildLoader);
@@ -46,11 +47,12 @@ public static class HostGame
 			}
 	}
 
-	/// <summary>Runs frames until GamePlay is up and the main menu panel is shown (at most 600 frames).</summary>
+	/// <summary>Runs frames until GamePlay is up and the main menu panel is shown (at most 600 frames), then seeds Random again (SettingMaterial seeds it from the clock).</summary>
 	public static void ToMenu()
 	{
 		for (int i = 0; i < 600 && !InMenu(); i++) EngineLoop.Step();
-		if (!InMenu()) throw new InvalidOperationException("the main menu did not open");
+		if (!InMenu()) throw new InvalidOperationException("the main menu did not open (a fresh player starts the tutorial: save Tutorial=False first)");
+		Random.InitState(seed);
 	}
 
 	static bool InMenu()

@@ -65,6 +65,8 @@ public static class Scenes
 		gc.cameraFol = follow;
 		Set(gc, "enemyRandom", new List<ControllerEnemyRandom>());
 		Set(gc, "nearCrossDistAfter", 20f);
+		gc.tutorialSteps = new[] { ("left", "Swipe left"), ("right", "Swipe right"), ("nitro", "Tap for nitro"), ("jump", "Swipe up to jump"), ("enemy", "Hit the police car"), ("shield", "Use a shield") }
+			.Select(x => new GameController.TutorialStep { id_NeverChange = x.Item1, text = x.Item2 }).ToArray();
 		gcObj.GetComponent<BossManager>().BossAppearanceProbability = 100;
 
 		var sound = Obj("SoundManager", typeof(SoundManager)).GetComponent<SoundManager>();
