@@ -22,19 +22,19 @@ public static class Scenes
 		return g;
 	}
 
-	/// <summary>Sets a field (also private or inherited) by name.</summary>
-	public static void Set(object o, string field, object value)
+	static FieldInfo FieldOf(object o, string name)
 	{
 		for (var t = o.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(o, f.FieldType.IsEnum && value is int i ? Enum.ToObject(f.FieldType, i) : value); return; }
-		}
-		throw new MissingFieldException(o.GetType().Name, field);
+			if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) return f;
+		throw new MissingFieldException(o.GetType().Name, name);
 	}
 
-	static T[] Blanks<T>(GameObject owner, string name, int n) where T : Object =>
-		Enumerable.Range(0, n).Select(i => (T)Placeholders.Blank(typeof(T), owner, name + i)).ToArray();
+	/// <summary>Sets a field (also private or inherited) by name; an int sets an enum field.</summary>
+	public static void Set(object o, string field, object value)
+	{
+		var f = FieldOf(o, field);
+		f.SetValue(o, f.FieldType.IsEnum && value is int i ? Enum.ToObject(f.FieldType, i) : value);
+	}
 
 	public static void BuildLoader()
 	{
@@ -53,13 +53,12 @@ public static class Scenes
 
 		var cam = Obj("Main Camera", typeof(Camera), typeof(AudioListener), typeof(Animation), typeof(CameraFollow));
 		cam.tag = "MainCamera";
-		var camAnim = cam.GetComponent<Animation>();
-		camAnim.AddClip(new AnimationClip { name = "Ini", length = 2f }, "Ini");
+		cam.GetComponent<Animation>().AddClip(new AnimationClip { name = "Ini", length = 2f }, "Ini");
 		var follow = cam.GetComponent<CameraFollow>();
 		follow.distanceDefault = 6f;
 		follow.distanceSmall = 4.5f;
 
-		var ga = Obj("GameSingleton", typeof(GameAttribute));
+		Obj("GameSingleton", typeof(GameAttribute));
 		var gcObj = Obj("GameController", typeof(GameController), typeof(BossManager));
 		var gc = gcObj.GetComponent<GameController>();
 		gc.cameraFol = follow;
@@ -91,8 +90,10 @@ public static class Scenes
 		Go("Child0", effect.transform, typeof(ParticleSystem)).tag = "ParticleChild";
 		Go("Child1", effect.transform, typeof(ParticleSystem));
 		foreach (var f in typeof(CharacterParticlesPool).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("Prefab"))) f.SetValue(pool, effect);
-		Obj("EnemyManager", typeof(EnemyManager));
-		var em = EnemyManagerSetup(root[root.Count - 1].GetComponent<EnemyManager>());
+		var em = Obj("EnemyManager", typeof(EnemyManager)).GetComponent<EnemyManager>();
+		Set(em, "randomEnemyPrefabs", new[] { Resources.Load<GameObject>("Enemies/Random") });
+		Set(em, "followerEnemyPrefab", Resources.Load<GameObject>("Enemies/Follower"));
+		Set(em, "specialEnemyPrefab", Resources.Load<GameObject>("Enemies/XL"));
 
 		var shop = Obj("ShopCharacter", typeof(ShopCharacter)).GetComponent<ShopCharacter>();
 		shop.NitroMaxLevel = shop.ShieldMaxLevel = shop.MultiplierMaxLevel = 5;
@@ -216,14 +217,6 @@ public static class Scenes
 		return g;
 	}
 
-	static EnemyManager EnemyManagerSetup(EnemyManager em)
-	{
-		Set(em, "randomEnemyPrefabs", new[] { Resources.Load<GameObject>("Enemies/Random") });
-		Set(em, "followerEnemyPrefab", Resources.Load<GameObject>("Enemies/Follower"));
-		Set(em, "specialEnemyPrefab", Resources.Load<GameObject>("Enemies/XL"));
-		return em;
-	}
-
 	static GameObject Prefab(string path, string tag, params Type[] comps)
 	{
 		var g = new GameObject(path.Substring(path.LastIndexOf('/') + 1)) { IsPrefab = true, tag = tag, layer = Math.Max(0, LayerMask.NameToLayer(tag)) };
@@ -248,16 +241,18 @@ public static class Scenes
 		return g;
 	}
 
+	static object Get(object o, string field) => FieldOf(o, field).GetValue(o);
+
 	/// <summary>Vehicles and shop models (by the Purchases Manager's paths), enemies, and the pattern items under "Items/&lt;TypeItem&gt;".</summary>
 	public static void RegisterPrefabs()
 	{
 		var pm = Purchases.PurchasesManager.Instance;
 		foreach (var v in pm.Vehicles)
 		{
-			Car((string)Field(v, "vehicleResourcesPath"), "Player", typeof(Controller));
-			Prefab((string)Field(v.ShopInfo, "modelResourcesPath"), "Untagged", typeof(MeshRenderer));
+			Car((string)Get(v, "vehicleResourcesPath"), "Player", typeof(Controller));
+			Prefab((string)Get(v.ShopInfo, "modelResourcesPath"), "Untagged", typeof(MeshRenderer));
 		}
-		foreach (var c in pm.Characters) Prefab((string)Field(c.ShopInfo, "modelResourcesPath"), "Untagged", typeof(Animator), typeof(SkinnedMeshRenderer));
+		foreach (var c in pm.Characters) Prefab((string)Get(c.ShopInfo, "modelResourcesPath"), "Untagged", typeof(Animator), typeof(SkinnedMeshRenderer));
 		Car("Enemies/Follower", "Enemy", typeof(ControllerEnemyFollow));
 		Car("Enemies/Random", "Enemy", typeof(ControllerEnemyRandom), typeof(ObstacleType));
 		Car("Enemies/XL", "Enemy", typeof(ControllerEnemyRandom), typeof(ObstacleType));
@@ -276,15 +271,5 @@ public static class Scenes
 			if (t == Item.TypeItem.Coin) g.AddComponent<Coin>();
 		}
 		foreach (var g in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.IsPrefab && g.transform.parent == null)) Placeholders.Fill(g);
-	}
-
-	static object Field(object o, string name)
-	{
-		for (var t = o.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(o);
-		}
-		return null;
 	}
 }
