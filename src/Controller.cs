@@ -65,14 +65,14 @@ public class Controller : MonoBehaviour
     BoxCollider box;
     Rigidbody body;
 
+    BoxCollider Box => box ? box : box = GetComponent<BoxCollider>();
+    Rigidbody Body => body ? body : body = GetComponent<Rigidbody>();
     bool IsPlayer => GetType() == typeof(Controller);
     float Bottom => transform.position.y + GetBoxCenter().y - GetBoxSize().y / 2;
 
     void Awake()
     {
         animatorController = GetComponent<AnimatorController>();
-        box = GetComponent<BoxCollider>();
-        body = GetComponent<Rigidbody>();
         forceMag = forceMagDefault;
         if (shadow)
             shadowPos = shadow.transform.localPosition;
@@ -87,7 +87,7 @@ public class Controller : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
         // Child triggers (the magnet) report here too; only what touches the car's own box counts. Thrown clones pass through.
-        if (box != null && !box.bounds.Intersects(other.bounds) || other.gameObject.layer == LayerMask.NameToLayer("Throw"))
+        if (Box != null && !Box.bounds.Intersects(other.bounds) || other.gameObject.layer == LayerMask.NameToLayer("Throw"))
             return;
         if (other.GetComponent<Controller>() != null)
         {
@@ -173,9 +173,9 @@ public class Controller : MonoBehaviour
             case Item.TypeItem.ItemMagnet:
                 magnetOn = true;
                 magnetTime = magnetDuration;
+                Boost(it.itemType, magnetDuration);
                 magnet.SetActive(true);
                 particles.EnableMagnet();
-                Boost(it.itemType, magnetDuration);
                 break;
             case Item.TypeItem.ItemMultiplyX2:
             case Item.TypeItem.ItemMultiplyX5:
@@ -239,6 +239,8 @@ public class Controller : MonoBehaviour
 
     void StartSprint()
     {
+        sprintTime = sprintDuration;
+        GameController.instace.TutorialStepDone("nitro", "Nitro");
         if (!sprinting)
         {
             sprinting = true;
@@ -246,8 +248,6 @@ public class Controller : MonoBehaviour
             particles.EnableStartNitro();
             particles.EnableNitro();
         }
-        sprintTime = sprintDuration;
-        GameController.instace.TutorialStepDone("nitro", "Nitro");
     }
 
     // Counts the power-up timers down and ends those that ran out (or were zeroed by GameAttribute.ResetController).
@@ -433,7 +433,7 @@ public class Controller : MonoBehaviour
         GameAttribute.gameAttribute.multiplyValue = 1;
         if (magnet)
             magnet.SetActive(false);
-        if (animatorController)
+        if (GetAnimatorController())
             animatorController.CharacterRun();
         UpdateAnimationSpeed(1);
         updateAction = true;
@@ -478,25 +478,25 @@ public class Controller : MonoBehaviour
 
     public void EnablePhysics()
     {
-        body.isKinematic = false;
-        body.useGravity = true;
-        body.AddForce((hitDir + Vector3.up) * forceMag, ForceMode.Impulse);
-        body.AddTorque(transform.right * torqueMag, ForceMode.Impulse);
+        Body.isKinematic = false;
+        Body.useGravity = true;
+        Body.AddForce((hitDir + Vector3.up) * forceMag, ForceMode.Impulse);
+        Body.AddTorque(transform.right * torqueMag, ForceMode.Impulse);
     }
 
     public void DisablePhysics()
     {
-        if (body == null)
+        if (Body == null)
             return;
-        body.isKinematic = true;
-        body.useGravity = false;
-        body.velocity = Vector3.zero;
-        body.angularVelocity = Vector3.zero;
+        Body.isKinematic = true;
+        Body.useGravity = false;
+        Body.velocity = Vector3.zero;
+        Body.angularVelocity = Vector3.zero;
     }
 
     public bool PhysicsEnabled()
     {
-        return body != null && !body.isKinematic;
+        return Body != null && !Body.isKinematic;
     }
 
     // Takes a lane change from directInput (a side hit undoes the one under way) and slides to the lane's x.
@@ -693,27 +693,27 @@ public class Controller : MonoBehaviour
 
     public Vector3 GetBoxCenter()
     {
-        return Vector3.Scale(box.center, transform.localScale);
+        return Vector3.Scale(Box.center, transform.localScale);
     }
 
     public Vector3 GetBoxSize()
     {
-        return Vector3.Scale(box.size, transform.localScale);
+        return Vector3.Scale(Box.size, transform.localScale);
     }
 
     public Vector3 GetBoxMax()
     {
-        return box.bounds.max;
+        return Box.bounds.max;
     }
 
     public Vector3 GetBoxMin()
     {
-        return box.bounds.min;
+        return Box.bounds.min;
     }
 
     public bool InsideBounds(Vector3 pos)
     {
-        return box.bounds.Contains(pos);
+        return Box.bounds.Contains(pos);
     }
 
     public float GetForceMagAir()
@@ -743,6 +743,8 @@ public class Controller : MonoBehaviour
 
     public AnimatorController GetAnimatorController()
     {
+        if (!animatorController)
+            animatorController = GetComponent<AnimatorController>();
         return animatorController;
     }
 
@@ -804,8 +806,8 @@ public class Controller : MonoBehaviour
     public void StartShield()
     {
         shieldHits = GameController.instace.shieldHits;
-        particles.EnableShield();
         GameController.instace.TutorialStepDone("shield", "Shield");
+        particles.EnableShield();
     }
 
     public void DecreaseShieldHits()
