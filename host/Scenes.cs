@@ -91,6 +91,7 @@ public static class Scenes
 		foreach (var f in typeof(CharacterParticlesPool).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("Prefab"))) f.SetValue(pool, effect);
 		Obj("EnemyManager", typeof(EnemyManager));
 		var em = EnemyManagerSetup(root[root.Count - 1].GetComponent<EnemyManager>());
+		Obj("ColliderSpawnCheck", typeof(ColliderSpawnCheck));
 
 		var shop = Obj("ShopCharacter", typeof(ShopCharacter)).GetComponent<ShopCharacter>();
 		shop.NitroMaxLevel = shop.ShieldMaxLevel = shop.MultiplierMaxLevel = 5;
@@ -221,6 +222,8 @@ public static class Scenes
 		var g = Prefab(path, tag, comps.Concat(new[] { typeof(BoxCollider), typeof(Rigidbody), typeof(AudioSource) }).ToArray());
 		var model = Go("Model", g.transform, typeof(Animator), typeof(Animation));
 		model.tag = "IdleAnimIni";
+		g.GetComponent<Controller>().model = model;
+		g.AddComponent<AnimatorController>();
 		var anim = model.GetComponent<Animation>();
 		foreach (var n in new[] { "MainMenu", "Race" }) anim.AddClip(new AnimationClip { name = n, length = 1f }, n);
 		Go("WheelFront", model.transform, typeof(WheelRotation));
@@ -236,7 +239,12 @@ public static class Scenes
 		var pm = Purchases.PurchasesManager.Instance;
 		foreach (var v in pm.Vehicles)
 		{
-			Car((string)Field(v, "vehicleResourcesPath"), "Player", typeof(Controller));
+			var car = Car((string)Field(v, "vehicleResourcesPath"), "Player", typeof(Controller), typeof(CharacterParticlesController)).GetComponent<Controller>();
+			car.particles = car.GetComponent<CharacterParticlesController>();
+			car.magnet = Go("Magnet", car.transform, typeof(BoxCollider), typeof(Magnet));
+			car.magnet.GetComponent<BoxCollider>().isTrigger = true;
+			car.magnet.GetComponent<BoxCollider>().size = new Vector3(9f, 3f, 12f);
+			car.magnet.SetActive(false);
 			Prefab((string)Field(v.ShopInfo, "modelResourcesPath"), "Untagged", typeof(MeshRenderer));
 		}
 		foreach (var c in pm.Characters) Prefab((string)Field(c.ShopInfo, "modelResourcesPath"), "Untagged", typeof(Animator), typeof(SkinnedMeshRenderer));
@@ -255,6 +263,7 @@ public static class Scenes
 			var g = Prefab("Items/" + t, "Item", typeof(BoxCollider), kinds.TryGetValue(t, out var k) ? k : typeof(Item));
 			g.GetComponent<BoxCollider>().isTrigger = true;
 			g.GetComponent<Item>().itemType = t;
+			if (g.GetComponent<ObstacleType>() != null) Set(g.GetComponent<ObstacleType>(), "decreaseLife", 1);
 			if (t == Item.TypeItem.Coin) g.AddComponent<Coin>();
 		}
 		foreach (var g in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.IsPrefab && g.transform.parent == null)) Placeholders.Fill(g);

@@ -1,0 +1,122 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class ControllerTests
+{
+	static GameAttribute Ga => GameAttribute.gameAttribute;
+
+	// A returning player's race, driven through the menu's play button and the intro.
+	static Controller Race()
+	{
+		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Path.GetRandomFileName() + ".json");
+		PlayerPrefs.FilePath = file;
+		PlayerPrefs.SetString("Tutorial", "False");
+		HostGame.Start(file);
+		HostGame.ToMenu();
+		HostGame.Run("click GUICallbacks.OnClickPlay");
+		for (int i = 0; i < 3000 && !GameController.instace.IsInitialized(); i++)
+			EngineLoop.Step();
+		return GameController.instace.GetPlayerController();
+	}
+
+	static void Put(Item.TypeItem type, Controller p, float ahead)
+	{
+		var it = Object.Instantiate(Resources.Load<GameObject>("Items/" + type)).GetComponent<Item>();
+		it.transform.position = new Vector3(p.GetCurrentLaneX(), 0.75f, p.transform.position.z + ahead);
+		it.Enable();
+	}
+
+	[Fact]
+	public void J4_SwipeChangesLaneAndTheFollowerReplaysIt()
+	{
+		var p = Race();
+		var f = GameController.instace.GetEnemyFollowController();
+		HostGame.Run("frames 10\nswipe left");
+		Assert.Equal(Controller.Position.Left, p.GetPositionStand());
+		Assert.Equal(Controller.Position.Middle, f.GetPositionStand());
+		HostGame.Run("seconds 1");
+		Assert.Equal(-1.8f, p.transform.position.x, 2);
+		Assert.Equal(Controller.Position.Left, f.GetPositionStand());
+		Assert.Equal(-1.8f, f.transform.position.x, 2);
+	}
+
+	[Fact]
+	public void J6_FrontHitKillsThenSaveMeCountsDownToGameOverWithCoinsAndHighScoreSaved()
+	{
+		var p = Race();
+		HostGame.Run("seconds 2");
+		Ga.coin = 12;
+		Put(Item.TypeItem.Obstacle, p, 5);
+		HostGame.Run("seconds 1");
+		Assert.Equal(0, Ga.life);
+		Assert.True(p.PhysicsEnabled());
+		HostGame.Run("seconds 1");
+		Assert.Contains("panelSaveMe", HostGame.Run("state"));
+		int distance = (int)Ga.distance;
+		HostGame.Run("seconds 4");
+		Assert.False(Ga.isPlaying);
+		Assert.DoesNotContain("panelSaveMe", HostGame.Run("state"));
+		string prefs = HostGame.Run("prefs");
+		Assert.Contains("Coin=12\n", prefs);
+		Assert.Contains("Highscore=" + distance + "\n", prefs);
+	}
+
+	[Fact]
+	public void J6_ShieldAbsorbsOneFrontHit()
+	{
+		var p = Race();
+		HostGame.Run("click ShopCharacter.UseShield\nframes 5");
+		Assert.True(p.IsShieldActive());
+		Put(Item.TypeItem.Obstacle, p, 5);
+		HostGame.Run("seconds 1");
+		Assert.Equal(1, Ga.life);
+		Assert.False(p.IsShieldActive());
+	}
+
+	[Fact]
+	public void J8_PowerUpsStartOnPickUpAndTimeOut()
+	{
+		var p = Race();
+		Ga.ageless = true;
+		HostGame.Run("seconds 1");
+		float d = Ga.distance;
+		HostGame.Run("seconds 1");
+		float plain = Ga.distance - d;
+		Put(Item.TypeItem.ItemMultiplyX2, p, 3);
+		Put(Item.TypeItem.ItemMagnet, p, 4);
+		HostGame.Run("frames 40");
+		Assert.Equal(2, Ga.multiplyValue);
+		Assert.True(p.magnet.activeSelf);
+		d = Ga.distance;
+		HostGame.Run("seconds 1");
+		Assert.InRange(Ga.distance - d, plain * 1.8f, plain * 2.2f);
+		float speed = Ga.speed;
+		HostGame.Run("click ShopCharacter.UseImpulse\nframes 3");
+		Assert.True(p.IsSprintActive());
+		Assert.Equal(speed + p.sprintSpeed, Ga.speed, 1);
+		HostGame.Run("seconds 10");
+		Assert.False(p.IsSprintActive());
+		Assert.False(p.IsMultiplyActive());
+		Assert.False(p.magnet.activeSelf);
+		Assert.Equal(1, Ga.multiplyValue);
+		Assert.InRange(Ga.speed, speed, speed + 1);
+	}
+
+	[Fact]
+	public void LanesEndAtTheEdgesAndAJumpLands()
+	{
+		var p = Race();
+		Ga.ageless = true;
+		HostGame.Run("key RightArrow\nframes 20\nkey RightArrow\nframes 20");
+		Assert.Equal(Controller.Position.Right, p.GetPositionStand());
+		Assert.Equal(1.8f, p.transform.position.x, 2);
+		HostGame.Run("swipe left\nswipe left\nkey LeftArrow\nframes 20");
+		Assert.Equal(Controller.Position.Left, p.GetPositionStand());
+		Assert.Equal(-1.8f, p.transform.position.x, 2);
+		HostGame.Run("swipe up\nframes 2");
+		Assert.False(p.IsGrounded());
+		HostGame.Run("seconds 1");
+		Assert.True(p.IsGrounded());
+	}
+}
