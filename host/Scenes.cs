@@ -11,7 +11,7 @@ public static class Scenes
 {
 	/// <summary>Every sound name the code plays.</summary>
 	public static readonly List<string> Sounds = new List<string> { "MainMusic", "Bank", "BoxOpen", "BoxReward", "BuyClick", "CoinsFalling", "CoinsFallingCrash", "CountDown",
-		"EnemyHit", "Explossion", "ExplossiveBarrelHitGround", "GetCoin", "GetCoinBag", "GetCoinPitch", "Go", "Hit", "HitDead", "HitThrowObj", "InitSkid", "InitSkidBang",
+		"EnemyHit", "Explossion", "ExplossiveBarrelHitGround", "GetCoin", "GetCoinBag", "GetCoinPitch", "Go", "Horn", "Hit", "HitDead", "HitThrowObj", "InitSkid", "InitSkidBang",
 		"NewRecord", "Nitro", "ObstacleFalling", "ObstacleFallingCrash", "PoliceStopAdvice", "Rain", "SaveMe", "Score", "Swap", "Thunder", "UseItem" };
 
 	public static GameObject Go(string name, Transform parent = null, params Type[] comps)
@@ -246,18 +246,37 @@ public static class Scenes
 		var kinds = new Dictionary<Item.TypeItem, Type>
 		{
 			{ Item.TypeItem.Obstacle, typeof(Obstacle) }, { Item.TypeItem.Obstacle_Barricade, typeof(Barricade) }, { Item.TypeItem.Moving_Obstacle, typeof(MovingObstacle) },
-			{ Item.TypeItem.Cross_Moving_Obstacle, typeof(CrossMovingObstacle) }, { Item.TypeItem.Vertical_Obstacle, typeof(VerticalObstacle) },
+			{ Item.TypeItem.Vertical_Obstacle, typeof(VerticalObstacle) }, { Item.TypeItem.Coin, typeof(Coin) },
 			{ Item.TypeItem.Vertical_Coins, typeof(VerticalCoins) }, { Item.TypeItem.Throw, typeof(Throw) }, { Item.TypeItem.TunnelWall, typeof(TunnelWall) },
 		};
 		foreach (Item.TypeItem t in Enum.GetValues(typeof(Item.TypeItem)))
 		{
 			if (t == Item.TypeItem.Null) continue;
-			var g = Prefab("Items/" + t, "Item", typeof(BoxCollider), kinds.TryGetValue(t, out var k) ? k : typeof(Item));
+			if (t.ToString().StartsWith("Item") || t == Item.TypeItem.Bill || t == Item.TypeItem.Mission || t == Item.TypeItem.Magic_Box || t == Item.TypeItem.Collect)
+				kinds[t] = t.ToString().StartsWith("ItemCoin") ? typeof(CoinMultiplier) : typeof(CollectableType);
+			var g = t == Item.TypeItem.Cross_Moving_Obstacle ? Crossroad() : Prefab("Items/" + t, "Item", typeof(BoxCollider), kinds.TryGetValue(t, out var k) ? k : typeof(Item));
+			if (g.GetComponent<Item>() == null) continue;
 			g.GetComponent<BoxCollider>().isTrigger = true;
 			g.GetComponent<Item>().itemType = t;
-			if (t == Item.TypeItem.Coin) g.AddComponent<Coin>();
 		}
 		foreach (var g in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.IsPrefab && g.transform.parent == null)) Placeholders.Fill(g);
+	}
+
+	// A crossroad: a Building with a car crossing each way under it.
+	static GameObject Crossroad()
+	{
+		var g = Prefab("Items/Cross_Moving_Obstacle", "Untagged", typeof(Building));
+		for (int i = 0; i < 2; i++)
+		{
+			var car = Go("CrossCar" + i, g.transform, typeof(BoxCollider), typeof(CrossMovingObstacle), typeof(CrossCarFlash));
+			car.tag = "Item";
+			car.GetComponent<BoxCollider>().isTrigger = true;
+			car.GetComponent<BoxCollider>().size = new Vector3(1.8f, 1.5f, 4f);
+			car.GetComponent<Item>().itemType = Item.TypeItem.Cross_Moving_Obstacle;
+			car.transform.localPosition = new Vector3(i == 0 ? -6f : 4f, 0f, i * 3f - 1.5f);
+			car.transform.localRotation = Quaternion.Euler(0f, i == 0 ? 90f : -90f, 0f);
+		}
+		return g;
 	}
 
 	static object Field(object o, string name)

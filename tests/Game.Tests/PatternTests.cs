@@ -1,0 +1,107 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PatternTests
+{
+	// GamePlay from the host with the selected car on the road as a race has it: playing, and the
+	// pattern counters reset as GameAttribute.Init does. The car is moved by hand.
+	static Transform Race()
+	{
+		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Path.GetRandomFileName() + ".json");
+		PlayerPrefs.FilePath = file;
+		PlayerPrefs.SetString("Tutorial", "False");
+		HostGame.Start(file);
+		HostGame.ToMenu();
+		GameController.instace.player = ShopCharacter.instance.GetPlayer().GetComponent<Controller>();
+		PatternSystem.instance.ResetCounters();
+		GameAttribute.gameAttribute.ResetAttributes();
+		HostGame.Run("frames 2");
+		return GameController.instace.player.transform;
+	}
+
+	static Item[] Laid() => Object.FindObjectsOfType<Item>().Where(i => i.GetComponent<Controller>() == null).ToArray();
+
+	static void Drive(Transform car, float dz)
+	{
+		car.position += new Vector3(0, 0, dz);
+		HostGame.Run("frames 2");
+	}
+
+	[Fact]
+	public void J3_ARaceLaysItemsAheadAndRecyclesThePassedOnes()
+	{
+		Transform car = Race();
+		var first = Laid().ToDictionary(i => i, i => i.transform.position.z);
+		Assert.NotEmpty(first);
+		Assert.All(first.Values, z => Assert.InRange(z, car.position.z + 30, car.position.z + 150 + 60));
+		for (int i = 0; i < 10; i++)
+			Drive(car, 20);
+		var passed = first.Keys.Where(i => first[i] < car.position.z - 10).ToList();
+		Assert.NotEmpty(passed);
+		Assert.All(passed, i => Assert.True(!i.gameObject.activeSelf || i.transform.position.z > car.position.z));
+		Assert.Contains(passed, i => i.gameObject.activeSelf);
+		Assert.DoesNotContain(Laid(), i => i.transform.position.z < car.position.z - 10);
+		Assert.Contains(Laid(), i => i.transform.position.z > car.position.z + 100);
+	}
+
+	[Fact]
+	public void J29_AThemeChangeSwitchesTheFloorMaterial()
+	{
+		Transform car = Race();
+		var floor = GameObject.Find("Floor");
+		var renderer = floor.AddComponent<MeshRenderer>();
+		var selector = (FloorMaterialSelector)typeof(SetStartingFloorMaterial).GetField("floorMaterialSelector", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(floor.GetComponent<SetStartingFloorMaterial>());
+		var themes = Enumerable.Range(0, 3).Select(i => new FloorMaterialSelector.ThemeFloorMaterials { defaultMaterial = new Material(Shader.Find("Standard")) { name = "floor" + i } }).ToArray();
+		typeof(FloorMaterialSelector).GetField("floorMaterialsByTheme", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(selector, themes);
+		PatternSystem ps = PatternSystem.instance;
+		ps.themeMinTime = ps.themeMaxTime = 2;
+		ps.ResetCounters();
+		Assert.Equal(0, ps.CurrentThemeId);
+		HostGame.Run("seconds 1.5");
+		Assert.Equal(0, ps.CurrentThemeId);
+		HostGame.Run("seconds 1");
+		Assert.Equal(1, ps.CurrentThemeId);
+		Assert.Same(themes[1].defaultMaterial, renderer.material);
+		GameAttribute.gameAttribute.pause = true;
+		HostGame.Run("seconds 3");
+		Assert.Equal(1, ps.CurrentThemeId);
+		ps.ResetCounters();
+		Assert.Same(themes[0].defaultMaterial, renderer.material);
+	}
+
+	[Fact]
+	public void LaidObstaclesAreActiveUntilPassedAndTheListHasNoDuplicates()
+	{
+		Transform car = Race();
+		PatternSystem ps = PatternSystem.instance;
+		var obstacles = ps.GetActiveObstacles();
+		Assert.NotEmpty(obstacles);
+		Assert.All(obstacles, g => Assert.True(g.activeSelf && g.transform.position.z > car.position.z));
+		Assert.Equal(obstacles.Count, obstacles.Distinct().Count());
+		GameObject first = obstacles.OrderBy(g => g.transform.position.z).First();
+		int count = obstacles.Count;
+		ps.AddActiveObstacle(first);
+		Assert.Equal(count, obstacles.Count);
+		Drive(car, first.transform.position.z - car.position.z + 11);
+		Assert.DoesNotContain(first, ps.GetActiveObstacles());
+		ps.Reseted();
+		Assert.Empty(ps.GetActiveObstacles());
+	}
+
+	[Fact]
+	public void ASaveMeLaysTheRoadAgainFromWhereThePlayerStands()
+	{
+		Transform car = Race();
+		Drive(car, 55);
+		var before = Laid();
+		Assert.Contains(before, i => i.transform.position.z < car.position.z + 30);
+		GameAttribute.gameAttribute.ResetAttributesSaveMe();
+		GameAttribute.gameAttribute.ResetSceneElements();
+		Assert.All(before, i => Assert.False(i.gameObject.activeSelf));
+		HostGame.Run("frames 1");
+		Assert.NotEmpty(Laid());
+		Assert.All(Laid(), i => Assert.True(i.transform.position.z >= car.position.z + 30));
+	}
+}
