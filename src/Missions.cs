@@ -28,7 +28,6 @@ public class Missions : MonoBehaviour
     private Group[] groups = new Group[0];
     private readonly List<Mission> missions = new List<Mission>();
     private readonly Dictionary<string, float> progress = new Dictionary<string, float>();
-    private LanguageSource languageSource;
     private int missionGroupRace;
 
     public int PoliceHits { get { return (int)GetMultipleRacesMissionProgress("TOTAL_POLICE_HIT"); } }
@@ -48,9 +47,7 @@ public class Missions : MonoBehaviour
 
     public LanguageSource GetLanguageSource()
     {
-        if (languageSource == null)
-            languageSource = Resources.Load<LanguageSource>("I2Languages");
-        return languageSource;
+        return LocalizationManager.Sources[0];
     }
 
     public string GetKey(int mission)
