@@ -33,16 +33,17 @@ public static class HostGame
 		SceneManager.LoadScene(0);
 	}
 
-	// What a new process would have: the game's static fields back to their initial values.
+	// As in a new process: the game's static references to engine objects are cleared, and static events forget the handlers of destroyed objects.
 	static void ResetStatics()
 	{
 		foreach (var t in Game.GetTypes())
-		{
-			if (t.ContainsGenericParameters || t.IsEnum) continue;
-			foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			t.TypeInitializer?.Invoke(null, null);
-		}
+			foreach (var f in t.ContainsGenericParameters ? new FieldInfo[0] : t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsLiteral || f.IsInitOnly) continue;
+				if (typeof(Object).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
+				else if (f.GetValue(null) is Delegate d)
+					f.SetValue(null, Delegate.Combine(d.GetInvocationList().Where(h => !(h.Target is Object o) || o).ToArray()));
+			}
 	}
 
 	/// <summary>Runs frames until GamePlay is up and the main menu panel is shown (at most 600 frames).</summary>
@@ -159,6 +160,8 @@ public static class HostGame
 		var ga = GameAttribute.gameAttribute;
 		if (ga != null && GameController.instace != null && GameController.instace.IsPlaying())
 			sb.Append(FormattableString.Invariant($"distance: {ga.distance:0.0} speed: {ga.speed:0.00} life: {ga.life} coins: {ga.coin} bills: {ga.bill}\n"));
+		if (BossManager.Instance != null && GameController.instace != null && GameController.instace.IsPlaying())
+			sb.Append(FormattableString.Invariant($"race time: {GameController.instace.raceTime:0.0} boss: {(BossManager.Instance.BossHasAppeared ? "yes" : "no")} level: {BossManager.Instance.GameLevel}\n"));
 		sb.Append("saved coins: " + GameData.LoadCoin() + " bills: " + GameData.LoadBill() + " high score: " + GameData.LoadHighScore() + "\n");
 		return sb.ToString();
 	}

@@ -19,7 +19,7 @@ public static class Placeholders
 	{
 		for (; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !typeof(Delegate).IsAssignableFrom(f.FieldType)) yield return f;
+				if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(HideInInspector), true) && !typeof(Delegate).IsAssignableFrom(f.FieldType)) yield return f;
 	}
 
 	static void FillFields(object o, GameObject owner, int depth)

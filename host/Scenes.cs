@@ -56,8 +56,8 @@ public static class Scenes
 		var camAnim = cam.GetComponent<Animation>();
 		camAnim.AddClip(new AnimationClip { name = "Ini", length = 2f }, "Ini");
 		var follow = cam.GetComponent<CameraFollow>();
-		follow.distanceDefault = 6f;
-		follow.distanceSmall = 4.5f;
+		follow.distanceDefault = -6f;
+		follow.distanceSmall = -4.5f;
 
 		var ga = Obj("GameSingleton", typeof(GameAttribute));
 		var gcObj = Obj("GameController", typeof(GameController), typeof(BossManager));
@@ -66,6 +66,11 @@ public static class Scenes
 		Set(gc, "enemyRandom", new List<ControllerEnemyRandom>());
 		Set(gc, "nearCrossDistAfter", 20f);
 		gcObj.GetComponent<BossManager>().BossAppearanceProbability = 100;
+		var heli = Obj("Helicopter", typeof(HelicopterMovementController), typeof(EnemyPerception));
+		heli.GetComponent<EnemyPerception>().MinimunDistanceToPlayer = 10f;
+		heli.GetComponent<EnemyPerception>().MaximunDistanceToPlayer = 16f;
+		gcObj.GetComponent<BossManager>().helicopter = heli.GetComponent<HelicopterMovementController>();
+		Obj("ColliderSpawnCheck", typeof(ColliderSpawnCheck));
 
 		var sound = Obj("SoundManager", typeof(SoundManager)).GetComponent<SoundManager>();
 		var lib = new Audio.AudioLibrary();
