@@ -1,6 +1,7 @@
 // The host's API for the program and the tests: start the game, run commands, find live components.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -14,6 +15,7 @@ using Random = UnityEngine.Random;
 public static class HostGame
 {
 	public static readonly Assembly Game = typeof(GameController).Assembly;
+	static int seed;
 	static readonly Vector2 center = new Vector2(Screen.width / 2f, Screen.height / 2f);
 
 	/// <summary>Fresh engine and plug-ins, PlayerPrefs in prefsFile (a new temp file when null), seeded Random; loads scene 0 (the loader).</summary>
@@ -24,7 +26,7 @@ public static class HostGame
 		EngineLoop.Reset(true);
 		ResetStatics();
 		PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
-		Random.InitState(seed);
+		Random.InitState(HostGame.seed = seed);
 		Resources.Missing = (path, type) => typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) ? null : Placeholders.Asset(type, path);
 		SceneManager.ClearRegistrations();
 		SceneManager.Register("Loader", Scenes.BuildLoader);
@@ -33,24 +35,24 @@ public static class HostGame
 		SceneManager.LoadScene(0);
 	}
 
-	// As in a new process: the game's static references to engine objects are cleared, and static events forget the handlers of destroyed objects.
+	// What a new process would have: the game's static fields back to their first values (a type
+	// initializer cannot be run again, so the values are kept from the first start).
+	static Dictionary<FieldInfo, object> initialStatics;
 	static void ResetStatics()
 	{
-		foreach (var t in Game.GetTypes())
-			foreach (var f in t.ContainsGenericParameters ? new FieldInfo[0] : t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (f.IsLiteral || f.IsInitOnly) continue;
-				if (typeof(Object).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
-				else if (f.GetValue(null) is Delegate d)
-					f.SetValue(null, Delegate.Combine(d.GetInvocationList().Where(h => !(h.Target is Object o) || o).ToArray()));
-			}
+		if (initialStatics == null)
+			initialStatics = Game.GetTypes().Where(t => !t.ContainsGenericParameters && !t.IsEnum)
+				.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				.Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null) is Object ? null : f.GetValue(null));
+		foreach (var kv in initialStatics) kv.Key.SetValue(null, kv.Value);
 	}
 
-	/// <summary>Runs frames until GamePlay is up and the main menu panel is shown (at most 600 frames).</summary>
+	/// <summary>Runs frames until GamePlay is up and the main menu panel is shown (at most 600 frames), then seeds Random again (SettingMaterial seeds it from the clock).</summary>
 	public static void ToMenu()
 	{
 		for (int i = 0; i < 600 && !InMenu(); i++) EngineLoop.Step();
-		if (!InMenu()) throw new InvalidOperationException("the main menu did not open");
+		if (!InMenu()) throw new InvalidOperationException("the main menu did not open (a fresh player starts the tutorial: save Tutorial=False first)");
+		Random.InitState(seed);
 	}
 
 	static bool InMenu()
