@@ -47,11 +47,12 @@ public class CameraBossTests
 	[Fact]
 	public void J9_TheBossComesHoldsRaceTimeChangesLanesAndLeaves()
 	{
-		Race();
+		Race(setup: () => BossManager.Instance.bossCheckTime = 2);
+		GameAttribute.gameAttribute.life = 1000; // the road's obstacles must not end the race while the boss is there
 		var boss = BossManager.Instance;
 		var heli = HostGame.Find<HelicopterMovementController>();
 		Assert.Equal(100f, boss.BossAppearanceProbability);
-		Assert.True(RunUntil(() => boss.BossHasAppeared, 60));
+		Assert.True(RunUntil(() => boss.BossHasAppeared, 3));
 		Assert.Contains("boss: yes level: 1", HostGame.Run("state"));
 		float held = Game.raceTime, maxX = 0;
 		Assert.False(RunUntil(() => { maxX = Mathf.Max(maxX, Mathf.Abs(heli.transform.position.x)); return !boss.BossHasAppeared; }, 10));
