@@ -5,13 +5,15 @@ using Xunit;
 
 public class EconomyTests
 {
-	static void Menu(int coins = 0, int bills = 0)
+	static void Menu(int coins = 0, int bills = 0, int highScore = 0, string usedSaveMe = "False")
 	{
 		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Path.GetRandomFileName() + ".json");
 		PlayerPrefs.FilePath = file;
 		PlayerPrefs.SetString("Tutorial", "False");
+		PlayerPrefs.SetString("UsedSaveMe", usedSaveMe);
 		PlayerPrefs.SetInt("Coin", coins);
 		PlayerPrefs.SetInt("Bill", bills);
+		PlayerPrefs.SetInt("Highscore", highScore);
 		HostGame.Start(file);
 		HostGame.ToMenu();
 	}
@@ -34,9 +36,15 @@ public class EconomyTests
 	{
 		Menu(100);
 		AndroidInAppPurchaseManager.AnswerPaid = true;
+		int purchases = 0;
+		AppEventHandler.Instance.OnPlayerMadeAPurchase += () => purchases++;
 		int impulses = ShopCharacter.instance.GetImpulsesOwned();
 		HostGame.Run("click ShopBoostBannerController.OnBoostPackClicked\nframes 3");
+		AlleTro.Bridge.buyProduct("com.lc.samurai.assassin.free.bucks1");
+		HostGame.Run("frames 3");
 		Assert.Equal(2100, GameData.LoadCoin());
+		Assert.Equal(PurchasesManager.Instance.BuckPacks[0].BucksAmount, GameData.LoadBill());
+		Assert.Equal(2, purchases);
 		Assert.Equal(impulses + 5, ShopCharacter.instance.GetImpulsesOwned());
 		Assert.True(GameData.IsPackUnlocked("BoostPack"));
 		Assert.False(AlleTro.Bridge.IsProductPurchased("com.lc.samurai.assassin.free.boostpack"));
@@ -79,5 +87,116 @@ public class EconomyTests
 		ShopCharacter.instance.Init();
 		Assert.True(ShopCharacter.instance.IsPlayerUnlocked(2));
 		Assert.True(ShopCharacter.instance.IsSkinUnlocked(1));
+	}
+
+	[Fact]
+	public void J12_GameOverBanksTheRaceKeepsTheRecordAndShowsAnAdEveryRacesBetweenAds()
+	{
+		Menu(100, 5, 300);
+		int records = 0;
+		GameData.OnNewHighScoreAchieved += () => records++;
+		var race = GameAttribute.gameAttribute;
+		var logs = new System.Collections.Generic.List<string>();
+		foreach (int distance in new[] { 200, 350, 100, 100 })
+		{
+			race.coin = 10; race.bill = 1; race.distance = distance;
+			logs.Add(HostGame.Run("click GameController.ResetGame\nseconds 1\nstate\ntouch 10 10\nseconds 2\nstate"));
+		}
+		Assert.Equal(140, GameData.LoadCoin());
+		Assert.Equal(9, GameData.LoadBill());
+		Assert.Equal(350, GameData.LoadHighScore());
+		Assert.Equal(1, records);
+		Assert.Equal(new[] { false, true, false, false }, logs.ConvertAll(l => l.Contains("panels: panelInfoRecord\n")));
+		Assert.All(logs, l => Assert.Contains("panels: panelScore\n", l));
+		// The score screen checks the count before ResetGame adds this race, so the ad comes after
+		// RacesBetweenAds finished races.
+		Assert.Equal(new[] { false, false, false, true }, logs.ConvertAll(l => l.Contains("Show interstitial 'score-menu'")));
+	}
+
+	[Fact]
+	public void J14_RaceProgressAndASkipFinishTheGroupAndRaiseTheScoreMultiplier()
+	{
+		Menu(600);
+		var missions = Missions.instance;
+		var gui = GUIController.instance;
+		missions.ResetMissionAttributes();
+		missions.AddDistance(60);
+		Assert.False(GameData.LoadMissionDone(0));
+		missions.AddDistance(60);
+		GameAttribute.gameAttribute.AddCoins(30);
+		Assert.True(GameData.LoadMissionDone(0) && GameData.LoadMissionDone(1));
+		Assert.Equal(1, missions.GetScoreMultiplyReward());
+		HostGame.Run("click GUIController.OpenPanelMission\nclick ShopCharacter.BuyMission 2");
+		Assert.True(GameData.LoadMissionDone(2));
+		Assert.Equal(100, GameData.LoadCoin());
+		Assert.Equal(2, missions.GetScoreMultiplyReward());
+		Assert.Equal("X3", gui.rewardMissionsMM.text);
+		Assert.Equal("Drive 3000 m in total", gui.buyMissionLabelsMM[0].text);
+		GameData.SaveMissionsAttributes();
+		Assert.Equal(120, PlayerPrefs.GetInt("TOTAL_DISTANCE"));
+	}
+
+	[Fact]
+	public void J11_SaveMePaidInBucksContinuesTheRace()
+	{
+		Menu(0, 1, 0, "True");
+		var gui = GUIController.instance;
+		gui.SaveMeOn(3);
+		HostGame.Run("click GUICallbacks.OnClickGPSaveMe\nframes 2");
+		Assert.Equal(0, GameData.LoadBill());
+		Assert.False(gui.IsPanelSaveMe());
+		Assert.Equal(2, GameController.instace.GetSaveMeCost());
+		gui.SaveMeOn(3);
+		HostGame.Run("click GUICallbacks.OnClickGPSaveMe\nframes 2");
+		Assert.True(gui.IsPanelSaveMe());
+		Assert.True(GameData.LoadBuyingNutsFromSaveMe());
+		HostGame.Run("click ShopCharacter.FreeSaveMe\nframes 4");
+		Assert.False(gui.IsPanelSaveMe());
+	}
+
+	[Fact]
+	public void TheRewardedFreeBoxAdOpensTheBox()
+	{
+		Menu();
+		HostGame.Run("click ShopCharacter.FreeBox\nframes 2\nclick ShopCharacter.FreeBox\nframes 4");
+		Assert.Equal(1, GameData.LoadFreeBoxCount());
+		Assert.True(GUIController.instance.IsPanelReward());
+	}
+
+	[Fact]
+	public void MissionGroupsFollowTheSavedDoneStateAndTotals()
+	{
+		Menu();
+		var missions = Missions.instance;
+		PlayerPrefs.SetInt("TOTAL_DISTANCE", 2950);
+		for (int i = 0; i < 3; i++) GameData.SaveMissionDone(i, true);
+		missions.ResetMissionAttributes();
+		Assert.Equal(3, missions.GetFirstMissionInGroup());
+		Assert.True(missions.IsMissionKeyActive("TOTAL_DISTANCE"));
+		Assert.False(missions.IsMissionKeyActive("DISTANCE"));
+		missions.AddDistance(60);
+		Assert.True(missions.IsMissionDone(3));
+		Assert.Equal(60, missions.GetMultipleRacesMissionProgress("DISTANCE"));
+		missions.ResetMissionAttributes();
+		Assert.Equal(0, missions.GetMultipleRacesMissionProgress("DISTANCE"));
+		Assert.Equal(2950, missions.GetMultipleRacesMissionProgress("TOTAL_DISTANCE"));
+		for (int i = 4; i < 12; i++) GameData.SaveMissionDone(i, true);
+		Assert.True(missions.AllMissionsDone());
+		Assert.Equal(12, missions.GetFirstMissionInGroup());
+		Assert.Equal(5, missions.GetScoreMultiplyReward());
+		Assert.False(missions.IsMissionKeyActive("USE_SHIELD"));
+	}
+
+	[Fact]
+	public void NewsShowsOnceOnTheFirstRunOfANewVersion()
+	{
+		Menu();
+		Assert.False(AppEventHandler.FirstTimeNewVersion());
+		GameData.SaveBundleVersion("0.9");
+		Assert.True(AppEventHandler.FirstTimeNewVersion());
+		HostGame.Run("seconds 5");
+		Assert.True(GUIController.instance.IsPanelNews());
+		Assert.Equal(AppEventHandlerData.Instance.BundleVersion, GameData.LoadBundleVersion());
+		Assert.False(AppEventHandler.FirstTimeNewVersion());
 	}
 }
