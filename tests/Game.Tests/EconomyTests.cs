@@ -59,7 +59,7 @@ public class EconomyTests
 		{
 			HostGame.Run("click SocialRewardController.OnClickFacebookButton\nframes 2");
 			Assert.Equal(0, GameData.LoadCoin());
-			for (int i = 0; i < 2; i++) { EngineLoop.ApplicationPause(true); EngineLoop.ApplicationPause(false); }
+			HostGame.Run("app pause\napp resume\napp pause\napp resume");
 			Assert.Equal(200, GameData.LoadCoin());
 		}
 		finally { Application.internetReachability = NetworkReachability.NotReachable; }
