@@ -11,7 +11,7 @@ public static class Scenes
 {
 	/// <summary>Every sound name the code plays.</summary>
 	public static readonly List<string> Sounds = new List<string> { "MainMusic", "Bank", "BoxOpen", "BoxReward", "BuyClick", "CoinsFalling", "CoinsFallingCrash", "CountDown",
-		"EnemyHit", "Explossion", "ExplossiveBarrelHitGround", "GetCoin", "GetCoinBag", "GetCoinPitch", "Go", "Hit", "HitDead", "HitThrowObj", "InitSkid", "InitSkidBang",
+		"EnemyHit", "Explossion", "ExplossiveBarrelHitGround", "GetCoin", "GetCoinBag", "GetCoinPitch", "Go", "Horn", "Hit", "HitDead", "HitThrowObj", "InitSkid", "InitSkidBang",
 		"NewRecord", "Nitro", "ObstacleFalling", "ObstacleFallingCrash", "PoliceStopAdvice", "Rain", "SaveMe", "Score", "Swap", "Thunder", "UseItem" };
 
 	public static GameObject Go(string name, Transform parent = null, params Type[] comps)
@@ -22,19 +22,19 @@ public static class Scenes
 		return g;
 	}
 
-	/// <summary>Sets a field (also private or inherited) by name.</summary>
-	public static void Set(object o, string field, object value)
+	static FieldInfo FieldOf(object o, string name)
 	{
 		for (var t = o.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(o, value); return; }
-		}
-		throw new MissingFieldException(o.GetType().Name, field);
+			if (t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f) return f;
+		throw new MissingFieldException(o.GetType().Name, name);
 	}
 
-	static T[] Blanks<T>(GameObject owner, string name, int n) where T : Object =>
-		Enumerable.Range(0, n).Select(i => (T)Placeholders.Blank(typeof(T), owner, name + i)).ToArray();
+	/// <summary>Sets a field (also private or inherited) by name; an int sets an enum field.</summary>
+	public static void Set(object o, string field, object value)
+	{
+		var f = FieldOf(o, field);
+		f.SetValue(o, f.FieldType.IsEnum && value is int i ? Enum.ToObject(f.FieldType, i) : value);
+	}
 
 	public static void BuildLoader()
 	{
@@ -53,19 +53,25 @@ public static class Scenes
 
 		var cam = Obj("Main Camera", typeof(Camera), typeof(AudioListener), typeof(Animation), typeof(CameraFollow));
 		cam.tag = "MainCamera";
-		var camAnim = cam.GetComponent<Animation>();
-		camAnim.AddClip(new AnimationClip { name = "Ini", length = 2f }, "Ini");
+		cam.GetComponent<Animation>().AddClip(new AnimationClip { name = "Ini", length = 2f }, "Ini");
 		var follow = cam.GetComponent<CameraFollow>();
-		follow.distanceDefault = 6f;
-		follow.distanceSmall = 4.5f;
+		follow.distanceDefault = -6f;
+		follow.distanceSmall = -4.5f;
 
-		var ga = Obj("GameSingleton", typeof(GameAttribute));
+		Obj("GameSingleton", typeof(GameAttribute));
 		var gcObj = Obj("GameController", typeof(GameController), typeof(BossManager));
 		var gc = gcObj.GetComponent<GameController>();
 		gc.cameraFol = follow;
 		Set(gc, "enemyRandom", new List<ControllerEnemyRandom>());
 		Set(gc, "nearCrossDistAfter", 20f);
+		gc.tutorialSteps = new[] { ("left", "Swipe left"), ("right", "Swipe right"), ("nitro", "Tap for nitro"), ("jump", "Swipe up to jump"), ("enemy", "Hit the police car"), ("shield", "Use a shield") }
+			.Select(x => new GameController.TutorialStep { id_NeverChange = x.Item1, text = x.Item2 }).ToArray();
 		gcObj.GetComponent<BossManager>().BossAppearanceProbability = 100;
+		var heli = Obj("Helicopter", typeof(HelicopterMovementController), typeof(EnemyPerception));
+		heli.GetComponent<EnemyPerception>().MinimunDistanceToPlayer = 10f;
+		heli.GetComponent<EnemyPerception>().MaximunDistanceToPlayer = 16f;
+		gcObj.GetComponent<BossManager>().helicopter = heli.GetComponent<HelicopterMovementController>();
+		Obj("ColliderSpawnCheck", typeof(ColliderSpawnCheck));
 
 		var sound = Obj("SoundManager", typeof(SoundManager)).GetComponent<SoundManager>();
 		var lib = new Audio.AudioLibrary();
@@ -89,8 +95,11 @@ public static class Scenes
 		Go("Child0", effect.transform, typeof(ParticleSystem)).tag = "ParticleChild";
 		Go("Child1", effect.transform, typeof(ParticleSystem));
 		foreach (var f in typeof(CharacterParticlesPool).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.EndsWith("Prefab"))) f.SetValue(pool, effect);
-		Obj("EnemyManager", typeof(EnemyManager));
-		var em = EnemyManagerSetup(root[root.Count - 1].GetComponent<EnemyManager>());
+		var em = Obj("EnemyManager", typeof(EnemyManager)).GetComponent<EnemyManager>();
+		Set(em, "randomEnemyPrefabs", new[] { Resources.Load<GameObject>("Enemies/Random") });
+		Set(em, "followerEnemyPrefab", Resources.Load<GameObject>("Enemies/Follower"));
+		Set(em, "specialEnemyPrefab", Resources.Load<GameObject>("Enemies/XL"));
+		Obj("ColliderSpawnCheck", typeof(ColliderSpawnCheck));
 
 		var shop = Obj("ShopCharacter", typeof(ShopCharacter)).GetComponent<ShopCharacter>();
 		shop.NitroMaxLevel = shop.ShieldMaxLevel = shop.MultiplierMaxLevel = 5;
@@ -155,12 +164,28 @@ public static class Scenes
 		var upgrades = cars.GetComponent<UI.UpgradesController>();
 		upgrades.spriteSize = 2f;
 		upgrades.maxLevelPriceText = "MAX";
-		Carousel(panels["panelSkin"], typeof(SkinSelectorOnCircularScroll));
+		var skins = Carousel(panels["panelSkin"], typeof(SkinSelectorOnCircularScroll));
 
-		Go("RateMe", panels["panelRateMe"].transform, typeof(RateMePanel), typeof(RateUs));
-		Go("Banners", panels["panelUpgrades"].transform, typeof(ShopBannerController), typeof(ShopBoostBannerController), typeof(OfferController));
-		Obj("TimerOffer", typeof(TimerOfferController));
-		Set(root[root.Count - 1].GetComponent<TimerOfferController>(), "racesBetweenOfferPopUps", 3);
+		// The rate-me prompt holds its panel as first child; the starter-pack offer banner serves the timed offer, the offer view and the prompt.
+		var rate = Obj("RateMe", typeof(RateMePanel), typeof(RateUs));
+		panels["panelRateMe"].transform.SetParent(rate.transform, false);
+		ShopBannerController Banner(string name, int type, string pack)
+		{
+			var b = Obj(name, typeof(ShopBannerController)).GetComponent<ShopBannerController>();
+			Set(b, "bannerType", type);
+			Set(b, "productId", "com.lc.samurai.assassin.free." + pack);
+			return b;
+		}
+		var starter = Banner("StarterBanner", 2, "starterpackoffer");
+		var unlockAll = Banner("UnlockAllBanner", 1, "unlockalloffer");
+		Set(cars.GetComponent<VehicleSelectorOnCircularScroll>(), "unlockAllItemsController", unlockAll);
+		Set(skins.GetComponent<SkinSelectorOnCircularScroll>(), "unlockAllItemsController", unlockAll);
+		Set(rate.GetComponent<RateMePanel>(), "shopBannerController", starter);
+		Set(Go("Offer", panels["panelUpgrades"].transform, typeof(ShopBoostBannerController), typeof(OfferController)).GetComponent<OfferController>(), "referencedBanner", starter);
+		var timed = Obj("TimerOffer", typeof(TimerOfferController)).GetComponent<TimerOfferController>();
+		Set(timed, "offerPopUp", starter);
+		Set(timed, "racesBetweenOfferPopUps", 3);
+		Set(timed, "offerTimeInHours", 24);
 		Obj("SocialReward", typeof(SocialRewardController));
 		Obj("Promotions", typeof(CarouselPromotionsViewController), typeof(IconPromotionsViewController));
 		Obj("BoxTimer", typeof(BoxTimer));
@@ -198,14 +223,6 @@ public static class Scenes
 		return g;
 	}
 
-	static EnemyManager EnemyManagerSetup(EnemyManager em)
-	{
-		Set(em, "randomEnemyPrefabs", new[] { Resources.Load<GameObject>("Enemies/Random") });
-		Set(em, "followerEnemyPrefab", Resources.Load<GameObject>("Enemies/Follower"));
-		Set(em, "specialEnemyPrefab", Resources.Load<GameObject>("Enemies/XL"));
-		return em;
-	}
-
 	static GameObject Prefab(string path, string tag, params Type[] comps)
 	{
 		var g = new GameObject(path.Substring(path.LastIndexOf('/') + 1)) { IsPrefab = true, tag = tag, layer = Math.Max(0, LayerMask.NameToLayer(tag)) };
@@ -221,6 +238,8 @@ public static class Scenes
 		var g = Prefab(path, tag, comps.Concat(new[] { typeof(BoxCollider), typeof(Rigidbody), typeof(AudioSource) }).ToArray());
 		var model = Go("Model", g.transform, typeof(Animator), typeof(Animation));
 		model.tag = "IdleAnimIni";
+		g.GetComponent<Controller>().model = model;
+		g.AddComponent<AnimatorController>();
 		var anim = model.GetComponent<Animation>();
 		foreach (var n in new[] { "MainMenu", "Race" }) anim.AddClip(new AnimationClip { name = n, length = 1f }, n);
 		Go("WheelFront", model.transform, typeof(WheelRotation));
@@ -230,43 +249,60 @@ public static class Scenes
 		return g;
 	}
 
+	static object Get(object o, string field) => FieldOf(o, field).GetValue(o);
+
 	/// <summary>Vehicles and shop models (by the Purchases Manager's paths), enemies, and the pattern items under "Items/&lt;TypeItem&gt;".</summary>
 	public static void RegisterPrefabs()
 	{
 		var pm = Purchases.PurchasesManager.Instance;
 		foreach (var v in pm.Vehicles)
 		{
-			Car((string)Field(v, "vehicleResourcesPath"), "Player", typeof(Controller));
-			Prefab((string)Field(v.ShopInfo, "modelResourcesPath"), "Untagged", typeof(MeshRenderer));
+			var car = Car((string)Get(v, "vehicleResourcesPath"), "Player", typeof(Controller), typeof(CharacterParticlesController)).GetComponent<Controller>();
+			car.particles = car.GetComponent<CharacterParticlesController>();
+			car.magnet = Go("Magnet", car.transform, typeof(BoxCollider), typeof(Magnet));
+			car.magnet.GetComponent<BoxCollider>().isTrigger = true;
+			car.magnet.GetComponent<BoxCollider>().size = new Vector3(9f, 3f, 12f);
+			car.magnet.SetActive(false);
+			Prefab((string)Get(v.ShopInfo, "modelResourcesPath"), "Untagged", typeof(MeshRenderer));
 		}
-		foreach (var c in pm.Characters) Prefab((string)Field(c.ShopInfo, "modelResourcesPath"), "Untagged", typeof(Animator), typeof(SkinnedMeshRenderer));
+		foreach (var c in pm.Characters) Prefab((string)Get(c.ShopInfo, "modelResourcesPath"), "Untagged", typeof(Animator), typeof(SkinnedMeshRenderer));
 		Car("Enemies/Follower", "Enemy", typeof(ControllerEnemyFollow));
 		Car("Enemies/Random", "Enemy", typeof(ControllerEnemyRandom), typeof(ObstacleType));
 		Car("Enemies/XL", "Enemy", typeof(ControllerEnemyRandom), typeof(ObstacleType));
 		var kinds = new Dictionary<Item.TypeItem, Type>
 		{
 			{ Item.TypeItem.Obstacle, typeof(Obstacle) }, { Item.TypeItem.Obstacle_Barricade, typeof(Barricade) }, { Item.TypeItem.Moving_Obstacle, typeof(MovingObstacle) },
-			{ Item.TypeItem.Cross_Moving_Obstacle, typeof(CrossMovingObstacle) }, { Item.TypeItem.Vertical_Obstacle, typeof(VerticalObstacle) },
+			{ Item.TypeItem.Vertical_Obstacle, typeof(VerticalObstacle) }, { Item.TypeItem.Coin, typeof(Coin) },
 			{ Item.TypeItem.Vertical_Coins, typeof(VerticalCoins) }, { Item.TypeItem.Throw, typeof(Throw) }, { Item.TypeItem.TunnelWall, typeof(TunnelWall) },
 		};
 		foreach (Item.TypeItem t in Enum.GetValues(typeof(Item.TypeItem)))
 		{
 			if (t == Item.TypeItem.Null) continue;
-			var g = Prefab("Items/" + t, "Item", typeof(BoxCollider), kinds.TryGetValue(t, out var k) ? k : typeof(Item));
+			if (t.ToString().StartsWith("Item") || t == Item.TypeItem.Bill || t == Item.TypeItem.Mission || t == Item.TypeItem.Magic_Box || t == Item.TypeItem.Collect)
+				kinds[t] = t.ToString().StartsWith("ItemCoin") ? typeof(CoinMultiplier) : typeof(CollectableType);
+			var g = t == Item.TypeItem.Cross_Moving_Obstacle ? Crossroad() : Prefab("Items/" + t, "Item", typeof(BoxCollider), kinds.TryGetValue(t, out var k) ? k : typeof(Item));
+			if (g.GetComponent<Item>() == null) continue;
 			g.GetComponent<BoxCollider>().isTrigger = true;
 			g.GetComponent<Item>().itemType = t;
-			if (t == Item.TypeItem.Coin) g.AddComponent<Coin>();
+			if (g.GetComponent<ObstacleType>() != null) Set(g.GetComponent<ObstacleType>(), "decreaseLife", 1);
 		}
 		foreach (var g in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.IsPrefab && g.transform.parent == null)) Placeholders.Fill(g);
 	}
 
-	static object Field(object o, string name)
+	// A crossroad: a Building with a car crossing each way under it.
+	static GameObject Crossroad()
 	{
-		for (var t = o.GetType(); t != null; t = t.BaseType)
+		var g = Prefab("Items/Cross_Moving_Obstacle", "Untagged", typeof(Building));
+		for (int i = 0; i < 2; i++)
 		{
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-			if (f != null) return f.GetValue(o);
+			var car = Go("CrossCar" + i, g.transform, typeof(BoxCollider), typeof(CrossMovingObstacle), typeof(CrossCarFlash));
+			car.tag = "Item";
+			car.GetComponent<BoxCollider>().isTrigger = true;
+			car.GetComponent<BoxCollider>().size = new Vector3(1.8f, 1.5f, 4f);
+			car.GetComponent<Item>().itemType = Item.TypeItem.Cross_Moving_Obstacle;
+			car.transform.localPosition = new Vector3(i == 0 ? -6f : 4f, 0f, i * 3f - 1.5f);
+			car.transform.localRotation = Quaternion.Euler(0f, i == 0 ? 90f : -90f, 0f);
 		}
-		return null;
+		return g;
 	}
 }
