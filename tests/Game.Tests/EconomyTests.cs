@@ -18,6 +18,12 @@ public class EconomyTests
 		HostGame.ToMenu();
 	}
 
+	static void UntilSaveMe()
+	{
+		for (int i = 0; i < 1800 && !GUIController.instance.IsPanelSaveMe(); i++) EngineLoop.Step();
+		Assert.True(GUIController.instance.IsPanelSaveMe());
+	}
+
 	[Fact]
 	public void J21_UnpaidStoreGrantsNothingAndTheBannerHearsTheFailure()
 	{
@@ -99,6 +105,7 @@ public class EconomyTests
 		var logs = new System.Collections.Generic.List<string>();
 		foreach (int distance in new[] { 200, 350, 100, 100 })
 		{
+			HostGame.Run("click GUICallbacks.OnClickPlay\nseconds 5");
 			race.coin = 10; race.bill = 1; race.distance = distance;
 			logs.Add(HostGame.Run("click GameController.ResetGame\nseconds 1\nstate\ntouch 10 10\nseconds 2\nstate"));
 		}
@@ -114,26 +121,21 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void J14_RaceProgressAndASkipFinishTheGroupAndRaiseTheScoreMultiplier()
+	public void J14_ARaceAndSkipsFinishTheMissionGroupAndRaiseTheScoreMultiplier()
 	{
-		Menu(600);
+		Menu(1000);
 		var missions = Missions.instance;
 		var gui = GUIController.instance;
-		missions.ResetMissionAttributes();
-		missions.AddDistance(60);
-		Assert.False(GameData.LoadMissionDone(0));
-		missions.AddDistance(60);
-		GameAttribute.gameAttribute.AddCoins(30);
-		Assert.True(GameData.LoadMissionDone(0) && GameData.LoadMissionDone(1));
+		HostGame.Run("click GUICallbacks.OnClickPlay\nseconds 8");
+		Assert.True(GameData.LoadMissionDone(0));
+		Assert.False(GameData.LoadMissionDone(1));
 		Assert.Equal(1, missions.GetScoreMultiplyReward());
-		HostGame.Run("click GUIController.OpenPanelMission\nclick ShopCharacter.BuyMission 2");
+		HostGame.Run("click GUIController.Pause\nclick ShopCharacter.BuyMission 1\nclick ShopCharacter.BuyMission 2");
 		Assert.True(GameData.LoadMissionDone(2));
-		Assert.Equal(100, GameData.LoadCoin());
+		Assert.Equal(0, GameData.LoadCoin());
 		Assert.Equal(2, missions.GetScoreMultiplyReward());
-		Assert.Equal("X3", gui.rewardMissionsMM.text);
-		Assert.Equal("Drive 3000 m in total", gui.buyMissionLabelsMM[0].text);
-		GameData.SaveMissionsAttributes();
-		Assert.Equal(120, PlayerPrefs.GetInt("TOTAL_DISTANCE"));
+		Assert.Equal("X3", gui.rewardMissionsGP.text);
+		Assert.Equal("Drive 3000 m in total", gui.missionLabelsGP[0].text);
 	}
 
 	[Fact]
@@ -141,17 +143,20 @@ public class EconomyTests
 	{
 		Menu(0, 1, 0, "True");
 		var gui = GUIController.instance;
-		gui.SaveMeOn(3);
+		HostGame.Run("click GUICallbacks.OnClickPlay");
+		UntilSaveMe();
 		HostGame.Run("click GUICallbacks.OnClickGPSaveMe\nframes 2");
 		Assert.Equal(0, GameData.LoadBill());
 		Assert.False(gui.IsPanelSaveMe());
+		Assert.True(GameAttribute.gameAttribute.isPlaying);
 		Assert.Equal(2, GameController.instace.GetSaveMeCost());
-		gui.SaveMeOn(3);
+		UntilSaveMe();
 		HostGame.Run("click GUICallbacks.OnClickGPSaveMe\nframes 2");
 		Assert.True(gui.IsPanelSaveMe());
 		Assert.True(GameData.LoadBuyingNutsFromSaveMe());
 		HostGame.Run("click ShopCharacter.FreeSaveMe\nframes 4");
 		Assert.False(gui.IsPanelSaveMe());
+		Assert.True(GameAttribute.gameAttribute.isPlaying);
 	}
 
 	[Fact]
