@@ -4,7 +4,7 @@ using Purchases;
 
 public class GUICallbacks : MonoBehaviour
 {
-    public const string StudioMail = "support@wellanorgames.com";
+    public const string StudioMail = "support@studio.example";
 
     public static GUICallbacks instance;
     public static GUICallbacks Instance { get { return instance; } }
