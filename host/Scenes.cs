@@ -165,6 +165,7 @@ public static class Scenes
 		Obj("Promotions", typeof(CarouselPromotionsViewController), typeof(IconPromotionsViewController));
 		Obj("BoxTimer", typeof(BoxTimer));
 		Obj("Debug", typeof(DebugController));
+		Obj("CoinSoundManager", typeof(CoinSoundManager));
 
 		// GUIController's lists of widgets get a few entries each (rows, days, banners, pack labels).
 		foreach (var f in typeof(GUIController).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
@@ -258,6 +259,7 @@ public static class Scenes
 			if (g.GetComponent<Item>() == null) continue;
 			g.GetComponent<BoxCollider>().isTrigger = true;
 			g.GetComponent<Item>().itemType = t;
+			if (t == Item.TypeItem.Moving_Obstacle) g.AddComponent<AudioSource>();
 		}
 		foreach (var g in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.IsPrefab && g.transform.parent == null)) Placeholders.Fill(g);
 	}

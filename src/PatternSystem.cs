@@ -153,7 +153,7 @@ public class PatternSystem : MonoBehaviour
             GameObject obj = Take(pi.type);
             if (obj == null)
                 continue;
-            obj.transform.position = new Vector3(pi.lane * GameController.instace.GetSizeLaneX(), obj.transform.position.y, nextZ + pi.distance);
+            obj.transform.position += new Vector3(pi.lane * GameController.instace.GetSizeLaneX(), 0, nextZ + pi.distance);
             obj.SetActive(true);
             foreach (Item it in obj.GetComponentsInChildren<Item>(true))
             {
@@ -200,6 +200,9 @@ public class PatternSystem : MonoBehaviour
 
     private GameObject Take(Item.TypeItem type)
     {
+        GameObject prefab = Resources.Load<GameObject>("Items/" + type);
+        if (prefab == null)
+            return null;
         List<GameObject> pool;
         if (!pools.TryGetValue(type, out pool))
             pools[type] = pool = new List<GameObject>();
@@ -211,11 +214,9 @@ public class PatternSystem : MonoBehaviour
         }
         else
         {
-            GameObject prefab = Resources.Load<GameObject>("Items/" + type);
-            if (prefab == null)
-                return null;
             obj = Instantiate(prefab);
         }
+        obj.transform.position = prefab.transform.position;
         laid.Add(new Laid { type = type, obj = obj });
         return obj;
     }
