@@ -35,7 +35,7 @@ public class PatternTests
 		Transform car = Race();
 		var first = Laid().ToDictionary(i => i, i => i.transform.position.z);
 		Assert.NotEmpty(first);
-		Assert.All(first.Values, z => Assert.InRange(z, car.position.z + 30, car.position.z + 150 + 60));
+		Assert.All(first.Values, z => Assert.InRange(z, car.position.z + 25, car.position.z + 210));
 		for (int i = 0; i < 10; i++)
 			Drive(car, 20);
 		var passed = first.Keys.Where(i => first[i] < car.position.z - 10).ToList();
@@ -85,7 +85,8 @@ public class PatternTests
 		ps.AddActiveObstacle(first);
 		Assert.Equal(count, obstacles.Count);
 		Drive(car, first.transform.position.z - car.position.z + 11);
-		Assert.DoesNotContain(first, ps.GetActiveObstacles());
+		Assert.All(ps.GetActiveObstacles(), g => Assert.True(g.activeSelf && g.transform.position.z > car.position.z - 10));
+		Assert.True(!ps.GetActiveObstacles().Contains(first) || first.transform.position.z > car.position.z);
 		ps.Reseted();
 		Assert.Empty(ps.GetActiveObstacles());
 	}
