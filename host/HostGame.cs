@@ -164,6 +164,9 @@ public static class HostGame
 			sb.Append(FormattableString.Invariant($"distance: {ga.distance:0.0} speed: {ga.speed:0.00} life: {ga.life} coins: {ga.coin} bills: {ga.bill}\n"));
 		if (BossManager.Instance != null && GameController.instace != null && GameController.instace.IsPlaying())
 			sb.Append(FormattableString.Invariant($"race time: {GameController.instace.raceTime:0.0} boss: {(BossManager.Instance.BossHasAppeared ? "yes" : "no")} level: {BossManager.Instance.GameLevel}\n"));
+		if (PatternSystem.instance != null && GameController.instace != null && GameController.instace.IsPlaying())
+			sb.Append("items ahead: " + Object.FindObjectsOfType<Item>().Count(i => i.GetComponent<Controller>() == null && i.transform.position.z > GameController.instace.player.transform.position.z)
+				+ " pattern: " + PatternSystem.instance.CurrentItemPatternIndex + " theme: " + PatternSystem.instance.CurrentThemeId + "\n");
 		sb.Append("saved coins: " + GameData.LoadCoin() + " bills: " + GameData.LoadBill() + " high score: " + GameData.LoadHighScore() + "\n");
 		return sb.ToString();
 	}
