@@ -190,6 +190,7 @@ public static class Scenes
 		Obj("Promotions", typeof(CarouselPromotionsViewController), typeof(IconPromotionsViewController));
 		Obj("BoxTimer", typeof(BoxTimer));
 		Obj("Debug", typeof(DebugController));
+		Obj("CoinSoundManager", typeof(CoinSoundManager));
 
 		// GUIController's lists of widgets get a few entries each (rows, days, banners, pack labels).
 		foreach (var f in typeof(GUIController).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
@@ -284,6 +285,7 @@ public static class Scenes
 			if (g.GetComponent<Item>() == null) continue;
 			g.GetComponent<BoxCollider>().isTrigger = true;
 			g.GetComponent<Item>().itemType = t;
+			if (t == Item.TypeItem.Moving_Obstacle) g.AddComponent<AudioSource>();
 			if (g.GetComponent<ObstacleType>() != null) Set(g.GetComponent<ObstacleType>(), "decreaseLife", 1);
 		}
 		foreach (var g in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.IsPrefab && g.transform.parent == null)) Placeholders.Fill(g);
@@ -300,6 +302,7 @@ public static class Scenes
 			car.GetComponent<BoxCollider>().isTrigger = true;
 			car.GetComponent<BoxCollider>().size = new Vector3(1.8f, 1.5f, 4f);
 			car.GetComponent<Item>().itemType = Item.TypeItem.Cross_Moving_Obstacle;
+			Set(car.GetComponent<ObstacleType>(), "decreaseLife", 1);
 			car.transform.localPosition = new Vector3(i == 0 ? -6f : 4f, 0f, i * 3f - 1.5f);
 			car.transform.localRotation = Quaternion.Euler(0f, i == 0 ? 90f : -90f, 0f);
 		}

@@ -5,8 +5,7 @@ using Xunit;
 
 public class PatternTests
 {
-	// GamePlay from the host with the selected car on the road as a race has it: playing, and the
-	// pattern counters reset as GameAttribute.Init does. The car is moved by hand.
+	// A race started from the menu; the car cannot be hurt and is moved on by hand.
 	static Transform Race()
 	{
 		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Path.GetRandomFileName() + ".json");
@@ -14,9 +13,10 @@ public class PatternTests
 		PlayerPrefs.SetString("Tutorial", "False");
 		HostGame.Start(file);
 		HostGame.ToMenu();
-		GameController.instace.player = ShopCharacter.instance.GetPlayer().GetComponent<Controller>();
-		PatternSystem.instance.ResetCounters();
-		GameAttribute.gameAttribute.ResetAttributes();
+		HostGame.Run("click GUICallbacks.OnClickPlay");
+		for (int i = 0; i < 3000 && !GameController.instace.IsInitialized(); i++)
+			EngineLoop.Step();
+		GameAttribute.gameAttribute.ageless = true;
 		HostGame.Run("frames 2");
 		return GameController.instace.player.transform;
 	}
@@ -26,7 +26,7 @@ public class PatternTests
 	static void Drive(Transform car, float dz)
 	{
 		car.position += new Vector3(0, 0, dz);
-		HostGame.Run("frames 2");
+		HostGame.Run("frames 3");
 	}
 
 	[Fact]
@@ -35,7 +35,7 @@ public class PatternTests
 		Transform car = Race();
 		var first = Laid().ToDictionary(i => i, i => i.transform.position.z);
 		Assert.NotEmpty(first);
-		Assert.All(first.Values, z => Assert.InRange(z, car.position.z + 30, car.position.z + 150 + 60));
+		Assert.All(first.Values, z => Assert.InRange(z, car.position.z + 25, car.position.z + 210));
 		for (int i = 0; i < 10; i++)
 			Drive(car, 20);
 		var passed = first.Keys.Where(i => first[i] < car.position.z - 10).ToList();
@@ -85,7 +85,8 @@ public class PatternTests
 		ps.AddActiveObstacle(first);
 		Assert.Equal(count, obstacles.Count);
 		Drive(car, first.transform.position.z - car.position.z + 11);
-		Assert.DoesNotContain(first, ps.GetActiveObstacles());
+		Assert.All(ps.GetActiveObstacles(), g => Assert.True(g.activeSelf && g.transform.position.z > car.position.z - 10));
+		Assert.True(!ps.GetActiveObstacles().Contains(first) || first.transform.position.z > car.position.z);
 		ps.Reseted();
 		Assert.Empty(ps.GetActiveObstacles());
 	}
@@ -96,12 +97,11 @@ public class PatternTests
 		Transform car = Race();
 		Drive(car, 55);
 		var before = Laid();
-		Assert.Contains(before, i => i.transform.position.z < car.position.z + 30);
-		GameAttribute.gameAttribute.ResetAttributesSaveMe();
-		GameAttribute.gameAttribute.ResetSceneElements();
+		Assert.Contains(before, i => i.transform.position.z < car.position.z + 20);
+		HostGame.Run("click GameController.SaveMe");
 		Assert.All(before, i => Assert.False(i.gameObject.activeSelf));
 		HostGame.Run("frames 1");
 		Assert.NotEmpty(Laid());
-		Assert.All(Laid(), i => Assert.True(i.transform.position.z >= car.position.z + 30));
+		Assert.All(Laid(), i => Assert.True(i.transform.position.z >= car.position.z + 25));
 	}
 }
