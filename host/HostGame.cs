@@ -159,7 +159,7 @@ public static class HostGame
 				.Where(f => f.Name.StartsWith("panel") && f.FieldType == typeof(GameObject) && f.GetValue(gui) is GameObject g && g && g.activeInHierarchy).Select(f => f.Name)) + "\n");
 		var ga = GameAttribute.gameAttribute;
 		if (ga != null && GameController.instace != null && GameController.instace.IsPlaying())
-			sb.Append(FormattableString.Invariant($"distance: {ga.distance:0.0} speed: {ga.speed:0.00} life: {ga.life} coins: {ga.coin} bills: {ga.bill}\n"));
+			sb.Append(FormattableString.Invariant($"distance: {ga.distance:0.0} speed: {ga.speed:0.00} life: {ga.life} coins: {ga.coin} bills: {ga.bill} lane: {GameController.instace.GetPlayerController()?.GetPositionStand()}\n"));
 		sb.Append("saved coins: " + GameData.LoadCoin() + " bills: " + GameData.LoadBill() + " high score: " + GameData.LoadHighScore() + "\n");
 		return sb.ToString();
 	}

@@ -14,16 +14,17 @@ public class ControllerTests
 		PlayerPrefs.SetString("Tutorial", "False");
 		HostGame.Start(file);
 		HostGame.ToMenu();
+		Random.InitState(1);
 		HostGame.Run("click GUICallbacks.OnClickPlay");
 		for (int i = 0; i < 3000 && !GameController.instace.IsInitialized(); i++)
 			EngineLoop.Step();
 		return GameController.instace.GetPlayerController();
 	}
 
-	static void Put(Item.TypeItem type, Controller p, float ahead)
+	static void Put(Item.TypeItem type, Controller p, float ahead, float x = 0)
 	{
 		var it = Object.Instantiate(Resources.Load<GameObject>("Items/" + type)).GetComponent<Item>();
-		it.transform.position = new Vector3(p.GetCurrentLaneX(), 0.75f, p.transform.position.z + ahead);
+		it.transform.position = new Vector3(p.GetCurrentLaneX() + x, 0.75f, p.transform.position.z + ahead);
 		it.Enable();
 	}
 
@@ -118,5 +119,23 @@ public class ControllerTests
 		Assert.False(p.IsGrounded());
 		HostGame.Run("seconds 1");
 		Assert.True(p.IsGrounded());
+	}
+
+	[Fact]
+	public void ASideHitUndoesTheLaneChangeAndSetsThePoliceOn()
+	{
+		var p = Race();
+		var f = GameController.instace.GetEnemyFollowController();
+		Ga.ageless = true;
+		HostGame.Run("seconds 11");
+		Assert.False(f.IsRunning());
+		Ga.ageless = false;
+		Put(Item.TypeItem.Obstacle, p, 0, -1.8f);
+		HostGame.Run("frames 2\nkey LeftArrow\nframes 30");
+		Assert.Equal(Controller.Position.Middle, p.GetPositionStand());
+		Assert.Equal(0f, p.transform.position.x, 2);
+		Assert.Equal(1, Ga.life);
+		Assert.Equal(1, Ga.sideHit);
+		Assert.True(f.IsRunning());
 	}
 }
