@@ -15,6 +15,7 @@ using Random = UnityEngine.Random;
 public static class HostGame
 {
 	public static readonly Assembly Game = typeof(GameController).Assembly;
+	static int seed;
 	static readonly Vector2 center = new Vector2(Screen.width / 2f, Screen.height / 2f);
 
 	/// <summary>Fresh engine and plug-ins, PlayerPrefs in prefsFile (a new temp file when null), seeded Random; loads scene 0 (the loader).</summary>
@@ -25,7 +26,7 @@ public static class HostGame
 		EngineLoop.Reset(true);
 		ResetStatics();
 		PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
-		Random.InitState(seed);
+		Random.InitState(HostGame.seed = seed);
 		Resources.Missing = (path, type) => typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) ? null : Placeholders.Asset(type, path);
 		SceneManager.ClearRegistrations();
 		SceneManager.Register("Loader", Scenes.BuildLoader);
@@ -46,11 +47,12 @@ public static class HostGame
 		foreach (var kv in initialStatics) kv.Key.SetValue(null, kv.Value);
 	}
 
-	/// <summary>Runs frames until GamePlay is up and the main menu panel is shown (at most 600 frames).</summary>
+	/// <summary>Runs frames until GamePlay is up and the main menu panel is shown (at most 600 frames), then seeds Random again (SettingMaterial seeds it from the clock).</summary>
 	public static void ToMenu()
 	{
 		for (int i = 0; i < 600 && !InMenu(); i++) EngineLoop.Step();
-		if (!InMenu()) throw new InvalidOperationException("the main menu did not open");
+		if (!InMenu()) throw new InvalidOperationException("the main menu did not open (a fresh player starts the tutorial: save Tutorial=False first)");
+		Random.InitState(seed);
 	}
 
 	static bool InMenu()
@@ -160,6 +162,8 @@ public static class HostGame
 		var ga = GameAttribute.gameAttribute;
 		if (ga != null && GameController.instace != null && GameController.instace.IsPlaying())
 			sb.Append(FormattableString.Invariant($"distance: {ga.distance:0.0} speed: {ga.speed:0.00} life: {ga.life} coins: {ga.coin} bills: {ga.bill} lane: {GameController.instace.GetPlayerController()?.GetPositionStand()}\n"));
+		if (BossManager.Instance != null && GameController.instace != null && GameController.instace.IsPlaying())
+			sb.Append(FormattableString.Invariant($"race time: {GameController.instace.raceTime:0.0} boss: {(BossManager.Instance.BossHasAppeared ? "yes" : "no")} level: {BossManager.Instance.GameLevel}\n"));
 		sb.Append("saved coins: " + GameData.LoadCoin() + " bills: " + GameData.LoadBill() + " high score: " + GameData.LoadHighScore() + "\n");
 		return sb.ToString();
 	}
