@@ -15,6 +15,7 @@ public class PatternTests
 		HostGame.Start(file);
 		HostGame.ToMenu();
 		GameController.instace.player = ShopCharacter.instance.GetPlayer().GetComponent<Controller>();
+		GameController.instace.enemyFollow = EnemyManager.Instance.FollowerEnemy;
 		PatternSystem.instance.ResetCounters();
 		GameAttribute.gameAttribute.ResetAttributes();
 		HostGame.Run("frames 2");
