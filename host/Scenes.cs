@@ -99,7 +99,6 @@ public static class Scenes
 		Set(em, "randomEnemyPrefabs", new[] { Resources.Load<GameObject>("Enemies/Random") });
 		Set(em, "followerEnemyPrefab", Resources.Load<GameObject>("Enemies/Follower"));
 		Set(em, "specialEnemyPrefab", Resources.Load<GameObject>("Enemies/XL"));
-		Obj("ColliderSpawnCheck", typeof(ColliderSpawnCheck));
 
 		var shop = Obj("ShopCharacter", typeof(ShopCharacter)).GetComponent<ShopCharacter>();
 		shop.NitroMaxLevel = shop.ShieldMaxLevel = shop.MultiplierMaxLevel = 5;
