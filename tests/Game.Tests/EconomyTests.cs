@@ -18,9 +18,20 @@ public class EconomyTests
 		HostGame.ToMenu();
 	}
 
+	// An obstacle is put ahead of the running car each second until it crashes and the save-me shows.
 	static void UntilSaveMe()
 	{
-		for (int i = 0; i < 1800 && !GUIController.instance.IsPanelSaveMe(); i++) EngineLoop.Step();
+		for (int i = 0; i < 1800 && !GUIController.instance.IsPanelSaveMe(); i++)
+		{
+			var p = GameController.instace.GetPlayerController();
+			if (i % 30 == 29 && GameController.instace.IsInitialized() && GameAttribute.gameAttribute.life > 0)
+			{
+				var it = Object.Instantiate(Resources.Load<GameObject>("Items/Obstacle")).GetComponent<Item>();
+				it.transform.position = new Vector3(p.GetCurrentLaneX(), 0.75f, p.transform.position.z + 5);
+				it.Enable();
+			}
+			EngineLoop.Step();
+		}
 		Assert.True(GUIController.instance.IsPanelSaveMe());
 	}
 
