@@ -180,7 +180,7 @@ public static class Scenes
 		Set(timed, "racesBetweenOfferPopUps", 3);
 		Set(timed, "offerTimeInHours", 24);
 		Obj("SocialReward", typeof(SocialRewardController));
-		Obj("Promotions", typeof(CarouselPromotionsViewController), typeof(IconPromotionsViewController));
+		ServicesScene.Build(Obj("Promotions", typeof(CarouselPromotionsViewController), typeof(IconPromotionsViewController)));
 		Obj("BoxTimer", typeof(BoxTimer));
 		Obj("Debug", typeof(DebugController));
 

@@ -135,7 +135,7 @@ namespace UnityEngine
                             if (m.GetParameters().Length == 1) Call(m, mb, new object[] { n == "OnApplicationPause" ? paused : !paused });
         }
 
-        /// <summary>Destroys every object (also DontDestroyOnLoad ones; registered prefabs stay unless clearAssets), resets time, input, physics, the active scene and Resources' load cache.</summary>
+        /// <summary>Destroys every object (also DontDestroyOnLoad ones; registered prefabs stay unless clearAssets), resets time, the log handlers, input, physics, the active scene and Resources' load cache.</summary>
         public static void Reset(bool clearAssets = false)
         {
             suspend = 0;
@@ -144,7 +144,7 @@ namespace UnityEngine
             time = fixedTime = unscaled = dt = levelLoad = 0; frame = 0; fixedSteps = 0; timeScale = 1f; fixedDelta = 0.02f;
             liveDirty = false;
             sceneId++;
-            Input.Clear(); Opened.Clear(); QuitRequested = false;
+            Input.Clear(); Opened.Clear(); QuitRequested = false; Application.ResetLog();
             Physics.Clear(); SceneManager.Clear(); Resources.ClearCache(clearAssets);
         }
 

@@ -115,6 +115,7 @@ namespace UnityEngine
         }
         public static event LogCallback logMessageReceived;
         internal static void Raise(string c, string s, LogType t) => logMessageReceived?.Invoke(c, s, t);
+        internal static void ResetLog() => logMessageReceived = null;
 
         public static void OpenURL(string url)
         {

@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using AlleTro;
+using AlleTro.Timer;
+using I2.Loc;
+using Parse;
+using UIRectExtensions;
+using UnityEngine;
+using Xunit;
+
+public class ServicesTests
+{
+	static string TempPath(string kind) => Path.Combine(Path.GetTempPath(), kind + "-" + Path.GetRandomFileName());
+
+	// A returning player (tutorial done) on prefs (a fresh file when null), the carousel counting its first start as a new process does.
+	static void Start(string prefs = null)
+	{
+		CarouselPromotionsViewController.timesInitialized = 0;
+		PlayerPrefs.FilePath = prefs ?? TempPath("prefs");
+		PlayerPrefs.SetString("Tutorial", "False");
+		HostGame.Start(PlayerPrefs.FilePath);
+	}
+
+	static List<ParseObject> Rows(string table) => ParseObject.GetQuery(table).FindAsync().Result.ToList();
+
+	// Two promotions for Android and one for iOS per view, shown on start at most once.
+	static void SeedPromotions()
+	{
+		var file = new ParseFile("icon.png", new Texture2D(4, 4).EncodeToPNG());
+		file.SaveAsync();
+		foreach (var type in new[] { "CarouselPromotion", "IconPromotion" })
+		{
+			var cross = new ParseObject("CrossPromotion");
+			cross["tag"] = type == "IconPromotion" ? "TestIcon" : "TestCarousel";
+			cross["promotionid"] = "Promo" + type;
+			cross["promotiontype"] = type;
+			cross["options"] = new[] { "SHOW_ON_START", "SHOW_ON_START_TIMES=1" };
+			cross["active"] = true;
+			cross.SaveAsync();
+			for (int i = 0; i < 3; i++)
+			{
+				var row = new ParseObject("Promo" + type);
+				row[i == 2 ? "iosbundleid" : "androidbundleid"] = "com.game" + i;
+				row["title"] = "Game" + i;
+				row["order"] = 1 - i;
+				row["url"] = "market://details?id=com.game" + i;
+				row["icon"] = row["image"] = file;
+				row["active"] = true;
+				row.SaveAsync();
+			}
+		}
+	}
+
+	[Fact]
+	public void J24_TermsResolveAndTheDebugLanguageSwitchRelabels()
+	{
+		Start();
+		HostGame.ToMenu();
+		Assert.Equal("Yes", TranslationsManager.Instance.GetTranslationWithFullId("TEXTOS/TEXTO_01"));
+		var label = new GameObject("Label", typeof(UILabel), typeof(Localize));
+		label.GetComponent<Localize>().SetTerm("TEXTOS/TEXTO_03");
+		Assert.Equal("Not enough coins", label.GetComponent<UILabel>().text);
+		HostGame.Run("click DebugController.ChangeLanguage");
+		Assert.Equal("Faltan monedas", label.GetComponent<UILabel>().text);
+		Assert.Equal("Spanish", LocalizationManager.CurrentLanguage);
+	}
+
+	[Fact]
+	public void J27_PromotionsFillTheViewsOpenTheStoreAndShowOnStartOnce()
+	{
+		string prefs = TempPath("prefs");
+		WWW.Responder = url => url.StartsWith("parse-file:") ? "" : null;
+		try
+		{
+			Start(prefs);
+			SeedPromotions();
+			HostGame.ToMenu();
+			HostGame.Run("seconds 1");
+			var carousel = HostGame.Find<CarouselPromotionsViewController>();
+			Assert.True(carousel.IsActive());
+			Assert.Equal(new[] { "Game0", "Game1", "Game0" }, carousel.GetComponentsInChildren<CarouselPanelView>().OrderBy(p => p.GetComponent<UIPanel>().GetAnchorPosition().x).Select(p => p.title));
+			Assert.Equal(2, carousel.GetComponentsInChildren<UISprite>().Length);
+			Assert.NotNull(HostGame.Find<IconPromotionsViewController>().iconCrossPromotion.mainTexture);
+			HostGame.Run("click IconPromotionsViewController.OnClick\nclick CarouselPanelView.OnClick");
+			Assert.Equal(new[] { "market://details?id=com.game1", HostGame.Find<CarouselPanelView>().url }, EngineLoop.Opened);
+
+			Start(prefs);
+			SeedPromotions();
+			HostGame.ToMenu();
+			HostGame.Run("seconds 1");
+			Assert.False(HostGame.Find<CarouselPromotionsViewController>().IsActive());
+			Assert.Equal(1, PlayerPrefs.GetInt("SHOW_ON_START_TIMES"));
+			Assert.Equal(-812431628, PlayerPrefs.GetInt("SHOW_ON_START_PROMOTIONS_HASH_KEY"));
+		}
+		finally { WWW.Responder = null; }
+	}
+
+	[Fact]
+	public void J27_OfflineImagesLeaveThePromotionsOut()
+	{
+		Start();
+		SeedPromotions();
+		HostGame.ToMenu();
+		HostGame.Run("seconds 1");
+		Assert.False(HostGame.Find<CarouselPromotionsViewController>().showButton.activeSelf);
+	}
+
+	[Fact]
+	public void J28_TablesCreationSeedsAndTableCloneCopiesAClass()
+	{
+		Start();
+		HostGame.ToMenu();
+		var seed = new GameObject("TablesCreation").AddComponent<TablesCreation>();
+		seed.iconExample = new Texture2D(4, 4);
+		seed.imageExample = new Texture2D(8, 8);
+		HostGame.Run("frames 1");
+		for (int i = 0; i < 300 && Rows("PromotionExampleCarousel").Count < 6; i++) Thread.Sleep(10);
+		Assert.Equal(new[] { "TestCarousel", "TestIcon" }, Rows("CrossPromotion").Select(r => (string)r["tag"]));
+		Assert.Single(Rows("DevelopmentVersion"));
+		Assert.Equal(6, Rows("PromotionExampleIcon").Count);
+		var clone = new GameObject("TableClone").AddComponent<TableClone>();
+		clone.OriginTableName = "PromotionExampleCarousel";
+		clone.DestinationTableName = "CarouselCopy";
+		HostGame.Run("frames 3");
+		string Text(ParseObject r) => string.Join(",", r.Keys.OrderBy(k => k).Select(k => k + "=" + (r[k] is ParseFile f ? f.Name : r[k])));
+		Assert.Equal(Rows("PromotionExampleCarousel").Select(Text), Rows("CarouselCopy").Select(Text));
+	}
+
+	[Fact]
+	public void J30_GUIResolutionPicksTheDeviceProfileForTheScreen()
+	{
+		Screen.width = 768;
+		Screen.height = 1024;
+		try
+		{
+			Start();
+			HostGame.ToMenu();
+			Assert.Equal("iPad", GUIResolution.instance.GetDevice().name);
+		}
+		finally
+		{
+			Screen.width = 1080;
+			Screen.height = 1920;
+		}
+	}
+
+	[Fact]
+	public void J32_AnExceptionIsWrittenThenSentOnTheNextStart()
+	{
+		string dir = TempPath("data"), crash = Path.Combine(dir, "unityexceptions.txt");
+		Application.persistentDataPath = dir;
+		var sent = new List<string>();
+		WWW.Responder = url => { sent.Add(url); return null; };
+		try
+		{
+			Start();
+			HostGame.ToMenu();
+			HostGame.Run("click IconPromotionsViewController.OnClick");
+			Assert.StartsWith("Exception: NullReferenceException", File.ReadAllText(crash));
+			Start();
+			HostGame.ToMenu();
+			Assert.Equal(new[] { "http://pastebin.com/api/api_post.php" }, sent);
+			Assert.False(File.Exists(crash));
+		}
+		finally { WWW.Responder = null; }
+	}
+
+	[Fact]
+	public void J33_DebugDeleteAllClearsThePrefs()
+	{
+		Start();
+		HostGame.ToMenu();
+		Assert.NotEmpty(PlayerPrefs.All);
+		HostGame.Run("click DebugController.ResetData");
+		Assert.Empty(PlayerPrefs.All);
+	}
+
+	[Fact]
+	public void J34_BridgeCallsReachTheStandInsAndTheirCallbacksComeBack()
+	{
+		Start();
+		HostGame.ToMenu();
+		int score = -1, launchId = -1;
+		bool? answer = null;
+		Bridge.OnScoreLoaded = (ok, s) => score = s;
+		Bridge.OnLocalNotificationReceived = id => launchId = id;
+		AndroidNotificationManager.LaunchNotificationId = 7;
+		AndroidDialog.Answer = AndroidDialogResult.NO;
+		Bridge.addEventListener(Bridge.GameCenterLeaderboardScoreLoaded);
+		Bridge.addEventListener(Bridge.LocalNotificationReceived);
+		Bridge.reportScore(4321, "board");
+		Bridge.loadCurrentPlayerScore("board");
+		Bridge.UnlockAchievement("first_race");
+		int notification = Bridge.ScheduleNotification(3600, "Come back", true, 0);
+		AlleTro.Dialog.Create("Quit", "Sure?", "Yes", "No").OnComplete = yes => answer = yes;
+		HostGame.Run("frames 2");
+		Assert.Equal(4321, score);
+		Assert.Equal(7, launchId);
+		Assert.Equal(new[] { "first_race" }, GooglePlayManager.Achievements);
+		Assert.Equal("Come back", AndroidNotificationManager.Notifications.Single(n => n.Id == notification).Message);
+		Assert.False(answer);
+	}
+
+	[Fact]
+	public void J35_TimersRunOnlyWhileRacingAndPassedPropsReturnToThePool()
+	{
+		Start();
+		HostGame.ToMenu();
+		var pool = HostGame.Find<Pull>();
+		int fired = 0;
+		TimerManager.Instance.AddTimer(1f, () => fired++, pool);
+		HostGame.Run("seconds 2");
+		Assert.Equal(0, fired);
+		HostGame.Run("click GUICallbacks.OnClickPlay\nseconds 5");
+		Assert.Equal(1, fired);
+		var prop = pool.GetAvailableObject();
+		prop.SetActive(true);
+		Transform player = GameController.Instance.GetPlayerController().transform;
+		prop.transform.position = player.position + Vector3.forward * 30f;
+		HostGame.Run("frames 2");
+		Assert.True(prop.activeSelf);
+		prop.transform.position = player.position - Vector3.forward * 10f;
+		HostGame.Run("frames 2");
+		Assert.False(prop.activeSelf);
+		Assert.Same(prop, pool.GetAvailableObject());
+	}
+}
