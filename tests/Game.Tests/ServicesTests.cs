@@ -15,10 +15,9 @@ public class ServicesTests
 {
 	static string TempPath(string kind) => Path.Combine(Path.GetTempPath(), kind + "-" + Path.GetRandomFileName());
 
-	// A returning player (tutorial done) on prefs (a fresh file when null), the carousel counting its first start as a new process does.
+	// A returning player (tutorial done) on prefs (a fresh file when null).
 	static void Start(string prefs = null)
 	{
-		CarouselPromotionsViewController.timesInitialized = 0;
 		PlayerPrefs.FilePath = prefs ?? TempPath("prefs");
 		PlayerPrefs.SetString("Tutorial", "False");
 		HostGame.Start(PlayerPrefs.FilePath);
@@ -106,6 +105,7 @@ public class ServicesTests
 		HostGame.ToMenu();
 		HostGame.Run("seconds 1");
 		Assert.False(HostGame.Find<CarouselPromotionsViewController>().showButton.activeSelf);
+		Assert.False(HostGame.Find<IconPromotionsViewController>().IsCrossPromotionEnabled());
 	}
 
 	[Fact]
