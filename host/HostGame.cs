@@ -162,6 +162,8 @@ public static class HostGame
 		var ga = GameAttribute.gameAttribute;
 		if (ga != null && GameController.instace != null && GameController.instace.IsPlaying())
 			sb.Append(FormattableString.Invariant($"distance: {ga.distance:0.0} speed: {ga.speed:0.00} life: {ga.life} coins: {ga.coin} bills: {ga.bill}\n"));
+		if (BossManager.Instance != null && GameController.instace != null && GameController.instace.IsPlaying())
+			sb.Append(FormattableString.Invariant($"race time: {GameController.instace.raceTime:0.0} boss: {(BossManager.Instance.BossHasAppeared ? "yes" : "no")} level: {BossManager.Instance.GameLevel}\n"));
 		sb.Append("saved coins: " + GameData.LoadCoin() + " bills: " + GameData.LoadBill() + " high score: " + GameData.LoadHighScore() + "\n");
 		return sb.ToString();
 	}

@@ -55,8 +55,8 @@ public static class Scenes
 		cam.tag = "MainCamera";
 		cam.GetComponent<Animation>().AddClip(new AnimationClip { name = "Ini", length = 2f }, "Ini");
 		var follow = cam.GetComponent<CameraFollow>();
-		follow.distanceDefault = 6f;
-		follow.distanceSmall = 4.5f;
+		follow.distanceDefault = -6f;
+		follow.distanceSmall = -4.5f;
 
 		Obj("GameSingleton", typeof(GameAttribute));
 		var gcObj = Obj("GameController", typeof(GameController), typeof(BossManager));
@@ -67,6 +67,11 @@ public static class Scenes
 		gc.tutorialSteps = new[] { ("left", "Swipe left"), ("right", "Swipe right"), ("nitro", "Tap for nitro"), ("jump", "Swipe up to jump"), ("enemy", "Hit the police car"), ("shield", "Use a shield") }
 			.Select(x => new GameController.TutorialStep { id_NeverChange = x.Item1, text = x.Item2 }).ToArray();
 		gcObj.GetComponent<BossManager>().BossAppearanceProbability = 100;
+		var heli = Obj("Helicopter", typeof(HelicopterMovementController), typeof(EnemyPerception));
+		heli.GetComponent<EnemyPerception>().MinimunDistanceToPlayer = 10f;
+		heli.GetComponent<EnemyPerception>().MaximunDistanceToPlayer = 16f;
+		gcObj.GetComponent<BossManager>().helicopter = heli.GetComponent<HelicopterMovementController>();
+		Obj("ColliderSpawnCheck", typeof(ColliderSpawnCheck));
 
 		var sound = Obj("SoundManager", typeof(SoundManager)).GetComponent<SoundManager>();
 		var lib = new Audio.AudioLibrary();
