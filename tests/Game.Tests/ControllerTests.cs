@@ -138,4 +138,36 @@ public class ControllerTests
 		Assert.Equal(1, Ga.sideHit);
 		Assert.True(f.IsRunning());
 	}
+
+	[Fact]
+	public void J5_ARowOfCoinsAddsToTheRaceAndTheHud()
+	{
+		var p = Race();
+		HostGame.Run("seconds 1");
+		int c = Ga.coin;
+		for (int i = 0; i < 3; i++)
+			Put(Item.TypeItem.Coin, p, 4 + i);
+		HostGame.Run("seconds 1");
+		Assert.Equal(c + 3, Ga.coin);
+		Assert.Equal("" + Ga.coin, GUIController.instance.coins.text);
+	}
+
+	[Fact]
+	public void J10_PauseStopsTheRaceAndResumeContinuesAfterTheCountdown()
+	{
+		var p = Race();
+		HostGame.Run("seconds 1");
+		HostGame.Run("click GUIController.Pause\nframes 2");
+		Assert.Contains("panelPause", HostGame.Run("state"));
+		float d = Ga.distance, z = p.transform.position.z;
+		HostGame.Run("seconds 2");
+		Assert.Equal(d, Ga.distance);
+		Assert.Equal(z, p.transform.position.z);
+		HostGame.Run("click GUIController.Resume 3\nseconds 3");
+		Assert.DoesNotContain("panelPause", HostGame.Run("state"));
+		Assert.Equal(d, Ga.distance);
+		HostGame.Run("seconds 2");
+		Assert.True(Ga.distance > d + 5);
+		Assert.True(p.transform.position.z > z + 5);
+	}
 }
