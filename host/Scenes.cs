@@ -267,7 +267,7 @@ public static class Scenes
 		}
 		foreach (var c in pm.Characters) Prefab((string)Get(c.ShopInfo, "modelResourcesPath"), "Untagged", typeof(Animator), typeof(SkinnedMeshRenderer));
 		Car("Enemies/Follower", "Enemy", typeof(ControllerEnemyFollow));
-		Car("Enemies/Random", "Enemy", typeof(ControllerEnemyRandom), typeof(ObstacleType));
+		Car("Enemies/Random", "Enemy", typeof(ControllerEnemyRandom), typeof(Enemy)).GetComponent<BoxCollider>().isTrigger = true;
 		Car("Enemies/XL", "Enemy", typeof(ControllerEnemyRandom), typeof(ObstacleType));
 		var kinds = new Dictionary<Item.TypeItem, Type>
 		{

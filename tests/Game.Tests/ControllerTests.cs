@@ -170,4 +170,30 @@ public class ControllerTests
 		Assert.True(Ga.distance > d + 5);
 		Assert.True(p.transform.position.z > z + 5);
 	}
+
+	[Fact]
+	public void J7_RandomPoliceSpawnChangeLanesAndAKnockFromAboveScores()
+	{
+		var p = Race();
+		var gc = GameController.instace;
+		HostGame.Run("seconds 3\nkey LeftArrow\nframes 20");
+		var r = gc.GetEnemyRandomController()[0];
+		Assert.True(r.IsRunning());
+		Assert.Equal(p.GetPositionStand(), r.GetPositionStand());
+		int c = Ga.coin;
+		float d = Ga.distance;
+		p.transform.position = r.transform.position + new Vector3(0, 3, 0);
+		HostGame.Run("frames 10");
+		Assert.False(r.IsRunning());
+		Assert.Equal(1, Ga.life);
+		Assert.Equal(c + gc.coinsAddEnemy, Ga.coin);
+		Assert.True(Ga.distance >= d + gc.scoreAddEnemy);
+		Ga.ageless = true;
+		HostGame.Run("seconds 5");
+		var lane = r.GetPositionStand();
+		for (int i = 0; i < 30 && r.GetPositionStand() == lane; i++)
+			HostGame.Run("seconds 1");
+		Assert.True(r.IsRunning());
+		Assert.NotEqual(lane, r.GetPositionStand());
+	}
 }
