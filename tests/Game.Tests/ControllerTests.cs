@@ -196,4 +196,25 @@ public class ControllerTests
 		Assert.True(r.IsRunning());
 		Assert.NotEqual(lane, r.GetPositionStand());
 	}
+
+	[Fact]
+	public void J13_FirstPlayTutorialStepsPassAsThePlayerDoesThem()
+	{
+		HostGame.Start();
+		for (int i = 0; i < 3000 && !(GameController.instace != null && GameController.instace.IsInitialized()); i++)
+			EngineLoop.Step();
+		var gc = GameController.instace;
+		Assert.True(gc.IsDoingTutorial());
+		HostGame.Run("seconds 1\nswipe left\nseconds 1");
+		Assert.Equal(1, gc.tutorialStep);
+		HostGame.Run("swipe right\nseconds 1");
+		Assert.Equal(1, gc.tutorialStep);
+		HostGame.Run("key RightArrow\nseconds 1");
+		Assert.Equal(2, gc.tutorialStep);
+		HostGame.Run("click ShopCharacter.UseImpulse\nseconds 1");
+		Assert.Equal(3, gc.tutorialStep);
+		HostGame.Run("swipe up\nseconds 2");
+		Assert.Equal(4, gc.tutorialStep);
+		Assert.Equal(0, Ga.distance);
+	}
 }
