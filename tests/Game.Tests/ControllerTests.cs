@@ -198,7 +198,7 @@ public class ControllerTests
 	}
 
 	[Fact]
-	public void J13_FirstPlayTutorialStepsPassAsThePlayerDoesThem()
+	public void J13_FirstPlayTutorialStepsPassAsThePlayerDoesThemAndItsEndIsSaved()
 	{
 		HostGame.Start();
 		for (int i = 0; i < 3000 && !(GameController.instace != null && GameController.instace.IsInitialized()); i++)
@@ -216,5 +216,14 @@ public class ControllerTests
 		HostGame.Run("swipe up\nseconds 2");
 		Assert.Equal(4, gc.tutorialStep);
 		Assert.Equal(0, Ga.distance);
+		HostGame.Run("seconds 7\nclick ShopCharacter.UseImpulse\nframes 3\nkey LeftArrow\nframes 10\nkey LeftArrow\nseconds 2");
+		Assert.Equal(5, gc.tutorialStep);
+		Assert.False(gc.GetEnemyRandomController()[0].IsRunning());
+		HostGame.Run("click ShopCharacter.UseShield\nseconds 4");
+		Assert.Equal(6, gc.tutorialStep);
+		Assert.True(gc.IsDoingTutorial());
+		HostGame.Run("seconds 2");
+		Assert.False(gc.IsDoingTutorial());
+		Assert.Contains("Tutorial=False", HostGame.Run("prefs"));
 	}
 }
