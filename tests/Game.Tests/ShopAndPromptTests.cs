@@ -1,4 +1,7 @@
+using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -30,5 +33,37 @@ public class ShopAndPromptTests
 		Assert.Equal("True", PlayerPrefs.GetString("Sound"));
 		Assert.True(On(gui.soundBttMM, "ON") && !On(gui.soundBttMM, "OFF"));
 		Assert.Equal(1f, AudioListener.volume);
+	}
+
+	// A player past the first day closes a magic box in the menu and the menus stay calm for 0.3 s (wall clock).
+	static GameObject RatePrompt()
+	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Menu(("RateMeFirstPlayDate", DateTime.Now.AddDays(-2).ToString()));
+		var panel = HostGame.Find<RateMePanel>().transform.GetChild(0).gameObject;
+		HostGame.Run("frames 3\nclick GUIController.ClosePanelRewardBox\nframes 2");
+		Assert.False(panel.activeSelf);
+		Thread.Sleep(400);
+		HostGame.Run("frames 3");
+		Assert.True(panel.activeSelf);
+		Assert.Equal(1, PlayerPrefs.GetInt("RateMeNumberTimesPopUpShown"));
+		return panel;
+	}
+
+	[Fact]
+	public void J25_RatePromptOpensAfterABoxThenRateOpensTheStoreAndLaterPostpones()
+	{
+		var panel = RatePrompt();
+		HostGame.Run("click RateMePanel.Rate\nframes 2\nseconds 1");
+		Assert.Contains("https://play.google.com/store/apps/details?id=" + AppEventHandlerData.Instance.BundleId, EngineLoop.Opened);
+		Assert.Equal(1, PlayerPrefs.GetInt("RateMeCompleted"));
+		Assert.False(panel.activeSelf);
+
+		panel = RatePrompt();
+		HostGame.Run("click RateMePanel.CloseRatingPanel\nframes 2\nseconds 1");
+		Assert.Equal(1, PlayerPrefs.GetInt("RateMePosponed"));
+		Assert.Equal(0, PlayerPrefs.GetInt("RateMeCompleted"));
+		Assert.Empty(EngineLoop.Opened);
+		Assert.False(panel.activeSelf);
 	}
 }
