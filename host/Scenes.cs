@@ -165,7 +165,7 @@ public static class Scenes
 		upgrades.maxLevelPriceText = "MAX";
 		var skins = Carousel(panels["panelSkin"], typeof(SkinSelectorOnCircularScroll));
 
-		// The rate-me prompt holds its panel as first child; the starter-pack offer banner serves the timed offer, the offer view and the prompt.
+		// The rate-me prompt holds its panel as first child; the starter-pack offer banner serves the timed offer (on the menu panel, so it runs after the banners start), the offer view and the prompt.
 		var rate = Obj("RateMe", typeof(RateMePanel), typeof(RateUs));
 		panels["panelRateMe"].transform.SetParent(rate.transform, false);
 		ShopBannerController Banner(string name, int type, string pack)
@@ -181,7 +181,7 @@ public static class Scenes
 		Set(skins.GetComponent<SkinSelectorOnCircularScroll>(), "unlockAllItemsController", unlockAll);
 		Set(rate.GetComponent<RateMePanel>(), "shopBannerController", starter);
 		Set(Go("Offer", panels["panelUpgrades"].transform, typeof(ShopBoostBannerController), typeof(OfferController)).GetComponent<OfferController>(), "referencedBanner", starter);
-		var timed = Obj("TimerOffer", typeof(TimerOfferController)).GetComponent<TimerOfferController>();
+		var timed = Go("TimerOffer", panels["panelIni"].transform, typeof(TimerOfferController)).GetComponent<TimerOfferController>();
 		Set(timed, "offerPopUp", starter);
 		Set(timed, "racesBetweenOfferPopUps", 3);
 		Set(timed, "offerTimeInHours", 24);

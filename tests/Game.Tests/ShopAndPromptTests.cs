@@ -18,6 +18,8 @@ public class ShopAndPromptTests
 		HostGame.ToMenu();
 	}
 
+	static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+
 	static bool On(GameObject btt, string child) => btt.transform.Find(child).gameObject.activeSelf;
 
 	[Fact]
@@ -65,5 +67,30 @@ public class ShopAndPromptTests
 		Assert.Equal(0, PlayerPrefs.GetInt("RateMeCompleted"));
 		Assert.Empty(EngineLoop.Opened);
 		Assert.False(panel.activeSelf);
+	}
+
+	// The host puts the timed offer (every 3 races, 24 hours) on the menu panel, so each opening of the menu checks it.
+	static (bool open, string label) MenuAgain(int races, int startedSecondsAgo)
+	{
+		PlayerPrefs.SetInt("Races", races);
+		PlayerPrefs.SetInt("OfferTime", (int)AlleTro.Bridge.secondsFromUnixStartUntillNow() - startedSecondsAgo);
+		HostGame.Run("click GUIController.OpenPanelIni\nframes 2");
+		var t = HostGame.Find<TimerOfferController>();
+		return (Field<ShopBannerController>(t, "offerPopUp").IsBannerOpen, Field<UILabel>(t, "timerLabel").text);
+	}
+
+	[Fact]
+	public void J31_TimedOfferStartsAfterTwoRecordsCountsDownAndPopsUpEveryThirdRace()
+	{
+		Menu(("Records", 2), ("Races", 5));
+		Assert.Equal(0, PlayerPrefs.GetInt("Races"));
+		Assert.True(PlayerPrefs.GetInt("OfferTime") > 0);
+		var (open, label) = MenuAgain(1, 10000);
+		Assert.False(open);
+		Assert.StartsWith("21:13:", label);
+		(open, _) = MenuAgain(3, 10000);
+		Assert.True(open);
+		MenuAgain(6, 90000);
+		Assert.False(Field<UILabel>(HostGame.Find<TimerOfferController>(), "timerLabel").gameObject.activeSelf);
 	}
 }
