@@ -93,4 +93,47 @@ public class ShopAndPromptTests
 		MenuAgain(6, 90000);
 		Assert.False(Field<UILabel>(HostGame.Find<TimerOfferController>(), "timerLabel").gameObject.activeSelf);
 	}
+
+	static Controller Race()
+	{
+		Menu();
+		HostGame.Run("click GUICallbacks.OnClickPlay");
+		for (int i = 0; i < 3000 && !GameController.instace.IsInitialized(); i++) EngineLoop.Step();
+		return GameController.instace.GetPlayerController();
+	}
+
+	static void Pick(Item.TypeItem type, int n)
+	{
+		var p = GameController.instace.GetPlayerController();
+		for (int k = 1; k <= n; k++)
+		{
+			var it = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Items/" + type)).GetComponent<Item>();
+			it.transform.position = new Vector3(p.GetCurrentLaneX(), 0.75f, p.transform.position.z + 4 * k);
+			it.Enable();
+		}
+		HostGame.Run("seconds 3");
+	}
+
+	[Fact]
+	public void J15_FourSymbolsPickedInARaceFinishTheDailyMissionAndTheNextOneRaisesTheReward()
+	{
+		Race();
+		var dm = DailyMission.instance;
+		Assert.False(dm.IsDailyMissionDone());
+		Pick(Item.TypeItem.Mission, 4);
+		Assert.True(dm.IsDailyMissionDone());
+		Assert.Equal("True", PlayerPrefs.GetString("DailyMissionSymbolDone4"));
+		GameData.SaveTimeDailyMission(DateTime.Now.AddMinutes(-1).Ticks);
+		GameData.SaveToDisk();
+		HostGame.Start(PlayerPrefs.FilePath);
+		HostGame.ToMenu();
+		dm = DailyMission.instance;
+		HostGame.Run("click GUIController.OpenPanelMissionDaily");
+		Assert.Equal(1, PlayerPrefs.GetInt("DailyMissionReward"));
+		Assert.Equal(200, dm.GetReward().amount);
+		Assert.False(dm.GetSymbolDone1());
+		var deadline = new DateTime(long.Parse(PlayerPrefs.GetString("DailyMissionTime")));
+		Assert.Equal(3, deadline.Hour);
+		Assert.InRange((deadline - DateTime.Now).TotalHours, 0, 24);
+	}
 }
