@@ -108,10 +108,10 @@ public class ShopAndPromptTests
 		for (int k = 1; k <= n; k++)
 		{
 			var it = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Items/" + type)).GetComponent<Item>();
-			it.transform.position = new Vector3(p.GetCurrentLaneX(), 0.75f, p.transform.position.z + 4 * k);
+			it.transform.position = new Vector3(p.GetCurrentLaneX(), 0.75f, p.transform.position.z + 3 * k);
 			it.Enable();
 		}
-		HostGame.Run("seconds 3");
+		HostGame.Run("seconds " + (2 + n / 2));
 	}
 
 	[Fact]
@@ -135,5 +135,29 @@ public class ShopAndPromptTests
 		var deadline = new DateTime(long.Parse(PlayerPrefs.GetString("DailyMissionTime")));
 		Assert.Equal(3, deadline.Hour);
 		Assert.InRange((deadline - DateTime.Now).TotalHours, 0, 24);
+	}
+
+	[Fact]
+	public void J16_TenCollectedInARaceMeetTheWeeksMissionAndItsRewardIsGiven()
+	{
+		Race();
+		var cm = CollectMission.instance;
+		Assert.Equal(0, cm.GetCurrentMission());
+		Pick(Item.TypeItem.Collect, 10);
+		Assert.Equal(10, GameData.LoadCollectAmount());
+		Assert.True(cm.IsCollectMissionDone() && cm.IsMissionSucceed(0));
+		int coins = GameData.LoadCoin();
+		HostGame.Run("click CollectMission.GiveReward\nframes 2");
+		Assert.Equal(coins + 500, GameData.LoadCoin());
+		Assert.True(cm.IsCollectMissionRewardDone() && GUIController.instance.IsPanelReward());
+		GameData.SaveTimeCollectMission(DateTime.Now.AddMinutes(-1).Ticks);
+		GameData.SaveToDisk();
+		HostGame.Start(PlayerPrefs.FilePath);
+		HostGame.ToMenu();
+		HostGame.Run("click CollectMission.CheckTimeCollectMission");
+		Assert.Equal(1, GameData.LoadCollectMission());
+		Assert.Equal(0, GameData.LoadCollectAmount());
+		Assert.Equal(20, CollectMission.instance.GetMissionAmount());
+		Assert.InRange((new DateTime(GameData.LoadTimeCollectMission()) - DateTime.Now).TotalDays, 6, 8);
 	}
 }
