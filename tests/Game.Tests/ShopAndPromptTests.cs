@@ -160,4 +160,21 @@ public class ShopAndPromptTests
 		Assert.Equal(20, CollectMission.instance.GetMissionAmount());
 		Assert.InRange((new DateTime(GameData.LoadTimeCollectMission()) - DateTime.Now).TotalDays, 6, 8);
 	}
+
+	[Fact]
+	public void J20_ABoxBoughtWithCoinsGrantsAnItemAndTheFreeBoxWaitsItsPeriod()
+	{
+		Menu(("Coin", 600));
+		var gui = GUIController.instance;
+		gui.box.GetComponent<Animation>().AddClip(new AnimationClip { name = "Open", length = 3f }, "Open");
+		HostGame.Run("click GUIController.OpenPanelBuyBox\nclick ShopCharacter.BuyBox\nclick GUIController.OpenPanelReward Box\nclick GUIController.OnPlayerTapsBoxRewardPanel\nseconds 1.5");
+		// Seed 0 rolls the coins band: 600 - 500 + 2500.
+		Assert.Equal(2600, GameData.LoadCoin());
+
+		var timer = HostGame.Find<BoxTimer>().GetComponent<UILabel>();
+		HostGame.Run("seconds 4\nclick GUIController.OnPlayerTapsBoxRewardPanel\nclick ShopCharacter.FreeBox\nframes 2");
+		Assert.Equal(1, GameData.LoadFreeBoxCount());
+		Assert.True(gui.IsPanelReward() && timer.enabled);
+		Assert.StartsWith("29:", timer.text);
+	}
 }
