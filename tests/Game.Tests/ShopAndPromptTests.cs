@@ -177,4 +177,18 @@ public class ShopAndPromptTests
 		Assert.True(gui.IsPanelReward() && timer.enabled);
 		Assert.StartsWith("29:", timer.text);
 	}
+
+	[Fact]
+	public void J22_SignedInRunPast1000mUnlocksTheAchievementAndReportsTheHighScore()
+	{
+		Race();
+		GooglePlayConnection.state = GPConnectionState.STATE_CONNECTED;
+		GameAttribute.gameAttribute.distance = 990;
+		HostGame.Run("seconds 2");
+		Assert.Equal(new[] { "achievement_1000m" }, GooglePlayManager.Achievements);
+		Assert.Equal(1, GameData.LoadPlayerAchievements());
+		HostGame.Run("click GameController.ResetGame\nframes 2");
+		Assert.True(GameData.LoadHighScore() >= 1000);
+		Assert.Equal(GameData.LoadHighScore(), GooglePlayManager.Scores[AppEventHandlerData.Instance.LeaderboardId]);
+	}
 }
