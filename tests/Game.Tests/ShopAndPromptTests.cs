@@ -123,6 +123,8 @@ public class ShopAndPromptTests
 		Pick(Item.TypeItem.Mission, 4);
 		Assert.True(dm.IsDailyMissionDone());
 		Assert.Equal("True", PlayerPrefs.GetString("DailyMissionSymbolDone4"));
+		HostGame.Run("click GameController.ResetGame\nseconds 3\nclick GUIController.Home\nframes 2");
+		Assert.True(dm.IsDailyMissionRewardDone());
 		GameData.SaveTimeDailyMission(DateTime.Now.AddMinutes(-1).Ticks);
 		GameData.SaveToDisk();
 		HostGame.Start(PlayerPrefs.FilePath);
