@@ -97,11 +97,8 @@ namespace Heyzap
     public class HZInterstitialAd
     {
         internal static readonly HZAdKind Ads = new HZAdKind("interstitial", false);
-        public static void Fetch() { Ads.Fetch(null); }
         public static void Fetch(string tag) { Ads.Fetch(tag); }
-        public static bool IsAvailable() { return Ads.IsAvailable(null); }
         public static bool IsAvailable(string tag) { return Ads.IsAvailable(tag); }
-        public static void Show() { Ads.Show(null); }
         public static void ShowWithOptions(HZShowOptions options) { Ads.Show(options); }
         public static void SetDisplayListener(Action<string, string> listener) { Ads.Listener = listener; }
     }
@@ -109,11 +106,8 @@ namespace Heyzap
     public class HZVideoAd
     {
         internal static readonly HZAdKind Ads = new HZAdKind("video", false);
-        public static void Fetch() { Ads.Fetch(null); }
         public static void Fetch(string tag) { Ads.Fetch(tag); }
-        public static bool IsAvailable() { return Ads.IsAvailable(null); }
         public static bool IsAvailable(string tag) { return Ads.IsAvailable(tag); }
-        public static void Show() { Ads.Show(null); }
         public static void ShowWithOptions(HZShowOptions options) { Ads.Show(options); }
         public static void SetDisplayListener(Action<string, string> listener) { Ads.Listener = listener; }
     }
@@ -121,11 +115,8 @@ namespace Heyzap
     public class HZIncentivizedAd
     {
         internal static readonly HZAdKind Ads = new HZAdKind("incentivized", true);
-        public static void Fetch() { Ads.Fetch(null); }
         public static void Fetch(string tag) { Ads.Fetch(tag); }
-        public static bool IsAvailable() { return Ads.IsAvailable(null); }
         public static bool IsAvailable(string tag) { return Ads.IsAvailable(tag); }
-        public static void Show() { Ads.Show(null); }
         public static void ShowWithOptions(HZIncentivizedShowOptions options) { Ads.Show(options); }
         public static void SetDisplayListener(Action<string, string> listener) { Ads.Listener = listener; }
     }
