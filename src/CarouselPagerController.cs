@@ -27,7 +27,12 @@ public class CarouselPagerController : MonoBehaviour
     {
         for (int i = 0; i < transform.childCount; i++)
         {
-            transform.GetChild(i).GetComponent<UIWidget>().alpha = i == page ? 1.0f : unselectedAlpha;
+            SetDotAlpha(transform.GetChild(i), i == page ? 1.0f : unselectedAlpha);
         }
+    }
+
+    protected virtual void SetDotAlpha(Transform dot, float alpha)
+    {
+        dot.GetComponent<UIWidget>().alpha = alpha;
     }
 }

@@ -2,34 +2,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// One dot per promotion: the first child dot is cloned as needed, the dots in use are centred in a
-/// row and the rest hidden; the selected dot is opaque, the others faded.
+/// The pager of the Unity UI carousel: its dots are RawImages.
 /// </summary>
-public class CarouselPagerControllerUnityUI : MonoBehaviour
+public class CarouselPagerControllerUnityUI : CarouselPagerController
 {
-    public float dotSpacing = 30f;
-    public float unselectedAlpha = 0.4f;
-
-    public void Initialize(int pages)
+    protected override void SetDotAlpha(Transform dot, float alpha)
     {
-        while (transform.childCount < pages)
-        {
-            Instantiate<Transform>(transform.GetChild(0)).SetParent(transform, false);
-        }
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            transform.GetChild(i).gameObject.SetActive(i < pages);
-            transform.GetChild(i).localPosition = Vector3.right * dotSpacing * (i - (pages - 1) / 2.0f);
-        }
-        SetSelectedPage(0);
-    }
-
-    public void SetSelectedPage(int page)
-    {
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            RawImage dot = transform.GetChild(i).GetComponent<RawImage>();
-            dot.color = new Color(dot.color.r, dot.color.g, dot.color.b, i == page ? 1.0f : unselectedAlpha);
-        }
+        RawImage image = dot.GetComponent<RawImage>();
+        image.color = new Color(image.color.r, image.color.g, image.color.b, alpha);
     }
 }
