@@ -100,6 +100,7 @@ public static class HostGame
 			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineLoop.Step(); break;
 			case "touch": Tap(new Vector2(float.Parse(a[1]), float.Parse(a[2]))); break;
 			case "swipe": Swipe(a[1]); break;
+			case "seed": Random.InitState(int.Parse(a[1])); break;
 			case "state": o.Write(State()); break;
 			case "app": EngineLoop.ApplicationPause(a[1] == "pause"); break;
 			case "prefs": foreach (var kv in PlayerPrefs.All.OrderBy(k => k.Key, StringComparer.Ordinal)) o.WriteLine(kv.Key + "=" + System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture)); break;

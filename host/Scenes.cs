@@ -135,7 +135,7 @@ public static class Scenes
 		timers.sprintSpark = Go("SprintSpark", Go("SprintMask", hud.transform, typeof(SpriteMask)).transform);
 		timers.boosterSpark = Go("BoosterSpark", Go("BoosterMask", hud.transform, typeof(SpriteMask)).transform);
 		timers.sprintSpark.IsPlaceholder = timers.boosterSpark.IsPlaceholder = true;
-		timers.boosterTimerElements = new[] { Item.TypeItem.ItemSprint, Item.TypeItem.ItemBooster, Item.TypeItem.ItemMagnet, Item.TypeItem.ItemShield }
+		timers.boosterTimerElements = ((Item.TypeItem[])Enum.GetValues(typeof(Item.TypeItem))).Where(t => t.ToString().StartsWith("Item"))
 			.Select(t => new BoosterTimerViewController.BoosterTimerElements { typeItem = t, iconName = t.ToString(), multiplierIconName = t + "Multiplier" }).ToArray();
 
 		// The GUI: its panels (the shop's carousels live in the car and skin panels), then the components the panels hold.
