@@ -120,6 +120,7 @@ public class HostTests
 		Assert.True(log.IndexOf("panels: panelSaveMe") < log.IndexOf("panels: panelInfoRecord"));
 		Assert.Matches(@"\nCoin=[1-9]", log);
 		Assert.Matches(@"\nHighscore=[1-9]", log);
+		Assert.DoesNotContain("Exception", log);
 	}
 
 	[Fact]
@@ -131,5 +132,6 @@ public class HostTests
 		Assert.Equal("45.0", yes[0].Groups[1].Value);
 		Assert.Equal("45.0", yes[1].Groups[1].Value);
 		Assert.Contains("boss: no level: 2", log);
+		Assert.DoesNotContain("Exception", log);
 	}
 }
