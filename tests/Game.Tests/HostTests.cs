@@ -103,6 +103,7 @@ public class HostTests
 		Assert.Equal(shields + 1, GameData.LoadShields());
 		Assert.Equal(750, GameData.LoadCoin());
 	}
+
 	// The examples in host/examples, run as the host runs a script file (each sets a seed once the menu is up).
 	static string RunExample(string name)
 	{
