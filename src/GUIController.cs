@@ -998,6 +998,7 @@ public class GUIController : MonoBehaviour {
 	public void OpenPanelSkin(){
 		panelCar.SetActive(false);
         panelUpgrades.SetActive(false);
+        panelSkin.SetActive(true);
         
         cameraShop.SetActive(true);
 		// The shop camera goes back to the position captured in Start, in case another panel moved

@@ -63,6 +63,9 @@ public class HostTests
 		Assert.Equal(1, PlayerPrefs.GetInt("SelectPlayer"));
 		Assert.True(PurchasesManager.Instance.Vehicles[1].IsUnlocked);
 		Assert.True(PurchasesManager.Instance.Vehicles[1].Vehicle.activeInHierarchy);
+		HostGame.Run("click GUIController.OpenPanelSkin\nframes 2");
+		Assert.True(HostGame.Find<GUIController>().panelSkin.activeInHierarchy);
+		Assert.True(HostGame.Find<SkinSelectorOnCircularScroll>().gameObject.activeInHierarchy);
 	}
 
 	[Fact]
