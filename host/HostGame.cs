@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
@@ -68,6 +69,10 @@ public static class HostGame
 
 	static bool IsPrefab(GameObject g) { for (var t = g.transform; t != null; t = t.parent) if (t.gameObject.IsPrefab) return true; return false; }
 
+	/// <summary>The scene object named name, an active one first.</summary>
+	static GameObject Named(string name) => Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.name == name && !IsPrefab(g)).OrderBy(g => !g.activeInHierarchy).FirstOrDefault()
+		?? throw new ArgumentException("no object " + name);
+
 	/// <summary>Runs command lines; returns what they and the game printed.</summary>
 	public static string Run(string commands)
 	{
@@ -81,7 +86,7 @@ public static class HostGame
 				string line = raw.Trim();
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				if (line == "quit") { EngineLoop.Out.WriteLine("quit"); break; }
-				try { Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
+				try { Command(Regex.Matches(line, "\"([^\"]*)\"|\\S+").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray()); }
 				catch (Exception e) { Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e); }
 			}
 		}
@@ -96,7 +101,7 @@ public static class HostGame
 		{
 			case "frames": EngineLoop.Run(int.Parse(a[1])); break;
 			case "seconds": EngineLoop.RunSeconds(float.Parse(a[1])); break;
-			case "click": Click(a[1], a.Length > 2 ? string.Join(" ", a.Skip(2)) : null); break;
+			case "click": Click(a[1], a.Skip(2).ToArray()); break;
 			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineLoop.Step(); break;
 			case "touch": Tap(new Vector2(float.Parse(a[1]), float.Parse(a[2]))); break;
 			case "swipe": Swipe(a[1]); break;
@@ -108,22 +113,23 @@ public static class HostGame
 		}
 	}
 
-	/// <summary>What an NGUI button's onClick does: calls Component.Method on the live component, the argument converted to the parameter's type.</summary>
-	static void Click(string target, string arg)
+	/// <summary>What an NGUI button's onClick does: calls [Object:]Component.Method on the live component (of the object named Object), each argument converted to its parameter's type; prints what it returns.</summary>
+	static void Click(string target, string[] arg)
 	{
-		int dot = target.LastIndexOf('.');
-		string tn = target.Substring(0, dot), mn = target.Substring(dot + 1);
+		int colon = target.IndexOf(':'), dot = target.LastIndexOf('.');
+		string tn = target.Substring(colon + 1, dot - colon - 1), mn = target.Substring(dot + 1);
 		Type t = Game.GetTypes().FirstOrDefault(x => x.Name == tn || x.FullName == tn) ?? throw new ArgumentException("no component " + tn);
-		int n = arg == null ? 0 : 1;
+		int n = arg.Length;
 		var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
 			.FirstOrDefault(x => x.Name == mn && x.GetParameters().Count(p => !p.IsOptional) <= n && n <= x.GetParameters().Length) ?? throw new ArgumentException("no method " + target);
-		object self = m.IsStatic ? null : Find(t) ?? throw new ArgumentException("no live " + tn);
-		object[] args = m.GetParameters().Select((p, i) => i < n ? Convert(arg, p.ParameterType) : p.DefaultValue).ToArray();
-		EngineLoop.Out?.WriteLine("> click " + target + (arg == null ? "" : " " + arg));
+		object self = m.IsStatic ? null : (colon < 0 ? Find(t) : Named(target.Substring(0, colon)).GetComponent(t)) ?? throw new ArgumentException("no live " + tn);
+		object[] args = m.GetParameters().Select((p, i) => i < n ? Convert(arg[i], p.ParameterType) : p.DefaultValue).ToArray();
+		EngineLoop.Out?.WriteLine("> click " + target + string.Concat(arg.Select(x => x.Contains(' ') ? " \"" + x + "\"" : " " + x)));
 		object r;
 		try { r = m.Invoke(self, args); }
 		catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return; }
 		if (r is IEnumerator e2 && self is MonoBehaviour mb) mb.StartCoroutine(e2);
+		else if (m.ReturnType != typeof(void)) EngineLoop.Out?.WriteLine("= " + (r is Object o ? (o ? o.name : "null") : r?.GetType().GetField("name")?.GetValue(r) ?? r ?? "null"));
 	}
 
 	static object Convert(string s, Type t) =>
