@@ -105,6 +105,7 @@ public static class HostGame
 			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineLoop.Step(); break;
 			case "touch": Tap(new Vector2(float.Parse(a[1]), float.Parse(a[2]))); break;
 			case "swipe": Swipe(a[1]); break;
+			case "show": o.Write(a[1] == "gui" ? string.Concat(GUI.Labels.Select(l => l + "\n")) : Show(Named(a[1]))); break;
 			case "seed": Random.InitState(int.Parse(a[1])); break;
 			case "state": o.Write(State()); break;
 			case "app": EngineLoop.ApplicationPause(a[1] == "pause"); break;
@@ -157,6 +158,27 @@ public static class HostGame
 			Input.SetTouches(new Touch { position = p, deltaPosition = i == 0 ? Vector2.zero : d / 4f, deltaTime = EngineLoop.FrameStep, tapCount = 1, phase = i == 0 ? TouchPhase.Began : i == 4 ? TouchPhase.Ended : TouchPhase.Moved });
 			EngineLoop.Step();
 		}
+	}
+
+	/// <summary>The object and its active children that show something: a label's text, a sprite's name and colour, a texture's or a renderer's material's name.</summary>
+	static string Show(GameObject g)
+	{
+		var sb = new StringBuilder(g.name + (g.activeInHierarchy ? "" : " (inactive)") + "\n");
+		void Walk(Transform t, string path)
+		{
+			var seen = string.Concat(t.GetComponents<Component>().Select(c => c switch
+			{
+				UILabel l => " label \"" + l.text + "\"",
+				UISprite s => " sprite " + s.spriteName + " " + s.color,
+				UITexture x => " texture " + (x.mainTexture ? x.mainTexture.name : "none"),
+				Renderer r when r.sharedMaterials.Length > 0 => " material " + string.Join(",", r.sharedMaterials.Select(m => m ? m.name : "none")),
+				_ => "",
+			}));
+			if (seen.Length > 0) sb.Append("  " + (path.Length == 0 ? "." : path) + ":" + seen + "\n");
+			foreach (Transform k in t) if (k.gameObject.activeSelf) Walk(k, path.Length == 0 ? k.name : path + "/" + k.name);
+		}
+		Walk(g.transform, "");
+		return sb.ToString();
 	}
 
 	/// <summary>Scene, open panels, race values, saved totals and high score.</summary>

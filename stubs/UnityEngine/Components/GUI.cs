@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.GUI, GUIStyle, GUIStyleState, TextAnchor, FontStyle, Gizmos and TextMesh: nothing drawn, values kept.
+// Stand-in for UnityEngine.GUI, GUIStyle, GUIStyleState, TextAnchor, FontStyle, Gizmos and TextMesh: nothing drawn, values kept (GUI keeps the last frame's labels for the host).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -21,9 +23,12 @@ namespace UnityEngine
     public static class GUI
     {
         public static Color color { get; set; } = Color.white;
-        public static string LastLabel { get; private set; }
-        public static void Label(Rect position, string text) => LastLabel = text;
-        public static void Label(Rect position, string text, GUIStyle style) => LastLabel = text;
+        static readonly List<string> drawn = new List<string>();
+        /// <summary>Host: the labels drawn by the last frame's OnGUI calls, in order.</summary>
+        public static IReadOnlyList<string> Labels => drawn;
+        internal static void BeginFrame() => drawn.Clear();
+        public static void Label(Rect position, string text) => drawn.Add(text);
+        public static void Label(Rect position, string text, GUIStyle style) => drawn.Add(text);
         public static void Box(Rect position, string text) { }
         public static bool Button(Rect position, string text) => false;
     }

@@ -108,6 +108,7 @@ namespace UnityEngine
                 RunInvokes();
                 Resume(0);
                 CallAll(2);
+                GUI.BeginFrame();
                 for (int i = 0, n = live.Count; i < n; i++)
                 {
                     var mb = live[i];
