@@ -105,6 +105,7 @@ public static class HostGame
 			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); EngineLoop.Step(); break;
 			case "touch": Tap(new Vector2(float.Parse(a[1]), float.Parse(a[2]))); break;
 			case "swipe": Swipe(a[1]); break;
+			case "drag": Drag(Named(a[1]), a[2]); break;
 			case "show": o.Write(a[1] == "gui" ? string.Concat(GUI.Labels.Select(l => l + "\n")) : Show(Named(a[1]))); break;
 			case "seed": Random.InitState(int.Parse(a[1])); break;
 			case "state": o.Write(State()); break;
@@ -158,6 +159,16 @@ public static class HostGame
 			Input.SetTouches(new Touch { position = p, deltaPosition = i == 0 ? Vector2.zero : d / 4f, deltaTime = EngineLoop.FrameStep, tapCount = 1, phase = i == 0 ? TouchPhase.Began : i == 4 ? TouchPhase.Ended : TouchPhase.Moved });
 			EngineLoop.Step();
 		}
+	}
+
+	/// <summary>NGUI's drag over the object: OnDragStart, OnDrag by a tenth of the screen's width over 4 frames (one step of the host's carousels), OnDragEnd.</summary>
+	static void Drag(GameObject g, string dir)
+	{
+		var d = new Vector2(dir == "left" ? -Screen.width / 40f : dir == "right" ? Screen.width / 40f : throw new ArgumentException("drag " + dir), 0f);
+		UICamera.Notify(g, "OnDragStart", null);
+		for (int i = 0; i < 4; i++) { UICamera.Notify(g, "OnDrag", d); EngineLoop.Step(); }
+		UICamera.Notify(g, "OnDragEnd", null);
+		EngineLoop.Step();
 	}
 
 	/// <summary>The object and its active children that show something: a label's text, a sprite's name and colour, a texture's or a renderer's material's name.</summary>

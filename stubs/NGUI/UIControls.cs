@@ -1,4 +1,4 @@
-// Stand-in for NGUI's controls and roots (UIButton, UISlider, UICamera, UIRoot, UICenterOnChild): plain state; UIButton.Click() is the host's click.
+// Stand-in for NGUI's controls and roots (UIButton, UISlider, UICamera, UIRoot, UICenterOnChild): plain state; UIButton.Click() is the host's click, UICamera.Notify its drag events.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -49,6 +49,12 @@ public class UICamera : MonoBehaviour
 
 	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	void OnDisable() { list.Remove(this); }
+
+	/// <summary>Sends funcName with obj to the scripts on go, as UICamera does for the widget under the touch (OnDragStart, OnDrag, OnDragEnd...).</summary>
+	public static void Notify(GameObject go, string funcName, object obj)
+	{
+		if (go != null && go.activeInHierarchy) go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+	}
 }
 
 public class UIRoot : MonoBehaviour
