@@ -17,15 +17,16 @@ public static class HostGame
 {
 	public static readonly Assembly Game = typeof(GameController).Assembly;
 	static int seed;
-	static readonly Vector2 center = new Vector2(Screen.width / 2f, Screen.height / 2f);
+	static Vector2 center => new Vector2(Screen.width / 2f, Screen.height / 2f);
 
-	/// <summary>Fresh engine and plug-ins, PlayerPrefs in prefsFile (a new temp file when null), seeded Random; loads scene 0 (the loader).</summary>
+	/// <summary>Fresh engine and plug-ins (offline), PlayerPrefs in prefsFile (a new temp file when null), seeded Random; loads scene 0 (the loader).</summary>
 	public static void Start(string prefsFile = null, int seed = 0)
 	{
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		PluginStandIns.Reset();
 		EngineLoop.Reset(true);
 		ResetStatics();
+		Application.internetReachability = NetworkReachability.NotReachable;
 		PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
 		Random.InitState(HostGame.seed = seed);
 		Resources.Missing = (path, type) => typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject) ? null : Placeholders.Asset(type, path);
@@ -107,6 +108,8 @@ public static class HostGame
 			case "swipe": Swipe(a[1]); break;
 			case "drag": Drag(Named(a[1]), a[2]); break;
 			case "show": o.Write(a[1] == "gui" ? string.Concat(GUI.Labels.Select(l => l + "\n")) : Show(Named(a[1]))); break;
+			case "net": Application.internetReachability = a[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; break;
+			case "screen": Screen.width = int.Parse(a[1]); Screen.height = int.Parse(a[2]); break;
 			case "seed": Random.InitState(int.Parse(a[1])); break;
 			case "state": o.Write(State()); break;
 			case "app": EngineLoop.ApplicationPause(a[1] == "pause"); break;
@@ -192,7 +195,7 @@ public static class HostGame
 		return sb.ToString();
 	}
 
-	/// <summary>Scene, open panels, race values, saved totals and high score.</summary>
+	/// <summary>Scene, open panels (GUIController's, then the banners' pop-ups), race values, saved totals and high score.</summary>
 	public static string State()
 	{
 		var sb = new StringBuilder("scene: " + SceneManager.GetActiveScene().name + "\n");
@@ -200,9 +203,11 @@ public static class HostGame
 		if (gui != null)
 			sb.Append("panels: " + string.Join(" ", typeof(GUIController).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 				.Where(f => f.Name.StartsWith("panel") && f.FieldType == typeof(GameObject) && f.GetValue(gui) is GameObject g && g && g.activeInHierarchy).Select(f => f.Name)) + "\n");
+		var banners = Object.FindObjectsOfType<ShopBannerController>().Where(b => b.IsBannerOpen).Select(b => b.name).ToList();
+		if (banners.Count > 0) sb.Append("banners open: " + string.Join(" ", banners) + "\n");
 		var ga = GameAttribute.gameAttribute;
 		if (ga != null && GameController.instace != null && GameController.instace.IsPlaying())
-			sb.Append(FormattableString.Invariant($"distance: {ga.distance:0.0} speed: {ga.speed:0.00} life: {ga.life} coins: {ga.coin} bills: {ga.bill} lane: {GameController.instace.GetPlayerController()?.GetPositionStand()}\n"));
+			sb.Append(FormattableString.Invariant($"distance: {ga.distance:0.0} speed: {ga.speed:0.00} life: {ga.life} coins: {ga.coin} bills: {ga.bill} lane: {GameController.instace.GetPlayerController()?.GetPositionStand()} tunnel: {(GameController.instace.GetPlayerController()?.IsTunnel() == true ? "yes" : "no")}\n"));
 		if (BossManager.Instance != null && GameController.instace != null && GameController.instace.IsPlaying())
 			sb.Append(FormattableString.Invariant($"race time: {GameController.instace.raceTime:0.0} boss: {(BossManager.Instance.BossHasAppeared ? "yes" : "no")} level: {BossManager.Instance.GameLevel}\n"));
 		if (PatternSystem.instance != null && GameController.instace != null && GameController.instace.IsPlaying())
