@@ -127,19 +127,33 @@ public static class Scenes
 
 		var curved = Obj("SettingMaterial", typeof(SettingMaterial), typeof(SkySelectorByTheme)).GetComponent<SettingMaterial>();
 		curved.materials = new[] { "Road", "Buildings", "Props", "Vehicles" }.Select(n => new Material { name = n }).ToArray();
-		Obj("Floor", typeof(SetStartingFloorMaterial));
-		Obj("Cross", typeof(SelectCrossMaterialsAccordingToTheme));
+		// The sky of each theme: a fog colour and a blank skybox texture named after the theme.
+		var skies = new[] { new Color(0.6f, 0.8f, 1f), new Color(1f, 0.7f, 0.5f), new Color(0.2f, 0.2f, 0.4f) }
+			.Select((c, i) => new SkySelectorByTheme.SkySettings { skyColor = c, skyboxTexture = new Texture2D { name = "Theme" + i + " Sky" } }).ToArray();
+		var sky = curved.GetComponent<SkySelectorByTheme>();
+		Set(sky, "skyboxMaterial", new Material { name = "Skybox" });
+		Set(sky, "defaultSkySettings", skies[0]);
+		Set(sky, "skySettingsByTheme", skies);
+		Set(sky, "fogColorChangeTimeInSeconds", 2f);
+		var floor = Obj("Floor", typeof(SetStartingFloorMaterial));
+		Set(floor.GetComponent<SetStartingFloorMaterial>(), "floorMaterialSelector", floors);
+		Go("Road", floor.transform, typeof(MeshRenderer));
 
 		var hud = Obj("HUD", typeof(UsePowerUpViewController), typeof(UpgradesPowerUpController), typeof(PowerUpDisplayController), typeof(BoosterTimerViewController));
 		var timers = hud.GetComponent<BoosterTimerViewController>();
-		timers.sprintSpark = Go("SprintSpark", Go("SprintMask", hud.transform, typeof(SpriteMask)).transform);
-		timers.boosterSpark = Go("BoosterSpark", Go("BoosterMask", hud.transform, typeof(SpriteMask)).transform);
+		// Each spark shines inside a mask fitted to its timer bar (the sprint one by its parent sprite, the booster one by the widget it names).
+		var bars = new[] { "SprintBar", "BoosterBar" }.Select(n => Go(n, hud.transform, typeof(UISprite)).GetComponent<UISprite>()).ToArray();
+		foreach (var bar in bars) bar.SetDimensions(240, 40);
+		timers.sprintSpark = Go("SprintSpark", Go("SprintMask", bars[0].transform, typeof(SpriteMask), typeof(GUISparkMask)).transform);
+		var boosterMask = Go("BoosterMask", bars[1].transform, typeof(SpriteMask), typeof(AdaptMaskToWidget));
+		Set(boosterMask.GetComponent<AdaptMaskToWidget>(), "widget", bars[1]);
+		timers.boosterSpark = Go("BoosterSpark", boosterMask.transform);
 		timers.sprintSpark.IsPlaceholder = timers.boosterSpark.IsPlaceholder = true;
 		timers.boosterTimerElements = ((Item.TypeItem[])Enum.GetValues(typeof(Item.TypeItem))).Where(t => t.ToString().StartsWith("Item"))
 			.Select(t => new BoosterTimerViewController.BoosterTimerElements { typeItem = t, iconName = t.ToString(), multiplierIconName = t + "Multiplier" }).ToArray();
 
 		// The GUI: its panels (the shop's carousels live in the car and skin panels), then the components the panels hold.
-		var guiObj = Obj("GUI", typeof(GUIController), typeof(GUICallbacks));
+		var guiObj = Obj("GUI", typeof(GUIController), typeof(GUICallbacks), typeof(UIRoot));
 		var gui = guiObj.GetComponent<GUIController>();
 		var panels = typeof(GUIController).GetFields().Where(f => f.Name.StartsWith("panel") && f.FieldType == typeof(GameObject)).ToDictionary(f => f.Name, f =>
 		{
@@ -163,20 +177,32 @@ public static class Scenes
 		var upgrades = cars.GetComponent<UI.UpgradesController>();
 		upgrades.spriteSize = 2f;
 		upgrades.maxLevelPriceText = "MAX";
+		upgrades.unlockedLevelColor = Color.green;
+		upgrades.lockedLevelColor = Color.white;
+		upgrades.unreachebleLevelColor = Color.gray;
 		var skins = Carousel(panels["panelSkin"], typeof(SkinSelectorOnCircularScroll));
 
 		// The rate-me prompt holds its panel as first child; the starter-pack offer banner serves the timed offer (on the menu panel, so it runs after the banners start), the offer view and the prompt.
 		var rate = Obj("RateMe", typeof(RateMePanel), typeof(RateUs));
 		panels["panelRateMe"].transform.SetParent(rate.transform, false);
-		ShopBannerController Banner(string name, int type, string pack)
+		ShopBannerController Banner(string name, int type, string productId, GameObject panel = null, bool consumable = false)
 		{
-			var b = Obj(name, typeof(ShopBannerController)).GetComponent<ShopBannerController>();
+			var b = (panel == null ? Obj(name) : Go(name, panel.transform)).AddComponent<ShopBannerController>();
 			Set(b, "bannerType", type);
-			Set(b, "productId", "com.lc.samurai.assassin.free." + pack);
+			Set(b, "productId", productId);
+			Set(b, "isConsumiblePurchase", consumable);
 			return b;
 		}
-		var starter = Banner("StarterBanner", 2, "starterpackoffer");
-		var unlockAll = Banner("UnlockAllBanner", 1, "unlockalloffer");
+		var starter = Banner("StarterBanner", 2, "com.lc.samurai.assassin.free.starterpackoffer");
+		var unlockAll = Banner("UnlockAllBanner", 1, "com.lc.samurai.assassin.free.unlockalloffer");
+		// The shop's banners (type Boost): the coin and buck packs in their panels, no-ads and coins x2.
+		var pm = Purchases.PurchasesManager.Instance;
+		foreach (var pack in pm.CoinPacks) Banner(pack.Id.Substring(pack.Id.LastIndexOf('.') + 1) + "Banner", 3, pack.Id, panels["panelCoins"], pack.IsConsumable);
+		foreach (var pack in pm.BuckPacks) Banner(pack.Id.Substring(pack.Id.LastIndexOf('.') + 1) + "Banner", 3, pack.Id, panels["panelBills"], pack.IsConsumable);
+		Banner("NoAdsBanner", 3, AppEventHandler.NoAdsProductId, panels["panelShop"]);
+		Banner("Coinsx2Banner", 3, AppEventHandler.Coinsx2ProductId, panels["panelShop"]);
+		// The dialog panel's Yes and No buttons call its Dialog.
+		panels["panelDialog"].AddComponent<Dialog>();
 		Set(cars.GetComponent<VehicleSelectorOnCircularScroll>(), "unlockAllItemsController", unlockAll);
 		Set(skins.GetComponent<SkinSelectorOnCircularScroll>(), "unlockAllItemsController", unlockAll);
 		Set(rate.GetComponent<RateMePanel>(), "shopBannerController", starter);
@@ -190,6 +216,22 @@ public static class Scenes
 		Obj("BoxTimer", typeof(BoxTimer));
 		Obj("Debug", typeof(DebugController));
 		Obj("CoinSoundManager", typeof(CoinSoundManager));
+		// The Parse admin tools, disabled so that a run seeds nothing until `click TablesCreation.Start` (then `click TableClone.Start` copies a table).
+		Obj("TablesCreation", typeof(TablesCreation)).GetComponent<TablesCreation>().enabled = false;
+		var clone = Obj("TableClone", typeof(TableClone)).GetComponent<TableClone>();
+		clone.OriginTableName = "PromotionExampleCarousel";
+		clone.DestinationTableName = "PromotionExampleCarouselCopy";
+		clone.enabled = false;
+		// The UI fitting: the GUI camera and the 3D camera that a model anchored to a widget is placed by, a menu button masking its shine, and a background picked by the device profile when the menu panel refreshes.
+		Go("Camera", guiObj.transform, typeof(Camera)).tag = "GUICamera";
+		var anchor = gui.box.AddComponent<AnchorModelToNGUI>();
+		Set(anchor, "anchoredWidget", Go("BoxAnchor", panels["panelBuyBox"].transform, typeof(UIWidget)).GetComponent<UIWidget>());
+		Set(anchor, "cameraGUI3D", Go("Camera3D", guiObj.transform, typeof(Camera)).GetComponent<Camera>());
+		Go("PlayButton", panels["panelIni"].transform, typeof(UISprite), typeof(SpriteMask), typeof(GUISpriteMask)).GetComponent<UISprite>().SetDimensions(400, 160);
+		var background = Go("Background", panels["panelIni"].transform, typeof(UITexture), typeof(GUITextureResolution)).GetComponent<GUITextureResolution>();
+		background.ipad = new Texture2D(1536, 2048) { name = "Background iPad" };
+		background.iphone = new Texture2D(640, 1136) { name = "Background iPhone" };
+		panels["panelIni"].AddComponent<GUIRefresh>();
 
 		// GUIController's lists of widgets get a few entries each (rows, days, banners, pack labels).
 		foreach (var f in typeof(GUIController).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
@@ -251,10 +293,26 @@ public static class Scenes
 
 	static object Get(object o, string field) => FieldOf(o, field).GetValue(o);
 
+	// The floor and crossroad materials of each of PatternSystem's 3 themes, blank and named after the theme; one asset shared by the floor and the crossroads.
+	static FloorMaterialSelector floors;
+
+	static FloorMaterialSelector Floors()
+	{
+		Material Part(int theme, string part) => new Material { name = "Theme" + theme + " " + part };
+		var themes = Enumerable.Range(0, 3).Select(i => new FloorMaterialSelector.ThemeFloorMaterials
+			{ defaultMaterial = Part(i, "Floor"), transitionWithTunnelMaterial = Part(i, "TunnelTransition"), crossCenterMaterial = Part(i, "CrossCenter"), crossSideMaterial = Part(i, "CrossSide") }).ToArray();
+		var selector = ScriptableObject.CreateInstance<FloorMaterialSelector>();
+		Set(selector, "tunnelFloorMaterial", new Material { name = "Tunnel Floor" });
+		Set(selector, "defaultFloor", themes[0]);
+		Set(selector, "floorMaterialsByTheme", themes);
+		return selector;
+	}
+
 	/// <summary>Vehicles and shop models (by the Purchases Manager's paths), enemies, and the pattern items under "Items/&lt;TypeItem&gt;".</summary>
 	public static void RegisterPrefabs()
 	{
 		var pm = Purchases.PurchasesManager.Instance;
+		floors = Floors();
 		foreach (var v in pm.Vehicles)
 		{
 			var car = Car((string)Get(v, "vehicleResourcesPath"), "Player", typeof(Controller), typeof(CharacterParticlesController)).GetComponent<Controller>();
@@ -293,7 +351,11 @@ public static class Scenes
 	// A crossroad: a Building with a car crossing each way under it.
 	static GameObject Crossroad()
 	{
-		var g = Prefab("Items/Cross_Moving_Obstacle", "Untagged", typeof(Building));
+		var g = Prefab("Items/Cross_Moving_Obstacle", "Untagged", typeof(Building), typeof(SelectCrossMaterialsAccordingToTheme));
+		var cross = g.GetComponent<SelectCrossMaterialsAccordingToTheme>();
+		Set(cross, "floorMaterialSelector", floors);
+		Set(cross, "centerRenderers", new[] { Go("CrossCenter", g.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>() });
+		Set(cross, "sideRenderers", new[] { "CrossSideLeft", "CrossSideRight" }.Select(n => Go(n, g.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>()).ToArray());
 		for (int i = 0; i < 2; i++)
 		{
 			var car = Go("CrossCar" + i, g.transform, typeof(BoxCollider), typeof(CrossMovingObstacle), typeof(CrossCarFlash));

@@ -1,4 +1,4 @@
-// The host's GamePlay objects for the service jobs: the promotion views with their panels, a crash reporter, the timer manager, a prop pool and the device profiles.
+// The host's GamePlay objects for the service jobs: the promotion views with their panels (the image fitted to its panel), a crash reporter, the timer manager, a prop pool and the device profiles (named as GUITextureResolution tells them apart).
 using AlleTro.Timer;
 using UnityEngine;
 
@@ -17,7 +17,8 @@ public static class ServicesScene
 		carousel.mainPanelPortrait = carousel.mainPanelPortraitSmall = carousel.mainPanelLandscape = Scenes.Go("CarouselPanel", promotions.transform, typeof(UIPanel)).GetComponent<UIPanel>();
 		var panel = Scenes.Go("Panel", Scenes.Go("CarouselPromotionsPanels", carousel.mainPanelPortrait.transform).transform, typeof(UIPanel), typeof(CarouselPanelView)).GetComponent<CarouselPanelView>();
 		panel.icon = Scenes.Go("Icon", panel.transform, typeof(UITexture)).GetComponent<UITexture>();
-		panel.image = Scenes.Go("Image", panel.transform, typeof(UITexture)).GetComponent<UITexture>();
+		panel.image = Scenes.Go("Image", panel.transform, typeof(UITexture), typeof(EnvelopContentSize)).GetComponent<UITexture>();
+		panel.image.GetComponent<EnvelopContentSize>().targetRoot = panel.transform;
 		Scenes.Go("Dot", Scenes.Go("Pager", carousel.mainPanelPortrait.transform, typeof(CarouselPagerController)).transform, typeof(UISprite));
 		Scenes.Go("ShowCarrouselOnInitTest", promotions.transform, typeof(ShowCarrouselOnInitTest));
 
@@ -36,7 +37,7 @@ public static class ServicesScene
 
 		Object.FindObjectOfType<GUIResolution>().deviceList = new[]
 		{
-			new GUIResolution.Device { name = "iPhone", width = 640, height = 1136, pixelSize = 2f },
+			new GUIResolution.Device { name = "iPhone5", width = 640, height = 1136, pixelSize = 2f },
 			new GUIResolution.Device { name = "iPad", width = 1536, height = 2048, pixelSize = 1f },
 			new GUIResolution.Device { name = "Phone", width = 1080, height = 1920, pixelSize = 1f },
 		};
