@@ -46,6 +46,11 @@ public class EconomyTests
 		Assert.False(heard);
 		Assert.Equal(100, GameData.LoadCoin());
 		Assert.False(GameData.IsPackUnlocked("BoostPack"));
+		log = HostGame.Run("click GUIController.OpenPanelPlayer\nclick ShopCharacter.BuyCar 1\nclick Dialog.OnDialogDone\nframes 3");
+		Assert.Contains("Purchase " + PurchasesManager.Instance.CoinPacks[1].Id + " (unpaid)", log);
+		Assert.False(GUIController.instance.IsPanelDialog());
+		Assert.False(ShopCharacter.instance.buying);
+		Assert.Equal(100, GameData.LoadCoin());
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Purchases;
 using UnityEngine;
 using Xunit;
@@ -94,6 +95,9 @@ public class HostTests
 		Assert.Equal(1, GameData.LoadNitroLevel(0));
 		Assert.Equal(900, GameData.LoadCoin());
 		Assert.Equal("200", upgrades.buyNitroUpgradeReferences.GameCurrencyPriceLabel.text);
+		Assert.NotEqual(upgrades.unlockedLevelColor, upgrades.lockedLevelColor);
+		Assert.Equal(new[] { upgrades.unlockedLevelColor, upgrades.lockedLevelColor, upgrades.lockedLevelColor, upgrades.lockedLevelColor, upgrades.lockedLevelColor },
+			upgrades.nitroLevelsContainer.transform.Cast<Transform>().Select(pip => pip.GetComponent<UISprite>().color));
 	}
 
 	[Fact]

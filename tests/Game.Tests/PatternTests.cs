@@ -47,14 +47,12 @@ public class PatternTests
 	}
 
 	[Fact]
-	public void J29_AThemeChangeSwitchesTheFloorMaterial()
+	public void J29_AThemeChangeSwitchesTheFloorCrossAndSkyMaterials()
 	{
 		Transform car = Race();
-		var floor = GameObject.Find("Floor");
-		var renderer = floor.AddComponent<MeshRenderer>();
-		var selector = (FloorMaterialSelector)typeof(SetStartingFloorMaterial).GetField("floorMaterialSelector", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(floor.GetComponent<SetStartingFloorMaterial>());
-		var themes = Enumerable.Range(0, 3).Select(i => new FloorMaterialSelector.ThemeFloorMaterials { defaultMaterial = new Material(Shader.Find("Standard")) { name = "floor" + i } }).ToArray();
-		typeof(FloorMaterialSelector).GetField("floorMaterialsByTheme", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(selector, themes);
+		var renderer = GameObject.Find("Floor").GetComponentInChildren<Renderer>();
+		var sky = HostGame.Find<SkySelectorByTheme>();
+		var skybox = (Material)typeof(SkySelectorByTheme).GetField("skyboxMaterial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(sky);
 		PatternSystem ps = PatternSystem.instance;
 		ps.themeMinTime = ps.themeMaxTime = 2;
 		ps.ResetCounters();
@@ -63,12 +61,18 @@ public class PatternTests
 		Assert.Equal(0, ps.CurrentThemeId);
 		HostGame.Run("seconds 1");
 		Assert.Equal(1, ps.CurrentThemeId);
-		Assert.Same(themes[1].defaultMaterial, renderer.material);
+		Assert.Equal("Theme1 Floor", renderer.material.name);
+		var cross = Object.Instantiate(Resources.Load<GameObject>("Items/Cross_Moving_Obstacle")).transform;
+		Assert.Equal("Theme1 CrossCenter", cross.Find("CrossCenter").GetComponent<Renderer>().material.name);
+		Assert.Equal("Theme1 CrossSide", cross.Find("CrossSideLeft").GetComponent<Renderer>().material.name);
 		GameAttribute.gameAttribute.pause = true;
 		HostGame.Run("seconds 3");
 		Assert.Equal(1, ps.CurrentThemeId);
+		Assert.Equal("Theme0 Sky", skybox.GetTexture("_FrontTex").name);
+		HostGame.Run("click GameController.SaveMe");
+		Assert.Equal("Theme1 Sky", skybox.GetTexture("_FrontTex").name);
 		ps.ResetCounters();
-		Assert.Same(themes[0].defaultMaterial, renderer.material);
+		Assert.Equal("Theme0 Floor", renderer.material.name);
 	}
 
 	[Fact]

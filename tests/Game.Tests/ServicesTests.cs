@@ -113,20 +113,14 @@ public class ServicesTests
 	{
 		Start();
 		HostGame.ToMenu();
-		var seed = new GameObject("TablesCreation").AddComponent<TablesCreation>();
-		seed.iconExample = new Texture2D(4, 4);
-		seed.imageExample = new Texture2D(8, 8);
-		HostGame.Run("frames 1");
+		HostGame.Run("click TablesCreation.Start\nframes 1");
 		for (int i = 0; i < 300 && Rows("PromotionExampleCarousel").Count < 6; i++) Thread.Sleep(10);
 		Assert.Equal(new[] { "TestCarousel", "TestIcon" }, Rows("CrossPromotion").Select(r => (string)r["tag"]));
 		Assert.Single(Rows("DevelopmentVersion"));
 		Assert.Equal(6, Rows("PromotionExampleIcon").Count);
-		var clone = new GameObject("TableClone").AddComponent<TableClone>();
-		clone.OriginTableName = "PromotionExampleCarousel";
-		clone.DestinationTableName = "CarouselCopy";
-		HostGame.Run("frames 3");
+		HostGame.Run("click TableClone.Start\nframes 3");
 		string Text(ParseObject r) => string.Join(",", r.Keys.OrderBy(k => k).Select(k => k + "=" + (r[k] is ParseFile f ? f.Name : r[k])));
-		Assert.Equal(Rows("PromotionExampleCarousel").Select(Text), Rows("CarouselCopy").Select(Text));
+		Assert.Equal(Rows("PromotionExampleCarousel").Select(Text), Rows("PromotionExampleCarouselCopy").Select(Text));
 	}
 
 	[Fact]
