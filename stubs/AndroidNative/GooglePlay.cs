@@ -1,4 +1,4 @@
-// Stand-in for Stan's Android Native Play Games services: sign-in stays offline; scores and achievements are kept in memory and printed.
+// Stand-in for Stan's Android Native Play Games services: Connect signs the local player in; scores and achievements are kept in memory and printed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,9 +34,9 @@ public class GooglePlayConnection
         state = GPConnectionState.STATE_CONNECTING;
         PluginStandIns.Later(() =>
         {
-            state = GPConnectionState.STATE_DISCONNECTED;
-            Debug.Log("[PlayGames] Sign-in unavailable (offline)");
-            ActionConnectionResultReceived(new GooglePlayConnectionResult { IsSuccess = false });
+            state = GPConnectionState.STATE_CONNECTED;
+            Debug.Log("[PlayGames] Signed in as the local player");
+            ActionConnectionResultReceived(new GooglePlayConnectionResult { IsSuccess = true });
         });
     }
 }

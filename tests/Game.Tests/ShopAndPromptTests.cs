@@ -184,7 +184,6 @@ public class ShopAndPromptTests
 	public void J22_SignedInRunPast1000mUnlocksTheAchievementAndReportsTheHighScore()
 	{
 		Race();
-		GooglePlayConnection.state = GPConnectionState.STATE_CONNECTED;
 		GameAttribute.gameAttribute.distance = 990;
 		HostGame.Run("seconds 2");
 		Assert.Equal(new[] { "achievement_1000m" }, GooglePlayManager.Achievements);
