@@ -1,4 +1,4 @@
-// Stand-in for Stan's Android Native billing (AndroidInAppPurchaseManager and its templates): connects, has no price details, answers every purchase unpaid unless AnswerPaid.
+// Stand-in for Stan's Android Native billing (AndroidInAppPurchaseManager and its templates): connects, has no price details, answers every purchase unpaid.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -65,9 +65,6 @@ public class AndroidInventory
 
 public class AndroidInAppPurchaseManager
 {
-    /// <summary>Test switch: when true, purchases succeed; by default every purchase comes back unpaid (user cancelled).</summary>
-    public static bool AnswerPaid;
-
     public static event Action<BillingResult> ActionBillingSetupFinished = delegate { };
     public static event Action<BillingResult> ActionRetrieveProducsFinished = delegate { };
     public static event Action<BillingResult> ActionProductPurchased = delegate { };
@@ -80,7 +77,6 @@ public class AndroidInAppPurchaseManager
     internal static void Reset()
     {
         instance = null;
-        AnswerPaid = false;
         ActionBillingSetupFinished = ActionRetrieveProducsFinished = ActionProductPurchased = ActionProductConsumed = delegate { };
     }
 
@@ -115,18 +111,9 @@ public class AndroidInAppPurchaseManager
 
     public void Purchase(string SKU)
     {
-        Debug.Log("[Store] Purchase " + SKU + (AnswerPaid ? " (paid)" : " (unpaid)"));
-        PluginStandIns.Later(() =>
-        {
-            var p = new GooglePurchaseTemplate { SKU = SKU, OriginalJson = "{\"productId\":\"" + SKU + "\"}", Signature = string.Empty };
-            if (!AnswerPaid)
-            {
-                ActionProductPurchased(new BillingResult(BillingResponseCodes.BILLING_RESPONSE_RESULT_USER_CANCELED, "User canceled.", p));
-                return;
-            }
-            if (!Inventory.IsProductPurchased(SKU)) Inventory.Purchases.Add(p);
-            ActionProductPurchased(new BillingResult(BillingResponseCodes.BILLING_RESPONSE_RESULT_OK, "Success", p));
-        });
+        Debug.Log("[Store] Purchase " + SKU + " (unpaid)");
+        var p = new GooglePurchaseTemplate { SKU = SKU, OriginalJson = "{\"productId\":\"" + SKU + "\"}", Signature = string.Empty };
+        PluginStandIns.Later(() => ActionProductPurchased(new BillingResult(BillingResponseCodes.BILLING_RESPONSE_RESULT_USER_CANCELED, "User canceled.", p)));
     }
 
     public void Consume(string SKU)

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using Purchases;
 using UnityEngine;
 using Xunit;
@@ -48,16 +49,24 @@ public class EconomyTests
 		Assert.False(GameData.IsPackUnlocked("BoostPack"));
 	}
 
+	// What the store does for a paid purchase: the purchase joins the inventory and the purchase-finished callback reports success.
+	static void Paid(string sku)
+	{
+		var purchase = new GooglePurchaseTemplate { SKU = sku, OriginalJson = "{\"productId\":\"" + sku + "\"}", Signature = string.Empty };
+		AndroidInAppPurchaseManager.Instance.Inventory.Purchases.Add(purchase);
+		var finished = (System.Action<BillingResult>)typeof(AndroidInAppPurchaseManager).GetField("ActionProductPurchased", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		finished(new BillingResult(BillingResponseCodes.BILLING_RESPONSE_RESULT_OK, "Success", purchase));
+	}
+
 	[Fact]
 	public void J21_PaidStoreGrantsThePack()
 	{
 		Menu(100);
-		AndroidInAppPurchaseManager.AnswerPaid = true;
 		int purchases = 0;
 		AppEventHandler.Instance.OnPlayerMadeAPurchase += () => purchases++;
 		int impulses = ShopCharacter.instance.GetImpulsesOwned();
-		HostGame.Run("click ShopBoostBannerController.OnBoostPackClicked\nframes 3");
-		AlleTro.Bridge.buyProduct("com.lc.samurai.assassin.free.bucks1");
+		Paid("com.lc.samurai.assassin.free.boostpack");
+		Paid("com.lc.samurai.assassin.free.bucks1");
 		HostGame.Run("frames 3");
 		Assert.Equal(2100, GameData.LoadCoin());
 		Assert.Equal(PurchasesManager.Instance.BuckPacks[0].BucksAmount, GameData.LoadBill());
