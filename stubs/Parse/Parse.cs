@@ -1,4 +1,4 @@
-// Stand-in for the Parse SDK: a local store per class (in memory, or a JSON file at ParseClient.StorePath) with completed tasks; values come back as the server's (List<object>, long, double).
+// Stand-in for the Parse SDK: a local store per class (in memory, or a JSON file at ParseClient.StorePath) with completed tasks; values come back as the server's (List<object>, long, double); saved files keep their bytes in the store under a parse-file:// URL.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +17,8 @@ namespace Parse
         static readonly object sync = new object();
         static Dictionary<string, List<Dictionary<string, object>>> store;
         static string loadedPath;
+        /// <summary>The store's class holding the saved files' bytes (url, data in base64).</summary>
+        internal const string FileClass = "_File";
 
         internal static void Reset()
         {
@@ -71,7 +73,7 @@ namespace Parse
                     w.WriteStartObject(); w.WriteString("__type", "Date"); w.WriteString("iso", t.ToUniversalTime().ToString("o")); w.WriteEndObject(); break;
                 case ParseFile f:
                     w.WriteStartObject(); w.WriteString("__type", "File"); w.WriteString("name", f.Name);
-                    w.WriteBase64String("data", f.Data ?? new byte[0]); w.WriteEndObject(); break;
+                    w.WriteString("url", f.Url.AbsoluteUri); w.WriteEndObject(); break;
                 case IDictionary<string, object> o:
                     w.WriteStartObject();
                     foreach (var kv in o) { w.WritePropertyName(kv.Key); Write(w, kv.Value); }
@@ -98,14 +100,21 @@ namespace Parse
                     if (e.TryGetProperty("__type", out type) && type.GetString() == "Date")
                         return DateTime.Parse(e.GetProperty("iso").GetString(), null, System.Globalization.DateTimeStyles.RoundtripKind);
                     if (e.TryGetProperty("__type", out type) && type.GetString() == "File")
-                    {
-                        var f = new ParseFile(e.GetProperty("name").GetString(), e.GetProperty("data").GetBytesFromBase64());
-                        f.SaveAsync();
-                        return f;
-                    }
+                        return new ParseFile(e.GetProperty("name").GetString(), new Uri(e.GetProperty("url").GetString()));
                     return e.EnumerateObject().ToDictionary(p => p.Name, p => Read(p.Value));
                 default: return null;
             }
+        }
+
+        /// <summary>The bytes of the file saved in the store at url; null when it holds none.</summary>
+        internal static byte[] FileData(string url)
+        {
+            return Use(s =>
+            {
+                List<Dictionary<string, object>> files;
+                var file = s.TryGetValue(FileClass, out files) ? files.Find(r => (string)r["url"] == url) : null;
+                return file == null ? null : Convert.FromBase64String((string)file["data"]);
+            });
         }
 
         /// <summary>A copy of a value as the server sends it back: arrays as List&lt;object&gt;, integers as long, other numbers as double.</summary>
@@ -262,13 +271,31 @@ namespace Parse
             Data = data;
         }
 
+        /// <summary>A saved file as a query brings it back: its name and URL.</summary>
+        internal ParseFile(string name, Uri url)
+        {
+            Name = name;
+            Url = url;
+        }
+
         public string Name { get; private set; }
         public byte[] Data { get; private set; }
         public Uri Url { get; private set; }
 
+        /// <summary>Keeps the bytes in the store under a unique name, as the server does, at the file's new URL.</summary>
         public Task SaveAsync()
         {
-            Url = new Uri("parse-file://" + Uri.EscapeDataString(Name));
+            if (Url != null) return Task.CompletedTask;
+            Name = Guid.NewGuid().ToString("N") + "-" + Name;
+            Url = new Uri("parse-file:///" + Uri.EscapeDataString(Name));
+            ParseClient.Use(s =>
+            {
+                List<Dictionary<string, object>> files;
+                if (!s.TryGetValue(ParseClient.FileClass, out files)) s[ParseClient.FileClass] = files = new List<Dictionary<string, object>>();
+                files.Add(new Dictionary<string, object> { { "url", Url.AbsoluteUri }, { "data", Convert.ToBase64String(Data) } });
+                return 0;
+            });
+            ParseClient.Save();
             return Task.CompletedTask;
         }
     }

@@ -25,11 +25,20 @@ public class ServicesTests
 
 	static List<ParseObject> Rows(string table) => ParseObject.GetQuery(table).FindAsync().Result.ToList();
 
-	// Two promotions for Android and one for iOS per view, shown on start at most once.
-	static void SeedPromotions()
+	// Seeds the tables as `click TablesCreation.Start` does (on a component of the test's own when the scene has none) with a 4x4 icon and an 8x8 image, and waits for its saves, which run off the main thread.
+	static void SeedTables()
 	{
-		var file = new ParseFile("icon.png", new Texture2D(4, 4).EncodeToPNG());
-		file.SaveAsync();
+		var seed = HostGame.Find<TablesCreation>() ?? new GameObject("TablesCreation").AddComponent<TablesCreation>();
+		seed.enabled = false;
+		seed.iconExample = new Texture2D(4, 4);
+		seed.imageExample = new Texture2D(8, 8);
+		HostGame.Run("click TablesCreation.Start");
+		for (int i = 0; i < 300 && Rows("PromotionExampleCarousel").Count < 6; i++) Thread.Sleep(10);
+	}
+
+	// Two promotions for Android and one for iOS per view, their images in file.
+	static void SeedPromotions(ParseFile file)
+	{
 		foreach (var type in new[] { "CarouselPromotion", "IconPromotion" })
 		{
 			var cross = new ParseObject("CrossPromotion");
@@ -68,40 +77,54 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void J27_PromotionsFillTheViewsOpenTheStoreAndShowOnStartOnce()
+	public void J27_SeededPromotionsFillTheViewsOnTheNextStartOpenTheStoreAndShowOnStartOnce()
 	{
 		string prefs = TempPath("prefs");
-		WWW.Responder = url => url.StartsWith("parse-file:") ? "" : null;
+		ParseClient.StorePath = TempPath("parse");
 		try
 		{
 			Start(prefs);
-			SeedPromotions();
+			HostGame.ToMenu();
+			SeedTables();
+			var cross = Rows("CrossPromotion").Single(r => (string)r["tag"] == "TestCarousel");
+			cross["options"] = new[] { "SHOW_ON_START", "SHOW_ON_START_TIMES=1" };
+			cross.SaveAsync();
+
+			Start(prefs);
 			HostGame.ToMenu();
 			HostGame.Run("seconds 1");
 			var carousel = HostGame.Find<CarouselPromotionsViewController>();
 			Assert.True(carousel.IsActive());
-			Assert.Equal(new[] { "Game0", "Game1", "Game0" }, carousel.GetComponentsInChildren<CarouselPanelView>().OrderBy(p => p.GetComponent<UIPanel>().GetAnchorPosition().x).Select(p => p.title));
-			Assert.Equal(2, carousel.GetComponentsInChildren<UISprite>().Length);
-			Assert.NotNull(HostGame.Find<IconPromotionsViewController>().iconCrossPromotion.mainTexture);
+			var panels = carousel.GetComponentsInChildren<CarouselPanelView>().OrderBy(p => p.GetComponent<UIPanel>().GetAnchorPosition().x).ToList();
+			Assert.Equal(new[] { 2, 0, 1 }, panels.Select(p => p.order));
+			Assert.Equal(new[] { 4, 8 }, new[] { panels[1].icon.mainTexture.width, panels[1].image.mainTexture.width });
+			Assert.Equal(3, carousel.GetComponentsInChildren<UISprite>().Length);
+			Assert.Equal(4, HostGame.Find<IconPromotionsViewController>().iconCrossPromotion.mainTexture.width);
+			HostGame.Run("seconds 5");
+			Assert.Equal(new[] { 0, 1, 2 }, carousel.GetComponentsInChildren<CarouselPanelView>().OrderBy(p => p.GetComponent<UIPanel>().GetAnchorPosition().x).Select(p => p.order));
 			HostGame.Run("click IconPromotionsViewController.OnClick\nclick CarouselPanelView.OnClick");
-			Assert.Equal(new[] { "market://details?id=com.game1", HostGame.Find<CarouselPanelView>().url }, EngineLoop.Opened);
+			Assert.Equal(new[] { "market://details?id=com.example.samplegame", "market://details?id=com.example.samplegame" }, EngineLoop.Opened);
 
 			Start(prefs);
-			SeedPromotions();
 			HostGame.ToMenu();
 			HostGame.Run("seconds 1");
 			Assert.False(HostGame.Find<CarouselPromotionsViewController>().IsActive());
 			Assert.Equal(1, PlayerPrefs.GetInt("SHOW_ON_START_TIMES"));
-			Assert.Equal(-812431628, PlayerPrefs.GetInt("SHOW_ON_START_PROMOTIONS_HASH_KEY"));
+			Assert.Equal(-210969105, PlayerPrefs.GetInt("SHOW_ON_START_PROMOTIONS_HASH_KEY"));
 		}
-		finally { WWW.Responder = null; }
+		finally { ParseClient.StorePath = null; }
 	}
 
 	[Fact]
-	public void J27_OfflineImagesLeaveThePromotionsOut()
+	public void J27_PromotionsWhoseFilesDoNotLoadAreLeftOut()
 	{
 		Start();
-		SeedPromotions();
+		ParseClient.StorePath = TempPath("parse");
+		var file = new ParseFile("icon.png", new Texture2D(4, 4).EncodeToPNG());
+		file.SaveAsync();
+		// The rows go to another store, which lacks the file.
+		ParseClient.StorePath = null;
+		SeedPromotions(file);
 		HostGame.ToMenu();
 		HostGame.Run("seconds 1");
 		Assert.False(HostGame.Find<CarouselPromotionsViewController>().showButton.activeSelf);
@@ -113,11 +136,7 @@ public class ServicesTests
 	{
 		Start();
 		HostGame.ToMenu();
-		var seed = new GameObject("TablesCreation").AddComponent<TablesCreation>();
-		seed.iconExample = new Texture2D(4, 4);
-		seed.imageExample = new Texture2D(8, 8);
-		HostGame.Run("frames 1");
-		for (int i = 0; i < 300 && Rows("PromotionExampleCarousel").Count < 6; i++) Thread.Sleep(10);
+		SeedTables();
 		Assert.Equal(new[] { "TestCarousel", "TestIcon" }, Rows("CrossPromotion").Select(r => (string)r["tag"]));
 		Assert.Single(Rows("DevelopmentVersion"));
 		Assert.Equal(6, Rows("PromotionExampleIcon").Count);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW and WWWForm: offline, a request completes on the next frame with error "offline" unless WWW.Responder answers it; texture decodes the answer's bytes (8x8 when they are no image).
+// Stand-in for UnityEngine.WWW and WWWForm: a request completes on the next frame; a parse-file:// URL answers with the file's bytes in the Parse stand-in's store, any other is "offline" unless WWW.Responder answers it; texture decodes the answer's bytes (8x8 when they are no image).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -34,10 +34,11 @@ namespace UnityEngine
         {
             this.url = url;
             Form = postData;
-            string t = Responder?.Invoke(url);
-            text = t ?? "";
-            error = t == null ? "offline" : null;
-            bytes = Encoding.UTF8.GetBytes(text);
+            bytes = Parse.ParseClient.FileData(url);
+            if (bytes == null && Responder?.Invoke(url) is string answer) bytes = Encoding.UTF8.GetBytes(answer);
+            error = bytes == null ? "offline" : null;
+            bytes = bytes ?? new byte[0];
+            text = Encoding.UTF8.GetString(bytes);
         }
 
         public string url { get; }
