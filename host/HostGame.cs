@@ -184,7 +184,7 @@ public static class HostGame
 			{
 				UILabel l => " label \"" + l.text + "\"",
 				UISprite s => " sprite " + s.spriteName + " " + s.color,
-				UITexture x => " texture " + (x.mainTexture ? x.mainTexture.name : "none"),
+				UITexture x => " texture " + (x.mainTexture ? x.mainTexture.name + " " + x.mainTexture.width + "x" + x.mainTexture.height : "none"),
 				Renderer r when r.sharedMaterials.Length > 0 => " material " + string.Join(",", r.sharedMaterials.Select(m => m ? m.name : "none")),
 				_ => "",
 			}));

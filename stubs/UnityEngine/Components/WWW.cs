@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW and WWWForm: a request completes on the next frame; a parse-file:// URL answers with the file's bytes in the Parse stand-in's store, any other is "offline" unless WWW.Responder answers it; texture decodes the answer's bytes (8x8 when they are no image).
+// Stand-in for UnityEngine.WWW and WWWForm: a request completes on the next frame; a parse-file:// URL answers with the file's bytes in the Parse stand-in's store, any other is "offline" unless WWW.Responder answers it; texture decodes the answer's bytes (8x8 when they are no image), named after the URL's file.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -46,7 +46,7 @@ namespace UnityEngine
         public string text { get; }
         public string error { get; }
         public byte[] bytes { get; }
-        public Texture2D texture { get { var t = new Texture2D(8, 8); t.LoadImage(bytes); return t; } }
+        public Texture2D texture { get { var t = new Texture2D(8, 8) { name = System.IO.Path.GetFileName(url) }; t.LoadImage(bytes); return t; } }
         public bool isDone => Time.frameCount > frame;
         public float progress => isDone ? 1f : 0f;
         public override bool keepWaiting => !isDone;
