@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Marks the parent of a group of pick-ups laid together: taking one hides the whole group.
+/// <summary>
+/// Marks the parent of a group of pick-ups laid together: taking one hides the whole group.
+/// </summary>
 public class Booster : MonoBehaviour
 {
 }

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Sounds the horn of a crossing car once each time a runner comes near it.
+/// <summary>
+/// Sounds the horn of a crossing car once each time a runner comes near it.
+/// </summary>
 public class BusHorn : MonoBehaviour
 {
     public string hornSound = "Horn";

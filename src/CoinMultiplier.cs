@@ -1,15 +1,15 @@
 using System;
 using UnityEngine;
 
-// The coin multiplier pick-up (x2, x5, x10): taking it tells the coins to show their multiplied model.
-public class CoinMultiplier : CollectableType
-{
-    public static event Action OnCoinMultiplierActive;
+/// <summary>
+/// The coin multiplier pick-up (x2, x5, x10): taking it tells the coins to show their multiplied model.
+/// </summary>
+public class CoinMultiplier : CollectableType {
+	public static event Action OnCoinMultiplierActive;
 
-    public override void ItemGet(Controller controller)
-    {
-        if (itemActive && controller.GetType() == typeof(Controller) && OnCoinMultiplierActive != null)
-            OnCoinMultiplierActive();
-        base.ItemGet(controller);
-    }
+	public override void ItemGet(Controller controller) {
+		if (itemActive && controller.GetType() == typeof(Controller) && OnCoinMultiplierActive != null)
+			OnCoinMultiplierActive();
+		base.ItemGet(controller);
+	}
 }

@@ -1,7 +1,9 @@
 using UnityEngine;
 
-// The score-multiplier missions, loaded from Resources "Missions": groups in order, each with its
-// missions (progress key, objective, kind and I2 term).
+/// <summary>
+/// The score-multiplier missions, loaded from Resources "Missions": groups in order, each with its
+/// missions (progress key, objective, kind and I2 term).
+/// </summary>
 public class MissionData : ScriptableObject
 {
     public Missions.Group[] groups;

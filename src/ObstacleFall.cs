@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Marks a direct child of an obstacle whose top can be driven on.
+/// <summary>
+/// Marks a direct child of an obstacle whose top can be driven on.
+/// </summary>
 public class ObstacleFall : MonoBehaviour
 {
 }
