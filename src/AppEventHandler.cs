@@ -77,17 +77,17 @@ public class AppEventHandler : MonoBehaviour
     {
         PurchasesManager purchases = PurchasesManager.Instance;
         Pack pack = purchases.GetPackWithId(productId);
-        int vehicle = Array.FindIndex(purchases.Vehicles, v => v.ProductId == productId);
-        int character = Array.FindIndex(purchases.Characters, c => c.ProductId == productId);
+        int vehicle = Array.FindIndex(purchases.Vehicles, vehicleData => vehicleData.ProductId == productId);
+        int character = Array.FindIndex(purchases.Characters, characterData => characterData.ProductId == productId);
         bool consume = true;
         if (pack != null)
         {
             pack.OnPackBought();
             consume = pack.IsConsumable;
         }
-        else if (Array.Exists(purchases.CoinPacks, p => p.Id == productId))
+        else if (Array.Exists(purchases.CoinPacks, coinPack => coinPack.Id == productId))
             ShopCharacter.instance.BuyPackCoins(productId);
-        else if (Array.Exists(purchases.BuckPacks, p => p.Id == productId))
+        else if (Array.Exists(purchases.BuckPacks, buckPack => buckPack.Id == productId))
             ShopCharacter.instance.BuyPackBills(productId);
         else
         {

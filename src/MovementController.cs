@@ -81,7 +81,7 @@ public class MovementController : MonoBehaviour {
 	}
 
 	private float remaining() {
-		float d = currentLane.CentralLanePosition - transform.position.x;
-		return (sideMovement.x == 0 || d * sideMovement.x > 0) ? Mathf.Abs(d) : 0f;
+		float distance = currentLane.CentralLanePosition - transform.position.x;
+		return (sideMovement.x == 0 || distance * sideMovement.x > 0) ? Mathf.Abs(distance) : 0f;
 	}
 }
