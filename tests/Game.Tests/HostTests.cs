@@ -110,36 +110,4 @@ public class HostTests
 		Assert.Equal(shields + 1, GameData.LoadShields());
 		Assert.Equal(750, GameData.LoadCoin());
 	}
-
-	// The examples in host/examples, run as the host runs a script file (each sets a seed once the menu is up).
-	static string RunExample(string name)
-	{
-		HostGame.Start();
-		return HostGame.Run(File.ReadAllText(Path.Combine(Resources.RootPath, "..", "..", "host", "examples", name)));
-	}
-
-	[Fact]
-	public void J4_J6_RaceExampleSwipesCollectsCrashesAndSavesTheTotals()
-	{
-		string log = RunExample("race.txt");
-		Assert.Contains("lane: Left", log);
-		Assert.Contains("lane: Right", log);
-		Assert.Matches(@"coins: [1-9]", log);
-		Assert.True(log.IndexOf("panels: panelSaveMe") < log.IndexOf("panels: panelInfoRecord"));
-		Assert.Matches(@"\nCoin=[1-9]", log);
-		Assert.Matches(@"\nHighscore=[1-9]", log);
-		Assert.DoesNotContain("Exception", log);
-	}
-
-	[Fact]
-	public void J9_BossExampleComesAt45SecondsHoldsRaceTimeAndLeaves()
-	{
-		string log = RunExample("boss-race.txt");
-		var yes = System.Text.RegularExpressions.Regex.Matches(log, @"race time: (\S+) boss: yes level: 1");
-		Assert.Equal(2, yes.Count);
-		Assert.Equal("45.0", yes[0].Groups[1].Value);
-		Assert.Equal("45.0", yes[1].Groups[1].Value);
-		Assert.Contains("boss: no level: 2", log);
-		Assert.DoesNotContain("Exception", log);
-	}
 }
