@@ -39,7 +39,18 @@ public class GUICallbacks : MonoBehaviour
 
     public void OnGPSaveMeVideoComplete()
     {
+        GameController.instace.ResumeSaveMeCountDown();
         ContinueRace();
+    }
+
+    /// <summary>
+    /// Buys the box and, when the purchase went through, opens it over the buy-box panel. When
+    /// coins are short, the pack offer shows and nothing opens.
+    /// </summary>
+    public void OnClickBuyBox()
+    {
+        if (ShopCharacter.instance.BuyBox())
+            GUIController.instance.OpenPanelReward(GUIController.RewardType.Box);
     }
 
     private void ContinueRace()

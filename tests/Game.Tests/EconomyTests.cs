@@ -168,6 +168,10 @@ public class EconomyTests
 		HostGame.Run("click ShopCharacter.FreeSaveMe\nframes 4");
 		Assert.False(gui.IsPanelSaveMe());
 		Assert.True(GameAttribute.gameAttribute.isPlaying);
+		UntilSaveMe();
+		HostGame.Run("seconds 4");
+		Assert.False(gui.IsPanelSaveMe());
+		Assert.False(GameAttribute.gameAttribute.isPlaying);
 	}
 
 	[Fact]

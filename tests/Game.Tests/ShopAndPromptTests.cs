@@ -166,10 +166,14 @@ public class ShopAndPromptTests
 	[Fact]
 	public void J20_ABoxBoughtWithCoinsGrantsAnItemAndTheFreeBoxWaitsItsPeriod()
 	{
-		Menu(("Coin", 600));
+		Menu(("Coin", 400));
 		var gui = GUIController.instance;
 		gui.box.GetComponent<Animation>().AddClip(new AnimationClip { name = "Open", length = 3f }, "Open");
-		HostGame.Run("click GUIController.OpenPanelBuyBox\nclick ShopCharacter.BuyBox\nclick GUIController.OpenPanelReward Box\nclick GUIController.OnPlayerTapsBoxRewardPanel\nseconds 1.5");
+		HostGame.Run("click GUIController.OpenPanelBuyBox\nclick GUICallbacks.OnClickBuyBox\nframes 2");
+		Assert.True(gui.IsPanelDialog());
+		Assert.False(gui.IsPanelReward());
+		Assert.Equal(400, GameData.LoadCoin());
+		HostGame.Run("click GUIController.ClosePanelDialog\nclick GameData.SaveCoin 600\nclick GUICallbacks.OnClickBuyBox\nclick GUIController.OnPlayerTapsBoxRewardPanel\nseconds 1.5");
 		// Seed 0 rolls the coins band: 600 - 500 + 2500.
 		Assert.Equal(2600, GameData.LoadCoin());
 
