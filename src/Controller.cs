@@ -857,6 +857,7 @@ public class Controller : MonoBehaviour
         GameAttribute.gameAttribute.AddCoins(xl ? gc.coinsAddEnemyXL : coins);
         if (enemy != null)
             enemy.GiveCoin();
+        Missions.Instance.OnPlayerHitsPolice();
         gc.TutorialStepDone("enemy", "PoliceHit");
     }
 }

@@ -204,6 +204,11 @@ public class Missions : MonoBehaviour
         Add("USE_FULLMULTIPLY", 1);
     }
 
+    public void OnPlayerHitsPolice()
+    {
+        Add("TOTAL_POLICE_HIT", 1);
+    }
+
     public void OnPlayerUsesSaveMe()
     {
         Add("USE_SAVE_ME", 1);

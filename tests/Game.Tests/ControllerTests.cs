@@ -172,7 +172,7 @@ public class ControllerTests
 	}
 
 	[Fact]
-	public void J7_RandomPoliceSpawnChangeLanesAndAKnockFromAboveScores()
+	public void J7_J14_RandomPoliceSpawnChangeLanesAndAKnockFromAboveScoresAndCounts()
 	{
 		var p = Race();
 		var gc = GameController.instace;
@@ -188,6 +188,7 @@ public class ControllerTests
 		Assert.Equal(1, Ga.life);
 		Assert.Equal(c + gc.coinsAddEnemy, Ga.coin);
 		Assert.True(Ga.distance >= d + gc.scoreAddEnemy);
+		Assert.Equal(1, Missions.Instance.PoliceHits);
 		Ga.ageless = true;
 		HostGame.Run("seconds 5");
 		var lane = r.GetPositionStand();
