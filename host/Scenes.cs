@@ -285,6 +285,13 @@ public static class Scenes
 			g.GetComponent<BoxCollider>().isTrigger = true;
 			g.GetComponent<Item>().itemType = t;
 			if (t == Item.TypeItem.Moving_Obstacle) g.AddComponent<AudioSource>();
+			// A tunnel piece: its building's mouth spans the road for 6 from where it is laid.
+			if (TunnelType.AllTypes.Exists(piece => piece.EqualsTo(t)))
+			{
+				g.AddComponent<Building>();
+				g.GetComponent<BoxCollider>().center = new Vector3(0f, 2.5f, 3f);
+				g.GetComponent<BoxCollider>().size = new Vector3(8f, 5f, 6f);
+			}
 			if (g.GetComponent<ObstacleType>() != null) Set(g.GetComponent<ObstacleType>(), "decreaseLife", 1);
 		}
 		foreach (var g in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.IsPrefab && g.transform.parent == null)) Placeholders.Fill(g);

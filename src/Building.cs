@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // A crossroad: the cars crossing under it (its child items), its z extent and, each time it is
-// laid, a fresh choice of the lines where the cars stop for the runners.
+// laid, a fresh choice of the lines where the cars stop for the runners. On a tunnel piece (its
+// item's TunnelType) it tells the player it is in the tunnel at an entrance and out past an exit.
 public class Building : MonoBehaviour
 {
     public float crossHalfWidth = 5f;
@@ -17,6 +18,23 @@ public class Building : MonoBehaviour
     {
         crashed = false;
         ChooseStop();
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        TellTunnel(other, TunnelType.BuildingType.Entrance, "EnterTunnel");
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        TellTunnel(other, TunnelType.BuildingType.Exit, "ExitTunnel");
+    }
+
+    void TellTunnel(Collider other, TunnelType.BuildingType building, string message)
+    {
+        Item item = GetComponent<Item>();
+        if (other.tag == "Player" && item != null && TunnelType.AllTypes.Exists(t => t.EqualsTo(item.itemType) && t.TypeOfBuilding == building))
+            other.SendMessage(message);
     }
 
     public Item[] GetItems()

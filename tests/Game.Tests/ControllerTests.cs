@@ -76,6 +76,21 @@ public class ControllerTests
 	}
 
 	[Fact]
+	public void J6_J29_ATunnelTakesThePlayerInAndOutAndItsWallSparesHimInside()
+	{
+		var p = Race();
+		HostGame.Run("seconds 2");
+		Put(Item.TypeItem.TunnelEntrance, p, 3);
+		Put(Item.TypeItem.TunnelWall, p, 8);
+		Put(Item.TypeItem.TunnelExit, p, 12);
+		HostGame.Run("seconds 2");
+		Assert.True(p.IsTunnel());
+		Assert.Equal(1, Ga.life);
+		HostGame.Run("seconds 3");
+		Assert.False(p.IsTunnel());
+	}
+
+	[Fact]
 	public void J8_PowerUpsStartOnPickUpAndTimeOut()
 	{
 		var p = Race();
