@@ -259,16 +259,21 @@ public static class Scenes
 		{
 			var car = Car((string)Get(v, "vehicleResourcesPath"), "Player", typeof(Controller), typeof(CharacterParticlesController)).GetComponent<Controller>();
 			car.particles = car.GetComponent<CharacterParticlesController>();
-			car.magnet = Go("Magnet", car.transform, typeof(BoxCollider), typeof(Magnet));
-			car.magnet.GetComponent<BoxCollider>().isTrigger = true;
-			car.magnet.GetComponent<BoxCollider>().size = new Vector3(9f, 3f, 12f);
-			car.magnet.SetActive(false);
+			car.magnet = Magnet(car.transform);
 			Prefab((string)Get(v.ShopInfo, "modelResourcesPath"), "Untagged", typeof(MeshRenderer));
 		}
 		foreach (var c in pm.Characters) Prefab((string)Get(c.ShopInfo, "modelResourcesPath"), "Untagged", typeof(Animator), typeof(SkinnedMeshRenderer));
 		Car("Enemies/Follower", "Enemy", typeof(ControllerEnemyFollow));
-		Car("Enemies/Random", "Enemy", typeof(ControllerEnemyRandom), typeof(Enemy)).GetComponent<BoxCollider>().isTrigger = true;
-		Car("Enemies/XL", "Enemy", typeof(ControllerEnemyRandom), typeof(ObstacleType));
+		// The police cars (the XL one scores and pays more): a trigger box, a magnet that steals the coins near them, and the coins on top that a knock gives back.
+		foreach (var path in new[] { "Enemies/Random", "Enemies/XL" })
+		{
+			var police = Car(path, "Enemy", typeof(ControllerEnemyRandom), typeof(Enemy)).GetComponent<ControllerEnemyRandom>();
+			police.GetComponent<BoxCollider>().isTrigger = true;
+			police.isEnemyRandomXL = path.EndsWith("XL");
+			police.magnet = Magnet(police.transform);
+			police.giveCoin = Enumerable.Range(0, 3).Select(i => Go("Coin" + i, police.transform, typeof(PoliceCoin))).ToArray();
+			for (int i = 0; i < 3; i++) police.giveCoin[i].transform.localPosition = new Vector3(0f, 1.2f, i - 1f);
+		}
 		var kinds = new Dictionary<Item.TypeItem, Type>
 		{
 			{ Item.TypeItem.Obstacle, typeof(Obstacle) }, { Item.TypeItem.Obstacle_Barricade, typeof(Barricade) }, { Item.TypeItem.Moving_Obstacle, typeof(MovingObstacle) },
@@ -285,6 +290,7 @@ public static class Scenes
 			g.GetComponent<BoxCollider>().isTrigger = true;
 			g.GetComponent<Item>().itemType = t;
 			if (t == Item.TypeItem.Moving_Obstacle) g.AddComponent<AudioSource>();
+			if (t == Item.TypeItem.Throw) g.AddComponent<Rigidbody>().isKinematic = true;
 			// A tunnel piece: its building's mouth spans the road for 6 from where it is laid.
 			if (TunnelType.AllTypes.Exists(piece => piece.EqualsTo(t)))
 			{
@@ -294,7 +300,31 @@ public static class Scenes
 			}
 			if (g.GetComponent<ObstacleType>() != null) Set(g.GetComponent<ObstacleType>(), "decreaseLife", 1);
 		}
+		// Obstacles that patterns name by prefab: an explosive barrel, and one with a ground ramp child (on the Ramp layer) that lifts the cars.
+		var bomb = Prefab("Items/Bomb", "Item", typeof(BoxCollider), typeof(Bomb));
+		Set(bomb.GetComponent<Bomb>(), "expansiveForce", 300f);
+		var ramp = Prefab("Items/Ramp", "Item", typeof(BoxCollider), typeof(Obstacle));
+		var slope = Go("GroundRamp", ramp.transform, typeof(BoxCollider), typeof(Ramp));
+		slope.layer = LayerMask.NameToLayer("Ramp");
+		slope.GetComponent<Ramp>().groundRamp = true;
+		foreach (var box in new[] { ramp.GetComponent<BoxCollider>(), slope.GetComponent<BoxCollider>() }) { box.center = new Vector3(0f, 0.75f, 0f); box.size = new Vector3(1.8f, 1.5f, 6f); }
+		foreach (var g in new[] { bomb, ramp })
+		{
+			g.GetComponent<BoxCollider>().isTrigger = true;
+			g.GetComponent<Item>().itemType = Item.TypeItem.Obstacle;
+			Set(g.GetComponent<ObstacleType>(), "decreaseLife", 1);
+		}
 		foreach (var g in Resources.FindObjectsOfTypeAll<GameObject>().Where(g => g.IsPrefab && g.transform.parent == null)) Placeholders.Fill(g);
+	}
+
+	// A car's magnet: a trigger child, off until a magnet is taken (the player) or the car nears the player (police).
+	static GameObject Magnet(Transform car)
+	{
+		var magnet = Go("Magnet", car, typeof(BoxCollider), typeof(Magnet));
+		magnet.GetComponent<BoxCollider>().isTrigger = true;
+		magnet.GetComponent<BoxCollider>().size = new Vector3(9f, 3f, 12f);
+		magnet.SetActive(false);
+		return magnet;
 	}
 
 	// A crossroad: a Building with a car crossing each way under it.
@@ -311,6 +341,7 @@ public static class Scenes
 			Set(car.GetComponent<ObstacleType>(), "decreaseLife", 1);
 			car.transform.localPosition = new Vector3(i == 0 ? -6f : 4f, 0f, i * 3f - 1.5f);
 			car.transform.localRotation = Quaternion.Euler(0f, i == 0 ? 90f : -90f, 0f);
+			Go("ThrowModel", car.transform).tag = "ThrowModel";
 		}
 		return g;
 	}

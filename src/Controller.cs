@@ -86,8 +86,9 @@ public class Controller : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // Child triggers (the magnet) report here too; only what touches the car's own box counts. Thrown clones pass through.
-        if (Box != null && !Box.bounds.Intersects(other.bounds) || other.gameObject.layer == LayerMask.NameToLayer("Throw"))
+        // Child triggers (the magnet) report here too; only what touches the car's own box counts, and
+        // another car's magnet is not that car. Thrown clones pass through.
+        if (Box != null && !Box.bounds.Intersects(other.bounds) || other.gameObject.layer == LayerMask.NameToLayer("Throw") || other.GetComponent<Magnet>() != null)
             return;
         if (other.GetComponent<Controller>() != null)
         {

@@ -22,6 +22,8 @@ public class PatternSystem : MonoBehaviour
     public class PatternItem
     {
         public Item.TypeItem type;
+        // The prefab under Items/ when it is not the type's own (a bomb, an obstacle with a ramp).
+        public string prefab;
         public int lane;
         public float distance;
     }
@@ -48,11 +50,11 @@ public class PatternSystem : MonoBehaviour
 
     private class Laid
     {
-        public Item.TypeItem type;
+        public string type;
         public GameObject obj;
     }
 
-    private readonly Dictionary<Item.TypeItem, List<GameObject>> pools = new Dictionary<Item.TypeItem, List<GameObject>>();
+    private readonly Dictionary<string, List<GameObject>> pools = new Dictionary<string, List<GameObject>>();
     private readonly List<Laid> laid = new List<Laid>();
     private readonly List<KeyValuePair<float, int>> laidPatterns = new List<KeyValuePair<float, int>>();
     private readonly List<GameObject> activeObstacles = new List<GameObject>();
@@ -150,7 +152,7 @@ public class PatternSystem : MonoBehaviour
             length = Mathf.Max(length, pi.distance);
             if (!tutorial && !TimedItemDue(pi.type))
                 continue;
-            GameObject obj = Take(pi.type);
+            GameObject obj = Take(string.IsNullOrEmpty(pi.prefab) ? pi.type.ToString() : pi.prefab);
             if (obj == null)
                 continue;
             obj.transform.position += new Vector3(pi.lane * GameController.instace.GetSizeLaneX(), 0, nextZ + pi.distance);
@@ -168,7 +170,8 @@ public class PatternSystem : MonoBehaviour
     }
 
     // Bills, collect items and magic boxes come after their minimum time and with their odds,
-    // mission symbols after theirs; the chosen one starts its timer again.
+    // mission symbols after theirs, boosters when BoosterManager's timer allows; the chosen one
+    // starts its timer again.
     private bool TimedItemDue(Item.TypeItem type)
     {
         GameController gc = GameController.instace;
@@ -194,11 +197,13 @@ public class PatternSystem : MonoBehaviour
                     return false;
                 gc.missionSymbolTime = 0;
                 return true;
+            case Item.TypeItem.ItemBooster:
+                return BoosterManager.Instance.CanPlaceBooster();
         }
         return true;
     }
 
-    private GameObject Take(Item.TypeItem type)
+    private GameObject Take(string type)
     {
         GameObject prefab = Resources.Load<GameObject>("Items/" + type);
         if (prefab == null)

@@ -14,18 +14,19 @@ public class ControllerTests
 		PlayerPrefs.SetString("Tutorial", "False");
 		HostGame.Start(file);
 		HostGame.ToMenu();
-		Random.InitState(1);
+		Random.InitState(7);
 		HostGame.Run("click GUICallbacks.OnClickPlay");
 		for (int i = 0; i < 3000 && !GameController.instace.IsInitialized(); i++)
 			EngineLoop.Step();
 		return GameController.instace.GetPlayerController();
 	}
 
-	static void Put(Item.TypeItem type, Controller p, float ahead, float x = 0)
+	static Item Put(Item.TypeItem type, Controller p, float ahead, float x = 0)
 	{
 		var it = Object.Instantiate(Resources.Load<GameObject>("Items/" + type)).GetComponent<Item>();
 		it.transform.position = new Vector3(p.GetCurrentLaneX() + x, 0.75f, p.transform.position.z + ahead);
 		it.Enable();
+		return it;
 	}
 
 	[Fact]
@@ -88,6 +89,24 @@ public class ControllerTests
 		Assert.Equal(1, Ga.life);
 		HostGame.Run("seconds 3");
 		Assert.False(p.IsTunnel());
+	}
+
+	[Fact]
+	public void J6_AShieldThrowsACrossingCarsModelAndAPoliceCarThrowsAThrowable()
+	{
+		var p = Race();
+		HostGame.Run("seconds 3\nkey LeftArrow\nframes 20\nclick ShopCharacter.UseShield\nframes 5");
+		var r = GameController.instace.GetEnemyRandomController()[0];
+		var thrown = Put(Item.TypeItem.Throw, p, r.transform.position.z - p.transform.position.z + 3);
+		var cross = Object.Instantiate(Resources.Load<GameObject>("Items/Cross_Moving_Obstacle"));
+		cross.transform.position = new Vector3(p.GetCurrentLaneX() - 4, 0, p.transform.position.z + 5);
+		foreach (Item it in cross.GetComponentsInChildren<Item>())
+			it.Enable();
+		string log = HostGame.Run("seconds 1");
+		Assert.DoesNotContain("Exception", log);
+		Assert.False(p.IsShieldActive());
+		Assert.Equal(1, Ga.life);
+		Assert.True(thrown.transform.position.y < -50);
 	}
 
 	[Fact]
@@ -187,7 +206,7 @@ public class ControllerTests
 	}
 
 	[Fact]
-	public void J7_J14_RandomPoliceSpawnChangeLanesAndAKnockFromAboveScoresAndCounts()
+	public void J7_J14_RandomPoliceSpawnStealCoinsChangeLanesAndAKnockFromAboveScoresCountsAndGivesCoinsBack()
 	{
 		var p = Race();
 		var gc = GameController.instace;
@@ -195,15 +214,34 @@ public class ControllerTests
 		var r = gc.GetEnemyRandomController()[0];
 		Assert.True(r.IsRunning());
 		Assert.Equal(p.GetPositionStand(), r.GetPositionStand());
+		r.transform.position += Vector3.forward * (p.transform.position.z + 20 - r.transform.position.z);
+		var stolen = Put(Item.TypeItem.Coin, p, 25);
 		int c = Ga.coin;
+		HostGame.Run("frames 20");
+		Assert.True(r.magnet.activeSelf);
+		Assert.False(stolen.IsItemActive());
+		Assert.Equal(c, Ga.coin);
 		float d = Ga.distance;
 		p.transform.position = r.transform.position + new Vector3(0, 3, 0);
 		HostGame.Run("frames 10");
 		Assert.False(r.IsRunning());
 		Assert.Equal(1, Ga.life);
-		Assert.Equal(c + gc.coinsAddEnemy, Ga.coin);
+		Assert.Equal(c + gc.coinsAddEnemy * gc.coinMultiplyValue, Ga.coin);
 		Assert.True(Ga.distance >= d + gc.scoreAddEnemy);
 		Assert.Equal(1, Missions.Instance.PoliceHits);
+		Ga.ageless = true;
+		HostGame.Run("frames 30");
+		Assert.NotEmpty(r.giveCoin);
+		Assert.All(r.giveCoin, coin => Assert.False(coin.activeSelf));
+		// The XL car waits off the road: it is put level ahead, and the car dropped on its roof.
+		var xl = gc.GetEnemyRandomControllerXL();
+		xl.transform.position = new Vector3(p.GetCurrentLaneX(), 0.75f, p.transform.position.z + 10);
+		xl.transform.rotation = Quaternion.identity;
+		c = Ga.coin;
+		Ga.ageless = false;
+		p.transform.position = xl.transform.position + new Vector3(0, 1.5f, 0);
+		HostGame.Run("frames 10");
+		Assert.Equal(c + gc.coinsAddEnemyXL * gc.coinMultiplyValue, Ga.coin);
 		Ga.ageless = true;
 		HostGame.Run("seconds 5");
 		var lane = r.GetPositionStand();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -44,6 +45,23 @@ public class PatternTests
 		Assert.Contains(passed, i => i.gameObject.activeSelf);
 		Assert.DoesNotContain(Laid(), i => i.transform.position.z < car.position.z - 10);
 		Assert.Contains(Laid(), i => i.transform.position.z > car.position.z + 100);
+	}
+
+	[Fact]
+	public void J5_J6_J8_TheRoadLaysEveryItemTheCodeHandlesButNoBoosterBeforeItsTimer()
+	{
+		Transform car = Race();
+		var seen = new HashSet<string>();
+		for (int i = 0; i < 150; i++)
+		{
+			Drive(car, 20);
+			foreach (Item it in Laid())
+				seen.Add(it is Bomb ? "Bomb" : it is ObstacleType o && o.IsRamp ? "Ramp" : it.itemType.ToString());
+		}
+		Assert.True(GameController.instace.raceTime < BoosterManager.Instance.boosterMinTime);
+		Assert.Contains("TunnelExit", seen);
+		Assert.DoesNotContain("ItemBooster", seen);
+		Assert.Superset(new HashSet<string> { "ItemMultiplyX5", "ItemMultiplyX10", "ItemCoinMultiplyX5", "ItemCoinMultiplyX10", "ItemBillMultiply", "Bomb", "Ramp" }, seen);
 	}
 
 	[Fact]
