@@ -1,8 +1,10 @@
 using UnityEngine;
 
-// A crossroad: the cars crossing under it (its child items), its z extent and, each time it is
-// laid, a fresh choice of the lines where the cars stop for the runners. On a tunnel piece (its
-// item's TunnelType) it tells the player it is in the tunnel at an entrance and out past an exit.
+/// <summary>
+/// A crossroad: the cars crossing under it (its child items), its z extent and, each time it is
+/// laid, a fresh choice of the lines where the cars stop for the runners. On a tunnel piece (its
+/// item's TunnelType) it tells the player it is in the tunnel at an entrance and out past an exit.
+/// </summary>
 public class Building : MonoBehaviour
 {
     public float crossHalfWidth = 5f;
@@ -33,7 +35,7 @@ public class Building : MonoBehaviour
     void TellTunnel(Collider other, TunnelType.BuildingType building, string message)
     {
         Item item = GetComponent<Item>();
-        if (other.tag == "Player" && item != null && TunnelType.AllTypes.Exists(t => t.EqualsTo(item.itemType) && t.TypeOfBuilding == building))
+        if (other.tag == "Player" && item != null && TunnelType.AllTypes.Exists(tunnelType => tunnelType.EqualsTo(item.itemType) && tunnelType.TypeOfBuilding == building))
             other.SendMessage(message);
     }
 

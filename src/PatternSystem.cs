@@ -22,7 +22,9 @@ public class PatternSystem : MonoBehaviour
     public class PatternItem
     {
         public Item.TypeItem type;
-        // The prefab under Items/ when it is not the type's own (a bomb, an obstacle with a ramp).
+        /// <summary>
+        /// The prefab under Items/ when it is not the type's own (a bomb, an obstacle with a ramp).
+        /// </summary>
         public string prefab;
         public int lane;
         public float distance;
@@ -41,8 +43,10 @@ public class PatternSystem : MonoBehaviour
     private Pattern[] patternsToLoad;
     private bool loadingComplete;
 
-    // Patterns are laid from startDistance ahead of the player up to layAhead, patternGap apart;
-    // what falls recycleBehind behind the player goes back to its pool.
+    /// <summary>
+    /// Patterns are laid from startDistance ahead of the player up to layAhead, patternGap apart;
+    /// what falls recycleBehind behind the player goes back to its pool.
+    /// </summary>
     public float startDistance = 30f;
     public float layAhead = 150f;
     public float patternGap = 12f;
@@ -103,16 +107,16 @@ public class PatternSystem : MonoBehaviour
 
     void Update()
     {
-        GameController gc = GameController.instace;
-        if (gc == null || gc.GetPlayerController() == null || !loadingComplete || !GameAttribute.gameAttribute.isPlaying)
+        GameController gameController = GameController.instace;
+        if (gameController == null || gameController.GetPlayerController() == null || !loadingComplete || !GameAttribute.gameAttribute.isPlaying)
             return;
-        float playerZ = gc.GetPlayerController().transform.position.z;
-        if (gc.PlayerIsRunning())
+        float playerZ = gameController.GetPlayerController().transform.position.z;
+        if (gameController.PlayerIsRunning())
         {
-            gc.billTime += Time.deltaTime;
-            gc.missionSymbolTime += Time.deltaTime;
-            gc.magicBoxTime += Time.deltaTime;
-            gc.collectTime += Time.deltaTime;
+            gameController.billTime += Time.deltaTime;
+            gameController.missionSymbolTime += Time.deltaTime;
+            gameController.magicBoxTime += Time.deltaTime;
+            gameController.collectTime += Time.deltaTime;
             themeTime += Time.deltaTime;
             if (themeTime >= nextThemeTime)
                 ChangeTheme((CurrentThemeId + 1) % Mathf.Max(1, themesCount));
@@ -147,20 +151,20 @@ public class PatternSystem : MonoBehaviour
             return false;
         int index = tutorial ? candidates[patternCount % candidates.Count] : candidates[UnityEngine.Random.Range(0, candidates.Count)];
         float length = 0;
-        foreach (PatternItem pi in patterns[index].items)
+        foreach (PatternItem patternItem in patterns[index].items)
         {
-            length = Mathf.Max(length, pi.distance);
-            if (!tutorial && !TimedItemDue(pi.type))
+            length = Mathf.Max(length, patternItem.distance);
+            if (!tutorial && !TimedItemDue(patternItem.type))
                 continue;
-            GameObject obj = Take(string.IsNullOrEmpty(pi.prefab) ? pi.type.ToString() : pi.prefab);
+            GameObject obj = Take(string.IsNullOrEmpty(patternItem.prefab) ? patternItem.type.ToString() : patternItem.prefab);
             if (obj == null)
                 continue;
-            obj.transform.position += new Vector3(pi.lane * GameController.instace.GetSizeLaneX(), 0, nextZ + pi.distance);
+            obj.transform.position += new Vector3(patternItem.lane * GameController.instace.GetSizeLaneX(), 0, nextZ + patternItem.distance);
             obj.SetActive(true);
-            foreach (Item it in obj.GetComponentsInChildren<Item>(true))
+            foreach (Item item in obj.GetComponentsInChildren<Item>(true))
             {
-                it.CurrentPatternIndex = index;
-                it.Enable();
+                item.CurrentPatternIndex = index;
+                item.Enable();
             }
         }
         laidPatterns.Add(new KeyValuePair<float, int>(nextZ, index));
@@ -169,33 +173,35 @@ public class PatternSystem : MonoBehaviour
         return true;
     }
 
-    // Bills, collect items and magic boxes come after their minimum time and with their odds,
-    // mission symbols after theirs, boosters when BoosterManager's timer allows; the chosen one
-    // starts its timer again.
+    /// <summary>
+    /// Bills, collect items and magic boxes come after their minimum time and with their odds,
+    /// mission symbols after theirs, boosters when BoosterManager's timer allows; the chosen one
+    /// starts its timer again.
+    /// </summary>
     private bool TimedItemDue(Item.TypeItem type)
     {
-        GameController gc = GameController.instace;
+        GameController gameController = GameController.instace;
         switch (type)
         {
             case Item.TypeItem.Bill:
-                if (gc.billTime < gc.billMinTime || UnityEngine.Random.Range(0f, 100f) >= gc.billOdds)
+                if (gameController.billTime < gameController.billMinTime || UnityEngine.Random.Range(0f, 100f) >= gameController.billOdds)
                     return false;
-                gc.billTime = 0;
+                gameController.billTime = 0;
                 return true;
             case Item.TypeItem.Collect:
-                if (gc.collectTime < gc.collectMinTime || UnityEngine.Random.Range(0f, 100f) >= gc.collectOdds)
+                if (gameController.collectTime < gameController.collectMinTime || UnityEngine.Random.Range(0f, 100f) >= gameController.collectOdds)
                     return false;
-                gc.collectTime = 0;
+                gameController.collectTime = 0;
                 return true;
             case Item.TypeItem.Magic_Box:
-                if (gc.magicBoxTime < gc.magicBoxMinTime || UnityEngine.Random.Range(0f, 100f) >= gc.magicBoxOdds)
+                if (gameController.magicBoxTime < gameController.magicBoxMinTime || UnityEngine.Random.Range(0f, 100f) >= gameController.magicBoxOdds)
                     return false;
-                gc.magicBoxTime = 0;
+                gameController.magicBoxTime = 0;
                 return true;
             case Item.TypeItem.Mission:
-                if (gc.missionSymbolTime < gc.missionSymbolMinTime)
+                if (gameController.missionSymbolTime < gameController.missionSymbolMinTime)
                     return false;
-                gc.missionSymbolTime = 0;
+                gameController.missionSymbolTime = 0;
                 return true;
             case Item.TypeItem.ItemBooster:
                 return BoosterManager.Instance.CanPlaceBooster();
@@ -203,14 +209,14 @@ public class PatternSystem : MonoBehaviour
         return true;
     }
 
-    private GameObject Take(string type)
+    private GameObject Take(string prefabName)
     {
-        GameObject prefab = Resources.Load<GameObject>("Items/" + type);
+        GameObject prefab = Resources.Load<GameObject>("Items/" + prefabName);
         if (prefab == null)
             return null;
         List<GameObject> pool;
-        if (!pools.TryGetValue(type, out pool))
-            pools[type] = pool = new List<GameObject>();
+        if (!pools.TryGetValue(prefabName, out pool))
+            pools[prefabName] = pool = new List<GameObject>();
         GameObject obj;
         if (pool.Count > 0)
         {
@@ -222,18 +228,18 @@ public class PatternSystem : MonoBehaviour
             obj = Instantiate(prefab);
         }
         obj.transform.position = prefab.transform.position;
-        laid.Add(new Laid { type = type, obj = obj });
+        laid.Add(new Laid { type = prefabName, obj = obj });
         return obj;
     }
 
     private void Recycle(int i)
     {
-        Laid l = laid[i];
+        Laid laidObject = laid[i];
         laid.RemoveAt(i);
-        foreach (Item it in l.obj.GetComponentsInChildren<Item>(true))
-            it.Disable();
-        l.obj.SetActive(false);
-        pools[l.type].Add(l.obj);
+        foreach (Item item in laidObject.obj.GetComponentsInChildren<Item>(true))
+            item.Disable();
+        laidObject.obj.SetActive(false);
+        pools[laidObject.type].Add(laidObject.obj);
     }
 
     private void ChangeTheme(int themeId)
@@ -263,8 +269,10 @@ public class PatternSystem : MonoBehaviour
         activeObstacles.Remove(obstacle);
     }
 
-    // A new race: laying starts again ahead of the player, in tutorial patterns if the tutorial
-    // runs, and the theme goes back to the first.
+    /// <summary>
+    /// A new race: laying starts again ahead of the player, in tutorial patterns if the tutorial
+    /// runs, and the theme goes back to the first.
+    /// </summary>
     public void ResetCounters()
     {
         tutorial = GameController.instace.IsDoingTutorial();
@@ -275,8 +283,10 @@ public class PatternSystem : MonoBehaviour
         ChangeTheme(0);
     }
 
-    // A save-me: the road is laid again from where the player stands, and a tutorial starts its
-    // patterns over.
+    /// <summary>
+    /// A save-me: the road is laid again from where the player stands, and a tutorial starts its
+    /// patterns over.
+    /// </summary>
     public void ResetCountersSaveMe()
     {
         patternCount = 0;
