@@ -55,24 +55,38 @@ public class Controller : MonoBehaviour
     protected float forceMagAir = 1.5f;
     protected float nullFloat = float.MinValue;
 
-    float torqueMag = 2f, torqueMagSkid = 4f, groundHeight = float.MinValue, vSpeed, animSpeed = 1f;
+    float torqueMag = 2f;
+    float torqueMagSkid = 4f;
+    float groundHeight = float.MinValue;
+    float vSpeed;
+    float animSpeed = 1f;
     Position lanePrev = Position.Null;
     Ramp ramp;
-    bool slope, tunnel, inputEnabled = true, swiped, sprinting, magnetOn, multiplyOn, coinMultiplyOn, billMultiplyOn, fullMultiply;
-    int shieldHits, tapTurbo;
+    bool slope;
+    bool tunnel;
+    bool inputEnabled = true;
+    bool swiped;
+    bool sprinting;
+    bool magnetOn;
+    bool multiplyOn;
+    bool coinMultiplyOn;
+    bool billMultiplyOn;
+    bool fullMultiply;
+    int shieldHits;
+    int tapTurbo;
     Vector2 swipeStart;
     Vector3 shadowPos;
     BoxCollider box;
     Rigidbody body;
 
-    BoxCollider Box => box ? box : box = GetComponent<BoxCollider>();
-    Rigidbody Body => body ? body : body = GetComponent<Rigidbody>();
     bool IsPlayer => GetType() == typeof(Controller);
     float Bottom => transform.position.y + GetBoxCenter().y - GetBoxSize().y / 2;
 
     void Awake()
     {
         animatorController = GetComponent<AnimatorController>();
+        box = GetComponent<BoxCollider>();
+        body = GetComponent<Rigidbody>();
         forceMag = forceMagDefault;
         if (shadow)
             shadowPos = shadow.transform.localPosition;
@@ -88,7 +102,7 @@ public class Controller : MonoBehaviour
     {
         // Child triggers (the magnet) report here too; only what touches the car's own box counts, and
         // another car's magnet is not that car. Thrown clones pass through.
-        if (Box != null && !Box.bounds.Intersects(other.bounds) || other.gameObject.layer == LayerMask.NameToLayer("Throw") || other.GetComponent<Magnet>() != null)
+        if (box != null && !box.bounds.Intersects(other.bounds) || other.gameObject.layer == LayerMask.NameToLayer("Throw") || other.GetComponent<Magnet>() != null)
             return;
         if (other.GetComponent<Controller>() != null)
         {
@@ -96,9 +110,9 @@ public class Controller : MonoBehaviour
             EnemyHit(other.transform);
             return;
         }
-        Item it = other.GetComponentInParent<Item>();
-        if (it != null)
-            GetItem(it);
+        Item item = other.GetComponentInParent<Item>();
+        if (item != null)
+            GetItem(item);
     }
 
     // Sent by the Tunnel pieces.
@@ -126,14 +140,14 @@ public class Controller : MonoBehaviour
 
     public virtual void UpdateAction()
     {
-        GameAttribute ga = GameAttribute.gameAttribute;
-        if (ga.life <= 0)
+        GameAttribute gameAttribute = GameAttribute.gameAttribute;
+        if (gameAttribute.life <= 0)
         {
             StartCoroutine("Dead");
             DisableUpdateAction();
             return;
         }
-        if (ga.pause || !ga.isPlaying || !PatternSystem.instance.GetLoadingComplete())
+        if (gameAttribute.pause || !gameAttribute.isPlaying || !PatternSystem.instance.GetLoadingComplete())
             return;
         // A used impulse (ShopCharacter.UseImpulse counts it) sprints once the consumables panel is closed.
         if (GameController.instace.raceTapTurbo > tapTurbo && !GUIController.instance.IsPanelConsumibles())
@@ -153,19 +167,19 @@ public class Controller : MonoBehaviour
             animatorController.UpdateSpeed();
     }
 
-    protected virtual void GetItem(Item it)
+    protected virtual void GetItem(Item item)
     {
-        it.ItemGet(this);
-        GameController gc = GameController.instace;
-        GameAttribute ga = GameAttribute.gameAttribute;
-        if (ga.life <= 0)
+        item.ItemGet(this);
+        GameController gameController = GameController.instace;
+        GameAttribute gameAttribute = GameAttribute.gameAttribute;
+        if (gameAttribute.life <= 0)
             return;
-        switch (it.itemType)
+        switch (item.itemType)
         {
             case Item.TypeItem.Bill:
-                ga.bill += gc.billMultiplyValue;
+                gameAttribute.bill += gameController.billMultiplyValue;
                 GUIController.instance.HighlightBillIcon();
-                particles.EnableBill(it.transform.position);
+                particles.EnableBill(item.transform.position);
                 break;
             case Item.TypeItem.ItemSprint:
             case Item.TypeItem.ItemBooster:
@@ -174,7 +188,7 @@ public class Controller : MonoBehaviour
             case Item.TypeItem.ItemMagnet:
                 magnetOn = true;
                 magnetTime = magnetDuration;
-                Boost(it.itemType, magnetDuration);
+                Boost(item.itemType, magnetDuration);
                 magnet.SetActive(true);
                 particles.EnableMagnet();
                 break;
@@ -183,59 +197,59 @@ public class Controller : MonoBehaviour
             case Item.TypeItem.ItemMultiplyX10:
                 multiplyOn = true;
                 scoreMultiplyTime = multiplyDuration;
-                ga.multiplyValue = Times(it.itemType);
+                gameAttribute.multiplyValue = Times(item.itemType);
                 GUIController.instance.StartScoreX2();
-                Boost(it.itemType, multiplyDuration);
+                Boost(item.itemType, multiplyDuration);
                 break;
             case Item.TypeItem.ItemCoinMultiplyX2:
             case Item.TypeItem.ItemCoinMultiplyX5:
             case Item.TypeItem.ItemCoinMultiplyX10:
                 coinMultiplyOn = true;
                 coinMultiplyTime = coinMultiplyDuration;
-                gc.coinMultiplyValue = Times(it.itemType);
-                Boost(it.itemType, coinMultiplyDuration);
+                gameController.coinMultiplyValue = Times(item.itemType);
+                Boost(item.itemType, coinMultiplyDuration);
                 break;
             case Item.TypeItem.ItemBillMultiply:
                 billMultiplyOn = true;
                 billMultiplyTime = coinMultiplyDuration;
-                gc.billMultiplyValue = 2;
-                Boost(it.itemType, coinMultiplyDuration);
+                gameController.billMultiplyValue = 2;
+                Boost(item.itemType, coinMultiplyDuration);
                 break;
             case Item.TypeItem.ItemShield:
                 StartShield();
                 break;
             case Item.TypeItem.Magic_Box:
-                gc.magicBoxCount++;
+                gameController.magicBoxCount++;
                 break;
             case Item.TypeItem.Collect:
                 CollectMission.instance.Collect();
                 GUIController.instance.HighlightCollectIcon();
                 break;
             case Item.TypeItem.Mission:
-                DailyMission dm = DailyMission.instance;
-                string[] symbols = { dm.GetSymbol1(), dm.GetSymbol2(), dm.GetSymbol3(), dm.GetSymbol4() };
-                bool[] done = { dm.GetSymbolDone1(), dm.GetSymbolDone2(), dm.GetSymbolDone3(), dm.GetSymbolDone4() };
-                int i = Array.IndexOf(done, false);
-                if (i >= 0)
-                    dm.CompleteSymbol(symbols[i]);
+                DailyMission dailyMission = DailyMission.instance;
+                string[] symbols = { dailyMission.GetSymbol1(), dailyMission.GetSymbol2(), dailyMission.GetSymbol3(), dailyMission.GetSymbol4() };
+                bool[] done = { dailyMission.GetSymbolDone1(), dailyMission.GetSymbolDone2(), dailyMission.GetSymbolDone3(), dailyMission.GetSymbolDone4() };
+                int firstUndone = Array.IndexOf(done, false);
+                if (firstUndone >= 0)
+                    dailyMission.CompleteSymbol(symbols[firstUndone]);
                 break;
             default:
                 return;
         }
-        if (it.itemType != Item.TypeItem.Bill)
-            particles.EnableItem(it.transform.position);
+        if (item.itemType != Item.TypeItem.Bill)
+            particles.EnableItem(item.transform.position);
     }
 
-    static int Times(Item.TypeItem t)
+    static int Times(Item.TypeItem itemType)
     {
-        string s = t.ToString();
-        return int.Parse(s.Substring(s.LastIndexOf('X') + 1));
+        string typeName = itemType.ToString();
+        return int.Parse(typeName.Substring(typeName.LastIndexOf('X') + 1));
     }
 
-    void Boost(Item.TypeItem t, float time)
+    void Boost(Item.TypeItem itemType, float time)
     {
         boosterTime = time;
-        BoosterTimerViewController.Instance.ChangeIcon(t);
+        BoosterTimerViewController.Instance.ChangeIcon(itemType);
     }
 
     void StartSprint()
@@ -252,92 +266,93 @@ public class Controller : MonoBehaviour
     }
 
     // Counts the power-up timers down and ends those that ran out (or were zeroed by GameAttribute.ResetController).
-    void UpdatePowerUps(float dt)
+    void UpdatePowerUps(float deltaTime)
     {
-        GameController gc = GameController.instace;
-        if (sprinting && (sprintTime -= dt) <= 0)
+        GameController gameController = GameController.instace;
+        if (sprinting && (sprintTime -= deltaTime) <= 0)
         {
             sprinting = false;
             GameAttribute.gameAttribute.speed -= sprintSpeed;
             if (particles)
                 particles.DisableNitro();
         }
-        if (magnetOn && (magnetTime -= dt) <= 0)
+        if (magnetOn && (magnetTime -= deltaTime) <= 0)
         {
             magnetOn = false;
             magnet.SetActive(false);
             if (particles)
                 particles.DisableMagnet();
         }
-        if (multiplyOn && (scoreMultiplyTime -= dt) <= 0)
+        if (multiplyOn && (scoreMultiplyTime -= deltaTime) <= 0)
         {
             multiplyOn = false;
             GameAttribute.gameAttribute.multiplyValue = 1;
             GUIController.instance.EndScoreX2();
         }
-        if (coinMultiplyOn && (coinMultiplyTime -= dt) <= 0)
+        if (coinMultiplyOn && (coinMultiplyTime -= deltaTime) <= 0)
         {
             coinMultiplyOn = false;
-            gc.coinMultiplyValue = 1;
+            gameController.coinMultiplyValue = 1;
             if (OnCoinMultiplierFinish != null)
                 OnCoinMultiplierFinish();
         }
-        if (billMultiplyOn && (billMultiplyTime -= dt) <= 0)
+        if (billMultiplyOn && (billMultiplyTime -= deltaTime) <= 0)
         {
             billMultiplyOn = false;
-            gc.billMultiplyValue = 1;
+            gameController.billMultiplyValue = 1;
         }
         sprintTime = Mathf.Max(0, sprintTime);
         magnetTime = Mathf.Max(0, magnetTime);
         scoreMultiplyTime = Mathf.Max(0, scoreMultiplyTime);
-        boosterTime = Mathf.Max(0, boosterTime - dt);
+        boosterTime = Mathf.Max(0, boosterTime - deltaTime);
     }
 
     void ReadInput()
     {
         if (!inputEnabled)
             return;
-        DirectionInput d = DirectionInput.Null;
-        bool up = Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.Space);
+        DirectionInput direction = DirectionInput.Null;
+        bool jump = Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W) || Input.GetKeyDown(KeyCode.Space);
         if (Input.GetKeyDown(KeyCode.LeftArrow) || Input.GetKeyDown(KeyCode.A))
-            d = DirectionInput.Left;
+            direction = DirectionInput.Left;
         else if (Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D))
-            d = DirectionInput.Right;
-        Vector2 p;
-        bool began, held;
+            direction = DirectionInput.Right;
+        Vector2 pointerPosition;
+        bool began;
+        bool held;
         if (Input.touchCount > 0)
         {
-            Touch t = Input.GetTouch(0);
-            p = t.position;
-            began = t.phase == TouchPhase.Began;
+            Touch touch = Input.GetTouch(0);
+            pointerPosition = touch.position;
+            began = touch.phase == TouchPhase.Began;
             held = true;
         }
         else
         {
-            p = Input.mousePosition;
+            pointerPosition = Input.mousePosition;
             began = Input.GetMouseButtonDown(0);
             held = Input.GetMouseButton(0) || Input.GetMouseButtonUp(0);
         }
         if (began)
         {
-            swipeStart = p;
+            swipeStart = pointerPosition;
             swiped = false;
         }
         else if (held && !swiped)
         {
-            Vector2 s = p - swipeStart;
-            if (s.magnitude > Screen.width * 0.05f)
+            Vector2 swipe = pointerPosition - swipeStart;
+            if (swipe.magnitude > Screen.width * 0.05f)
             {
                 swiped = true;
-                if (Mathf.Abs(s.x) > Mathf.Abs(s.y))
-                    d = s.x < 0 ? DirectionInput.Left : DirectionInput.Right;
-                else if (s.y > 0)
-                    up = true;
+                if (Mathf.Abs(swipe.x) > Mathf.Abs(swipe.y))
+                    direction = swipe.x < 0 ? DirectionInput.Left : DirectionInput.Right;
+                else if (swipe.y > 0)
+                    jump = true;
             }
         }
-        if (d != DirectionInput.Null)
-            directInput = d;
-        if (up && IsGrounded() && !slope)
+        if (direction != DirectionInput.Null)
+            directInput = direction;
+        if (jump && IsGrounded() && !slope)
         {
             vSpeed = jumpSpeed;
             if (animatorController)
@@ -353,9 +368,9 @@ public class Controller : MonoBehaviour
 
     protected virtual void EnemyHit(Transform other)
     {
-        Item it = other.GetComponent<Item>();
-        if (it != null)
-            GetItem(it);
+        Item item = other.GetComponent<Item>();
+        if (item != null)
+            GetItem(item);
     }
 
     protected virtual void UpdateHeadLights()
@@ -381,14 +396,14 @@ public class Controller : MonoBehaviour
         GameAttribute.gameAttribute.ageless = true;
         particles.EnableTemporaryShield();
         Renderer[] renderers = GetComponentsInChildren<Renderer>();
-        for (float t = 0; t < flashingDuration; t += GameAttribute.gameAttribute.pause ? 0 : Time.deltaTime)
+        for (float elapsed = 0; elapsed < flashingDuration; elapsed += GameAttribute.gameAttribute.pause ? 0 : Time.deltaTime)
         {
-            foreach (Renderer r in renderers)
-                r.enabled = (int)(t * 10) % 2 == 0;
+            foreach (Renderer childRenderer in renderers)
+                childRenderer.enabled = (int)(elapsed * 10) % 2 == 0;
             yield return null;
         }
-        foreach (Renderer r in renderers)
-            r.enabled = true;
+        foreach (Renderer childRenderer in renderers)
+            childRenderer.enabled = true;
         particles.DisableTemporaryShield();
         GameAttribute.gameAttribute.ageless = false;
     }
@@ -402,22 +417,22 @@ public class Controller : MonoBehaviour
         if (animatorController)
             animatorController.CharacterDead();
         yield return new WaitForSeconds(deadWait);
-        GameController gc = GameController.instace;
-        if (gc.IsDoingTutorial())
+        GameController gameController = GameController.instace;
+        if (gameController.IsDoingTutorial())
         {
-            gc.SaveMe();
+            gameController.SaveMe();
             yield break;
         }
-        gc.SetWaitTimeSaveMe();
-        GUIController.instance.SaveMeOn(gc.saveMeTime);
+        gameController.SetWaitTimeSaveMe();
+        GUIController.instance.SaveMeOn(gameController.saveMeTime);
         // The deadline moves on while the countdown is paused (GameController counts it up).
-        while (Time.time < gc.GetWaitTimeSaveMe())
+        while (Time.time < gameController.GetWaitTimeSaveMe())
         {
-            GUIController.instance.SaveMeUpdate(gc.GetWaitTimeSaveMe() - Time.time);
+            GUIController.instance.SaveMeUpdate(gameController.GetWaitTimeSaveMe() - Time.time);
             yield return null;
         }
         GUIController.instance.SaveMeOff();
-        gc.ResetGame();
+        gameController.ResetGame();
     }
 
     public void InitPlayer()
@@ -479,25 +494,25 @@ public class Controller : MonoBehaviour
 
     public void EnablePhysics()
     {
-        Body.isKinematic = false;
-        Body.useGravity = true;
-        Body.AddForce((hitDir + Vector3.up) * forceMag, ForceMode.Impulse);
-        Body.AddTorque(transform.right * torqueMag, ForceMode.Impulse);
+        body.isKinematic = false;
+        body.useGravity = true;
+        body.AddForce((hitDir + Vector3.up) * forceMag, ForceMode.Impulse);
+        body.AddTorque(transform.right * torqueMag, ForceMode.Impulse);
     }
 
     public void DisablePhysics()
     {
-        if (Body == null)
+        if (body == null)
             return;
-        Body.isKinematic = true;
-        Body.useGravity = false;
-        Body.velocity = Vector3.zero;
-        Body.angularVelocity = Vector3.zero;
+        body.isKinematic = true;
+        body.useGravity = false;
+        body.velocity = Vector3.zero;
+        body.angularVelocity = Vector3.zero;
     }
 
     public bool PhysicsEnabled()
     {
-        return Body != null && !Body.isKinematic;
+        return body != null && !body.isKinematic;
     }
 
     // Takes a lane change from directInput (a side hit undoes the one under way) and slides to the lane's x.
@@ -516,11 +531,11 @@ public class Controller : MonoBehaviour
         }
         if (directInput != DirectionInput.Null)
         {
-            Position to = positionStand + (directInput == DirectionInput.Left ? -1 : 1);
-            if (to >= Position.Left && to <= Position.Right)
+            Position newLane = positionStand + (directInput == DirectionInput.Left ? -1 : 1);
+            if (newLane >= Position.Left && newLane <= Position.Right)
             {
                 lanePrev = positionStand;
-                positionStand = to;
+                positionStand = newLane;
                 if (animatorController)
                 {
                     if (directInput == DirectionInput.Left)
@@ -530,18 +545,18 @@ public class Controller : MonoBehaviour
                 }
                 if (IsPlayer)
                 {
-                    GameController gc = GameController.instace;
-                    gc.GetEnemyFollowController().PushInput(directInput);
-                    if (gc.IsDoingTutorial() && to == Position.Left)
-                        gc.PassFirstStep();
-                    else if (gc.IsDoingTutorial() && to == Position.Right)
-                        gc.PassSecondStep();
+                    GameController gameController = GameController.instace;
+                    gameController.GetEnemyFollowController().PushInput(directInput);
+                    if (gameController.IsDoingTutorial() && newLane == Position.Left)
+                        gameController.PassFirstStep();
+                    else if (gameController.IsDoingTutorial() && newLane == Position.Right)
+                        gameController.PassSecondStep();
                 }
             }
             directInput = DirectionInput.Null;
         }
-        Vector3 p = transform.position;
-        transform.position = new Vector3(Mathf.MoveTowards(p.x, GetCurrentLaneX(), laneSpeed * Time.deltaTime), p.y, p.z);
+        Vector3 position = transform.position;
+        transform.position = new Vector3(Mathf.MoveTowards(position.x, GetCurrentLaneX(), laneSpeed * Time.deltaTime), position.y, position.z);
     }
 
     protected void MoveForward()
@@ -556,16 +571,17 @@ public class Controller : MonoBehaviour
         slope = false;
         if (ramp == null)
             return;
-        float z = transform.position.z;
-        Vector3 min = ramp.GetGroundRampMin(), max = ramp.GetGroundRampMax();
-        if (z < max.z)
+        float positionZ = transform.position.z;
+        Vector3 min = ramp.GetGroundRampMin();
+        Vector3 max = ramp.GetGroundRampMax();
+        if (positionZ < max.z)
         {
             slope = true;
-            groundHeight = Mathf.Lerp(min.y, max.y, (z - min.z) / (max.z - min.z));
+            groundHeight = Mathf.Lerp(min.y, max.y, (positionZ - min.z) / (max.z - min.z));
             vSpeed = (max.y - min.y) / (max.z - min.z) * speedMove;
             SetBottom(groundHeight);
         }
-        else if (ramp.PlatformAfterRamp() && z < ramp.GetBoxMax(ramp.GetPlatform().GetComponent<BoxCollider>()).z)
+        else if (ramp.PlatformAfterRamp() && positionZ < ramp.GetBoxMax(ramp.GetPlatform().GetComponent<BoxCollider>()).z)
             groundHeight = ramp.GetPlatformHeight();
         else
             ramp = null;
@@ -584,42 +600,44 @@ public class Controller : MonoBehaviour
     {
         if (slope)
             return;
-        float g = groundHeight == nullFloat ? 0 : groundHeight, b = Bottom;
-        if (vSpeed == 0 && b <= g)
+        float ground = groundHeight == nullFloat ? 0 : groundHeight;
+        float bottom = Bottom;
+        if (vSpeed == 0 && bottom <= ground)
         {
-            SetBottom(g);
+            SetBottom(ground);
             return;
         }
         vSpeed -= gravity * Time.deltaTime;
-        b += vSpeed * Time.deltaTime;
-        if (b <= g)
+        bottom += vSpeed * Time.deltaTime;
+        if (bottom <= ground)
         {
-            b = g;
+            bottom = ground;
             if (vSpeed < -5 && IsPlayer)
                 particles.EnableFallRamp();
             vSpeed = 0;
         }
-        SetBottom(b);
+        SetBottom(bottom);
     }
 
     // The ground is the top of an ObstacleFall obstacle under the car, else none (nullFloat).
     protected void UpdateGroundInfo()
     {
         groundHeight = nullFloat;
-        Vector3 p = transform.position;
-        foreach (GameObject o in PatternSystem.instance.GetActiveObstacles())
+        Vector3 position = transform.position;
+        foreach (GameObject obstacle in PatternSystem.instance.GetActiveObstacles())
         {
-            Item it = o.GetComponent<Item>();
-            Vector3 min = it.GetBoxMin(), max = it.GetBoxMax();
-            if (it.HasObstacleFall() && p.x > min.x && p.x < max.x && p.z > min.z && p.z < max.z && max.y <= Bottom + 0.3f && max.y > groundHeight)
+            Item item = obstacle.GetComponent<Item>();
+            Vector3 min = item.GetBoxMin();
+            Vector3 max = item.GetBoxMax();
+            if (item.HasObstacleFall() && position.x > min.x && position.x < max.x && position.z > min.z && position.z < max.z && max.y <= Bottom + 0.3f && max.y > groundHeight)
                 groundHeight = max.y;
         }
     }
 
-    void SetBottom(float b)
+    void SetBottom(float bottom)
     {
-        Vector3 p = transform.position;
-        transform.position = new Vector3(p.x, b - GetBoxCenter().y + GetBoxSize().y / 2, p.z);
+        Vector3 position = transform.position;
+        transform.position = new Vector3(position.x, bottom - GetBoxCenter().y + GetBoxSize().y / 2, position.z);
     }
 
     protected void UpdateDeadShadow()
@@ -657,12 +675,12 @@ public class Controller : MonoBehaviour
 
     public float GetCurrentLaneX()
     {
-        GameController gc = GameController.instace;
+        GameController gameController = GameController.instace;
         switch (positionStand)
         {
-            case Position.Left: return gc.GetLeftLaneX();
-            case Position.Right: return gc.GetRightLaneX();
-            case Position.Middle: return gc.GetMiddleLaneX();
+            case Position.Left: return gameController.GetLeftLaneX();
+            case Position.Right: return gameController.GetRightLaneX();
+            case Position.Middle: return gameController.GetMiddleLaneX();
         }
         return transform.position.x;
     }
@@ -694,27 +712,27 @@ public class Controller : MonoBehaviour
 
     public Vector3 GetBoxCenter()
     {
-        return Vector3.Scale(Box.center, transform.localScale);
+        return Vector3.Scale(box.center, transform.localScale);
     }
 
     public Vector3 GetBoxSize()
     {
-        return Vector3.Scale(Box.size, transform.localScale);
+        return Vector3.Scale(box.size, transform.localScale);
     }
 
     public Vector3 GetBoxMax()
     {
-        return Box.bounds.max;
+        return box.bounds.max;
     }
 
     public Vector3 GetBoxMin()
     {
-        return Box.bounds.min;
+        return box.bounds.min;
     }
 
     public bool InsideBounds(Vector3 pos)
     {
-        return Box.bounds.Contains(pos);
+        return box.bounds.Contains(pos);
     }
 
     public float GetForceMagAir()
@@ -772,26 +790,26 @@ public class Controller : MonoBehaviour
 
     public void TurnHeadLightsOn()
     {
-        foreach (GameObject l in headLights)
-            l.SetActive(true);
+        foreach (GameObject headLight in headLights)
+            headLight.SetActive(true);
     }
 
     public void TurnHeadLightsOff()
     {
-        foreach (GameObject l in headLights)
-            l.SetActive(false);
+        foreach (GameObject headLight in headLights)
+            headLight.SetActive(false);
     }
 
     public void TurnPoliceLightsOn()
     {
-        foreach (GameObject l in policeLights)
-            l.SetActive(true);
+        foreach (GameObject policeLight in policeLights)
+            policeLight.SetActive(true);
     }
 
     public void TurnPoliceLightsOff()
     {
-        foreach (GameObject l in policeLights)
-            l.SetActive(false);
+        foreach (GameObject policeLight in policeLights)
+            policeLight.SetActive(false);
     }
 
     public bool IsSprintActive()
@@ -843,22 +861,22 @@ public class Controller : MonoBehaviour
 
     public void ResetImpulses()
     {
-        GameController gc = GameController.instace;
-        gc.raceTapTurbo = 0;
-        gc.raceShieldHits = 0;
-        gc.ResetFullMultiplyValue();
+        GameController gameController = GameController.instace;
+        gameController.raceTapTurbo = 0;
+        gameController.raceShieldHits = 0;
+        gameController.ResetFullMultiplyValue();
         tapTurbo = 0;
     }
 
     public void AddEnemyScoreAndCoins(float score, int coins, ControllerEnemyRandom enemy = null)
     {
-        GameController gc = GameController.instace;
-        bool xl = enemy != null && enemy.isEnemyRandomXL;
-        GameAttribute.gameAttribute.ScoreAdd(xl ? gc.scoreAddEnemyXL : score, "POLICE\n+");
-        GameAttribute.gameAttribute.AddCoins(xl ? gc.coinsAddEnemyXL : coins);
+        GameController gameController = GameController.instace;
+        bool isEnemyXL = enemy != null && enemy.isEnemyRandomXL;
+        GameAttribute.gameAttribute.ScoreAdd(isEnemyXL ? gameController.scoreAddEnemyXL : score, "POLICE\n+");
+        GameAttribute.gameAttribute.AddCoins(isEnemyXL ? gameController.coinsAddEnemyXL : coins);
         if (enemy != null)
             enemy.GiveCoin();
         Missions.Instance.OnPlayerHitsPolice();
-        gc.TutorialStepDone("enemy", "PoliceHit");
+        gameController.TutorialStepDone("enemy", "PoliceHit");
     }
 }
