@@ -115,7 +115,9 @@ public class Controller : MonoBehaviour
             GetItem(item);
     }
 
-    // Sent by the Tunnel pieces.
+    /// <summary>
+    /// Sent by the Tunnel pieces.
+    /// </summary>
     void EnterTunnel()
     {
         if (!tunnel && OnEnterTunnel != null)
@@ -265,7 +267,9 @@ public class Controller : MonoBehaviour
         }
     }
 
-    // Counts the power-up timers down and ends those that ran out (or were zeroed by GameAttribute.ResetController).
+    /// <summary>
+    /// Counts the power-up timers down and ends those that ran out (or were zeroed by GameAttribute.ResetController).
+    /// </summary>
     void UpdatePowerUps(float deltaTime)
     {
         GameController gameController = GameController.instace;
@@ -515,7 +519,9 @@ public class Controller : MonoBehaviour
         return body != null && !body.isKinematic;
     }
 
-    // Takes a lane change from directInput (a side hit undoes the one under way) and slides to the lane's x.
+    /// <summary>
+    /// Takes a lane change from directInput (a side hit undoes the one under way) and slides to the lane's x.
+    /// </summary>
     protected void CheckLane()
     {
         if (sideHit)
@@ -565,7 +571,9 @@ public class Controller : MonoBehaviour
         transform.position += Vector3.forward * speedMove * Time.deltaTime;
     }
 
-    // On a ramp's slope the car follows it; past the top it is on the platform or in the air.
+    /// <summary>
+    /// On a ramp's slope the car follows it; past the top it is on the platform or in the air.
+    /// </summary>
     protected void UpdateRamp()
     {
         slope = false;
@@ -595,7 +603,9 @@ public class Controller : MonoBehaviour
         groundHeight = nullFloat;
     }
 
-    // Jumps, ramp flights and falls from a top: gravity down to the ground height (the road is 0).
+    /// <summary>
+    /// Jumps, ramp flights and falls from a top: gravity down to the ground height (the road is 0).
+    /// </summary>
     protected void UpdateObstacleFall()
     {
         if (slope)
@@ -619,7 +629,9 @@ public class Controller : MonoBehaviour
         SetBottom(bottom);
     }
 
-    // The ground is the top of an ObstacleFall obstacle under the car, else none (nullFloat).
+    /// <summary>
+    /// The ground is the top of an ObstacleFall obstacle under the car, else none (nullFloat).
+    /// </summary>
     protected void UpdateGroundInfo()
     {
         groundHeight = nullFloat;
