@@ -9,10 +9,9 @@ public class CameraBossTests
 	// A returning player starts a race from the menu (GUIController.Play, as OnClickPlay does) and waits for the intro to end.
 	static void Race(string before = "", System.Action setup = null)
 	{
-		PlayerPrefs.FilePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + System.IO.Path.GetRandomFileName() + ".json");
-		PlayerPrefs.SetString("Tutorial", "False");
+		string file = HostTests.ReturningPlayer();
 		PlayerPrefs.SetInt("Bill", 20);
-		HostGame.Start(PlayerPrefs.FilePath);
+		HostGame.Start(file);
 		HostGame.ToMenu();
 		setup?.Invoke();
 		HostGame.Run(before + "\nclick GUIController.Play");

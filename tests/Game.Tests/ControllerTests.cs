@@ -9,9 +9,7 @@ public class ControllerTests
 	// A returning player's race, driven through the menu's play button and the intro.
 	static Controller Race()
 	{
-		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Path.GetRandomFileName() + ".json");
-		PlayerPrefs.FilePath = file;
-		PlayerPrefs.SetString("Tutorial", "False");
+		string file = HostTests.ReturningPlayer();
 		HostGame.Start(file);
 		HostGame.ToMenu();
 		Random.InitState(7);

@@ -8,9 +8,7 @@ public class EconomyTests
 {
 	static void Menu(int coins = 0, int bills = 0, int highScore = 0, string usedSaveMe = "False")
 	{
-		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Path.GetRandomFileName() + ".json");
-		PlayerPrefs.FilePath = file;
-		PlayerPrefs.SetString("Tutorial", "False");
+		string file = HostTests.ReturningPlayer();
 		PlayerPrefs.SetString("UsedSaveMe", usedSaveMe);
 		PlayerPrefs.SetInt("Coin", coins);
 		PlayerPrefs.SetInt("Bill", bills);

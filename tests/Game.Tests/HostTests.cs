@@ -9,12 +9,19 @@ using Xunit;
 
 public class HostTests
 {
-	// A returning player's saved prefs (tutorial done), then the host started on them.
-	static void StartWith(int coins, int bills = 0, int highScore = 0)
+	/// <summary>A returning player's prefs (tutorial done) in a new temp file, which PlayerPrefs then uses; returns its path.</summary>
+	internal static string ReturningPlayer()
 	{
 		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Path.GetRandomFileName() + ".json");
 		PlayerPrefs.FilePath = file;
 		PlayerPrefs.SetString("Tutorial", "False");
+		return file;
+	}
+
+	// A returning player's saved prefs, then the host started on them.
+	static void StartWith(int coins, int bills = 0, int highScore = 0)
+	{
+		string file = ReturningPlayer();
 		PlayerPrefs.SetInt("Coin", coins);
 		PlayerPrefs.SetInt("Bill", bills);
 		PlayerPrefs.SetInt("Highscore", highScore);

@@ -9,9 +9,7 @@ public class PatternTests
 	// A race started from the menu; the car cannot be hurt and is moved on by hand.
 	static Transform Race()
 	{
-		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Path.GetRandomFileName() + ".json");
-		PlayerPrefs.FilePath = file;
-		PlayerPrefs.SetString("Tutorial", "False");
+		string file = HostTests.ReturningPlayer();
 		HostGame.Start(file);
 		HostGame.ToMenu();
 		HostGame.Run("click GUICallbacks.OnClickPlay");

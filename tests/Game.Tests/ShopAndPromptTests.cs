@@ -9,9 +9,7 @@ public class ShopAndPromptTests
 {
 	static void Menu(params (string key, object value)[] prefs)
 	{
-		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Path.GetRandomFileName() + ".json");
-		PlayerPrefs.FilePath = file;
-		PlayerPrefs.SetString("Tutorial", "False");
+		string file = HostTests.ReturningPlayer();
 		foreach (var (k, v) in prefs)
 			if (v is int i) PlayerPrefs.SetInt(k, i); else PlayerPrefs.SetString(k, v.ToString());
 		HostGame.Start(file);
