@@ -3677,7 +3677,7 @@ public class GUIController : MonoBehaviour {
 	/// </summary>
 	public void OnPlayerTapsBoxRewardPanel(){
 		CheckOpenBoxAnim();
-		if(boxItemsGiven && this.textBoxClose.gameObject.activeSelf){
+		if(boxItemsGiven && this.textBoxClose.enabled){
 			ClosePanelRewardBox();
 		}
 	}
@@ -3811,11 +3811,11 @@ public class GUIController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Requires the items to be given and the close label shown, so a panel still waiting for its
+	/// Requires the items to be given and the close label enabled, so a panel still waiting for its
 	/// first tap never closes on its own.
 	/// </summary>
 	private void CheckCloseBoxScreen(){
-		if(boxItemsGiven && this.textBoxClose.gameObject.activeSelf && Time.time - boxOpenTime > this.boxEndWait){
+		if(boxItemsGiven && this.textBoxClose.enabled && Time.time - boxOpenTime > this.boxEndWait){
 			ClosePanelRewardBox();
 		}
 	}

@@ -95,15 +95,14 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void BoxPanelClosesOnATapOnlyOnceItsCloseTextShows()
+	public void BoxPanelStaysOpenOnTheFirstTapAndClosesByItselfAfterItsWait()
 	{
 		Menu();
 		var gui = GUIController.instance;
 		gui.box.GetComponent<Animation>().AddClip(new AnimationClip { name = "Open", length = 3f }, "Open");
-		HostGame.Run("click GUIController.OpenPanelReward Box\nclick GUIController.OnPlayerTapsBoxRewardPanel\nseconds 1.5\nclick GUIController.OnPlayerTapsBoxRewardPanel");
+		HostGame.Run("click GUIController.OpenPanelReward Box\nclick GUIController.OnPlayerTapsBoxRewardPanel\nseconds 11");
 		Assert.True(gui.IsPanelReward());
-		Assert.False(gui.textBoxClose.gameObject.activeSelf);
-		HostGame.Run("seconds 2\nclick GUIController.OnPlayerTapsBoxRewardPanel");
+		HostGame.Run("seconds 2");
 		Assert.False(gui.IsPanelReward());
 	}
 

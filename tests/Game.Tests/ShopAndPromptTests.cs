@@ -150,6 +150,8 @@ public class ShopAndPromptTests
 		HostGame.Run("click CollectMission.GiveReward\nframes 2");
 		Assert.Equal(coins + 500, GameData.LoadCoin());
 		Assert.True(cm.IsCollectMissionRewardDone() && GUIController.instance.IsPanelReward());
+		HostGame.Run("click GUIController.OnPlayerTapsBoxRewardPanel");
+		Assert.False(GUIController.instance.IsPanelReward());
 		GameData.SaveTimeCollectMission(DateTime.Now.AddMinutes(-1).Ticks);
 		GameData.SaveToDisk();
 		HostGame.Start(PlayerPrefs.FilePath);
