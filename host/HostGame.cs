@@ -174,7 +174,7 @@ public static class HostGame
 		EngineLoop.Step();
 	}
 
-	/// <summary>The object and its active children that show something: a label's text, a sprite's name and colour, a texture's or a renderer's material's name.</summary>
+	/// <summary>The object and its active children that show something: a label's or a 3D text's text, a sprite's name and colour, a texture's or a renderer's material's name, a slider's value.</summary>
 	static string Show(GameObject g)
 	{
 		var sb = new StringBuilder(g.name + (g.activeInHierarchy ? "" : " (inactive)") + "\n");
@@ -183,9 +183,11 @@ public static class HostGame
 			var seen = string.Concat(t.GetComponents<Component>().Select(c => c switch
 			{
 				UILabel l => " label \"" + l.text + "\"",
+				TextMesh tm => " text \"" + tm.text + "\"",
 				UISprite s => " sprite " + s.spriteName + " " + s.color,
 				UITexture x => " texture " + (x.mainTexture ? x.mainTexture.name + " " + x.mainTexture.width + "x" + x.mainTexture.height : "none"),
 				Renderer r when r.sharedMaterials.Length > 0 => " material " + string.Join(",", r.sharedMaterials.Select(m => m ? m.name : "none")),
+				UISlider b => FormattableString.Invariant($" slider {b.value:0.00}"),
 				_ => "",
 			}));
 			if (seen.Length > 0) sb.Append("  " + (path.Length == 0 ? "." : path) + ":" + seen + "\n");
