@@ -174,7 +174,7 @@ public static class HostGame
 		EngineLoop.Step();
 	}
 
-	/// <summary>The object and its active children that show something: a label's or a 3D text's text, a sprite's name and colour, a texture's or a renderer's material's name, a slider's value.</summary>
+	/// <summary>The object and its active children that show something: a label's or a 3D text's text, a sprite's name and colour, a texture's or a renderer's material's name, a slider's value, an audio source's volume and pitch.</summary>
 	static string Show(GameObject g)
 	{
 		var sb = new StringBuilder(g.name + (g.activeInHierarchy ? "" : " (inactive)") + "\n");
@@ -188,6 +188,7 @@ public static class HostGame
 				UITexture x => " texture " + (x.mainTexture ? x.mainTexture.name + " " + x.mainTexture.width + "x" + x.mainTexture.height : "none"),
 				Renderer r when r.sharedMaterials.Length > 0 => " material " + string.Join(",", r.sharedMaterials.Select(m => m ? m.name : "none")),
 				UISlider b => FormattableString.Invariant($" slider {b.value:0.00}"),
+				AudioSource u => FormattableString.Invariant($" audio volume {u.volume:0.00} pitch {u.pitch:0.00}"),
 				_ => "",
 			}));
 			if (seen.Length > 0) sb.Append("  " + (path.Length == 0 ? "." : path) + ":" + seen + "\n");
@@ -197,7 +198,7 @@ public static class HostGame
 		return sb.ToString();
 	}
 
-	/// <summary>Scene, open panels (GUIController's, then the banners' pop-ups), race values, saved totals and high score.</summary>
+	/// <summary>Scene, open panels (GUIController's, then the banners' pop-ups), race values, the music's volume and pitch and the listener's, saved totals and high score.</summary>
 	public static string State()
 	{
 		var sb = new StringBuilder("scene: " + SceneManager.GetActiveScene().name + "\n");
@@ -215,6 +216,9 @@ public static class HostGame
 		if (PatternSystem.instance != null && GameController.instace != null && GameController.instace.IsPlaying())
 			sb.Append("items ahead: " + Object.FindObjectsOfType<Item>().Count(i => i.GetComponent<Controller>() == null && i.transform.position.z > GameController.instace.player.transform.position.z)
 				+ " pattern: " + PatternSystem.instance.CurrentItemPatternIndex + " theme: " + PatternSystem.instance.CurrentThemeId + "\n");
+		if (SoundManager.Instance != null && SoundManager.Instance.GetAudioWithName("MainMusic") is Audio.Audio music)
+			sb.Append(FormattableString.Invariant($"music: volume {music.Volume:0.00} pitch {music.Pitch:0.00} "));
+		sb.Append(FormattableString.Invariant($"listener: volume {AudioListener.volume:0.00} pause: {(AudioListener.pause ? "yes" : "no")}\n"));
 		sb.Append("saved coins: " + GameData.LoadCoin() + " bills: " + GameData.LoadBill() + " high score: " + GameData.LoadHighScore() + "\n");
 		return sb.ToString();
 	}

@@ -232,6 +232,18 @@ public static class Scenes
 		background.ipad = new Texture2D(1536, 2048) { name = "Background iPad" };
 		background.iphone = new Texture2D(640, 1136) { name = "Background iPhone" };
 		panels["panelIni"].AddComponent<GUIRefresh>();
+		// The sound buttons (options and pause panels): an ON and an OFF sprite each, one of them shown.
+		foreach (var (field, panel) in new[] { ("soundBttMM", "panelOptions"), ("soundBttGP", "panelPause") })
+		{
+			var btt = Go(field, panels[panel].transform);
+			foreach (var state in new[] { "ON", "OFF" })
+			{
+				var sprite = Go(state, btt.transform, typeof(UISprite));
+				sprite.GetComponent<UISprite>().spriteName = "Sound" + state;
+				sprite.SetActive(state == "ON");
+			}
+			Set(gui, field, btt);
+		}
 
 		// GUIController's lists of widgets get a few entries each (rows, days, banners, pack labels).
 		foreach (var f in typeof(GUIController).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
