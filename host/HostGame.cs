@@ -107,7 +107,7 @@ public static class HostGame
 			case "touch": Tap(new Vector2(float.Parse(a[1]), float.Parse(a[2]))); break;
 			case "swipe": Swipe(a[1]); break;
 			case "drag": Drag(Named(a[1]), a[2]); break;
-			case "show": o.Write(a[1] == "gui" ? string.Concat(GUI.Labels.Select(l => l + "\n")) : Show(Named(a[1]))); break;
+			case "show": o.Write(a[1] == "gui" ? string.Concat(GUI.Labels.Select(l => l + "\n")) : a[1] == "sky" ? Sky() : Show(Named(a[1]))); break;
 			case "net": Application.internetReachability = a[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; break;
 			case "screen": Screen.width = int.Parse(a[1]); Screen.height = int.Parse(a[2]); break;
 			case "seed": Random.InitState(int.Parse(a[1])); break;
@@ -196,6 +196,14 @@ public static class HostGame
 		}
 		Walk(g.transform, "");
 		return sb.ToString();
+	}
+
+	/// <summary>The fog colour and the skybox's six face textures (the lighting settings: RenderSettings).</summary>
+	static string Sky()
+	{
+		var m = RenderSettings.skybox;
+		return "fog " + RenderSettings.fogColor + "\nskybox " + (m ? m.name + ":" + string.Concat(new[] { "Front", "Back", "Left", "Right", "Up", "Down" }
+			.Select(f => " " + f + " " + (m.GetTexture("_" + f + "Tex") is Texture t && t ? t.name : "none"))) : "none") + "\n";
 	}
 
 	/// <summary>Scene, open panels (GUIController's, then the banners' pop-ups), race values, the music's volume and pitch and the listener's, saved totals and high score.</summary>

@@ -131,7 +131,8 @@ public static class Scenes
 		var skies = new[] { new Color(0.6f, 0.8f, 1f), new Color(1f, 0.7f, 0.5f), new Color(0.2f, 0.2f, 0.4f) }
 			.Select((c, i) => new SkySelectorByTheme.SkySettings { skyColor = c, skyboxTexture = new Texture2D { name = "Theme" + i + " Sky" } }).ToArray();
 		var sky = curved.GetComponent<SkySelectorByTheme>();
-		Set(sky, "skyboxMaterial", new Material { name = "Skybox" });
+		// The scene's lighting settings draw the skybox that the selector switches.
+		Set(sky, "skyboxMaterial", RenderSettings.skybox = new Material { name = "Skybox" });
 		Set(sky, "defaultSkySettings", skies[0]);
 		Set(sky, "skySettingsByTheme", skies);
 		Set(sky, "fogColorChangeTimeInSeconds", 2f);
