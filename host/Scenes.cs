@@ -182,7 +182,7 @@ public static class Scenes
 		upgrades.unreachebleLevelColor = Color.gray;
 		var skins = Carousel(panels["panelSkin"], typeof(SkinSelectorOnCircularScroll));
 
-		// The rate-me prompt holds its panel as first child; the starter-pack offer banner serves the timed offer (on the menu panel, so it runs after the banners start), the offer view and the prompt.
+		// The rate-me prompt holds its panel as first child; the starter-pack offer banner serves the timed offer (on the menu panel, so it runs after the banners start), the offer view and the prompt; the boost banner reads the timed offer.
 		var rate = Obj("RateMe", typeof(RateMePanel), typeof(RateUs));
 		panels["panelRateMe"].transform.SetParent(rate.transform, false);
 		ShopBannerController Banner(string name, int type, string productId, GameObject panel = null, bool consumable = false)
@@ -206,8 +206,10 @@ public static class Scenes
 		Set(cars.GetComponent<VehicleSelectorOnCircularScroll>(), "unlockAllItemsController", unlockAll);
 		Set(skins.GetComponent<SkinSelectorOnCircularScroll>(), "unlockAllItemsController", unlockAll);
 		Set(rate.GetComponent<RateMePanel>(), "shopBannerController", starter);
-		Set(Go("Offer", panels["panelUpgrades"].transform, typeof(ShopBoostBannerController), typeof(OfferController)).GetComponent<OfferController>(), "referencedBanner", starter);
+		var offer = Go("Offer", panels["panelUpgrades"].transform, typeof(ShopBoostBannerController), typeof(OfferController));
+		Set(offer.GetComponent<OfferController>(), "referencedBanner", starter);
 		var timed = Go("TimerOffer", panels["panelIni"].transform, typeof(TimerOfferController)).GetComponent<TimerOfferController>();
+		Set(offer.GetComponent<ShopBoostBannerController>(), "starterLimitedOfferController", timed);
 		Set(timed, "offerPopUp", starter);
 		Set(timed, "racesBetweenOfferPopUps", 3);
 		Set(timed, "offerTimeInHours", 24);

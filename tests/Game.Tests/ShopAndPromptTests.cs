@@ -88,8 +88,11 @@ public class ShopAndPromptTests
 		Assert.StartsWith("21:13:", label);
 		(open, _) = MenuAgain(3, 10000);
 		Assert.True(open);
+		const string starterPack = "click GUIController.OpenPanelPlayer\nclick ShopBoostBannerController.OnStarterPackClicked\nframes 2";
+		Assert.Contains("free.starterpackoffer (unpaid)", HostGame.Run(starterPack));
 		MenuAgain(6, 90000);
 		Assert.False(Field<UILabel>(HostGame.Find<TimerOfferController>(), "timerLabel").gameObject.activeSelf);
+		Assert.Contains("free.starterpack (unpaid)", HostGame.Run(starterPack));
 	}
 
 	static Controller Race()
