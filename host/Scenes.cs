@@ -191,6 +191,12 @@ public static class Scenes
 			Set(b, "bannerType", type);
 			Set(b, "productId", productId);
 			Set(b, "isConsumiblePurchase", consumable);
+			// Its pop-up scales from closed (below 1) to open (1), as a banner's prefab does: the banner closes when the reversed tween ends.
+			var popUp = Go("PopUp", b.transform, typeof(TweenScale)).GetComponent<TweenScale>();
+			popUp.from = Vector3.one * 0.01f;
+			popUp.enabled = false;
+			Set(b, "panel", popUp.gameObject);
+			Set(b, "bannerScaleTweener", popUp);
 			return b;
 		}
 		var starter = Banner("StarterBanner", 2, "com.lc.samurai.assassin.free.starterpackoffer");

@@ -35,13 +35,14 @@ public class ShopAndPromptTests
 		Assert.Equal(1f, AudioListener.volume);
 	}
 
-	// A player past the first day closes a magic box in the menu and the menus stay calm for 0.3 s (wall clock).
+	// A player past the first day opens and closes the starter-pack banner, closes a magic box in the menu and the menus stay calm for 0.3 s (wall clock).
 	static GameObject RatePrompt()
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Menu(("RateMeFirstPlayDate", DateTime.Now.AddDays(-2).ToString()));
 		var panel = HostGame.Find<RateMePanel>().transform.GetChild(0).gameObject;
-		HostGame.Run("frames 3\nclick GUIController.ClosePanelRewardBox\nframes 2");
+		HostGame.Run("frames 3\nclick StarterBanner:ShopBannerController.OnShowBannerButtonClicked\nclick StarterBanner:ShopBannerController.OnCloseBannerButtonClicked\nseconds 2");
+		HostGame.Run("click GUIController.ClosePanelRewardBox\nframes 2");
 		Assert.False(panel.activeSelf);
 		Thread.Sleep(400);
 		HostGame.Run("frames 3");
