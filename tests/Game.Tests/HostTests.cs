@@ -103,7 +103,7 @@ public class HostTests
 		Assert.Equal(900, GameData.LoadCoin());
 		Assert.Equal("200", upgrades.buyNitroUpgradeReferences.GameCurrencyPriceLabel.text);
 		Assert.NotEqual(upgrades.unlockedLevelColor, upgrades.lockedLevelColor);
-		Assert.Equal(new[] { upgrades.unlockedLevelColor, upgrades.lockedLevelColor, upgrades.lockedLevelColor, upgrades.lockedLevelColor, upgrades.lockedLevelColor },
+		Assert.Equal(new[] { upgrades.unlockedLevelColor, upgrades.lockedLevelColor, upgrades.lockedLevelColor, upgrades.unreachebleLevelColor, upgrades.unreachebleLevelColor },
 			upgrades.nitroLevelsContainer.transform.Cast<Transform>().Select(pip => pip.GetComponent<UISprite>().color));
 	}
 
