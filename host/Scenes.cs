@@ -183,7 +183,7 @@ public static class Scenes
 		upgrades.unreachebleLevelColor = Color.gray;
 		var skins = Carousel(panels["panelSkin"], typeof(SkinSelectorOnCircularScroll));
 
-		// The rate-me prompt holds its panel as first child; the starter-pack offer banner serves the timed offer (on the menu panel, so it runs after the banners start), the offer view and the prompt.
+		// The rate-me prompt holds its panel as first child; the starter-pack offer banner serves the timed offer (on the menu panel, so it runs after the banners start), the offer view and the prompt; the boost banner reads the timed offer.
 		var rate = Obj("RateMe", typeof(RateMePanel), typeof(RateUs));
 		panels["panelRateMe"].transform.SetParent(rate.transform, false);
 		ShopBannerController Banner(string name, int type, string productId, GameObject panel = null, bool consumable = false)
@@ -192,6 +192,12 @@ public static class Scenes
 			Set(b, "bannerType", type);
 			Set(b, "productId", productId);
 			Set(b, "isConsumiblePurchase", consumable);
+			// Its pop-up scales from closed (below 1) to open (1), as a banner's prefab does: the banner closes when the reversed tween ends.
+			var popUp = Go("PopUp", b.transform, typeof(TweenScale)).GetComponent<TweenScale>();
+			popUp.from = Vector3.one * 0.01f;
+			popUp.enabled = false;
+			Set(b, "panel", popUp.gameObject);
+			Set(b, "bannerScaleTweener", popUp);
 			return b;
 		}
 		var starter = Banner("StarterBanner", 2, "com.lc.samurai.assassin.free.starterpackoffer");
@@ -207,8 +213,10 @@ public static class Scenes
 		Set(cars.GetComponent<VehicleSelectorOnCircularScroll>(), "unlockAllItemsController", unlockAll);
 		Set(skins.GetComponent<SkinSelectorOnCircularScroll>(), "unlockAllItemsController", unlockAll);
 		Set(rate.GetComponent<RateMePanel>(), "shopBannerController", starter);
-		Set(Go("Offer", panels["panelUpgrades"].transform, typeof(ShopBoostBannerController), typeof(OfferController)).GetComponent<OfferController>(), "referencedBanner", starter);
+		var offer = Go("Offer", panels["panelUpgrades"].transform, typeof(ShopBoostBannerController), typeof(OfferController));
+		Set(offer.GetComponent<OfferController>(), "referencedBanner", starter);
 		var timed = Go("TimerOffer", panels["panelIni"].transform, typeof(TimerOfferController)).GetComponent<TimerOfferController>();
+		Set(offer.GetComponent<ShopBoostBannerController>(), "starterLimitedOfferController", timed);
 		Set(timed, "offerPopUp", starter);
 		Set(timed, "racesBetweenOfferPopUps", 3);
 		Set(timed, "offerTimeInHours", 24);

@@ -35,13 +35,14 @@ public class ShopAndPromptTests
 		Assert.Equal(1f, AudioListener.volume);
 	}
 
-	// A player past the first day closes a magic box in the menu and the menus stay calm for 0.3 s (wall clock).
+	// A player past the first day opens and closes the starter-pack banner, closes a magic box in the menu and the menus stay calm for 0.3 s (wall clock).
 	static GameObject RatePrompt()
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Menu(("RateMeFirstPlayDate", DateTime.Now.AddDays(-2).ToString()));
 		var panel = HostGame.Find<RateMePanel>().transform.GetChild(0).gameObject;
-		HostGame.Run("frames 3\nclick GUIController.ClosePanelRewardBox\nframes 2");
+		HostGame.Run("frames 3\nclick StarterBanner:ShopBannerController.OnShowBannerButtonClicked\nclick StarterBanner:ShopBannerController.OnCloseBannerButtonClicked\nseconds 2");
+		HostGame.Run("click GUIController.ClosePanelRewardBox\nframes 2");
 		Assert.False(panel.activeSelf);
 		Thread.Sleep(400);
 		HostGame.Run("frames 3");
@@ -88,8 +89,11 @@ public class ShopAndPromptTests
 		Assert.StartsWith("21:13:", label);
 		(open, _) = MenuAgain(3, 10000);
 		Assert.True(open);
+		const string starterPack = "click GUIController.OpenPanelPlayer\nclick ShopBoostBannerController.OnStarterPackClicked\nframes 2";
+		Assert.Contains("free.starterpackoffer (unpaid)", HostGame.Run(starterPack));
 		MenuAgain(6, 90000);
 		Assert.False(Field<UILabel>(HostGame.Find<TimerOfferController>(), "timerLabel").gameObject.activeSelf);
+		Assert.Contains("free.starterpack (unpaid)", HostGame.Run(starterPack));
 	}
 
 	static Controller Race()
