@@ -287,7 +287,8 @@ public static class Scenes
 		Go("WheelFront", model.transform, typeof(WheelRotation));
 		Go("WheelBack", model.transform, typeof(WheelRotation));
 		Go("Shadow", model.transform).tag = "Shadow";
-		g.GetComponent<BoxCollider>().size = new Vector3(1.8f, 1.5f, 4f);
+		// Narrower than the lanes (1.8 apart), so a car touches nothing in the next lane.
+		g.GetComponent<BoxCollider>().size = new Vector3(1.6f, 1.5f, 4f);
 		return g;
 	}
 
@@ -322,15 +323,24 @@ public static class Scenes
 		}
 		foreach (var c in pm.Characters) Prefab((string)Get(c.ShopInfo, "modelResourcesPath"), "Untagged", typeof(Animator), typeof(SkinnedMeshRenderer));
 		Car("Enemies/Follower", "Enemy", typeof(ControllerEnemyFollow));
-		// The police cars (the XL one scores and pays more): a trigger box, a magnet that steals the coins near them, and the coins on top that a knock gives back.
+		// The police cars (the XL one scores and pays more): a trigger box with its roof at 1, under a jump's top (the player's box bottom
+		// reaches 1.2); a light bar on the roof, a trigger that a jump's car touches while still above the roof (the hit from above); a model
+		// that a shield or nitro throws away (not a copy of the car with its light bar); a magnet that steals the coins near them, and the
+		// coins on top that a knock gives back.
 		foreach (var path in new[] { "Enemies/Random", "Enemies/XL" })
 		{
 			var police = Car(path, "Enemy", typeof(ControllerEnemyRandom), typeof(Enemy)).GetComponent<ControllerEnemyRandom>();
 			police.GetComponent<BoxCollider>().isTrigger = true;
+			police.GetComponent<BoxCollider>().size = new Vector3(1.6f, 1f, 4f);
+			var bar = Go("LightBar", police.transform, typeof(BoxCollider)).GetComponent<BoxCollider>();
+			bar.isTrigger = true;
+			bar.center = new Vector3(0f, 0.65f, 0f);
+			bar.size = new Vector3(0.6f, 0.3f, 1.2f);
+			Go("ThrowModel", police.transform).tag = "ThrowModel";
 			police.isEnemyRandomXL = path.EndsWith("XL");
 			police.magnet = Magnet(police.transform);
 			police.giveCoin = Enumerable.Range(0, 3).Select(i => Go("Coin" + i, police.transform, typeof(PoliceCoin))).ToArray();
-			for (int i = 0; i < 3; i++) police.giveCoin[i].transform.localPosition = new Vector3(0f, 1.2f, i - 1f);
+			for (int i = 0; i < 3; i++) police.giveCoin[i].transform.localPosition = new Vector3(0f, 0.7f, i - 1f);
 		}
 		var kinds = new Dictionary<Item.TypeItem, Type>
 		{
@@ -347,7 +357,8 @@ public static class Scenes
 			if (g.GetComponent<Item>() == null) continue;
 			g.GetComponent<BoxCollider>().isTrigger = true;
 			g.GetComponent<Item>().itemType = t;
-			if (t == Item.TypeItem.Moving_Obstacle) g.AddComponent<AudioSource>();
+			// A moving obstacle drives ahead along its lane, slower than the player (1.5 to 4 a second).
+			if (t == Item.TypeItem.Moving_Obstacle) { g.AddComponent<AudioSource>(); Set(g.GetComponent<ObstacleType>(), "speedMove", 4f); }
 			if (t == Item.TypeItem.Throw) g.AddComponent<Rigidbody>().isKinematic = true;
 			// A tunnel piece: its building's mouth spans the road for 6 from where it is laid.
 			if (TunnelType.AllTypes.Exists(piece => piece.EqualsTo(t)))
@@ -398,9 +409,12 @@ public static class Scenes
 			var car = Go("CrossCar" + i, g.transform, typeof(BoxCollider), typeof(CrossMovingObstacle), typeof(CrossCarFlash));
 			car.tag = "Item";
 			car.GetComponent<BoxCollider>().isTrigger = true;
-			car.GetComponent<BoxCollider>().size = new Vector3(1.8f, 1.5f, 4f);
+			// Shorter than two lanes (3.6): stopped at a lane's edge it covers two lanes and leaves the third free.
+			car.GetComponent<BoxCollider>().size = new Vector3(1.6f, 1.5f, 3.4f);
 			car.GetComponent<Item>().itemType = Item.TypeItem.Cross_Moving_Obstacle;
 			Set(car.GetComponent<ObstacleType>(), "decreaseLife", 1);
+			// The crossing speed (per 50 Hz step, as the code counts it).
+			Set(car.GetComponent<ObstacleType>(), "speedMove", 5f);
 			car.transform.localPosition = new Vector3(i == 0 ? -6f : 4f, 0f, i * 3f - 1.5f);
 			car.transform.localRotation = Quaternion.Euler(0f, i == 0 ? 90f : -90f, 0f);
 			Go("ThrowModel", car.transform).tag = "ThrowModel";

@@ -108,6 +108,28 @@ public class ControllerTests
 	}
 
 	[Fact]
+	public void J6_ACrossingCarCrossesAsThePlayerNearsAndSparesTheLaneItLeavesFree()
+	{
+		var p = Race();
+		var cross = Object.Instantiate(Resources.Load<GameObject>("Items/Cross_Moving_Obstacle"));
+		cross.transform.position = new Vector3(0, 0, p.transform.position.z + 30);
+		var cars = cross.GetComponentsInChildren<CrossMovingObstacle>();
+		foreach (var car in cars)
+			car.Enable();
+		var left = cars[1];
+		float x = left.transform.position.x, sideHit = Ga.sideHit;
+		HostGame.Run("seconds 1\nkey RightArrow\nseconds 3");
+		Assert.NotEqual(x, left.transform.position.x);
+		// The car heading left waits across the left and middle lanes; the right lane stays free.
+		Assert.InRange(left.GetBoxMin().x, -2.8f, -1.8f);
+		Assert.InRange(left.GetBoxMax().x, 0f, 1f);
+		HostGame.Run("seconds 3.5");
+		Assert.True(p.transform.position.z > cross.transform.position.z + 5);
+		Assert.Equal(1, Ga.life);
+		Assert.Equal(sideHit, Ga.sideHit);
+	}
+
+	[Fact]
 	public void J8_PowerUpsStartOnPickUpAndTimeOut()
 	{
 		var p = Race();
@@ -204,7 +226,7 @@ public class ControllerTests
 	}
 
 	[Fact]
-	public void J7_J14_RandomPoliceSpawnStealCoinsChangeLanesAndAKnockFromAboveScoresCountsAndGivesCoinsBack()
+	public void J7_J14_RandomPoliceSpawnStealCoinsDodgeAndRideLevelUntouchedAndAJumpOntoOneScoresCountsAndGivesCoinsBack()
 	{
 		var p = Race();
 		var gc = GameController.instace;
@@ -212,16 +234,23 @@ public class ControllerTests
 		var r = gc.GetEnemyRandomController()[0];
 		Assert.True(r.IsRunning());
 		Assert.Equal(p.GetPositionStand(), r.GetPositionStand());
-		r.transform.position += Vector3.forward * (p.transform.position.z + 20 - r.transform.position.z);
-		var stolen = Put(Item.TypeItem.Coin, p, 25);
+		HostGame.Run("seconds 9");
+		var stolen = Put(Item.TypeItem.Coin, p, r.transform.position.z - p.transform.position.z + 3);
 		int c = Ga.coin;
 		HostGame.Run("frames 20");
 		Assert.True(r.magnet.activeSelf);
 		Assert.False(stolen.IsItemActive());
 		Assert.Equal(c, Ga.coin);
+		// The player closes in: the car dodges to the next lane and rides level with the player, touching nothing.
+		HostGame.Run("seconds 10");
+		Assert.True(r.IsRunning());
+		Assert.Equal(Controller.Position.Middle, r.GetPositionStand());
+		Assert.InRange(r.transform.position.z - p.transform.position.z, -1f, 2f);
+		Assert.Equal(Ga.sideHitMax, Ga.sideHit);
+		// A jump, then a swerve onto its roof.
+		c = Ga.coin;
 		float d = Ga.distance;
-		p.transform.position = r.transform.position + new Vector3(0, 3, 0);
-		HostGame.Run("frames 10");
+		HostGame.Run("swipe up\nkey RightArrow\nframes 10");
 		Assert.False(r.IsRunning());
 		Assert.Equal(1, Ga.life);
 		Assert.Equal(c + gc.coinsAddEnemy * gc.coinMultiplyValue, Ga.coin);
@@ -231,22 +260,14 @@ public class ControllerTests
 		HostGame.Run("frames 30");
 		Assert.NotEmpty(r.giveCoin);
 		Assert.All(r.giveCoin, coin => Assert.False(coin.activeSelf));
-		// The XL car waits off the road: it is put level ahead, and the car dropped on its roof.
+		// The XL car (it comes after 45 s) put level in the next lane: the same jump pays its XL score.
 		var xl = gc.GetEnemyRandomControllerXL();
-		xl.transform.position = new Vector3(p.GetCurrentLaneX(), 0.75f, p.transform.position.z + 10);
+		xl.transform.position = new Vector3(gc.GetRightLaneX(), 0.5f, p.transform.position.z + 1);
 		xl.transform.rotation = Quaternion.identity;
 		c = Ga.coin;
 		Ga.ageless = false;
-		p.transform.position = xl.transform.position + new Vector3(0, 1.5f, 0);
-		HostGame.Run("frames 10");
+		HostGame.Run("swipe up\nkey RightArrow\nframes 4");
 		Assert.Equal(c + gc.coinsAddEnemyXL * gc.coinMultiplyValue, Ga.coin);
-		Ga.ageless = true;
-		HostGame.Run("seconds 5");
-		var lane = r.GetPositionStand();
-		for (int i = 0; i < 30 && r.GetPositionStand() == lane; i++)
-			HostGame.Run("seconds 1");
-		Assert.True(r.IsRunning());
-		Assert.NotEqual(lane, r.GetPositionStand());
 	}
 
 	[Fact]
@@ -268,7 +289,7 @@ public class ControllerTests
 		HostGame.Run("swipe up\nseconds 2");
 		Assert.Equal(4, gc.tutorialStep);
 		Assert.Equal(0, Ga.distance);
-		HostGame.Run("seconds 7\nclick ShopCharacter.UseImpulse\nframes 3\nkey LeftArrow\nframes 10\nkey LeftArrow\nseconds 2");
+		HostGame.Run("seconds 7\nclick ShopCharacter.UseImpulse\nframes 3\nkey LeftArrow\nframes 3\nkey LeftArrow\nseconds 2");
 		Assert.Equal(5, gc.tutorialStep);
 		Assert.False(gc.GetEnemyRandomController()[0].IsRunning());
 		HostGame.Run("click ShopCharacter.UseShield\nseconds 4");
