@@ -205,9 +205,9 @@ public class CrossMovingObstacle : ObstacleType {
 						if(iniBrakeDist==0){
 							iniBrakeDist=dist;
 						}
-						// iniBrakeDist stays zero when braking begins exactly on the line, which
-						// makes this division undefined.
-						float porc=(iniBrakeDist-dist)/iniBrakeDist;
+						// iniBrakeDist stays zero when braking begins exactly on the line, where
+						// the vehicle is already fully braked.
+						float porc=iniBrakeDist!=0?(iniBrakeDist-dist)/iniBrakeDist:1;
 						Vector3 fin=transform.forward*0.002f;
 						move=Vector3.Lerp(iniBrake,fin,porc);
 						// The first vehicle to brake claims the side's stop slot. Later vehicles
@@ -260,7 +260,7 @@ public class CrossMovingObstacle : ObstacleType {
 		float leftPos=10000;
 		for(int i=0;i<rightItems.Length;i++){
 			Item item=rightItems[i];
-			if(LookRight(transform.forward,transform.parent.right)){
+			if(item.LookRight(item.transform.forward,transform.parent.right)){
 				if(item.transform.localPosition.x<leftPos){
 					leftPos=item.transform.localPosition.x;
 				}
@@ -275,7 +275,7 @@ public class CrossMovingObstacle : ObstacleType {
 		float rightPos=-10000;
 		for(int i=0;i<leftItems.Length;i++){
 			Item item=leftItems[i];
-			if(LookLeft(transform.forward,transform.parent.right)){
+			if(item.LookLeft(item.transform.forward,transform.parent.right)){
 				if(item.transform.localPosition.x>rightPos){
 					rightPos=item.transform.localPosition.x;
 				}
