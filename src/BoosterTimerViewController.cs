@@ -80,10 +80,10 @@ public class BoosterTimerViewController : MonoBehaviour
 				nitroEnable = true;
 				// The sprint bar always uses the ItemSprint entry, while the booster bar uses
 				// whatever ChangeIcon last selected.
-				currentBooster = boosterTimerElementsDictionary[Item.TypeItem.ItemSprint];
-				SetSpark(currentBooster.spark, sprintSpark);
-				sprintIcon.spriteName = currentBooster.iconName;
-				sprintIconMultiplier.spriteName = currentBooster.multiplierIconName;
+				BoosterTimerElements sprint = boosterTimerElementsDictionary[Item.TypeItem.ItemSprint];
+				SetSpark(sprint.spark, sprintSpark);
+				sprintIcon.spriteName = sprint.iconName;
+				sprintIconMultiplier.spriteName = sprint.multiplierIconName;
 				sprintBar.value = 1;
 				ShowItemBar(sprintBar.transform, sprintIcon);
 			}
@@ -150,6 +150,11 @@ public class BoosterTimerViewController : MonoBehaviour
 			sparkPosition.transform.parent.GetComponent<SpriteMask>().texture = spark;
 			sparkPosition.GetComponent<TweenPosition>().ResetToBeginning();
 			sparkPosition.GetComponent<TweenPosition>().PlayForward();
+		}
+		else
+		{
+			sparkPosition.GetComponentInParent<SpriteMask>().enabled = false;
+			sparkPosition.SetActive(false);
 		}
 	}
 

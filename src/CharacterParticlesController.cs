@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -74,7 +75,7 @@ public class CharacterParticlesController : MonoBehaviour
     ParticleSystem.EmissionModule magnetEmission;
 
     // Crash
-    Coroutine crashCoroutine;
+    Dictionary<GameObject, Coroutine> crashCoroutines = new Dictionary<GameObject, Coroutine>();
 
     #endregion
 
@@ -353,8 +354,7 @@ public class CharacterParticlesController : MonoBehaviour
 
     /// <summary>
     /// Only one crash effect is chosen: nitro takes precedence over a side hit with a car, which
-    /// takes precedence over an obstacle hit. A single crashCoroutine field tracks whichever one
-    /// was started last.
+    /// takes precedence over an obstacle hit. crashCoroutines keeps each effect's own timer.
     /// </summary>
     public void EnableCrash(Vector3 obstaclePos, bool isFrontCrash = true, bool isCrashSideWithCar = false, bool isNitroActive = false)
     {
@@ -363,13 +363,13 @@ public class CharacterParticlesController : MonoBehaviour
             enableCrash(CharacterParticlesPool.Instance.CrashNitro);
             // The handle is kept so a repeated crash can stop this timer before it switches off
             // the restarted effect early.
-            crashCoroutine = StartCoroutine(DisableCrash(CharacterParticlesPool.Instance.CrashNitro, crashNitroDuration));
+            crashCoroutines[CharacterParticlesPool.Instance.CrashNitro] = StartCoroutine(DisableCrash(CharacterParticlesPool.Instance.CrashNitro, crashNitroDuration));
         }
         else if (isCrashSideWithCar)
         {
             setCrashPosition(obstaclePos, sidecrashCarPosition, CharacterParticlesPool.Instance.SidecrashCarText);
             enableCrash(CharacterParticlesPool.Instance.SidecrashCar);
-            crashCoroutine = StartCoroutine(DisableCrash(CharacterParticlesPool.Instance.SidecrashCar, sidecrashCarDuration));
+            crashCoroutines[CharacterParticlesPool.Instance.SidecrashCar] = StartCoroutine(DisableCrash(CharacterParticlesPool.Instance.SidecrashCar, sidecrashCarDuration));
         }
         else
         {
@@ -387,7 +387,7 @@ public class CharacterParticlesController : MonoBehaviour
                 // obstacle at -2 becomes -0.5.
                 setCrashPosition(obstaclePos, sidecrashObstaclePosition);
             }
-            crashCoroutine = StartCoroutine(DisableCrash(CharacterParticlesPool.Instance.SidecrashObstacle, sidecrashObstacleDuration));
+            crashCoroutines[CharacterParticlesPool.Instance.SidecrashObstacle] = StartCoroutine(DisableCrash(CharacterParticlesPool.Instance.SidecrashObstacle, sidecrashObstacleDuration));
         }
     }
 
@@ -397,7 +397,8 @@ public class CharacterParticlesController : MonoBehaviour
         // old timer is stopped first so it cannot turn off the new play halfway through.
         if (particle.activeSelf)
         {
-            if (crashCoroutine != null)
+            Coroutine crashCoroutine;
+            if (crashCoroutines.TryGetValue(particle, out crashCoroutine))
             {
                 StopCoroutine(crashCoroutine);
             }

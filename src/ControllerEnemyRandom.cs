@@ -925,7 +925,7 @@ public class ControllerEnemyRandom : Controller
 			// the car slowly decelerates so the player can pull ahead of it.
 			if (GameController.instace.raceTime < GameController.instace.enemyStayTime && !GameController.instace.IsDoingTutorial () && !reachingPlayer && GameController.instace.raceTime - reachedPlayerTime > GameController.instace.enemyStayDuration) {
 				speedMove -= speedAdd * .1f;
-			} else if (speedMove + speedAdd < speedLimitDistor) {
+			} else if (speedMove + speedAdd * 2 < speedLimitDistor) {
 				speedMove += speedAdd * 2;
 			} else {
 				speedMove = speedLimitDistor;

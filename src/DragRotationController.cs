@@ -54,6 +54,8 @@ public class DragRotationController : MonoBehaviour {
 
 		if(targetCamera != null)
 		{
+			// A zoom still running the other way is stopped, so only one moves the camera.
+			StopAllCoroutines();
 			StartCoroutine( ZoomIn() );
 		}
 		
@@ -67,6 +69,8 @@ public class DragRotationController : MonoBehaviour {
 
 		if(targetCamera != null)
 		{
+			// A zoom still running the other way is stopped, so only one moves the camera.
+			StopAllCoroutines();
 			StartCoroutine( ZoomOut() );
 		}		
 	}

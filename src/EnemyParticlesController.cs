@@ -27,6 +27,7 @@ public class EnemyParticlesController : MonoBehaviour {
     float fallRampDuration;
 
     Coroutine crashCoroutine;
+    Coroutine fallRampCoroutine;
 
 	// Use this for initialization
 	void Start () {
@@ -48,6 +49,9 @@ public class EnemyParticlesController : MonoBehaviour {
 
     public void DisableAll()
     {
+        // The hidden crash's timer is stopped too, so it cannot hide a later crash early.
+        if (crashCoroutine != null)
+            StopCoroutine(crashCoroutine);
         crash.SetActive(false);
         fallRamp.SetActive(false);
     }
@@ -90,11 +94,13 @@ public class EnemyParticlesController : MonoBehaviour {
         crashCoroutine = StartCoroutine(DisableParticle(crash, crashDuration));
     }
 
-    //Enables particles for a duration
+    //Enables particles for a duration; an earlier fall's timer is stopped so it cannot hide this one early
     public void EnableFallRamp()
     {
+        if (fallRampCoroutine != null)
+            StopCoroutine(fallRampCoroutine);
         fallRamp.SetActive(true);
-        StartCoroutine(DisableParticle(fallRamp, fallRampDuration));
+        fallRampCoroutine = StartCoroutine(DisableParticle(fallRamp, fallRampDuration));
     }
 
     //Disables particle system

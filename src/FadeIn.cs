@@ -21,6 +21,10 @@ public class FadeIn : MonoBehaviour {
 	}
 
 	void OnDisable() {
-		tweener.ResetToBeginning();
+		// Null too when the object is switched off before its first Start.
+		if(tweener != null)
+		{
+			tweener.ResetToBeginning();
+		}
 	}
 }

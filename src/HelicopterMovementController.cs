@@ -40,7 +40,7 @@ public class HelicopterMovementController: MovementController {
 			sideMovement = Vector3.Lerp (sideMovement, direction * 4.5f, Time.deltaTime * 200f);
 
 			if (hasToRotate()) {
-				rotation = (this.transform.position.x > currentLane.CentralLanePosition * .5) ? 30 : -30;
+				rotation = (this.transform.position.x > currentLane.CentralLanePosition) ? 30 : -30;
 			}
 			this.transform.localRotation = Quaternion.Slerp (this.transform.localRotation, Quaternion.Euler (this.transform.localRotation.eulerAngles.x, this.transform.localRotation.eulerAngles.y, rotation), speedRotLane * Time.deltaTime);
 

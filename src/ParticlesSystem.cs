@@ -59,6 +59,9 @@ public class ParticlesSystem : MonoBehaviour {
 	coinEnemyDuration;
 
 	private ParticleSystem[] nitroParticles;
+	// Each crash type's own DisableCrash timer (0 = nitro, 1 = side with car, 2 = ordinary), and the coin burst's.
+	private Coroutine[] crashCoroutines = new Coroutine[3];
+	private Coroutine coinCoroutine;
 
 	// At the start we do some initial setup to make sure the particle systems are in the right state
 	void Start() {
@@ -282,11 +285,10 @@ public class ParticlesSystem : MonoBehaviour {
 		if (isNitroActive) {
 			type = 0;
 			if (crashNitro != null) {
-				// A crash of the same kind already showing is restarted. Stopping "DisableCrash"
-				// by name ends every running DisableCrash started by name, whatever its type, so
-				// the new timer gets the full duration.
+				// A crash of the same kind already showing is restarted. Only that type's timer is
+				// stopped, so the new timer gets the full duration and other crash effects still hide.
 				if(crashNitro.activeSelf) {
-					StopCoroutine("DisableCrash");
+					StopCoroutine(crashCoroutines[type]);
 					crashNitro.SetActive(false);
 				}
 				crashNitro.SetActive(true);
@@ -297,7 +299,7 @@ public class ParticlesSystem : MonoBehaviour {
 			type = 1;
 			if (crashSideCar != null) {
 				if(crashSideCar.activeSelf) {
-					StopCoroutine("DisableCrash");
+					StopCoroutine(crashCoroutines[type]);
 					crashSideCar.SetActive(false);
 				}
 				crashSideCar.SetActive(true);
@@ -321,7 +323,7 @@ public class ParticlesSystem : MonoBehaviour {
 			type = 2;
 			if (crash != null) {
 				if(crash.activeSelf) {
-					StopCoroutine("DisableCrash");
+					StopCoroutine(crashCoroutines[type]);
 					crash.SetActive(false);
 				}
 				crash.SetActive(true);
@@ -343,9 +345,9 @@ public class ParticlesSystem : MonoBehaviour {
 				}
 			}
 		}
-		// Started by name so the StopCoroutine("DisableCrash") calls above can find it. Type 0 =
+		// Kept by type so the StopCoroutine calls above stop only this type's timer. Type 0 =
 		// nitro, 1 = side with car, 2 = ordinary.
-		StartCoroutine("DisableCrash", type);
+		crashCoroutines[type] = StartCoroutine(DisableCrash(type));
 	}
 
 	/** Disables crash particles. Execute as coroutine. Type: 0 = Nitro crash, 1 = Crash side with car, 2 = Ordinary crash. */
@@ -407,9 +409,12 @@ public class ParticlesSystem : MonoBehaviour {
 				coin.transform.position = new Vector3(pos.x, pos.y + coinY, pos.z);
 			}
 			coin.SetActive(true);
-			// Each call starts its own timer without stopping earlier ones. An earlier timer can
-			// hide a later burst before that burst's duration runs out.
-			StartCoroutine(DisableCoin());
+			// An earlier burst's timer is stopped, so it cannot hide this burst before its duration
+			// runs out.
+			if (coinCoroutine != null) {
+				StopCoroutine(coinCoroutine);
+			}
+			coinCoroutine = StartCoroutine(DisableCoin());
 		}
 	}
 

@@ -23,7 +23,8 @@ public class SkinSelectorOnCircularScroll : ShopItemSelectorOnCircularScroll
 	{
 		get
 		{
-			return GameData.LoadSelectSkin();
+			// The carousel counts in shop indexes, the saved selection is an array index.
+			return PurchasesManager.Instance.Characters[GameData.LoadSelectSkin()].ShopInfo.IndexInShop;
 		}
 	}
 

@@ -50,6 +50,12 @@ public class SocialRewardController : MonoBehaviour
 		}
 	}
 
+	void OnDestroy()
+	{
+		// The bridge's event is static and outlives this object.
+		AlleTro.Bridge.OnPackageInstalled -= checkPackageInstalled;
+	}
+
 	private void checkPackageInstalled(string packageId, bool result)
 	{
 		foreach(string socialNetwork in socialNetworkDictionary.Keys)

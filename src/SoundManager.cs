@@ -98,7 +98,9 @@ public class SoundManager : MonoBehaviour
     {
         if (currentMusicName != mainMusicName)
         {
-            switchMusic(currentMusicName, mainMusicName, 0.35f);
+            // The main music starts at once, not by a fade-in that would raise it past the duck below.
+            FadeOut(currentMusicName, 0.35f);
+            Play(mainMusicName);
         }
 
         audioLibrary[mainMusicName].Pitch = 0.85f;
@@ -115,7 +117,7 @@ public class SoundManager : MonoBehaviour
 
         if (currentMusicName != mainMusicName)
         {
-            // Reverses the crossfade made in PlayPauseMusic, whose target was always the main
+            // Reverses the switch made in PlayPauseMusic, whose target was always the main
             // music.
             switchMusic(mainMusicName, currentMusicName, 0.15f);
         }

@@ -109,7 +109,15 @@ public class TablesCreation : MonoBehaviour
 						
 						Debug.Log("Tables created, ther is no errors check in this creation.");
 					}
+					else
+					{
+						Debug.LogError("Image upload failed, no tables created: " + taskImage.Exception);
+					}
 				});
+			}
+			else
+			{
+				Debug.LogError("Icon upload failed, no tables created: " + taskIcon.Exception);
 			}
 		});
 	}

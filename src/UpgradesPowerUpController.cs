@@ -60,7 +60,7 @@ public class UpgradesPowerUpController : MonoBehaviour
 		{
 			levels[k] = (UISprite) Instantiate(spriteLevelPrefab);
 			levels[k].transform.parent = levelsContainer.transform;
-			levels[k].depth = nitroLevelsContainer.depth;
+			levels[k].depth = levelsContainer.depth;
 			levels[k].leftAnchor.Set(levelsContainer.transform, leftSpriteAnchor*(k+1) + leftSpriteAnchor*spriteSize*k, 0);
 			levels[k].rightAnchor.Set(levelsContainer.transform, leftSpriteAnchor*(k+1) + leftSpriteAnchor*spriteSize*(k+1),0);
 			levels[k].topAnchor.Set(levelsContainer.transform, 1, -6);

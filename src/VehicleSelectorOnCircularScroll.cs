@@ -25,7 +25,8 @@ public class VehicleSelectorOnCircularScroll : ShopItemSelectorOnCircularScroll
 	{
 		get
 		{
-			return GameData.LoadSelectPlayer();
+			// The carousel counts in shop indexes, the saved selection is an array index.
+			return PurchasesManager.Instance.Vehicles[GameData.LoadSelectPlayer()].ShopInfo.IndexInShop;
 		}
 	}
 
@@ -131,9 +132,8 @@ public class VehicleSelectorOnCircularScroll : ShopItemSelectorOnCircularScroll
 
 	void onVehicleUnlocked()
 	{
-		// The handler stays subscribed after it runs; BuyVehicle's remove-then-add keeps it from
-		// doubling.
 		onItemUnlocked(true);
+		PurchasesManager.Instance.OnVehicleUnlocked -= onVehicleUnlocked;
 	}
 
 	public void SelectVehicle()

@@ -18,7 +18,8 @@ namespace AlleTro
         private static User currentUser = null;
     
         private string id;
-        private bool idSaved;
+        // Volatile: the query handler sets id, then idSaved, on a worker thread.
+        private volatile bool idSaved;
 
         private Action<Task<IEnumerable<ParseObject>>> versionsInDevelopmentReceivedEventHandler;
         
