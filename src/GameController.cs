@@ -300,15 +300,15 @@ public class GameController : MonoBehaviour {
 			GameAttribute.gameAttribute.distance += dist;
 			Missions.instance.AddDistance(dist);
 		}
-		// Scanning starts at the saved achievement index. Each threshold crossed saves i + 1, so
-		// already-unlocked achievements are skipped in later frames. The unlock call is only made
-		// when the platform is authenticated, yet the index is still saved.
+		// Scanning starts at the saved achievement index. Each threshold crossed while the platform
+		// is authenticated is unlocked and saves i + 1, so already-unlocked achievements are skipped
+		// in later frames; one crossed while not authenticated is unlocked on a later crossing.
 		for(int i = GameData.LoadPlayerAchievements(); i < AppEventHandler.AchievementPoints.Length; ++i) {
 			if(GameAttribute.gameAttribute.distance >= AppEventHandler.AchievementPoints[i]) {
 				if(AppEventHandler.IsPlayerGameCenterAuthenticated()) {
 					Bridge.UnlockAchievement(AppEventHandler.Achievements[i]);
+					GameData.SavePlayerAchievements(i + 1);
 				}
-				GameData.SavePlayerAchievements(i + 1);
 			}
 		}
 		wasUpdatedLastFrame = !wasUpdatedLastFrame;
@@ -789,8 +789,9 @@ public class GameController : MonoBehaviour {
 				animGoingLeftOrRight = true;
 			} else {
 				player.BlockInput ();
-				// This branch runs even when the gui is null, which the test above allows.
-				step.gui.SetActive (false);
+				if (step.gui != null) {
+					step.gui.SetActive (false);
+				}
 				GUIController.instance.DisableTutorialBack ();
 				GUIController.instance.DisableTutorialText ();
 			}

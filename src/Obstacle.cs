@@ -3,6 +3,12 @@ using System.Collections;
 
 public class Obstacle : ObstacleType {
 
+	private Vector3 fullScale;
+
+	private void Awake() {
+		fullScale = transform.localScale;
+	}
+
 	private void Start() {
 		base.Start();
 		
@@ -20,8 +26,10 @@ public class Obstacle : ObstacleType {
         PatternSystem.instance.AddActiveObstacle(gameObject);
 
         // A scale-in started by name can only be stopped by name. Stopping first keeps two
-        // coroutines from growing the same scale.
+        // coroutines from growing the same scale. The full scale taken in Awake is put back, so a
+        // scale-in cut short, by this stop or by a deactivation, is not left as the new size.
         StopCoroutine("EnableScaling");
+        transform.localScale = fullScale;
 
 		// Coroutines cannot start on an inactive object, hence the activeSelf check.
 		if(GameController.Instance.IsDoingTutorial() && gameObject.activeSelf) {

@@ -17,11 +17,11 @@ public class PropsRandomAppearance : MonoBehaviour
 
     private void Start()
     {
-        // Start runs only once, so later enables rely on OnDisable to hide the prop that was
-        // shown.
+        // Start runs only once, after the first OnEnable, so it keeps the prop that OnEnable chose;
+        // later enables rely on OnDisable to hide the prop that was shown.
         for (int i = 0; i < props.Length; i++)
         {
-            props[i].SetActive(false);
+            props[i].SetActive(i == activePropIndex);
         }
     }
 

@@ -54,13 +54,17 @@ public class VerticalObstacle : ObstacleType {
 		}
 
 		// The crash mark from a previous drop is hidden on every Enable, even rejected ones.
-		textureVerticalCrashing.SetActive(false);
+		if (textureVerticalCrashing != null) {
+			textureVerticalCrashing.SetActive(false);
+		}
 		
 		if (GameController.instace.raceTime - vt > vmt) {
             base.Enable();
 
-            particlesVerticalFalling.gameObject.SetActive(false);
-			particlesVerticalCrashing.gameObject.SetActive(false);
+			if (particlesVerticalFalling != null) {
+				particlesVerticalFalling.gameObject.SetActive(false);
+			}
+			DisableCrashingParticles();
 			
 			foreach (Transform child in transform) {
 				if (child.GetComponent<Renderer>() != null) {

@@ -130,6 +130,22 @@ public class ControllerTests
 	}
 
 	[Fact]
+	public void J6_AVerticalObstacleWithoutParticlesOrCrashMarkSpawnsAndFalls()
+	{
+		var p = Race();
+		GameController.instace.verticalObstacleIniTime = 0;
+		GameController.instace.verticalObstacleMinTime = 0;
+		var v = Object.Instantiate(Resources.Load<GameObject>("Items/Vertical_Obstacle")).GetComponent<VerticalObstacle>();
+		v.particlesVerticalFalling = v.particlesVerticalCrashing = v.textureVerticalCrashing = null;
+		v.transform.position = new Vector3(p.GetCurrentLaneX(), 0, p.transform.position.z + 40);
+		v.Enable();
+		Assert.Contains(v.gameObject, PatternSystem.instance.GetActiveObstacles());
+		Assert.Equal(50f, v.transform.position.y);
+		HostGame.Run("frames 10");
+		Assert.True(v.transform.position.y < 50f);
+	}
+
+	[Fact]
 	public void J8_PowerUpsStartOnPickUpAndTimeOut()
 	{
 		var p = Race();
@@ -298,5 +314,38 @@ public class ControllerTests
 		HostGame.Run("seconds 2");
 		Assert.False(gc.IsDoingTutorial());
 		Assert.Contains("Tutorial=False", HostGame.Run("prefs"));
+	}
+
+	// A fresh player's tutorial race, once the game is set up.
+	static GameController Tutorial()
+	{
+		HostGame.Start();
+		for (int i = 0; i < 3000 && !(GameController.instace != null && GameController.instace.IsInitialized()); i++)
+			EngineLoop.Step();
+		return GameController.instace;
+	}
+
+	[Fact]
+	public void J13_AnEnemyStepWithoutAHintStillBringsThePolice()
+	{
+		var gc = Tutorial();
+		gc.tutorialSteps[gc.GetTutorialStepInd("enemy")].gui = null;
+		HostGame.Run("seconds 1\nswipe left\nseconds 1\nswipe right\nseconds 1\nkey RightArrow\nseconds 1\nclick ShopCharacter.UseImpulse\nseconds 1\nswipe up\nseconds 2");
+		Assert.Equal(4, gc.tutorialStep);
+		HostGame.Run("seconds 3");
+		Assert.True(gc.GetEnemyRandomController()[0].IsRunning());
+	}
+
+	[Fact]
+	public void J13_ATutorialObstacleEnabledAgainMidScaleGrowsToItsFullSize()
+	{
+		var gc = Tutorial();
+		Vector3 full = Resources.Load<GameObject>("Items/Obstacle").transform.localScale;
+		var o = Put(Item.TypeItem.Obstacle, gc.GetPlayerController(), 30);
+		HostGame.Run("frames 3");
+		o.Disable();
+		o.Enable();
+		HostGame.Run("frames 15");
+		Assert.Equal(full, o.transform.localScale);
 	}
 }

@@ -242,4 +242,20 @@ public class ServicesTests
 		Assert.False(prop.activeSelf);
 		Assert.Same(prop, pool.GetAvailableObject());
 	}
+
+	[Fact]
+	public void J35_APropShowsTheRandomPropChosenOnItsFirstEnable()
+	{
+		Start();
+		var g = new GameObject("Prop");
+		g.SetActive(false);
+		var props = new[] { new GameObject("A"), new GameObject("B") };
+		foreach (var prop in props)
+			prop.transform.parent = g.transform;
+		var appearance = g.AddComponent<PropsRandomAppearance>();
+		typeof(PropsRandomAppearance).GetField("props", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(appearance, props);
+		g.SetActive(true);
+		HostGame.Run("frames 1");
+		Assert.Single(props, prop => prop.activeSelf);
+	}
 }
