@@ -126,11 +126,9 @@ public class Item : MonoBehaviour {
 				boxCol.center.y*transform.localScale.y,
 				boxCol.center.z*transform.localScale.z);
 		}else if(meshCol!=null){
-			// The mesh branch scales world-space bounds by local scale again, so it does not match
-			// the box branch once scale differs from one.
-			return new Vector3(meshCol.bounds.center.x*transform.localScale.x,
-				meshCol.bounds.center.y*transform.localScale.y,
-				meshCol.bounds.center.z*transform.localScale.z);
+			// World-space bounds already hold the scale and the position, so the offset from the
+			// pivot is taken as is.
+			return meshCol.bounds.center-transform.position;
 		}
 		return Constants.VectorZero;
 	}
@@ -141,15 +139,14 @@ public class Item : MonoBehaviour {
 				boxCol.size.y*transform.localScale.y,
 				boxCol.size.z*transform.localScale.z);
 		}else if(meshCol!=null){
-			return new Vector3(meshCol.bounds.size.x*transform.localScale.x,
-				meshCol.bounds.size.y*transform.localScale.y,
-				meshCol.bounds.size.z*transform.localScale.z);
+			return meshCol.bounds.size;
 		}
 		return Constants.VectorZero;
 	}
 
 	/// <summary>
-	/// Unlike the size and center queries, these use world-space bounds with no extra scaling.
+	/// Unlike the box branches of the size and center queries, these use world-space bounds with no
+	/// extra scaling.
 	/// </summary>
 	public Vector3 GetBoxMax(){
 		if(boxCol!=null){

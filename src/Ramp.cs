@@ -46,25 +46,25 @@ public class Ramp : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Scales by local scale only, ignoring parent scale. A center y of 0.5 with scale y of 2 gives
-	/// 1.
+	/// Scales by the box's own local scale only, ignoring parent scale. A center y of 0.5 with scale
+	/// y of 2 gives 1.
 	/// </summary>
 	private Vector3 GetBoxCenter(BoxCollider box = null)
 	{
 		if (box == null)
 			box = GetComponent<BoxCollider>();
-		return new Vector3(box.center.x * transform.localScale.x,
-		                   box.center.y * transform.localScale.y,
-		                   box.center.z * transform.localScale.z);
+		return new Vector3(box.center.x * box.transform.localScale.x,
+		                   box.center.y * box.transform.localScale.y,
+		                   box.center.z * box.transform.localScale.z);
 	}
 
 	private Vector3 GetBoxSize(BoxCollider box = null)
 	{
 		if (box == null)
 			box = GetComponent<BoxCollider>();
-		return new Vector3(box.size.x * transform.localScale.x,
-		                   box.size.y * transform.localScale.y,
-		                   box.size.z * transform.localScale.z);
+		return new Vector3(box.size.x * box.transform.localScale.x,
+		                   box.size.y * box.transform.localScale.y,
+		                   box.size.z * box.transform.localScale.z);
 	}
 
 	/// <summary>

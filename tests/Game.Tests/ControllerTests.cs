@@ -63,6 +63,25 @@ public class ControllerTests
 	}
 
 	[Fact]
+	public void J6_ACarJumpingIntoATallMeshObstacleDropsAgainstIt()
+	{
+		var p = Race();
+		HostGame.Run("seconds 2\nswipe up\nframes 8");
+		var block = Object.Instantiate(Resources.Load<GameObject>("Items/Obstacle"));
+		Object.DestroyImmediate(block.GetComponent<BoxCollider>());
+		var mesh = block.AddComponent<MeshCollider>();
+		mesh.isTrigger = true;
+		mesh.center = new Vector3(0, 0.5f, 0);
+		block.transform.localScale = new Vector3(1, 1.8f, 1);
+		block.transform.position = new Vector3(p.GetCurrentLaneX(), 0, p.transform.position.z + 1);
+		block.GetComponent<Item>().Enable();
+		HostGame.Run("frames 2");
+		Assert.Equal(0, Ga.life);
+		// Hit with its centre above the block's top third, the car is pushed back with the air force.
+		Assert.Equal(-p.GetForceMagAir(), p.GetComponent<Rigidbody>().velocity.z, 1);
+	}
+
+	[Fact]
 	public void J6_ShieldAbsorbsOneFrontHit()
 	{
 		var p = Race();
@@ -87,6 +106,28 @@ public class ControllerTests
 		Assert.Equal(1, Ga.life);
 		HostGame.Run("seconds 3");
 		Assert.False(p.IsTunnel());
+	}
+
+	[Fact]
+	public void J6_ARampLiftsTheCarOntoThePlatformBehindItsSlope()
+	{
+		var p = Race();
+		HostGame.Run("seconds 2");
+		var ramp = Object.Instantiate(Resources.Load<GameObject>("Items/Ramp"));
+		// A platform 1.5 high, its box scaled up from 1, continuing the top of the slope.
+		var platform = new GameObject("Platform", typeof(BoxCollider), typeof(Ramp));
+		platform.transform.parent = ramp.transform;
+		platform.transform.localPosition = new Vector3(0, 0, 13);
+		platform.transform.localScale = new Vector3(1, 1.5f, 1);
+		platform.GetComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
+		platform.GetComponent<BoxCollider>().size = new Vector3(1.8f, 1, 20);
+		platform.GetComponent<Ramp>().groundPlatform = true;
+		ramp.transform.position = new Vector3(p.GetCurrentLaneX(), 0, p.transform.position.z + 5);
+		ramp.GetComponent<Item>().Enable();
+		HostGame.Run("seconds 2.5");
+		Assert.True(p.IsRamp());
+		Assert.Equal(1.5f, p.GetBoxMin().y, 2);
+		Assert.Equal(1, Ga.life);
 	}
 
 	[Fact]
