@@ -159,7 +159,7 @@ public class SettingMaterial : MonoBehaviour {
         // shifts green and blue by the same amount.
         float dif = fogIniR - RenderSettings.fogColor.r;
         RenderSettings.fogColor = new Color(RenderSettings.fogColor.r + dif, RenderSettings.fogColor.g + dif, RenderSettings.fogColor.b + dif);
-        clouds.startColor = new Color(255, 255, 255, cloudsAlpha);
+        clouds.startColor = new Color(1, 1, 1, cloudsAlpha);
         // Each cycle begins with a day that lasts dayDuration.
         nightTime = Time.time + dayDuration;
         dayTime = -1;

@@ -54,6 +54,8 @@ public class SkySelectorByTheme : MonoBehaviour
 
     private void initSkySettings()
     {
+        // A fog fade still running would overwrite the colour set here.
+        StopAllCoroutines();
         // If theme 0 has no entry, the default settings are used.
         currentSkySettings = getSkySettingsForTheme(0);
         RenderSettings.fogColor = currentSkySettings.skyColor;

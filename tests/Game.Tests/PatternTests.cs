@@ -92,6 +92,17 @@ public class PatternTests
 	}
 
 	[Fact]
+	public void J29_NightFallDarkensTheClouds()
+	{
+		HostGame.Start(HostTests.ReturningPlayer());
+		HostGame.ToMenu();
+		var clouds = GameController.instace.cloudParticles.GetComponent<ParticleSystem>();
+		HostGame.Run("seconds 75");
+		Assert.True(SettingMaterial.instance.IsNight());
+		Assert.InRange(clouds.startColor.r, 0f, 0.5f);
+	}
+
+	[Fact]
 	public void LaidObstaclesAreActiveUntilPassedAndTheListHasNoDuplicates()
 	{
 		Transform car = Race();
