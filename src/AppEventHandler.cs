@@ -54,7 +54,8 @@ public class AppEventHandler : MonoBehaviour
 
     private void onTransactionComplete(string error, string productId, string result, bool success)
     {
-        ShopCharacter.instance.buying = false;
+        if (ShopCharacter.instance != null)
+            ShopCharacter.instance.buying = false;
         if (success)
         {
             grant(productId);

@@ -326,7 +326,7 @@ public class CarouselPromotionsViewController : CrossPromotionsViewController
                     notifyShownOnStart = null;
                 }
 
-                ShowView();
+                ShowView(true);
             }
             else
             {
@@ -939,14 +939,17 @@ public class CarouselPromotionsViewController : CrossPromotionsViewController
     }
 
     /// <summary>
-    /// Joins the non-null bundle ids in the current order and hashes the result with MD5, which stays
-    /// the same across runs, so a change in set or order counts as a new promotion set.
+    /// Joins the non-null bundle ids sorted by order, then by bundle id, so the shuffle among equal
+    /// orders leaves it alone, and hashes the result with MD5, which stays the same across runs, so
+    /// a change in set or order counts as a new promotion set.
     /// </summary>
     public int GetPromotionsHashCode()
     {
         int result = 0;
         string temp = string.Empty;
-        foreach(var promo in promotions)
+        List<CarouselPromotion> sortedPromotions = new List<CarouselPromotion>(promotions);
+        sortedPromotions.Sort((iPromo1, iPromo2) => iPromo1.order != iPromo2.order ? iPromo1.order.CompareTo(iPromo2.order) : string.CompareOrdinal(iPromo1.bundleId, iPromo2.bundleId));
+        foreach(var promo in sortedPromotions)
         {
             if (promo != null && promo.bundleId!=null)
             {

@@ -397,7 +397,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
                     this.notifyShownOnStart(true);
                     this.notifyShownOnStart = null;
                 }
-                this.ShowView(false);
+                this.ShowView(true);
             }
         }
         else if (this.promotions == null)
@@ -961,13 +961,19 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     }
 
     /// <summary>
-    /// Built from the bundle ids in the current list order, so reordering the same promotions
-    /// changes the hash. Null items and null ids are skipped. MD5 keeps the hash the same across runs.
+    /// Built from the bundle ids sorted by order, then by bundle id, so reordering the same
+    /// promotions changes the hash but the shuffle among equal orders does not. Null items and null
+    /// ids are skipped. MD5 keeps the hash the same across runs.
     /// </summary>
     public int GetPromotionsHashCode()
     {
         string text = string.Empty;
-        foreach (PromotionItem promotionItem in this.promotions)
+        List<CarouselPromotion> sortedPromotions = new List<CarouselPromotion>(this.promotions);
+        sortedPromotions.Sort(delegate (CarouselPromotion iPromo1, CarouselPromotion iPromo2)
+        {
+            return iPromo1.order != iPromo2.order ? iPromo1.order.CompareTo(iPromo2.order) : string.CompareOrdinal(iPromo1.bundleId, iPromo2.bundleId);
+        });
+        foreach (PromotionItem promotionItem in sortedPromotions)
         {
             if (promotionItem != null && promotionItem.bundleId != null)
             {

@@ -962,6 +962,7 @@ public class GUIController : MonoBehaviour {
 	}
 	
 	public void DisableFreeBoxBtt(){
+		this.freeBoxButton.enabled = false;
 		this.freeBoxFirstText.enabled = false;
 		this.freeBoxText.enabled = false;
 	}
@@ -2316,8 +2317,8 @@ public class GUIController : MonoBehaviour {
 	public void Play(){
 		HideAll();
 		GameController.instace.EndPlaying();
-		GameController.instace.StopCoroutine (GameController.instace.Play ());
-		GameController.instace.StartCoroutine(GameController.instace.Play());
+		GameController.instace.StopCoroutine ("Play");
+		GameController.instace.StartCoroutine("Play");
 	}
 	
 	public void StartPlaying(){

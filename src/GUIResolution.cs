@@ -120,9 +120,9 @@ public class GUIResolution : MonoBehaviour {
 			float aspect = (float)Screen.width/(float)Screen.height;
 			float deviceAspect = (float)deviceList[device].width/(float)deviceList[device].height;
 			float temp = Mathf.Abs (aspect - deviceAspect);
-			// A mismatch over 0.01 means the screen is rotated against the listed device, so the
-			// width is used instead.
-			if (temp > 0.01f) {
+			// The screen is rotated against the listed device when the flipped ratio is the closer
+			// one (as GetResolution picked it), so the width is used instead.
+			if (temp > Mathf.Abs (aspect - 1f/deviceAspect)) {
 				//Invertimos para portrait
 				pixel = (int) (width * deviceList [device].pixelSize);
 			}

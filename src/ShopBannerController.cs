@@ -72,9 +72,11 @@ public class ShopBannerController : MonoBehaviour {
 
 	public void OnBuyClicked() {
 		// This handler subscribes only for the pending purchase and unsubscribes itself after the
-		// result.
+		// result; a second press while one is pending keeps a single subscription.
+		AppEventHandler.Instance.OnTransactionFinished -= onTransactionFinished;
 		AppEventHandler.Instance.OnTransactionFinished += onTransactionFinished;
-        ShopCharacter.instance.buying = true;
+        if (ShopCharacter.instance != null)
+            ShopCharacter.instance.buying = true;
 		AlleTro.Bridge.buyProduct(productId);
 	}
 

@@ -52,6 +52,18 @@ public class EconomyTests
 		Assert.Equal(100, GameData.LoadCoin());
 	}
 
+	[Fact]
+	public void J21_TheBannerBuysWithoutAShopCharacter()
+	{
+		Menu(100);
+		bool? heard = null;
+		HostGame.Find<ShopBannerController>().OnTransactionFinished += b => heard = b;
+		ShopCharacter.instance = null;
+		string log = HostGame.Run("click ShopBannerController.OnBuyClicked\nframes 3");
+		Assert.Contains("(unpaid)", log);
+		Assert.False(heard);
+	}
+
 	// What the store does for a paid purchase: the purchase joins the inventory and the purchase-finished callback reports success.
 	static void Paid(string sku)
 	{

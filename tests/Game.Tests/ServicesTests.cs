@@ -115,6 +115,44 @@ public class ServicesTests
 	}
 
 	[Fact]
+	public void J27_PromotionsOfEqualOrderKeepTheShowOnStartLimit()
+	{
+		string prefs = TempPath("prefs");
+		ParseClient.StorePath = TempPath("parse");
+		try
+		{
+			var file = new ParseFile("icon.png", new Texture2D(4, 4).EncodeToPNG());
+			file.SaveAsync();
+			var cross = new ParseObject("CrossPromotion");
+			cross["tag"] = "TestCarousel";
+			cross["promotionid"] = "PromoCarousel";
+			cross["promotiontype"] = "CarouselPromotion";
+			cross["options"] = new[] { "SHOW_ON_START", "SHOW_ON_START_TIMES=1" };
+			cross["active"] = true;
+			cross.SaveAsync();
+			for (int i = 0; i < 6; i++)
+			{
+				var row = new ParseObject("PromoCarousel");
+				row["androidbundleid"] = "com.game" + i;
+				row["order"] = 0;
+				row["icon"] = row["image"] = file;
+				row["active"] = true;
+				row.SaveAsync();
+			}
+			for (int seed = 0; seed < 3; seed++)
+			{
+				PlayerPrefs.FilePath = prefs;
+				PlayerPrefs.SetString("Tutorial", "False");
+				HostGame.Start(prefs, seed);
+				HostGame.ToMenu();
+				HostGame.Run("seconds 1");
+				Assert.Equal(seed == 0, HostGame.Find<CarouselPromotionsViewController>().IsActive());
+			}
+		}
+		finally { ParseClient.StorePath = null; }
+	}
+
+	[Fact]
 	public void J27_PromotionsWhoseFilesDoNotLoadAreLeftOut()
 	{
 		Start();
@@ -154,6 +192,29 @@ public class ServicesTests
 			Start();
 			HostGame.ToMenu();
 			Assert.Equal("iPad", GUIResolution.instance.GetDevice().name);
+		}
+		finally
+		{
+			Screen.width = 1080;
+			Screen.height = 1920;
+		}
+	}
+
+	[Fact]
+	public void J30_BothOrientationsUseTheDeviceHeightForTheNearestUnrotatedProfile()
+	{
+		Start();
+		HostGame.ToMenu();
+		Screen.width = 1920;
+		Screen.height = 1080;
+		try
+		{
+			var resolution = GUIResolution.instance;
+			resolution.useForBothLandscapePortrait = true;
+			resolution.deviceList = new[] { new GUIResolution.Device { name = "Tablet", width = 1024, height = 600 } };
+			resolution.GetResolution();
+			resolution.RefreshPanel(GUIController.instance.panelIni);
+			Assert.Equal(600, HostGame.Find<UIRoot>().manualHeight);
 		}
 		finally
 		{
@@ -229,8 +290,11 @@ public class ServicesTests
 		TimerManager.Instance.AddTimer(1f, () => fired++, pool);
 		HostGame.Run("seconds 2");
 		Assert.Equal(0, fired);
+		int ticks = 0;
+		TimerManager.Instance.AddTimer(0.02f, () => ticks++, pool, true);
 		HostGame.Run("click GUICallbacks.OnClickPlay\nseconds 5");
 		Assert.Equal(1, fired);
+		Assert.True(ticks > 30);
 		var prop = pool.GetAvailableObject();
 		prop.SetActive(true);
 		Transform player = GameController.Instance.GetPlayerController().transform;

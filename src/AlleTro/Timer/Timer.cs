@@ -47,9 +47,8 @@ namespace AlleTro.Timer
             if (isPeriodic)
             {
                 // Keeps the overshoot so periods don't drift; timeOut 1 reached at 1.3 leaves 0.3.
-                // If a single delta spans two periods, the time stays above timeOut and the
-                // manager removes the timer.
-                timePassedSinceTimerStart -= timeOut;
+                // A delta spanning several periods fires once and keeps only the last overshoot.
+                timePassedSinceTimerStart %= timeOut;
             }
         }
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace AlleTro.Timer
@@ -11,6 +12,7 @@ namespace AlleTro.Timer
     {
         private static TimerManager instance;
         private List<KeyValuePair<Component, Timer>> timers = new List<KeyValuePair<Component, Timer>>();
+        private int updatingIndex = -1;
 
         public static TimerManager Instance => instance;
 
@@ -21,6 +23,9 @@ namespace AlleTro.Timer
 
         public void RemoveAllTimersFrom(Component owner)
         {
+            // Removed timers up to the one being updated move the update loop back with them, so
+            // no timer after them is skipped this frame.
+            updatingIndex -= timers.Take(updatingIndex + 1).Count(pair => pair.Key == owner);
             timers.RemoveAll(pair => pair.Key == owner);
         }
 
@@ -39,8 +44,8 @@ namespace AlleTro.Timer
 
         void LateUpdate()
         {
-            // Runs even while paused. It removes fired one-shot timers after all Update calls, so
-            // the list never shrinks during updateAllTimers.
+            // Runs even while paused. It removes fired one-shot timers after all Update calls;
+            // only RemoveAllTimersFrom shrinks the list during updateAllTimers.
             timers.RemoveAll(pair => pair.Value.TimerOutOfDate);
         }
 
@@ -48,10 +53,11 @@ namespace AlleTro.Timer
         {
             // Count is reread on every pass, so a timer added by a callback also advances this
             // frame.
-            for (int i = 0; i < timers.Count; i++)
+            for (updatingIndex = 0; updatingIndex < timers.Count; updatingIndex++)
             {
-                timers[i].Value.UpdateTimer(Time.deltaTime);
+                timers[updatingIndex].Value.UpdateTimer(Time.deltaTime);
             }
+            updatingIndex = -1;
         }
     }
 }
