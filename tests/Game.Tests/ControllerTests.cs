@@ -327,13 +327,19 @@ public class ControllerTests
 		Assert.Equal(c + gc.coinsAddEnemyXL * gc.coinMultiplyValue, Ga.coin);
 	}
 
-	[Fact]
-	public void J13_FirstPlayTutorialStepsPassAsThePlayerDoesThemAndItsEndIsSaved()
+	// A fresh player's tutorial race, once the game is set up.
+	static GameController Tutorial()
 	{
 		HostGame.Start();
 		for (int i = 0; i < 3000 && !(GameController.instace != null && GameController.instace.IsInitialized()); i++)
 			EngineLoop.Step();
-		var gc = GameController.instace;
+		return GameController.instace;
+	}
+
+	[Fact]
+	public void J13_FirstPlayTutorialStepsPassAsThePlayerDoesThemAndItsEndIsSaved()
+	{
+		var gc = Tutorial();
 		Assert.True(gc.IsDoingTutorial());
 		HostGame.Run("seconds 1\nswipe left\nseconds 1");
 		Assert.Equal(1, gc.tutorialStep);
@@ -355,15 +361,6 @@ public class ControllerTests
 		HostGame.Run("seconds 2");
 		Assert.False(gc.IsDoingTutorial());
 		Assert.Contains("Tutorial=False", HostGame.Run("prefs"));
-	}
-
-	// A fresh player's tutorial race, once the game is set up.
-	static GameController Tutorial()
-	{
-		HostGame.Start();
-		for (int i = 0; i < 3000 && !(GameController.instace != null && GameController.instace.IsInitialized()); i++)
-			EngineLoop.Step();
-		return GameController.instace;
 	}
 
 	[Fact]
