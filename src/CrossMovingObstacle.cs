@@ -162,8 +162,8 @@ public class CrossMovingObstacle : ObstacleType {
 				return;
 			}
 			if(CrossCarOutOfRight()){
-				// A vehicle going right wraps to the left end of the queue, and one going left
-				// wraps to the right end.
+				// A vehicle going right wraps behind the crossroad's leftmost vehicle, and one
+				// going left behind its rightmost one, whichever way those go.
 				transform.localPosition=new Vector3(GetCrossLeftPos(),transform.localPosition.y,transform.localPosition.z);
 			}else if(CrossCarOutOfLeft()){
 				transform.localPosition=new Vector3(GetCrossRightPos(),transform.localPosition.y,transform.localPosition.z);
@@ -254,19 +254,20 @@ public class CrossMovingObstacle : ObstacleType {
 	}
 
 	float GetCrossLeftPos(){
-		// Only entries returned by crossRoad are considered. If none are returned, the result
+		// Only entries returned by crossRoad are considered. The direction tested is the
+		// wrapping vehicle's own, so every vehicle counts. If none are returned, the result
 		// comes from the sentinel 10000.
 		Item[] rightItems=crossRoad.GetItems();
 		float leftPos=10000;
 		for(int i=0;i<rightItems.Length;i++){
 			Item item=rightItems[i];
-			if(item.LookRight(item.transform.forward,transform.parent.right)){
+			if(LookRight(transform.forward,transform.parent.right)){
 				if(item.transform.localPosition.x<leftPos){
 					leftPos=item.transform.localPosition.x;
 				}
 			}
 		}
-		// Placed behind the rearmost vehicle by the vehicle's own length plus a 6-unit gap.
+		// Placed behind the leftmost vehicle by the vehicle's own length plus a 6-unit gap.
 		return leftPos-GetCrossItemLong()-6;
 	}
 
@@ -275,7 +276,7 @@ public class CrossMovingObstacle : ObstacleType {
 		float rightPos=-10000;
 		for(int i=0;i<leftItems.Length;i++){
 			Item item=leftItems[i];
-			if(item.LookLeft(item.transform.forward,transform.parent.right)){
+			if(LookLeft(transform.forward,transform.parent.right)){
 				if(item.transform.localPosition.x>rightPos){
 					rightPos=item.transform.localPosition.x;
 				}

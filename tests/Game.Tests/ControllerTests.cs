@@ -168,6 +168,22 @@ public class ControllerTests
 		Assert.True(p.transform.position.z > cross.transform.position.z + 5);
 		Assert.Equal(1, Ga.life);
 		Assert.Equal(sideHit, Ga.sideHit);
+		// Far ahead, a car heading left that passes its limit wraps to the right and crosses the lanes again.
+		var far = Object.Instantiate(Resources.Load<GameObject>("Items/Cross_Moving_Obstacle"));
+		far.transform.position = new Vector3(0, 0, p.transform.position.z + 150);
+		var farCars = far.GetComponentsInChildren<CrossMovingObstacle>();
+		foreach (var car in farCars)
+			car.Enable();
+		var wrapping = farCars[1];
+		wrapping.transform.localPosition = new Vector3(-15.1f, 0, wrapping.transform.localPosition.z);
+		float least = float.MaxValue, most = float.MinValue;
+		for (int i = 0; i < 60; i++)
+		{
+			EngineLoop.Step();
+			least = Mathf.Min(least, wrapping.GetBoxMin().x);
+			most = Mathf.Max(most, wrapping.GetBoxMax().x);
+		}
+		Assert.True(most > 1.8f && least < -1.8f, least + " to " + most);
 	}
 
 	[Fact]
