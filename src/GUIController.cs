@@ -731,39 +731,39 @@ public class GUIController : MonoBehaviour {
 	/// panelSkin is not in this list; OpenPanelCar and OpenPanelOffers switch it off. Hiding also
 	/// closes the shop camera, the 3D high score and the blur.
 	/// </summary>
-	private void SetAllPanelsActiveIf(bool conditionResult){
-		panelIni.SetActive (conditionResult);
-		panelPlayer.SetActive (conditionResult);
-		panelMission.SetActive (conditionResult);
-		panelShop.SetActive (conditionResult);
-		panelPlay.SetActive (conditionResult);
-		panelSaveMe.SetActive (conditionResult);
-		panelPause.SetActive (conditionResult);
-		panelScore.SetActive (conditionResult);
-		panelOptions.SetActive (conditionResult);
-		panelReward.SetActive(conditionResult);
-		panelInfoMission.SetActive(conditionResult);
-		panelInfoRecord.SetActive(conditionResult);
-		panelNews.SetActive(conditionResult);
-		panelDialog.SetActive(conditionResult);
-		panelRateMe.SetActive(conditionResult);
+	private void SetAllPanelsActiveIf(bool active){
+		panelIni.SetActive (active);
+		panelPlayer.SetActive (active);
+		panelMission.SetActive (active);
+		panelShop.SetActive (active);
+		panelPlay.SetActive (active);
+		panelSaveMe.SetActive (active);
+		panelPause.SetActive (active);
+		panelScore.SetActive (active);
+		panelOptions.SetActive (active);
+		panelReward.SetActive(active);
+		panelInfoMission.SetActive(active);
+		panelInfoRecord.SetActive(active);
+		panelNews.SetActive(active);
+		panelDialog.SetActive(active);
+		panelRateMe.SetActive(active);
 
-		panelCar.SetActive (conditionResult);
-		panelUpgrades.SetActive (conditionResult);
-		panelMissionGP.SetActive (conditionResult);
-		panelMissionDaily.SetActive (conditionResult);
-		panelMissionCollect.SetActive (conditionResult);
-		panelCoins.SetActive (conditionResult);
-		panelBills.SetActive (conditionResult);
-		panelBuyConsum.SetActive (conditionResult);
-		panelBuyBox.SetActive (conditionResult);
-		panelBuyBoxInfo.SetActive (conditionResult);
-		panelConsumibles.SetActive (conditionResult);
-		cameraShop.SetActive(conditionResult);
-		highscore3D.gameObject.SetActive(conditionResult);
-		highscore3D_back.gameObject.SetActive(conditionResult);
+		panelCar.SetActive (active);
+		panelUpgrades.SetActive (active);
+		panelMissionGP.SetActive (active);
+		panelMissionDaily.SetActive (active);
+		panelMissionCollect.SetActive (active);
+		panelCoins.SetActive (active);
+		panelBills.SetActive (active);
+		panelBuyConsum.SetActive (active);
+		panelBuyBox.SetActive (active);
+		panelBuyBoxInfo.SetActive (active);
+		panelConsumibles.SetActive (active);
+		cameraShop.SetActive(active);
+		highscore3D.gameObject.SetActive(active);
+		highscore3D_back.gameObject.SetActive(active);
 		
-		if (conditionResult ){
+		if (active ){
 			this.guiWait.Enable();
 		} else {
 			this.guiWait.Disable();
@@ -1035,11 +1035,11 @@ public class GUIController : MonoBehaviour {
 		// layer, and children tagged Shadow are switched back on; the score and record panels
 		// switch off children named Shadow.
 		GameObject model = Purchases.PurchasesManager.Instance.Vehicles[ShopCharacter.Instance.GetSelectedCar()].ShopInfo.Model;
-			Transform[] ts = model.GetComponentsInChildren<Transform>(true);
-		for(int i=0;i<ts.Length;i++){
-			ts[i].gameObject.layer = playerLayer;
-			if(ts[i].tag.Equals("Shadow")){
-				ts[i].gameObject.SetActive(true);
+			Transform[] children = model.GetComponentsInChildren<Transform>(true);
+		for(int i=0;i<children.Length;i++){
+			children[i].gameObject.layer = playerLayer;
+			if(children[i].tag.Equals("Shadow")){
+				children[i].gameObject.SetActive(true);
 			}
 		}
         panelCar.SetActive(true);
@@ -1280,8 +1280,8 @@ public class GUIController : MonoBehaviour {
 	public IEnumerator EnableDMRewards(){
 		this.rewardDM1.SetActive(false); 
 		this.rewardDM2.SetActive(false);
-		float t = Time.time;
-		while(Time.time - t < 0.5f){
+		float startTime = Time.time;
+		while(Time.time - startTime < 0.5f){
 			if(Time.timeScale == 0){
 				yield return new WaitForFixedUpdate();
 			}else{
@@ -1296,8 +1296,8 @@ public class GUIController : MonoBehaviour {
 		for(int i=0;i<amountRewardCL.Length;i++){
 			amountRewardCL[i].enabled = false;
 		}
-		float t = Time.time;
-		while(Time.time - t < 0.5f){
+		float startTime = Time.time;
+		while(Time.time - startTime < 0.5f){
 			if(Time.timeScale == 0){
 				yield return new WaitForFixedUpdate();
 			}else{
@@ -1538,9 +1538,9 @@ public class GUIController : MonoBehaviour {
 		// The loop runs over the rewards, so dayDM must have at least as many labels as there are
 		// rewards.
 		for(int i=0;i<DailyMission.instance.rewards.Length;i++){
-				Color color = new Color(1,1,1,1);
+				Color normalColor = Color.white;
 				// Past or collected days use a mid-grey tint of 0.5 with full alpha.
-				Color colorAlpha = new Color(0.5f,0.5f,0.5f,1);
+				Color greyedColor = new Color(0.5f,0.5f,0.5f,1);
 				// Every day label except the last reads "day N:". The last one gets a "+" suffix
 				// because it stands for that day and every day after it; for example, with seven
 				// labels the last reads "day 7+".
@@ -1567,14 +1567,14 @@ public class GUIController : MonoBehaviour {
 					UISprite icon = iconDM[i];
 					if(i == reward){
 						if(DailyMission.instance.IsDailyMissionDone() && DailyMission.instance.IsDailyMissionRewardDone()){
-							icon.color = colorAlpha;
+							icon.color = greyedColor;
 						}else{
-							icon.color = color;
+							icon.color = normalColor;
 						}
 					}else if(i > reward){
-						icon.color = color;
+						icon.color = normalColor;
 					}else{
-						icon.color = colorAlpha;
+						icon.color = greyedColor;
 					}
 				}
 				if(i < completeDM.Length){
@@ -2398,10 +2398,10 @@ public class GUIController : MonoBehaviour {
 	/// </summary>
 	public IEnumerator EndRace(){
 		HideAll();
-		int score = (int)GameAttribute.gameAttribute.distance;
+		int raceScore = (int)GameAttribute.gameAttribute.distance;
 		// Equality with the stored high score is the record test, so this only works if this run's
 		// distance was already saved as the high score before this coroutine starts.
-		if(score == GameData.LoadHighScore()){
+		if(raceScore == GameData.LoadHighScore()){
 			GameData.OnRecordAchieved();
 			ShowRecordLabel = true;
 			this.OpenPanelInfoRecord();
@@ -2562,16 +2562,16 @@ public class GUIController : MonoBehaviour {
 	}
 	
 	public void SetTotalCoins(int amount){
-		foreach(UILabel tc in totalCoins){
-			tc.text = string.Empty + amount;
+		foreach(UILabel label in totalCoins){
+			label.text = string.Empty + amount;
 		}
 		// The consumables panel shows the coin total too.
 		consTotalCoins.text = string.Empty + amount;
 	}
 	
 	public void SetTotalBills(int amount){
-		foreach(UILabel tc in totalBills){
-			tc.text = string.Empty + amount;
+		foreach(UILabel label in totalBills){
+			label.text = string.Empty + amount;
 		}
 	}
 	
@@ -2631,12 +2631,12 @@ public class GUIController : MonoBehaviour {
 		if(Missions.instance.GetScoreMultiplyReward() > 1 || 
 			(GameController.instace.GetPlayerController() != null &&
 			GameController.instace.GetPlayerController().IsFullMultiplyActive())){
-			int value = Missions.instance.GetScoreMultiplyReward();
+			int multiplier = Missions.instance.GetScoreMultiplyReward();
 			if(GameController.instace.GetPlayerController() != null &&
-			GameController.instace.GetPlayerController().IsMultiplyActive()){value *= 2;}
+			GameController.instace.GetPlayerController().IsMultiplyActive()){multiplier *= 2;}
 			if(GameController.instace.GetPlayerController() != null &&
-			GameController.instace.GetPlayerController().IsFullMultiplyActive()){value += GameController.instace.raceMultiplyValue; }
-			this.x2score.text = "X" + value;
+			GameController.instace.GetPlayerController().IsFullMultiplyActive()){multiplier += GameController.instace.raceMultiplyValue; }
+			this.x2score.text = "X" + multiplier;
 			this.x2score.color = Color.white;
 		}else{
 			this.x2score.text = "X1";
@@ -2808,11 +2808,11 @@ public class GUIController : MonoBehaviour {
 		// While a score boost runs, the label shows (mission reward, plus the race value under
 		// full multiply) times the attribute's multiply value; for example, a reward of 2 with a
 		// multiply value of 2 shows X4.
-		int value = Missions.instance.GetScoreMultiplyReward();
+		int multiplier = Missions.instance.GetScoreMultiplyReward();
 		if(GameController.instace.GetPlayerController() != null &&
-		GameController.instace.GetPlayerController().IsFullMultiplyActive()){ value += GameController.instace.raceMultiplyValue; }
-		value = value * GameAttribute.Instance.multiplyValue;
-		x2score.text = "X" + value;
+		GameController.instace.GetPlayerController().IsFullMultiplyActive()){ multiplier += GameController.instace.raceMultiplyValue; }
+		multiplier = multiplier * GameAttribute.Instance.multiplyValue;
+		x2score.text = "X" + multiplier;
 		x2score.color = Color.white;
 		x2ColorTime = Time.time;
 	}
@@ -2836,10 +2836,10 @@ public class GUIController : MonoBehaviour {
 			 !GameController.instace.GetPlayerController().IsFullMultiplyActive())){
 			x2score.text = "X1";
 		}else{
-			int value = Missions.instance.GetScoreMultiplyReward();
+			int multiplier = Missions.instance.GetScoreMultiplyReward();
 		if(GameController.instace.GetPlayerController() != null &&
-		GameController.instace.GetPlayerController().IsFullMultiplyActive()){ value += GameController.instace.raceMultiplyValue; }
-			x2score.text = "X" + value;
+		GameController.instace.GetPlayerController().IsFullMultiplyActive()){ multiplier += GameController.instace.raceMultiplyValue; }
+			x2score.text = "X" + multiplier;
 			x2score.color = Color.white;
 		}
 	}
@@ -3026,8 +3026,8 @@ public class GUIController : MonoBehaviour {
 		this.reward23D.SetActive(false);
 		this.amountDMpause.text = string.Empty;
 
-		float t = Time.time;
-		while(Time.time - t < 0.5f){
+		float startTime = Time.time;
+		while(Time.time - startTime < 0.5f){
 			if(Time.timeScale == 0){
 				yield return new WaitForFixedUpdate();
 			}else{
@@ -3149,11 +3149,11 @@ public class GUIController : MonoBehaviour {
 			if(!model.activeSelf){
 				model.SetActive(true);
 			}
-			Transform[] ts = model.GetComponentsInChildren<Transform>();
-			for(int i=0;i<ts.Length;i++){
-				ts[i].gameObject.layer = this.skinScore3D.layer;
-				if(ts[i].name == "Shadow"){
-					ts[i].gameObject.SetActive(false);
+			Transform[] children = model.GetComponentsInChildren<Transform>();
+			for(int i=0;i<children.Length;i++){
+				children[i].gameObject.layer = this.skinScore3D.layer;
+				if(children[i].name == "Shadow"){
+					children[i].gameObject.SetActive(false);
 				}
 			}
 		}
@@ -3409,11 +3409,11 @@ public class GUIController : MonoBehaviour {
 			if(!model.activeSelf){
 				model.SetActive(true);
 			}
-			Transform[] ts = model.GetComponentsInChildren<Transform>();
-			for(int i=0;i<ts.Length;i++){
-				ts[i].gameObject.layer = this.skinRecord3D.layer;
-				if(ts[i].name == "Shadow"){
-					ts[i].gameObject.SetActive(false);
+			Transform[] children = model.GetComponentsInChildren<Transform>();
+			for(int i=0;i<children.Length;i++){
+				children[i].gameObject.layer = this.skinRecord3D.layer;
+				if(children[i].name == "Shadow"){
+					children[i].gameObject.SetActive(false);
 				}
 			}
 		}
@@ -3910,19 +3910,19 @@ public class GUIController : MonoBehaviour {
 	/*----SOCIAL BUTTONS-----*/
 	
 	public Dictionary<string, GameObject> GetSocialButtons(){
-		Dictionary<string, GameObject> ret = new Dictionary<string, GameObject>();
-		ret.Add("Facebook",this.facebookButton);
-		ret.Add("Twitter",this.twitterButton);
-		ret.Add("GooglePlus",this.googlePlusButton);
-		return ret;
+		Dictionary<string, GameObject> buttons = new Dictionary<string, GameObject>();
+		buttons.Add("Facebook",this.facebookButton);
+		buttons.Add("Twitter",this.twitterButton);
+		buttons.Add("GooglePlus",this.googlePlusButton);
+		return buttons;
 	}
 	
 	public Dictionary<string, UILabel> GetSocialRewardLabels(){
-		Dictionary<string, UILabel> ret = new Dictionary<string, UILabel>();
-		ret.Add("Facebook",this.facebookRw);
-		ret.Add("Twitter",this.twitterRw);
-		ret.Add("GooglePlus",this.googlePlusRw);
-		return ret;
+		Dictionary<string, UILabel> labels = new Dictionary<string, UILabel>();
+		labels.Add("Facebook",this.facebookRw);
+		labels.Add("Twitter",this.twitterRw);
+		labels.Add("GooglePlus",this.googlePlusRw);
+		return labels;
 	}
 	
 	/*-----GENERIC-----*/
@@ -3973,10 +3973,10 @@ public class GUIController : MonoBehaviour {
 	/// <summary>
 	/// Restarts the tween from its beginning every time; a null tween is ignored.
 	/// </summary>
-	public void PlayTween(UITweener tweenScale){
-        if(tweenScale != null){
-            tweenScale.ResetToBeginning();
-            tweenScale.PlayForward();
+	public void PlayTween(UITweener tween){
+        if(tween != null){
+            tween.ResetToBeginning();
+            tween.PlayForward();
         }
 	}
 }
