@@ -1314,8 +1314,7 @@ public class GUIController : MonoBehaviour {
 	/// another screen view.
 	/// </summary>
 	public IEnumerator ChangeMissionGroup(){
-		Vector3 scaleIni = backMissionMM[0].transform.localScale;
-		Vector3 scale = scaleIni; float dif = 0.2f;
+		Vector3 scale = backMissionMM[0].transform.localScale; float dif = 0.2f;
 		while(scale.x > 0){
 			if(Time.timeScale == 0){
 				yield return new WaitForFixedUpdate();
@@ -1681,11 +1680,9 @@ public class GUIController : MonoBehaviour {
 	public void UpdateCollectMission(){
 		timeCL.text = CollectMission.instance.GetTimeLeftStr();
 		for(int i=0;i<CollectMission.instance.missions.Length;i++){
-			UILabel indLb;
 			// Day labels are filled only when a language source exists.
 			if(Missions.instance.GetLanguageSource() != null){
-				indLb = indCL[i];
-				indLb.text = Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_91") + " " + (i+1);
+				indCL[i].text = Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_91") + " " + (i+1);
 			}
 			
 			
@@ -2227,15 +2224,15 @@ public class GUIController : MonoBehaviour {
 	}
 	
 	public void SetImpulseAmount(int amount){
-		this.impulseAmount.text = string.Empty + string.Format(OwnText, amount.ToString());
+		this.impulseAmount.text = string.Format(OwnText, amount.ToString());
 	}
 	
 	public void SetShieldAmount(int amount){
-		this.shieldAmount.text = string.Empty + string.Format(OwnText, amount.ToString());
+		this.shieldAmount.text = string.Format(OwnText, amount.ToString());
 	}
 	
 	public void SetFullMultiplyAmount(int amount){
-		this.fullMultiplyAmount.text = string.Empty + string.Format(OwnText, amount.ToString());
+		this.fullMultiplyAmount.text = string.Format(OwnText, amount.ToString());
 	}
 	
 	public void SetBoxCost(int amount, Purchases.CurrencyType priceType){
@@ -2476,23 +2473,21 @@ public class GUIController : MonoBehaviour {
 				int ncoin = 0;
 				int nbill = 0;
 				int nscore = 0;
-				int prevTotalCoins = 0;
-                int prevTotalBills = 0;
 				// Saved totals already include this run's earnings, so subtracting them gives the
 				// balance before the race, and the count-up adds the run back on top of it.
-				prevTotalCoins = GameData.LoadCoin() - GameAttribute.gameAttribute.coin;
-                prevTotalBills = GameData.LoadBill() - GameAttribute.gameAttribute.bill;
+				int prevTotalCoins = GameData.LoadCoin() - GameAttribute.gameAttribute.coin;
+                int prevTotalBills = GameData.LoadBill() - GameAttribute.gameAttribute.bill;
 				// Each step is one hundredth of the total, rounded up, so the count-up takes about
 				// 100 frames whatever the size. For example, distance 2350 gives steps of 24 and
 				// reaches the end after 98 frames. A total of 0 gives a step of 0, which is
 				// harmless because that counter's condition is already false.
-				int incScore = (int) Mathf.Ceil (GameAttribute.gameAttribute.distance / (1.0f * 100));
-				int incCoin = (int) Mathf.Ceil(GameAttribute.gameAttribute.coin / (1.0f * 100));
-				int incBill = (int)Mathf.Ceil(GameAttribute.gameAttribute.bill / (1.0f * 100));
+				int incScore = (int) Mathf.Ceil (GameAttribute.gameAttribute.distance / 100f);
+				int incCoin = (int) Mathf.Ceil(GameAttribute.gameAttribute.coin / 100f);
+				int incBill = (int)Mathf.Ceil(GameAttribute.gameAttribute.bill / 100f);
 				SoundManager.Instance.Play("Score");
 				// The loop also stops if play ends, for example when the player leaves the score
 				// screen during the count.
-				while((ncoin < (GameAttribute.gameAttribute.coin) || nbill < (GameAttribute.gameAttribute.bill) 
+				while((ncoin < GameAttribute.gameAttribute.coin || nbill < GameAttribute.gameAttribute.bill 
 				       || nscore < GameAttribute.gameAttribute.distance) && GameController.instace.IsPlaying()){
 					finalScore.text = string.Empty + nscore;
 					finalCoins.text = string.Empty + ncoin;
@@ -2506,12 +2501,12 @@ public class GUIController : MonoBehaviour {
 					}else{
 						nscore = (int) GameAttribute.gameAttribute.distance;
 					}
-					if(ncoin < (GameAttribute.gameAttribute.coin)){
+					if(ncoin < GameAttribute.gameAttribute.coin){
 						ncoin += incCoin;
 					}else{
 						ncoin = GameAttribute.gameAttribute.coin;
 					}
-					if(nbill < (GameAttribute.gameAttribute.bill)){
+					if(nbill < GameAttribute.gameAttribute.bill){
 						nbill += incBill;
 					}else{
 						nbill = GameAttribute.gameAttribute.bill;
@@ -2547,17 +2542,15 @@ public class GUIController : MonoBehaviour {
 	public void EnablePauseBtt(){
 		pauseBtt.isEnabled = true;
 		pauseBtt.gameObject.SetActive(true);
-		UISprite[] caritas = pauseBtt.GetComponentsInChildren<UISprite>();
-		foreach(UISprite elem in caritas){
-			elem.color = pauseBtt.defaultColor;
+		foreach(UISprite sprite in pauseBtt.GetComponentsInChildren<UISprite>()){
+			sprite.color = pauseBtt.defaultColor;
 		}
 	}
 	
 	public void DisablePauseBtt(){
 		pauseBtt.isEnabled = false;
-		UISprite[] caritas = pauseBtt.GetComponentsInChildren<UISprite>();
-		foreach(UISprite elem in caritas){
-			elem.color = pauseBtt.disabledColor;
+		foreach(UISprite sprite in pauseBtt.GetComponentsInChildren<UISprite>()){
+			sprite.color = pauseBtt.disabledColor;
 		}
 	}
 	
@@ -3280,8 +3273,7 @@ public class GUIController : MonoBehaviour {
 	/// </summary>
 	public IEnumerator ClosePanelInfoMission(){
 		this.closingPanelInfoMission = true;
-		Vector3 scaleIni = backInfoMission[0].transform.localScale;
-		Vector3 scale = scaleIni; float dif = 0.2f;
+		Vector3 scale = backInfoMission[0].transform.localScale; float dif = 0.2f;
 		while(scale.x > 0){
 			if(Time.timeScale == 0){
 				yield return new WaitForFixedUpdate();
@@ -3314,8 +3306,7 @@ public class GUIController : MonoBehaviour {
 				yield return 0;
 			}
 		}
-		Vector3 scaleIni = backInfoMission[0].transform.localScale;
-		Vector3 scale = scaleIni; float dif = 0.2f;
+		Vector3 scale = backInfoMission[0].transform.localScale; float dif = 0.2f;
 		while(scale.x > 0){
 			if(Time.timeScale == 0){
 				yield return new WaitForFixedUpdate();
@@ -3405,7 +3396,7 @@ public class GUIController : MonoBehaviour {
 			model.transform.parent = this.skinRecord3D.transform;
 			model.transform.localPosition = new Vector3(0.0f,-0.5f,0.0f);
 			model.transform.localRotation = Quaternion.Euler(Vector3.up * 120);
-			model.transform.localScale = new Vector3(1,1,1);
+			model.transform.localScale = Constants.VectorOne;
 			if(!model.activeSelf){
 				model.SetActive(true);
 			}
@@ -3854,11 +3845,11 @@ public class GUIController : MonoBehaviour {
 		if(no == string.Empty){
 			dialogYes.transform.parent.GetComponent<UISprite>().leftAnchor.absolute = -dialogYesAnchorRight - 1;
 			dialogYes.transform.parent.GetComponent<UISprite>().rightAnchor.absolute= dialogYesAnchorRight;
-			dialogNo.transform.transform.parent.gameObject.SetActive(false);
+			dialogNo.transform.parent.gameObject.SetActive(false);
 		}else{
 			dialogYes.transform.parent.GetComponent<UISprite>().leftAnchor.absolute = dialogYesAnchorLeft;
 			dialogYes.transform.parent.GetComponent<UISprite>().rightAnchor.absolute= dialogYesAnchorRight;
-			dialogNo.transform.transform.parent.gameObject.SetActive(true);
+			dialogNo.transform.parent.gameObject.SetActive(true);
 		}
 		EnableBlur();
 	}
