@@ -2699,11 +2699,11 @@ public class GUIController : MonoBehaviour {
 		if(this.textAdd.gameObject.activeInHierarchy){
 			this.nextTextAdd = text;
 			this.nextTextAddCoins = addCoins;
-			float timeAd = 0.2f;
-			if(addCoins)timeAd = 0.5f;
+			float timeLeft = 0.2f;
+			if(addCoins)timeLeft = 0.5f;
 			// Because the countdown is measured from textAddTime, adding the time already elapsed
-			// makes the current message end timeAd seconds from now.
-			scCountDown = (Time.time - textAddTime) + timeAd;
+			// makes the current message end timeLeft seconds from now.
+			scCountDown = (Time.time - textAddTime) + timeLeft;
 			incAlpha = 0.1f;
 		}else{
 			this.textAdding = true;
