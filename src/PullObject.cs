@@ -1,36 +1,34 @@
+using AlleTro.Timer;
 using UnityEngine;
 
-/// <summary>
-/// A pool entry: an object plus its availability flag. The flag starts false, so a new entry is not
-/// available until it is set.
-/// </summary>
-public class PullObject<T>
+public class PullObject : MonoBehaviour
 {
-    private bool isAvailable;
-    private T pullObject;
+    public delegate void BecameInvisibleEventHandler(PullObject pullObject);
+    public event BecameInvisibleEventHandler OnObjectBecameInvisible;
 
-    public PullObject(T pullObject)
+    private void OnBecameInvisible()
     {
-        this.pullObject = pullObject;
+        // Notifies two seconds after the object leaves every camera's view. The timer only
+        // advances while the player is running.
+        TimerManager.Instance.AddTimer(2, RaiseBecameInvisibleEvent, this);
     }
 
-    public bool IsAvailable
+    // because timer callback
+    public void RaiseBecameInvisibleEvent()
     {
-        get
-        {
-            return isAvailable;
-        }
-        set
-        {
-            isAvailable = value;
-        }
+        OnObjectBecameInvisible(this);
     }
 
-    public T Object
+    void FixedUpdate()
     {
-        get
+        if (GameController.Instance.GetPlayerController() != null)
         {
-            return pullObject;
-        }
+            if (GameController.Instance.GetPlayerController().transform.position.z > transform.position.z + 5)
+            {
+                // Raised on every physics step once the player is more than 5 units ahead in z. It
+                // throws if nothing has subscribed.
+                OnObjectBecameInvisible(this);
+            }
+        }        
     }
 }
