@@ -47,9 +47,9 @@ public class Obstacle : ObstacleType {
 	protected override bool HitObstaclePlayer (Controller player) {
 		if (!GameAttribute.gameAttribute.ageless && GameAttribute.gameAttribute.life > 0) {
 			// The ramp applies only when the runner's x lies strictly inside the box.
-			bool valueTest = player.transform.position.x > GetBoxMin().x && player.transform.position.x < GetBoxMax().x;
+			bool playerInside = player.transform.position.x > GetBoxMin().x && player.transform.position.x < GetBoxMax().x;
 
-			if (isRamp && valueTest) {
+			if (isRamp && playerInside) {
 				player.TriggerRampIn(ramp.GetRamp().GetComponent<Ramp>());
                 return false;
             }

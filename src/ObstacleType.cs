@@ -92,12 +92,12 @@ public class ObstacleType : Item {
 	/// skips everything and returns false.
 	/// </summary>
 	protected virtual bool HitObstaclePlayer (Controller player) {
-		bool ret = false;
+		bool hitLanded = false;
 		//GAMEPLAY
 		if (!GameAttribute.gameAttribute.ageless && GameAttribute.gameAttribute.life > 0) {
 			//GAMEPLAY
 			if (!player.IsSprintActive()) {
-				ret = !player.IsShieldActive();
+				hitLanded = !player.IsShieldActive();
 				player.hitDir = GetHitDir(player);
 				
 				// The hit direction is computed again for the dot product; a dot above 0.8 (within
@@ -157,7 +157,7 @@ public class ObstacleType : Item {
 				SoundManager.Instance.ForcePlay("Hit");
 			}
 		}
-		return ret;
+		return hitLanded;
 	}
 
 	/// <summary>
@@ -249,8 +249,7 @@ public class ObstacleType : Item {
 		Vector3 obsPos = GetBackObs(controller);
 		Vector3 dirObst = obsPos - playerPos;
 		dirObst.y = controller.transform.forward.y;
-		dirObst = dirObst.normalized;
-		return dirObst;
+		return dirObst.normalized;
 	}
 	
 	/// <summary>
@@ -376,7 +375,7 @@ public class ObstacleType : Item {
 			clonLowPoly = it.gameObject;
 		}
 		
-		clon = (GameObject) Instantiate(clonLowPoly, clonLowPoly.transform.position, clonLowPoly.transform.rotation);
+		clon = Instantiate(clonLowPoly, clonLowPoly.transform.position, clonLowPoly.transform.rotation);
 		
 		Rigidbody rig = clon.GetComponent<Rigidbody>();
 		
@@ -386,11 +385,11 @@ public class ObstacleType : Item {
 		}
 		
 		throwTime = Time.time;
-		ObstacleType oT = clon.GetComponent<ObstacleType>();
+		ObstacleType clonObstacle = clon.GetComponent<ObstacleType>();
 		// The copy carries its own ObstacleType, so it gets the throw time for its own
 		// ThrowingClon.
-		if (oT != null) {
-			oT.throwTime = throwTime;
+		if (clonObstacle != null) {
+			clonObstacle.throwTime = throwTime;
 		}
 		clon.layer = LayerMask.NameToLayer("Throw");
 		
@@ -412,10 +411,10 @@ public class ObstacleType : Item {
 			throwTorque = torque;
 			tParab = 0;
 		}
-		Animation anim = clon.GetComponent<Animation>();
+		Animation clonAnimation = clon.GetComponent<Animation>();
 		
-		if (anim != null)
-			anim.enabled = false;
+		if (clonAnimation != null)
+			clonAnimation.enabled = false;
 		
 		HideObj();
 	}
@@ -426,7 +425,7 @@ public class ObstacleType : Item {
 	/// </summary>
 	public void ThrowingClon () {
 		if (clon != null) {
-			if((Rigidbody) clon.GetComponent<Rigidbody>() == null) {
+			if(clon.GetComponent<Rigidbody>() == null) {
 				clon.transform.Translate(throwDir*throwMag, Space.World);
 				clon.transform.Rotate(transform.right*throwTorque, Space.World);
 				float velocidad		= 1;	//Velocidad
@@ -434,9 +433,9 @@ public class ObstacleType : Item {
 				float gravedad		= 1;		//Gravedad
 				float descenso		= 1;		//Controla el descenso del proyectil
 				angulo = angulo * Mathf.PI / 180;
-				float x = velocidad * Mathf.Sin(angulo) * tParab - gravedad * Mathf.Pow(tParab, 2)/2;		
+				float offsetY = velocidad * Mathf.Sin(angulo) * tParab - gravedad * Mathf.Pow(tParab, 2)/2;		
 				
-				clon.transform.position = clon.transform.position + new Vector3(0, x, 0);
+				clon.transform.position = clon.transform.position + new Vector3(0, offsetY, 0);
 				tParab = tParab + Time.deltaTime*descenso;	//El controlador de descenso modifica el incremento de Tiempo
 			}
 			else if (Time.time - throwTime > 1) {
@@ -466,10 +465,10 @@ public class ObstacleType : Item {
 			}
 			if (wheels != null && wheels.Length > 0) {
 				for (int i = 0; i < wheels.Length; i++) {
-					WheelRotation w = wheels[i];
+					WheelRotation wheel = wheels[i];
 					// Wheels spin backwards when the obstacle moves with negative speed.
 					float speed = (speedMove >= 0) ? speedMoveAnim : -speedMoveAnim;
-					w.EnableRotation(speed);
+					wheel.EnableRotation(speed);
 				}
 			}
 		}
@@ -481,8 +480,8 @@ public class ObstacleType : Item {
 		}
 		if (wheels != null && wheels.Length > 0) {
 			for (int i = 0; i < wheels.Length; i++) {
-				WheelRotation w = wheels[i];
-				w.DisableRotation();
+				WheelRotation wheel = wheels[i];
+				wheel.DisableRotation();
 			}
 		}
 	}
