@@ -72,21 +72,21 @@ public class VerticalCoins : ObstacleType {
 
 
 	public override void Enable() {
-		float vt = GameController.Instance.verticalCoinsTime;
-		float vmt = GameController.Instance.verticalCoinsMinTime;
+		float lastDropTime = GameController.Instance.verticalCoinsTime;
+		float minDropInterval = GameController.Instance.verticalCoinsMinTime;
 		
 		// Before verticalCoinsIniTime, raceTime - 0 > raceTime is false, so nothing spawns. After
 		// that a bag spawns only once more than verticalCoinsMinTime has passed since the last
 		// one. For example, with min 30 and last 100, it spawns after 130.
 		if (GameController.Instance.raceTime >= GameController.Instance.verticalCoinsIniTime) {
-			vt = GameController.Instance.verticalCoinsTime;
-			vmt = GameController.Instance.verticalCoinsMinTime;
+			lastDropTime = GameController.Instance.verticalCoinsTime;
+			minDropInterval = GameController.Instance.verticalCoinsMinTime;
 		} else {
-			vt = 0;
-			vmt = GameController.Instance.raceTime;
+			lastDropTime = 0;
+			minDropInterval = GameController.Instance.raceTime;
 		}
 
-		if (GameController.Instance.raceTime - vt > vmt) {
+		if (GameController.Instance.raceTime - lastDropTime > minDropInterval) {
             base.Enable();
 			
 			foreach (Transform child in transform) {

@@ -36,21 +36,21 @@ public class VerticalObstacle : ObstacleType {
 
 
 	public override void Enable() {
-		float vt = GameController.instace.verticalObstacleTime;
-		float vmt = GameController.instace.verticalObstacleMinTime;
+		float lastDropTime = GameController.instace.verticalObstacleTime;
+		float minDropInterval = GameController.instace.verticalObstacleMinTime;
 		
 		// There are three phases. Before IniTime nothing spawns, since raceTime - 0 > raceTime is
-		// false. Up to MoreTime, spawns are spaced by MinTime. Past MoreTime, vmt is 0, so any
-		// raceTime later than the last spawn passes.
+		// false. Up to MoreTime, spawns are spaced by MinTime. Past MoreTime, minDropInterval is 0, so
+		// any raceTime later than the last spawn passes.
 		if (GameController.instace.raceTime >= GameController.instace.verticalObstacleIniTime && GameController.instace.raceTime <= GameController.instace.verticalObstacleMoreTime) {
-			vt = GameController.instace.verticalObstacleTime;
-			vmt = GameController.instace.verticalObstacleMinTime;
+			lastDropTime = GameController.instace.verticalObstacleTime;
+			minDropInterval = GameController.instace.verticalObstacleMinTime;
 		} else if (GameController.instace.raceTime > GameController.instace.verticalObstacleMoreTime) {
-			vt = GameController.instace.verticalObstacleTime;
-			vmt = 0;
+			lastDropTime = GameController.instace.verticalObstacleTime;
+			minDropInterval = 0;
 		} else {
-			vt = 0;
-			vmt = GameController.instace.raceTime;
+			lastDropTime = 0;
+			minDropInterval = GameController.instace.raceTime;
 		}
 
 		// The crash mark from a previous drop is hidden on every Enable, even rejected ones.
@@ -58,7 +58,7 @@ public class VerticalObstacle : ObstacleType {
 			textureVerticalCrashing.SetActive(false);
 		}
 		
-		if (GameController.instace.raceTime - vt > vmt) {
+		if (GameController.instace.raceTime - lastDropTime > minDropInterval) {
             base.Enable();
 
 			if (particlesVerticalFalling != null) {
