@@ -156,12 +156,12 @@ public class PatternSystem : MonoBehaviour
             length = Mathf.Max(length, patternItem.distance);
             if (!tutorial && !TimedItemDue(patternItem.type))
                 continue;
-            GameObject obj = Take(string.IsNullOrEmpty(patternItem.prefab) ? patternItem.type.ToString() : patternItem.prefab);
-            if (obj == null)
+            GameObject itemObject = Take(string.IsNullOrEmpty(patternItem.prefab) ? patternItem.type.ToString() : patternItem.prefab);
+            if (itemObject == null)
                 continue;
-            obj.transform.position += new Vector3(patternItem.lane * GameController.instace.GetSizeLaneX(), 0, nextZ + patternItem.distance);
-            obj.SetActive(true);
-            foreach (Item item in obj.GetComponentsInChildren<Item>(true))
+            itemObject.transform.position += new Vector3(patternItem.lane * GameController.instace.GetSizeLaneX(), 0, nextZ + patternItem.distance);
+            itemObject.SetActive(true);
+            foreach (Item item in itemObject.GetComponentsInChildren<Item>(true))
             {
                 item.CurrentPatternIndex = index;
                 item.Enable();
@@ -217,19 +217,19 @@ public class PatternSystem : MonoBehaviour
         List<GameObject> pool;
         if (!pools.TryGetValue(prefabName, out pool))
             pools[prefabName] = pool = new List<GameObject>();
-        GameObject obj;
+        GameObject itemObject;
         if (pool.Count > 0)
         {
-            obj = pool[pool.Count - 1];
+            itemObject = pool[pool.Count - 1];
             pool.RemoveAt(pool.Count - 1);
         }
         else
         {
-            obj = Instantiate(prefab);
+            itemObject = Instantiate(prefab);
         }
-        obj.transform.position = prefab.transform.position;
-        laid.Add(new Laid { type = prefabName, obj = obj });
-        return obj;
+        itemObject.transform.position = prefab.transform.position;
+        laid.Add(new Laid { type = prefabName, obj = itemObject });
+        return itemObject;
     }
 
     private void Recycle(int i)
