@@ -9,8 +9,8 @@ public class InitAnimationRandom : MonoBehaviour
 		{
 			// Integer Range excludes its maximum, giving normalized start times 0.0 to 0.9 so
 			// copies do not play in step.
-			float delay = (float)Random.Range(0, 10) / 10;
-			anim.Play ("Idle", -1, delay);
+			float normalizedTime = (float)Random.Range(0, 10) / 10;
+			anim.Play ("Idle", -1, normalizedTime);
 		}
 	}
 }

@@ -227,9 +227,9 @@ public class Item : MonoBehaviour {
 		for(int i=0;i<particles.Length;i++){
 			particles[i].gameObject.SetActive(true);
 		}
-		MaterialSelector ms=GetComponent<MaterialSelector>();
-		if(ms!=null){
-			ms.SelectMaterial();
+		MaterialSelector materialSelector=GetComponent<MaterialSelector>();
+		if(materialSelector!=null){
+			materialSelector.SelectMaterial();
 		}
 	}
 

@@ -17,13 +17,13 @@ public class Ramp : MonoBehaviour
 	{
 		// Scans siblings, including this object, for the ground ramp and platform markers. If
 		// several match, the last one wins.
-		foreach (Transform inChild in transform.parent)
+		foreach (Transform child in transform.parent)
 		{
-			var isRamp = inChild.GetComponent<Ramp>();
-			if (isRamp != null && isRamp.groundRamp)
-				ramp = inChild;
-			if (isRamp != null && isRamp.groundPlatform)
-				platform = inChild;
+			var childRamp = child.GetComponent<Ramp>();
+			if (childRamp != null && childRamp.groundRamp)
+				ramp = child;
+			if (childRamp != null && childRamp.groundPlatform)
+				platform = child;
 		}
 	}
 

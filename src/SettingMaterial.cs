@@ -351,8 +351,8 @@ public class SettingMaterial : MonoBehaviour {
     public IEnumerator SmoothStartWeather()
     {
         instance.DisableWeather();
-        float t = Time.time;
-        while(Time.time - t < 0.2f)
+        float startTime = Time.time;
+        while(Time.time - startTime < 0.2f)
         {
             yield return 0;
         }
@@ -431,10 +431,10 @@ public class SettingMaterial : MonoBehaviour {
         // A path already loaded is ignored, so each path holds at most one entry.
         if (temporalMaterials.Find(r => r.ResourcesPath == resourcesPath) == null)
         {
-            TemporalMaterial tmp = new TemporalMaterial(resourcesPath, Resources.Load<Material>(resourcesPath));
-            tmp.Material.SetVector("_QOffset", offset);
-            tmp.Material.SetFloat("_Brightness", brightness);
-            temporalMaterials.Add(tmp);
+            TemporalMaterial temporalMaterial = new TemporalMaterial(resourcesPath, Resources.Load<Material>(resourcesPath));
+            temporalMaterial.Material.SetVector("_QOffset", offset);
+            temporalMaterial.Material.SetFloat("_Brightness", brightness);
+            temporalMaterials.Add(temporalMaterial);
         }
     }
 
@@ -445,10 +445,10 @@ public class SettingMaterial : MonoBehaviour {
 
     public void UnloadTemporalMaterial(string resourcesPath)
     {
-        TemporalMaterial tmp = temporalMaterials.Find(r => r.ResourcesPath == resourcesPath);
+        TemporalMaterial temporalMaterial = temporalMaterials.Find(r => r.ResourcesPath == resourcesPath);
         // An unknown path makes Find return null, and Remove then returns false without changing
         // the list.
-        temporalMaterials.Remove(tmp);
+        temporalMaterials.Remove(temporalMaterial);
     }
 
     class TemporalMaterial
