@@ -104,8 +104,7 @@ public class TunnelType
         KeyValuePair<TunnelType, Item.TypeItem> tunnelTypeRelation = tunnelTypeRelations.
             Find((KeyValuePair<TunnelType, Item.TypeItem> relation) => relation.Key == this);
         // True only for the one item type paired with this piece.
-        bool thisObjectIsRelatedToItemType = tunnelTypeRelation.Value == itemType;
-        return thisObjectIsRelatedToItemType;
+        return tunnelTypeRelation.Value == itemType;
     }
 
     public LaneType TypeOfLane

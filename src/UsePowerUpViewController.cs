@@ -116,7 +116,7 @@ public class UsePowerUpViewController : MonoBehaviour {
 		// The power-up counts as fully used when the race amount equals the level stored for the
 		// selected car.
 		bool allNitroConsumed = GameController.Instance.raceTapTurbo == GameData.LoadNitroLevel(ShopCharacter.instance.GetSelectedCar());
-		nitro.amount.text = string.Empty + string.Format(OwnText, ShopCharacter.Instance.GetImpulsesOwned().ToString());
+		nitro.amount.text = string.Format(OwnText, ShopCharacter.Instance.GetImpulsesOwned().ToString());
 		UpdateUseBuyButtons(nitro, noMoreOwned, allNitroConsumed);
 		ShowAmountLeft(nitro, noMoreOwned);
 		UpdateTotalCoins();
@@ -125,7 +125,7 @@ public class UsePowerUpViewController : MonoBehaviour {
 	{
 		bool noMoreOwned = ShopCharacter.Instance.GetShieldsOwned() == 0;
 		bool allShieldConusmed = GameController.Instance.raceShieldHits == GameData.LoadShieldLevel(ShopCharacter.instance.GetSelectedCar());
-		shield.amount.text = string.Empty + string.Format(OwnText, ShopCharacter.Instance.GetShieldsOwned().ToString());
+		shield.amount.text = string.Format(OwnText, ShopCharacter.Instance.GetShieldsOwned().ToString());
 		UpdateUseBuyButtons(shield, noMoreOwned, allShieldConusmed);
 		ShowAmountLeft(shield, noMoreOwned);
 		UpdateTotalCoins();
@@ -136,7 +136,7 @@ public class UsePowerUpViewController : MonoBehaviour {
 		// The subtraction of 1 compares the multiplier against the level; the offset of 1 is shown
 		// in the code but not explained there.
 		bool allMultiplierConusmed = GameController.Instance.raceMultiplyValue-1 == GameData.LoadMultScoreLevel(ShopCharacter.instance.GetSelectedCar());
-		multiplier.amount.text = string.Empty + string.Format(OwnText, ShopCharacter.Instance.GetFullMultiplysOwned().ToString());
+		multiplier.amount.text = string.Format(OwnText, ShopCharacter.Instance.GetFullMultiplysOwned().ToString());
 		UpdateUseBuyButtons(multiplier, noMoreOwned, allMultiplierConusmed);
 		ShowAmountLeft(multiplier, noMoreOwned);
 		UpdateTotalCoins();
