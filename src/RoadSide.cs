@@ -7,7 +7,7 @@ public class RoadSide
     /// is at z 16 with no rotation.
     /// </summary>
     private static readonly RoadSide left = new RoadSide(new Vector3(-3f, 0f, 12f), new Vector3(0f, 180f, 0f));
-    private static readonly RoadSide right = new RoadSide(new Vector3(3f, 0f, 16f), new Vector3(0f, 0f, 0f));
+    private static readonly RoadSide right = new RoadSide(new Vector3(3f, 0f, 16f), Constants.VectorZero);
     /// <summary>
     /// Left comes before right, and callers may depend on that order.
     /// </summary>

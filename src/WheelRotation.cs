@@ -28,9 +28,9 @@ public class WheelRotation : MonoBehaviour {
 				// A negative speed spins the wheel the other way at the same rate, since t grows
 				// by the absolute value.
 				if(speedFactor > 0){
-					transform.localEulerAngles = Vector3.Lerp(new Vector3(0,0,0),new Vector3(360,0,0),t);	
+					transform.localEulerAngles = Vector3.Lerp(Constants.VectorZero,new Vector3(360,0,0),t);	
 				}else{
-					transform.localEulerAngles = Vector3.Lerp(new Vector3(360,0,0),new Vector3(0,0,0),t);	
+					transform.localEulerAngles = Vector3.Lerp(new Vector3(360,0,0),Constants.VectorZero,t);	
 				}
 			}		
 		}
