@@ -61,7 +61,7 @@ public class PowerUpDisplayController : MonoBehaviour
 		{
 			EnablePowerUpImpulse();
 			HighlightPowerUp(powerUpImpulse);
-			powerUpImpulseAmount.text = string.Empty + GameController.Instance.raceTapTurbo.ToString();
+			powerUpImpulseAmount.text = GameController.Instance.raceTapTurbo.ToString();
 		}
 		else
 		{
@@ -75,7 +75,7 @@ public class PowerUpDisplayController : MonoBehaviour
 		{
 			EnablePowerUpShield();
 			HighlightPowerUp(powerUpShield);
-			powerUpShieldAmount.text = string.Empty + GameController.Instance.raceShieldHits.ToString();
+			powerUpShieldAmount.text = GameController.Instance.raceShieldHits.ToString();
 		}
 		else
 		{
