@@ -20,9 +20,9 @@ public class Pull : MonoBehaviour
         fillPull();
 
         // On save-me, play and game end, every pooled object is deactivated at once.
-        GameController.Instance.OnPlayerUsedSaveMe += disabllePullObjects;
-        GameController.Instance.OnPlay += disabllePullObjects;
-        GameController.Instance.OnGameFinished += disabllePullObjects;
+        GameController.Instance.OnPlayerUsedSaveMe += disablePullObjects;
+        GameController.Instance.OnPlay += disablePullObjects;
+        GameController.Instance.OnGameFinished += disablePullObjects;
     }
 
     public GameObject GetAvailableObject()
@@ -66,7 +66,7 @@ public class Pull : MonoBehaviour
         return prefabInstance;
     }
 
-    private void disabllePullObjects()
+    private void disablePullObjects()
     {
         for (int i = 0; i < pull.Count; i++)
         {
