@@ -44,9 +44,9 @@ public class BoxTimer : MonoBehaviour {
 	private void updateTimerLabel(int secondsTillNextFreeBox){
 		// Hours are shown only when non-zero, with two-digit padding: 3725 s gives "01:02:05",
 		// while 125 s gives "02:05".
-		int hours = (int)(secondsTillNextFreeBox/3600);
-		int minutes = (int)(secondsTillNextFreeBox%3600)/60;
-		int seconds = (int)(secondsTillNextFreeBox%60);
+		int hours = secondsTillNextFreeBox/3600;
+		int minutes = (secondsTillNextFreeBox%3600)/60;
+		int seconds = secondsTillNextFreeBox%60;
 
 		timerLabel.text = (hours == 0) ? string.Empty : ( ((hours < 10) ? "0"+hours : hours.ToString()) + ":");
 		timerLabel.text += ((minutes < 10) ? "0" : string.Empty) + minutes + ":" + ((seconds < 10) ? "0" : string.Empty) + seconds;  

@@ -78,7 +78,7 @@ public class CircularScroll : MonoBehaviour
 		{
 			// Half the pool width; an element past this local x on either side is recycled. For
 			// example 5 elements spaced 2 units apart give a margin of 5.
-			return (float)dragElementsCount / 2f * distanceBetweenElements;
+			return dragElementsCount / 2f * distanceBetweenElements;
 		}
 	}
 
@@ -132,7 +132,7 @@ public class CircularScroll : MonoBehaviour
 			// they sit at -4, -2, 0, 2, 4.
 			float positionInXAxixs = (i - focusedElementIndex) * distanceBetweenElements;
 			//Instantiate circular scroll element
-			CircularScrollElement scrollElement = (CircularScrollElement)Instantiate(dragPrefab);
+			CircularScrollElement scrollElement = Instantiate(dragPrefab);
 			//set as child of CircularScroll object
 			scrollElement.transform.parent = centerTransform;
 			//set relative position in X axis to CircularScroll object, initializing all childs to negative and positive relative positions to center

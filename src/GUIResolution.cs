@@ -104,9 +104,9 @@ public class GUIResolution : MonoBehaviour {
 		UIWidget[] widgets = go.GetComponentsInChildren<UIWidget>();
 		if (widgets != null) {
 			foreach (UIWidget widget in widgets) {
-				GUITextureResolution temp = (GUITextureResolution) widget.GetComponent<GUITextureResolution>();
-				if (temp != null) {
-					temp.Refresh();
+				GUITextureResolution textureResolution = widget.GetComponent<GUITextureResolution>();
+				if (textureResolution != null) {
+					textureResolution.Refresh();
 				}
 			}
 		}
@@ -119,10 +119,10 @@ public class GUIResolution : MonoBehaviour {
 		if (useForBothLandscapePortrait) {
 			float aspect = (float)Screen.width/(float)Screen.height;
 			float deviceAspect = (float)deviceList[device].width/(float)deviceList[device].height;
-			float temp = Mathf.Abs (aspect - deviceAspect);
+			float aspectDiff = Mathf.Abs (aspect - deviceAspect);
 			// The screen is rotated against the listed device when the flipped ratio is the closer
 			// one (as GetResolution picked it), so the width is used instead.
-			if (temp > Mathf.Abs (aspect - 1f/deviceAspect)) {
+			if (aspectDiff > Mathf.Abs (aspect - 1f/deviceAspect)) {
 				//Invertimos para portrait
 				pixel = (int) (width * deviceList [device].pixelSize);
 			}

@@ -24,7 +24,7 @@ public class ShopInfo
 		{
 			if(model == null)
 			{
-				model = (GameObject)MonoBehaviour.Instantiate(Resources.Load<GameObject>(modelResourcesPath));
+				model = MonoBehaviour.Instantiate(Resources.Load<GameObject>(modelResourcesPath));
 				originalScale = model.transform.localScale;
 				originalRotation = model.transform.localEulerAngles;
 			}

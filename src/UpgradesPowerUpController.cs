@@ -58,7 +58,7 @@ public class UpgradesPowerUpController : MonoBehaviour
 		float leftSpriteAnchor = 1f/(maxLevel*spriteSize + maxLevel + 1f); 
 		for(int k = 0; k < maxLevel; k++)
 		{
-			levels[k] = (UISprite) Instantiate(spriteLevelPrefab);
+			levels[k] = Instantiate(spriteLevelPrefab);
 			levels[k].transform.parent = levelsContainer.transform;
 			levels[k].depth = levelsContainer.depth;
 			levels[k].leftAnchor.Set(levelsContainer.transform, leftSpriteAnchor*(k+1) + leftSpriteAnchor*spriteSize*k, 0);

@@ -67,7 +67,7 @@ namespace UI
 			float leftSpriteAnchor = 1f/(maxLevel*spriteSize + maxLevel + 1f); 
 			for(int k = 0; k < maxLevel; k++)
 			{
-				levels[k] = (UISprite) Instantiate(spriteLevelPrefab);
+				levels[k] = Instantiate(spriteLevelPrefab);
 				levels[k].transform.parent = levelsContainer.transform;
 				levels[k].leftAnchor.Set(levelsContainer.transform, leftSpriteAnchor*(k+1) + leftSpriteAnchor*spriteSize*k, 0);
 				levels[k].rightAnchor.Set(levelsContainer.transform, leftSpriteAnchor*(k+1) + leftSpriteAnchor*spriteSize*(k+1),0);

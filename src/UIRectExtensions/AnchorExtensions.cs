@@ -22,11 +22,11 @@ namespace UIRectExtensions
 			var deltaWidth = (panel.width + panel.leftAnchor.absolute) - panel.rightAnchor.absolute;
 			var deltaHeight = (panel.height + panel.bottomAnchor.absolute) - panel.topAnchor.absolute;
 
-			panel.leftAnchor.absolute = (int) Mathf.RoundToInt((position.x + (deltaWidth / 2) - (panel.width / 2)));
-			panel.rightAnchor.absolute = (int) Mathf.RoundToInt(-(deltaWidth - (panel.leftAnchor.absolute + panel.width)));
+			panel.leftAnchor.absolute = Mathf.RoundToInt((position.x + (deltaWidth / 2) - (panel.width / 2)));
+			panel.rightAnchor.absolute = Mathf.RoundToInt(-(deltaWidth - (panel.leftAnchor.absolute + panel.width)));
 			
-			panel.bottomAnchor.absolute = (int) Mathf.RoundToInt(position.y + (deltaHeight / 2 ) - (panel.height / 2));
-			panel.topAnchor.absolute = (int) Mathf.RoundToInt(-(deltaHeight - (panel.bottomAnchor.absolute + panel.height)));
+			panel.bottomAnchor.absolute = Mathf.RoundToInt(position.y + (deltaHeight / 2 ) - (panel.height / 2));
+			panel.topAnchor.absolute = Mathf.RoundToInt(-(deltaHeight - (panel.bottomAnchor.absolute + panel.height)));
 		}
 
 		public static Vector2 GetAnchorPosition(this UIWidget rect)
@@ -40,11 +40,11 @@ namespace UIRectExtensions
 			float deltaWidth = (panel.width + panel.leftAnchor.absolute) - panel.rightAnchor.absolute;
 			float deltaHeight = (panel.height + panel.bottomAnchor.absolute) - panel.topAnchor.absolute;
 			
-			panel.leftAnchor.absolute = (int) Mathf.RoundToInt((position.x + (deltaWidth / 2) - (panel.width / 2)));
-			panel.rightAnchor.absolute = (int) Mathf.RoundToInt(-(deltaWidth - (panel.leftAnchor.absolute + panel.width)));
+			panel.leftAnchor.absolute = Mathf.RoundToInt((position.x + (deltaWidth / 2) - (panel.width / 2)));
+			panel.rightAnchor.absolute = Mathf.RoundToInt(-(deltaWidth - (panel.leftAnchor.absolute + panel.width)));
 			
-			panel.bottomAnchor.absolute = (int) Mathf.RoundToInt(position.y + (deltaHeight / 2 ) - (panel.height / 2));
-			panel.topAnchor.absolute = (int) Mathf.RoundToInt(-(deltaHeight - (panel.bottomAnchor.absolute + panel.height)));
+			panel.bottomAnchor.absolute = Mathf.RoundToInt(position.y + (deltaHeight / 2 ) - (panel.height / 2));
+			panel.topAnchor.absolute = Mathf.RoundToInt(-(deltaHeight - (panel.bottomAnchor.absolute + panel.height)));
 			
 		}
 	}
