@@ -30,9 +30,6 @@ public class DragRotationController : MonoBehaviour {
 
 	private void OnEnable()
 	{
-		Vector3 downBarTo = downBarTweener.to;
-		downBarTo.y = downBarFinalPositionWhenTweeningDown;
-		
 		downBarTweener.to.y = downBarFinalPositionWhenTweeningDown;
 		downBarTweener.duration = tweenDurationInSeconds;
 		

@@ -23,7 +23,7 @@ public class ItemBackInBox : MonoBehaviour {
 		iniRot = transform.rotation;
 		iniScale = transform.localScale;
 		// Fixed at 1,1,1. If the initial y scale is 1 or less, the grow phase ends at once.
-		minScale = new Vector3(1f,1f,1f);
+		minScale = Constants.VectorOne;
 
 		InitRotate();
 		InitScale();

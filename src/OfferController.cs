@@ -18,13 +18,13 @@ public class OfferController : MonoBehaviour {
     public void OnBuyClicked() {
         // The handler is subscribed only while a purchase is pending and unsubscribes itself once
         // the result arrives.
-        referencedBanner.OnTransactionFinished += new ShopBannerController.TransactionFinished(OnTransactionFinished);
+        referencedBanner.OnTransactionFinished += OnTransactionFinished;
         referencedBanner.OnBuyClicked();
     }
 
     public void OnTransactionFinished(bool purchased) {
         ownedMessage.SetActive(purchased);
         buyButton.enabled = !purchased;
-        referencedBanner.OnTransactionFinished -= new ShopBannerController.TransactionFinished(OnTransactionFinished);
+        referencedBanner.OnTransactionFinished -= OnTransactionFinished;
     }
 }
