@@ -54,10 +54,10 @@ public class GameData : MonoBehaviour
 
 		SaveMissionsAttributes ();
 
-		int HighScore = LoadHighScore ();
+		int highScore = LoadHighScore ();
 		// Distance is compared before truncation. A run of 1234.9 stores 1234, so a later 1234.5
 		// counts as a record again.
-		if (GameAttribute.gameAttribute.distance > HighScore) {
+		if (GameAttribute.gameAttribute.distance > highScore) {
 			SaveHighScore ((int)GameAttribute.gameAttribute.distance);
 			OnNewHighScoreAchieved ();
 
@@ -99,30 +99,30 @@ public class GameData : MonoBehaviour
 	/// One key per vehicle index, e.g. "Nitro_2". "Shield_" + n is a level and is separate from the
 	/// plain "Shield" count below.
 	/// </summary>
-	public static void SaveNitroLevel (int level, int nplayer) 
+	public static void SaveNitroLevel (int level, int vehicleIndex) 
 	{
-		PlayerPrefs.SetInt ("Nitro_" + nplayer,level);
+		PlayerPrefs.SetInt ("Nitro_" + vehicleIndex,level);
 	}
-	public static int LoadNitroLevel (int nplayer)
+	public static int LoadNitroLevel (int vehicleIndex)
 	{
-		return PlayerPrefs.GetInt ("Nitro_" + nplayer, 0);
+		return PlayerPrefs.GetInt ("Nitro_" + vehicleIndex, 0);
 	}
-	public static void SaveShieldLevel (int level, int nplayer) 
+	public static void SaveShieldLevel (int level, int vehicleIndex) 
 	{
-		PlayerPrefs.SetInt ("Shield_" + nplayer,level);
+		PlayerPrefs.SetInt ("Shield_" + vehicleIndex,level);
 	}
-	public static int LoadShieldLevel (int nplayer)
+	public static int LoadShieldLevel (int vehicleIndex)
 	{
-		return PlayerPrefs.GetInt ("Shield_" + nplayer, 0);
+		return PlayerPrefs.GetInt ("Shield_" + vehicleIndex, 0);
 	}
 
-	public static void SaveMultScoreLevel (int level, int nplayer) 
+	public static void SaveMultScoreLevel (int level, int vehicleIndex) 
 	{
-		PlayerPrefs.SetInt ("MultScore_" + nplayer, level);
+		PlayerPrefs.SetInt ("MultScore_" + vehicleIndex, level);
 	}
-	public static int LoadMultScoreLevel (int nplayer)
+	public static int LoadMultScoreLevel (int vehicleIndex)
 	{
-		return PlayerPrefs.GetInt ("MultScore_" + nplayer, 0);
+		return PlayerPrefs.GetInt ("MultScore_" + vehicleIndex, 0);
 	}
 
 	public static void SaveShields (int owned) 
@@ -551,9 +551,9 @@ public class GameData : MonoBehaviour
 		return PlayerPrefs.GetInt ("DailyMissionReward", 0);
 	}
 	
-	public static void SaveDailyMissionSymbol1 (string version)
+	public static void SaveDailyMissionSymbol1 (string symbol)
 	{
-		PlayerPrefs.SetString ("DailyMissionSymbol1", version);
+		PlayerPrefs.SetString ("DailyMissionSymbol1", symbol);
 	}
 	public static string LoadDailyMissionSymbol1 ()
 	{
@@ -561,27 +561,27 @@ public class GameData : MonoBehaviour
 		return PlayerPrefs.GetString ("DailyMissionSymbol1", "0");
 	}
 	
-	public static void SaveDailyMissionSymbol2 (string version)
+	public static void SaveDailyMissionSymbol2 (string symbol)
 	{
-		PlayerPrefs.SetString ("DailyMissionSymbol2", version);
+		PlayerPrefs.SetString ("DailyMissionSymbol2", symbol);
 	}
 	public static string LoadDailyMissionSymbol2 ()
 	{
 		return PlayerPrefs.GetString ("DailyMissionSymbol2", "0");
 	}
 	
-	public static void SaveDailyMissionSymbol3 (string version)
+	public static void SaveDailyMissionSymbol3 (string symbol)
 	{
-		PlayerPrefs.SetString ("DailyMissionSymbol3", version);
+		PlayerPrefs.SetString ("DailyMissionSymbol3", symbol);
 	}
 	public static string LoadDailyMissionSymbol3 ()
 	{
 		return PlayerPrefs.GetString ("DailyMissionSymbol3", "0");
 	}
 	
-	public static void SaveDailyMissionSymbol4 (string version)
+	public static void SaveDailyMissionSymbol4 (string symbol)
 	{
-		PlayerPrefs.SetString ("DailyMissionSymbol4", version);
+		PlayerPrefs.SetString ("DailyMissionSymbol4", symbol);
 	}
 	public static string LoadDailyMissionSymbol4 ()
 	{

@@ -143,7 +143,7 @@ public class MainMenuSceneController : MonoBehaviour {
 	}
 
 	public Quaternion GetIniPlayerRot() {
-		return Quaternion.Euler(0f, 0f, 0f);
+		return Constants.RotationZero;
 	}
 
 	/// <summary>
@@ -227,17 +227,17 @@ public class MainMenuSceneController : MonoBehaviour {
 	}
 
 	public void AnimationIni(int carIndex) {
-		Animation svgAnimation = this.purchasesManager.Vehicles[carIndex].Vehicle.GetComponentInChildren<Animation>();
+		Animation vehicleAnimation = this.purchasesManager.Vehicles[carIndex].Vehicle.GetComponentInChildren<Animation>();
 		AnimatorController animator = this.purchasesManager.Vehicles[carIndex].Vehicle.GetComponentInChildren<AnimatorController>();
 
 		// Models whose Animation object is tagged IdleAnimIni cross-fade into the menu clip; any
 		// other model has its animation stopped.
-		if (svgAnimation) {
-			if (svgAnimation.gameObject.tag == "IdleAnimIni") {
-				svgAnimation[vehicleMainMenuAnimation.name].speed = 1f;
-				svgAnimation.CrossFade(vehicleMainMenuAnimation.name);
+		if (vehicleAnimation) {
+			if (vehicleAnimation.gameObject.tag == "IdleAnimIni") {
+				vehicleAnimation[vehicleMainMenuAnimation.name].speed = 1f;
+				vehicleAnimation.CrossFade(vehicleMainMenuAnimation.name);
 			} else {
-				svgAnimation.Stop();
+				vehicleAnimation.Stop();
 			}
 		}
 
@@ -251,14 +251,14 @@ public class MainMenuSceneController : MonoBehaviour {
 	}
 
 	public void AnimationRace(int carIndex) {
-		Animation svgAnimation = this.purchasesManager.Vehicles[carIndex].Vehicle.GetComponentInChildren<Animation>();
+		Animation vehicleAnimation = this.purchasesManager.Vehicles[carIndex].Vehicle.GetComponentInChildren<Animation>();
 
-		if (svgAnimation) {
-			if (svgAnimation.gameObject.tag == "IdleAnimIni") {
-				svgAnimation[vehicleRaceAnimation.name].speed = 1f;
-				svgAnimation.CrossFade(vehicleRaceAnimation.name);
+		if (vehicleAnimation) {
+			if (vehicleAnimation.gameObject.tag == "IdleAnimIni") {
+				vehicleAnimation[vehicleRaceAnimation.name].speed = 1f;
+				vehicleAnimation.CrossFade(vehicleRaceAnimation.name);
 			} else {
-				svgAnimation.Play();
+				vehicleAnimation.Play();
 			}
 		}
 
@@ -277,7 +277,7 @@ public class MainMenuSceneController : MonoBehaviour {
 		this.StopCoroutine("MoveToCar");
 
 		EnemyManager.Instance.FollowerEnemy.gameObject.transform.localPosition = new Vector3(0f, 0f, -5f);
-		EnemyManager.Instance.FollowerEnemy.gameObject.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
+		EnemyManager.Instance.FollowerEnemy.gameObject.transform.localRotation = Constants.RotationZero;
 	}
 
 	/// <summary>

@@ -790,9 +790,9 @@ public class ShopCharacter : MonoBehaviour {
 		return usingImpulse;
 	}
 
-	public void SetImpulsesOwned(int num)
+	public void SetImpulsesOwned(int owned)
 	{
-		impulsesOwned=num;
+		impulsesOwned=owned;
 	}
 	
 	public int GetImpulsesOwned()
@@ -869,9 +869,9 @@ public class ShopCharacter : MonoBehaviour {
 		return usingShield;
 	}
 	
-	public void SetShieldsOwned(int num)
+	public void SetShieldsOwned(int owned)
 	{
-		shieldsOwned=num;
+		shieldsOwned=owned;
 	}
 	
 	public int GetShieldsOwned()
@@ -943,9 +943,9 @@ public class ShopCharacter : MonoBehaviour {
 		return usingFullMultiply;
 	}
 	
-	public void SetFullMultiplysOwned(int num)
+	public void SetFullMultiplysOwned(int owned)
 	{
-		fullMultiplysOwned=num;
+		fullMultiplysOwned=owned;
 	}
 	
 	public int GetFullMultiplysOwned()

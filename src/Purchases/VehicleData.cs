@@ -91,8 +91,8 @@ namespace Purchases
             {
                 if (vehicleInstance == null)
                 {
-                    GameObject obj = Resources.Load<GameObject>(vehicleResourcesPath);
-                    vehicleInstance = GameObject.Instantiate(obj);
+                    GameObject prefab = Resources.Load<GameObject>(vehicleResourcesPath);
+                    vehicleInstance = GameObject.Instantiate(prefab);
                     vehicleInstance.SetActive(false);
                 }
                
