@@ -5,7 +5,7 @@ public class EnvelopContentSize : MonoBehaviour
 {
 	public Transform targetRoot;
 	private UIWidget widget;
-	private int lastTextureIndex = 0;
+	private int lastTextureInstanceId = 0;
 
 	void Awake ()
 	{
@@ -16,7 +16,7 @@ public class EnvelopContentSize : MonoBehaviour
 	{
 		bool texNotNull = widget.mainTexture != null;
 		// Resizes only when the texture instance changes, not every frame.
-		bool texChanged = texNotNull && (widget.mainTexture.GetInstanceID() != lastTextureIndex);
+		bool texChanged = texNotNull && (widget.mainTexture.GetInstanceID() != lastTextureInstanceId);
 		
 		if (texChanged)
 		{
@@ -45,7 +45,7 @@ public class EnvelopContentSize : MonoBehaviour
 					(int)((widget.mainTexture.height * panel.width) / widget.mainTexture.width));
 			}
 
-			lastTextureIndex = widget.mainTexture.GetInstanceID();	
+			lastTextureInstanceId = widget.mainTexture.GetInstanceID();	
 		} 
 	}
 }

@@ -5,7 +5,7 @@ public class EnvelopContentSizeUnityUI : MonoBehaviour
 {
 	public RawImage image;
 	public AspectRatioFitter fitter;
-	private int lastTextureIndex = 0;
+	private int lastTextureInstanceId = 0;
 	
 	void Awake ()
 	{
@@ -14,7 +14,7 @@ public class EnvelopContentSizeUnityUI : MonoBehaviour
 	void Update ()
 	{
 		bool texNotNull = image.mainTexture != null;
-		bool texChanged = texNotNull && (image.mainTexture.GetInstanceID() != lastTextureIndex);
+		bool texChanged = texNotNull && (image.mainTexture.GetInstanceID() != lastTextureInstanceId);
 		
 		if (texChanged)
 		{

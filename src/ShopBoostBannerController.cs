@@ -56,24 +56,24 @@ public class ShopBoostBannerController : MonoBehaviour
 	{
 		// The contents always come from the regular starter pack, even while the offer id is the
 		// one being sold.
-		Pack starterPack = PurchasesManager.Instance.GetPackWithId("com.lc.samurai.assassin.free.starterpack");
+		Pack starterPackData = PurchasesManager.Instance.GetPackWithId("com.lc.samurai.assassin.free.starterpack");
 
-		starterPackImpulsesAmount.text = "X" + starterPack.ImpulsesAmount;
-		starterPackShieldsAmount.text = "X" + starterPack.ShieldsAmount;
-		starterPackMultipliersAmount.text = "X" + starterPack.MultipliersAmount;
-		starterPackBucksAmount.text = "X" + starterPack.BucksAmount;
-		starterPackCoinsAmount.text = "X" + starterPack.CoinsAmount;
+		starterPackImpulsesAmount.text = "X" + starterPackData.ImpulsesAmount;
+		starterPackShieldsAmount.text = "X" + starterPackData.ShieldsAmount;
+		starterPackMultipliersAmount.text = "X" + starterPackData.MultipliersAmount;
+		starterPackBucksAmount.text = "X" + starterPackData.BucksAmount;
+		starterPackCoinsAmount.text = "X" + starterPackData.CoinsAmount;
 	}
 	
 	private void setBoostPackAmounts()
 	{
-		Pack boostPack = PurchasesManager.Instance.GetPackWithId("com.lc.samurai.assassin.free.boostpack");
+		Pack boostPackData = PurchasesManager.Instance.GetPackWithId("com.lc.samurai.assassin.free.boostpack");
 
-		boostPackImpulsesAmount.text = "X" + boostPack.ImpulsesAmount;
-		boostPackShieldsAmount.text = "X" + boostPack.ShieldsAmount;
-		boostPackMultipliersAmount.text = "X" + boostPack.MultipliersAmount;
-		boostPackBucksAmount.text = "X" + boostPack.BucksAmount;
-		boostPackCoinsAmount.text = "X" + boostPack.CoinsAmount;
+		boostPackImpulsesAmount.text = "X" + boostPackData.ImpulsesAmount;
+		boostPackShieldsAmount.text = "X" + boostPackData.ShieldsAmount;
+		boostPackMultipliersAmount.text = "X" + boostPackData.MultipliersAmount;
+		boostPackBucksAmount.text = "X" + boostPackData.BucksAmount;
+		boostPackCoinsAmount.text = "X" + boostPackData.CoinsAmount;
 	}
 	
 	public void OnStarterPackClicked()
