@@ -110,9 +110,9 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
 
     private bool showOnLoadIfMustShowOnStart;
 
-    private CarouselPromotionsViewControllerUnityUI.NotifyCarouselShownOnStart notifyShownOnStart;
+    private NotifyCarouselShownOnStart notifyShownOnStart;
 
-    private CarouselPromotionsViewControllerUnityUI.NotifyCarouselClosed notifyClosed;
+    private NotifyCarouselClosed notifyClosed;
 
     private Vector2 hidePosition;
 
@@ -177,7 +177,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             bool result;
             if (dragging)
             {
-                result = ((float)Mathf.Abs(lastDeltaInputPosition.x) > minMoveToDrag);
+                result = (Mathf.Abs(lastDeltaInputPosition.x) > minMoveToDrag);
             }
             else
             {
@@ -278,16 +278,16 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     private bool checkShowOnStart(Promotions loadedPromotion)
     {
         Dictionary<string, string> optionsDictionary = loadedPromotion.GetOptionsDictionary();
-        int num = CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_INFINITE_TIMES;
+        int timesToShowOnStart = CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_INFINITE_TIMES;
         int promotionsHashCode = this.GetPromotionsHashCode();
         bool result;
         if (optionsDictionary.ContainsKey(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_KEY))
         {
             if (optionsDictionary.ContainsKey(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY))
             {
-                // If the value fails to parse, TryParse leaves num at 0. Then num2 < 0 never
-                // holds, so the carousel never shows on start.
-                int.TryParse(optionsDictionary[CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY], out num);
+                // If the value fails to parse, TryParse leaves timesToShowOnStart at 0. Then
+                // oldTimesToShowOnStart < 0 never holds, so the carousel never shows on start.
+                int.TryParse(optionsDictionary[CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY], out timesToShowOnStart);
             }
             // Reset when no version is stored, the stored version differs from
             // Application.version, or the stored hash is absent or differs from the current one.
@@ -299,14 +299,14 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             }
             // The version key always exists here after the reset above, so this reads the stored
             // count.
-            int num2 = (!PlayerPrefs.HasKey(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_VERSION_KEY)) ? 0 : PlayerPrefs.GetInt(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY);
+            int oldTimesToShowOnStart = (!PlayerPrefs.HasKey(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_VERSION_KEY)) ? 0 : PlayerPrefs.GetInt(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY);
             if (PlayerPrefs.HasKey(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY))
             {
-                // For example, with num = 2 the carousel shows on the first two starts of a
-                // version and promotion set, then stops until one of them changes.
-                if (num == CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_INFINITE_TIMES || num2 < num)
+                // For example, with timesToShowOnStart = 2 the carousel shows on the first two
+                // starts of a version and promotion set, then stops until one of them changes.
+                if (timesToShowOnStart == CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_INFINITE_TIMES || oldTimesToShowOnStart < timesToShowOnStart)
                 {
-                    PlayerPrefs.SetInt(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY, num2 + 1);
+                    PlayerPrefs.SetInt(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY, oldTimesToShowOnStart + 1);
                     return true;
                 }
             }
@@ -335,9 +335,9 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
                         this.UpdatePanelsMovement();
                         // panelIndex changes when a panel wraps around. Refresh the panel contents
                         // and the pager only then.
-                        if ((float)this.lastPanelIndex != (float)this.panelIndex)
+                        if (this.lastPanelIndex != this.panelIndex)
                         {
-                            this.lastPanelIndex = (float)this.panelIndex;
+                            this.lastPanelIndex = this.panelIndex;
                             this.UpdatePromotionsData();
                             this.UpdatePager();
                         }
@@ -360,7 +360,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
                 // Each show restarts at the first promotion with the panels in their initial
                 // layout.
                 this.ResetInitialVars();
-                base.StartCoroutine(this.MoveRectTransform(this.mainPanel, this.hidePosition, this.showPosition, this.mainPanelShowTime, this.mainPanelShowCurve, new CarouselPromotionsViewControllerUnityUI.NotifyEndMovementCallback(this.NotifyEndShow)));
+                base.StartCoroutine(this.MoveRectTransform(this.mainPanel, this.hidePosition, this.showPosition, this.mainPanelShowTime, this.mainPanelShowCurve, new NotifyEndMovementCallback(this.NotifyEndShow)));
                 CrossPromotionsExternal.OpenCarousel(showingOnStart);
             }
         }
@@ -370,7 +370,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     /// Calls carouselShownEvent once with true if the carousel is shown now, otherwise with false.
     /// If promotions have not loaded yet, the request waits up to maxTimeout seconds for the load.
     /// </summary>
-    public void ShowIfMustShowOnStart(CarouselPromotionsViewControllerUnityUI.NotifyCarouselShownOnStart carouselShownEvent, CarouselPromotionsViewControllerUnityUI.NotifyCarouselClosed carouselClosedEvent, float maxTimeout = 5f)
+    public void ShowIfMustShowOnStart(NotifyCarouselShownOnStart carouselShownEvent, NotifyCarouselClosed carouselClosedEvent, float maxTimeout = 5f)
     {
         this.notifyShownOnStart = carouselShownEvent;
         this.notifyClosed = carouselClosedEvent;
@@ -402,7 +402,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
         }
         else if (this.promotions == null)
         {
-            base.StartCoroutine(this.ShowOnStartTimeoutCoroutinne());
+            base.StartCoroutine(this.ShowOnStartTimeoutCoroutine());
             this.showOnLoadIfMustShowOnStart = true;
         }
         else
@@ -420,7 +420,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     /// Clearing the flag stops a later load from showing the carousel after the caller has already
     /// been told false.
     /// </summary>
-    private IEnumerator ShowOnStartTimeoutCoroutinne()
+    private IEnumerator ShowOnStartTimeoutCoroutine()
     {
         yield return new WaitForSeconds(CarouselPromotionsViewControllerUnityUI.showOnStartTimeout);
         this.showOnLoadIfMustShowOnStart = false;
@@ -429,7 +429,6 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             this.notifyShownOnStart(false);
             this.notifyShownOnStart = null;
         }
-        yield break;
     }
 
     public bool IsActive()
@@ -448,7 +447,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             if (this.mainPanel.gameObject.activeSelf)
             {
                 this.inMainPanelTransition = true;
-                base.StartCoroutine(this.MoveRectTransform(this.mainPanel, this.showPosition, this.hidePosition, this.mainPanelHideTime, this.mainPanelHideCurve, new CarouselPromotionsViewControllerUnityUI.NotifyEndMovementCallback(this.NotifyEndHide)));
+                base.StartCoroutine(this.MoveRectTransform(this.mainPanel, this.showPosition, this.hidePosition, this.mainPanelHideTime, this.mainPanelHideCurve, new NotifyEndMovementCallback(this.NotifyEndHide)));
                 CrossPromotionsExternal.CloseCarousel();
                 if (this.notifyClosed != null)
                 {
@@ -475,7 +474,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     /// invokes callback. Clamping timer at 0 makes the last frame land on curve(1). If time is 0 or
     /// less, the loop is skipped and the position is never set before the callback.
     /// </summary>
-    public IEnumerator MoveRectTransform(RectTransform panel, Vector2 positionFrom, Vector2 positionTo, float time, AnimationCurve curve, CarouselPromotionsViewControllerUnityUI.NotifyEndMovementCallback callback)
+    public IEnumerator MoveRectTransform(RectTransform panel, Vector2 positionFrom, Vector2 positionTo, float time, AnimationCurve curve, NotifyEndMovementCallback callback)
     {
         float timer = time;
         while (timer > 0f)
@@ -489,7 +488,6 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             yield return null;
         }
         callback();
-        yield break;
     }
 
     public void ShowPromotionGame(string title, int order, string url)
@@ -527,27 +525,27 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
         this.panelOffset = this.initPromotionalPanel.offsetMax.x;
         this.maxPanelPosition = this.initPromotionalPanel.rect.size.x + this.panelOffset / 2f;
         this.minPanelPosition = -(this.initPromotionalPanel.rect.size.x - this.panelOffset / 2f);
-        RectTransform component = UnityEngine.Object.Instantiate<RectTransform>(this.initPromotionalPanel).GetComponent<RectTransform>();
-        component.name = this.initPromotionalPanel.name;
-        component.SetParent(this.initPromotionalPanel.parent);
-        component.localScale = Vector3.one;
-        component.sizeDelta = this.initPromotionalPanel.sizeDelta;
-        component.anchoredPosition = Vector2.right * this.minPanelPosition;
-        RectTransform component2 = UnityEngine.Object.Instantiate<RectTransform>(this.initPromotionalPanel).GetComponent<RectTransform>();
-        component2.name = this.initPromotionalPanel.name;
-        component2.SetParent(this.initPromotionalPanel.parent);
-        component2.localScale = Vector3.one;
-        component2.sizeDelta = this.initPromotionalPanel.sizeDelta;
-        component2.anchoredPosition = Vector2.right * (this.initPromotionalPanel.rect.size.x + this.panelOffset / 2f);
-        this.panelsList.Add(component);
+        RectTransform leftPanel = UnityEngine.Object.Instantiate<RectTransform>(this.initPromotionalPanel).GetComponent<RectTransform>();
+        leftPanel.name = this.initPromotionalPanel.name;
+        leftPanel.SetParent(this.initPromotionalPanel.parent);
+        leftPanel.localScale = Vector3.one;
+        leftPanel.sizeDelta = this.initPromotionalPanel.sizeDelta;
+        leftPanel.anchoredPosition = Vector2.right * this.minPanelPosition;
+        RectTransform rightPanel = UnityEngine.Object.Instantiate<RectTransform>(this.initPromotionalPanel).GetComponent<RectTransform>();
+        rightPanel.name = this.initPromotionalPanel.name;
+        rightPanel.SetParent(this.initPromotionalPanel.parent);
+        rightPanel.localScale = Vector3.one;
+        rightPanel.sizeDelta = this.initPromotionalPanel.sizeDelta;
+        rightPanel.anchoredPosition = Vector2.right * (this.initPromotionalPanel.rect.size.x + this.panelOffset / 2f);
+        this.panelsList.Add(leftPanel);
         this.panelsList.Add(this.initPromotionalPanel);
-        this.panelsList.Add(component2);
-        this.panelsInitPositions.Add(component.anchoredPosition);
+        this.panelsList.Add(rightPanel);
+        this.panelsInitPositions.Add(leftPanel.anchoredPosition);
         this.panelsInitPositions.Add(this.initPromotionalPanel.anchoredPosition);
-        this.panelsInitPositions.Add(component2.anchoredPosition);
-        this.beforeMovePanelPositions.Add(component, Vector2.zero);
+        this.panelsInitPositions.Add(rightPanel.anchoredPosition);
+        this.beforeMovePanelPositions.Add(leftPanel, Vector2.zero);
         this.beforeMovePanelPositions.Add(this.initPromotionalPanel, Vector2.zero);
-        this.beforeMovePanelPositions.Add(component2, Vector2.zero);
+        this.beforeMovePanelPositions.Add(rightPanel, Vector2.zero);
         // Spacing between neighbouring panels. Every shift, snap and wrap moves by this amount.
         this.panelsDistance = this.panelsList[1].anchoredPosition.x - this.panelsList[0].anchoredPosition.x;
     }
@@ -555,7 +553,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     private void ResetInitialVars()
     {
         this.panelIndex = this.promotions.Count - 1;
-        this.lastPanelIndex = (float)this.panelIndex;
+        this.lastPanelIndex = this.panelIndex;
         this.dragging = false;
         this.initDragging = false;
         this.initAnimationTimer = this.timeToAnimate;
@@ -579,7 +577,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             this.touching = true;
             // Only presses at or above this fraction of the screen height, from 0 at the bottom to
             // 1 at the top, start a drag.
-            if (Input.mousePosition.y / (float)Screen.height >= this.minDragableScreenHeight)
+            if (Input.mousePosition.y / Screen.height >= this.minDragableScreenHeight)
             {
                 this.initInputPosition = Input.mousePosition;
                 this.lastDeltaInputPosition = Vector2.zero;
@@ -596,7 +594,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             this.auxDeltaInput = (Vector2)Input.mousePosition - this.initInputPosition;
             // Movement within minMoveToDrag is ignored, which keeps small jitter out of the drag
             // offset.
-            if ((float)Mathf.Abs(this.auxDeltaInput.x) > this.minMoveToDrag)
+            if (Mathf.Abs(this.auxDeltaInput.x) > this.minMoveToDrag)
             {
                 this.lastDeltaInputPosition = this.auxDeltaInput;
             }
@@ -607,14 +605,14 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             {
                 if (this.draggingTime > 0f)
                 {
-                    if ((float)Mathf.Abs(this.lastDeltaInputPosition.x) > 0f)
+                    if (Mathf.Abs(this.lastDeltaInputPosition.x) > 0f)
                     {
                         if (this.maxTimeToSwipe > this.draggingTime)
                         {
                             // A swipe needs a release within maxTimeToSwipe and a speed above
                             // minSpeedToSwipe in pixels per second. For example, 300 px in 0.2 s
                             // is 1500 px/s. A positive x sets swappingLeft.
-                            if ((float)Mathf.Abs(this.lastDeltaInputPosition.x / this.draggingTime) > this.minSpeedToSwipe)
+                            if (Mathf.Abs(this.lastDeltaInputPosition.x / this.draggingTime) > this.minSpeedToSwipe)
                             {
                                 if (this.lastDeltaInputPosition.x > 0f)
                                 {
@@ -646,18 +644,18 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     private void UpdatePromotionsData()
     {
         // Panels are sorted left to right so that index i maps to promotion panelIndex + i.
-        this.panelsList.Sort(new Comparison<RectTransform>(this.ComparePanelsOrder));
-        int num = 0;
+        this.panelsList.Sort(this.ComparePanelsOrder);
+        int promotionIndex = 0;
         for (int i = 0; i < this.panelsList.Count; i++)
         {
             // Mod keeps the index in range when panelIndex + i passes Count.
-            num = this.Mod(this.panelIndex + i, this.promotions.Count);
-            CarouselPanelViewUnityUI component = this.panelsList[i].GetComponent<CarouselPanelViewUnityUI>();
-            component.icon.texture = this.promotions[num].icon;
-            component.image.texture = this.promotions[num].image;
-            component.order = this.promotions[num].order;
-            component.url = this.promotions[num].url;
-            component.title = this.promotions[num].title;
+            promotionIndex = this.Mod(this.panelIndex + i, this.promotions.Count);
+            CarouselPanelViewUnityUI panelView = this.panelsList[i].GetComponent<CarouselPanelViewUnityUI>();
+            panelView.icon.texture = this.promotions[promotionIndex].icon;
+            panelView.image.texture = this.promotions[promotionIndex].image;
+            panelView.order = this.promotions[promotionIndex].order;
+            panelView.url = this.promotions[promotionIndex].url;
+            panelView.title = this.promotions[promotionIndex].title;
         }
     }
 
@@ -697,9 +695,9 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
 
     private void OnDragReset()
     {
-        foreach (RectTransform rectTransform in this.panelsList)
+        foreach (RectTransform panel in this.panelsList)
         {
-            this.beforeMovePanelPositions[rectTransform] = rectTransform.anchoredPosition;
+            this.beforeMovePanelPositions[panel] = panel.anchoredPosition;
         }
         this.initAnimationTimer = this.timeToAnimate;
         this.moveAnimationTimer = 0f;
@@ -709,34 +707,30 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
 
     private void UpdateDraggingPanelPositions()
     {
-        using (List<RectTransform>.Enumerator enumerator = this.panelsList.GetEnumerator())
+        foreach (RectTransform panel in this.panelsList)
         {
-            while (enumerator.MoveNext())
-            {
-                RectTransform rectTransform = enumerator.Current;
-                rectTransform.anchoredPosition = this.beforeMovePanelPositions[rectTransform] + Vector2.right * this.lastDeltaInputPosition.x;
-            }
+            panel.anchoredPosition = this.beforeMovePanelPositions[panel] + Vector2.right * this.lastDeltaInputPosition.x;
         }
-        foreach (RectTransform rectTransform2 in this.panelsList)
+        foreach (RectTransform panel in this.panelsList)
         {
-            if (rectTransform2.anchoredPosition.x < this.minPanelPosition)
+            if (panel.anchoredPosition.x < this.minPanelPosition)
             {
                 // Wrap only when the rightmost panel has become the centre. The panel that fell
                 // off the left moves past the right end, and its drag base is shifted so it keeps
                 // following the finger.
                 if (this.panelsList[this.panelsList.Count - 1] == this.GetCenteredPanel())
                 {
-                    rectTransform2.anchoredPosition = this.GetRighterPanel().anchoredPosition + Vector2.right * this.panelsDistance;
-                    this.beforeMovePanelPositions[rectTransform2] = rectTransform2.anchoredPosition - Vector2.right * this.lastDeltaInputPosition.x;
+                    panel.anchoredPosition = this.GetRighterPanel().anchoredPosition + Vector2.right * this.panelsDistance;
+                    this.beforeMovePanelPositions[panel] = panel.anchoredPosition - Vector2.right * this.lastDeltaInputPosition.x;
                     this.panelIndex = this.Mod(this.panelIndex + 1, this.promotions.Count);
                 }
             }
-            else if (rectTransform2.anchoredPosition.x > this.maxPanelPosition)
+            else if (panel.anchoredPosition.x > this.maxPanelPosition)
             {
                 if (this.panelsList[0] == this.GetCenteredPanel())
                 {
-                    rectTransform2.anchoredPosition = this.GetLefterPanel().anchoredPosition - Vector2.right * this.panelsDistance;
-                    this.beforeMovePanelPositions[rectTransform2] = rectTransform2.anchoredPosition - Vector2.right * this.lastDeltaInputPosition.x;
+                    panel.anchoredPosition = this.GetLefterPanel().anchoredPosition - Vector2.right * this.panelsDistance;
+                    this.beforeMovePanelPositions[panel] = panel.anchoredPosition - Vector2.right * this.lastDeltaInputPosition.x;
                     this.panelIndex = this.Mod(this.panelIndex - 1, this.promotions.Count);
                 }
             }
@@ -745,40 +739,40 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
 
     private void UpdateSwappingPositions()
     {
-        float num = 0f;
+        float offset = 0f;
         if (this.swappingLeft)
         {
             this.swappingLeft = false;
             // A fast swipe shorter than half a panel still moves one panel. Longer drags have
             // already wrapped, so they just settle onto the grid.
-            if ((float)Mathf.Abs(this.lastDeltaInputPosition.x) < this.panelsDistance / 2f)
+            if (Mathf.Abs(this.lastDeltaInputPosition.x) < this.panelsDistance / 2f)
             {
-                num += this.panelsDistance;
+                offset += this.panelsDistance;
             }
         }
         else if (this.swappingRight)
         {
             this.swappingRight = false;
-            if ((float)Mathf.Abs(this.lastDeltaInputPosition.x) < this.panelsDistance / 2f)
+            if (Mathf.Abs(this.lastDeltaInputPosition.x) < this.panelsDistance / 2f)
             {
-                num -= this.panelsDistance;
+                offset -= this.panelsDistance;
             }
         }
         // Targets are recomputed on a swipe, or once after release. Otherwise the Lerp would chase
         // targets that change every frame.
-        if (num != 0f || (num == 0f && !this.initPanning))
+        if (offset != 0f || (offset == 0f && !this.initPanning))
         {
             this.initPanning = true;
             for (int i = 0; i < this.panelsList.Count; i++)
             {
-                this.beforeMovePanelPositions[this.panelsList[i]] = this.panelsInitPositions[i] + Vector2.right * num;
+                this.beforeMovePanelPositions[this.panelsList[i]] = this.panelsInitPositions[i] + Vector2.right * offset;
             }
         }
     }
 
     private void UpdatePanningPanelPositions()
     {
-        this.panelsList.Sort(new Comparison<RectTransform>(this.ComparePanelsOrder));
+        this.panelsList.Sort(this.ComparePanelsOrder);
         for (int i = 0; i < this.panelsList.Count; i++)
         {
             // An exponential ease toward the target. A higher panningSpeedMultiplier settles
@@ -786,24 +780,24 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             this.panelsList[i].anchoredPosition = Vector2.Lerp(this.panelsList[i].anchoredPosition, this.beforeMovePanelPositions[this.panelsList[i]], Time.deltaTime * this.panningSpeedMultiplier);
         }
         // Sorted again because the Lerp may have changed the order used by the wrap checks below.
-        this.panelsList.Sort(new Comparison<RectTransform>(this.ComparePanelsOrder));
-        foreach (RectTransform rectTransform in this.panelsList)
+        this.panelsList.Sort(this.ComparePanelsOrder);
+        foreach (RectTransform panel in this.panelsList)
         {
-            if (rectTransform.anchoredPosition.x < this.minPanelPosition)
+            if (panel.anchoredPosition.x < this.minPanelPosition)
             {
                 if (this.panelsList[this.panelsList.Count - 1] == this.GetCenteredPanel())
                 {
-                    this.beforeMovePanelPositions[rectTransform] = this.beforeMovePanelPositions[this.GetRighterPanel()] + Vector2.right * this.panelsDistance;
-                    rectTransform.anchoredPosition = this.GetRighterPanel().anchoredPosition + Vector2.right * this.panelsDistance;
+                    this.beforeMovePanelPositions[panel] = this.beforeMovePanelPositions[this.GetRighterPanel()] + Vector2.right * this.panelsDistance;
+                    panel.anchoredPosition = this.GetRighterPanel().anchoredPosition + Vector2.right * this.panelsDistance;
                     this.panelIndex = this.Mod(this.panelIndex + 1, this.promotions.Count);
                 }
             }
-            else if (rectTransform.anchoredPosition.x > this.maxPanelPosition)
+            else if (panel.anchoredPosition.x > this.maxPanelPosition)
             {
                 if (this.panelsList[0] == this.GetCenteredPanel())
                 {
-                    this.beforeMovePanelPositions[rectTransform] = this.beforeMovePanelPositions[this.GetLefterPanel()] - Vector2.right * this.panelsDistance;
-                    rectTransform.anchoredPosition = this.GetLefterPanel().anchoredPosition - Vector2.right * this.panelsDistance;
+                    this.beforeMovePanelPositions[panel] = this.beforeMovePanelPositions[this.GetLefterPanel()] - Vector2.right * this.panelsDistance;
+                    panel.anchoredPosition = this.GetLefterPanel().anchoredPosition - Vector2.right * this.panelsDistance;
                     this.panelIndex = this.Mod(this.panelIndex - 1, this.promotions.Count);
                 }
             }
@@ -830,14 +824,10 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             if (this.betweenAnimationStepsTimer <= 0f)
             {
                 this.moveAnimationTimer = this.animationTimeStep;
-                using (List<RectTransform>.Enumerator enumerator = this.panelsList.GetEnumerator())
+                foreach (RectTransform panel in this.panelsList)
                 {
-                    while (enumerator.MoveNext())
-                    {
-                        RectTransform rectTransform = enumerator.Current;
-                        this.beforeMovePanelPositions[rectTransform] = rectTransform.anchoredPosition;
-                        this.afterAnimatePanelPositions[rectTransform] = rectTransform.anchoredPosition - Vector2.right * this.panelsDistance;
-                    }
+                    this.beforeMovePanelPositions[panel] = panel.anchoredPosition;
+                    this.afterAnimatePanelPositions[panel] = panel.anchoredPosition - Vector2.right * this.panelsDistance;
                 }
             }
             else
@@ -855,32 +845,32 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
                 this.moveAnimationTimer = 0f;
                 this.betweenAnimationStepsTimer = this.timeBetweenAnimations;
             }
-            foreach (RectTransform rectTransform2 in this.panelsList)
+            foreach (RectTransform panel in this.panelsList)
             {
-                rectTransform2.anchoredPosition = Vector2.Lerp(this.beforeMovePanelPositions[rectTransform2], this.afterAnimatePanelPositions[rectTransform2], this.animateCarouselCurve.Evaluate(1f - this.moveAnimationTimer / this.animationTimeStep));
+                panel.anchoredPosition = Vector2.Lerp(this.beforeMovePanelPositions[panel], this.afterAnimatePanelPositions[panel], this.animateCarouselCurve.Evaluate(1f - this.moveAnimationTimer / this.animationTimeStep));
             }
-            this.panelsList.Sort(new Comparison<RectTransform>(this.ComparePanelsOrder));
-            foreach (RectTransform rectTransform3 in this.panelsList)
+            this.panelsList.Sort(this.ComparePanelsOrder);
+            foreach (RectTransform panel in this.panelsList)
             {
-                if (rectTransform3.anchoredPosition.x < this.minPanelPosition)
+                if (panel.anchoredPosition.x < this.minPanelPosition)
                 {
                     if (this.panelsList[this.panelsList.Count - 1] == this.GetCenteredPanel())
                     {
                         // The wrapped panel gets start and end points one spacing past the
                         // rightmost panel, so it moves in step with the others.
-                        this.beforeMovePanelPositions[rectTransform3] = this.beforeMovePanelPositions[this.GetRighterPanel()] + Vector2.right * this.panelsDistance;
-                        this.afterAnimatePanelPositions[rectTransform3] = this.afterAnimatePanelPositions[this.GetRighterPanel()] + Vector2.right * this.panelsDistance;
-                        rectTransform3.anchoredPosition = this.GetRighterPanel().anchoredPosition + Vector2.right * this.panelsDistance;
+                        this.beforeMovePanelPositions[panel] = this.beforeMovePanelPositions[this.GetRighterPanel()] + Vector2.right * this.panelsDistance;
+                        this.afterAnimatePanelPositions[panel] = this.afterAnimatePanelPositions[this.GetRighterPanel()] + Vector2.right * this.panelsDistance;
+                        panel.anchoredPosition = this.GetRighterPanel().anchoredPosition + Vector2.right * this.panelsDistance;
                         this.panelIndex = this.Mod(this.panelIndex + 1, this.promotions.Count);
                     }
                 }
-                else if (rectTransform3.anchoredPosition.x > this.maxPanelPosition)
+                else if (panel.anchoredPosition.x > this.maxPanelPosition)
                 {
                     if (this.panelsList[0] == this.GetCenteredPanel())
                     {
-                        this.beforeMovePanelPositions[rectTransform3] = this.beforeMovePanelPositions[this.GetLefterPanel()] - Vector2.right * this.panelsDistance;
-                        this.afterAnimatePanelPositions[rectTransform3] = this.afterAnimatePanelPositions[this.GetLefterPanel()] - Vector2.right * this.panelsDistance;
-                        rectTransform3.anchoredPosition = this.GetLefterPanel().anchoredPosition - Vector2.right * this.panelsDistance;
+                        this.beforeMovePanelPositions[panel] = this.beforeMovePanelPositions[this.GetLefterPanel()] - Vector2.right * this.panelsDistance;
+                        this.afterAnimatePanelPositions[panel] = this.afterAnimatePanelPositions[this.GetLefterPanel()] - Vector2.right * this.panelsDistance;
+                        panel.anchoredPosition = this.GetLefterPanel().anchoredPosition - Vector2.right * this.panelsDistance;
                         this.panelIndex = this.Mod(this.panelIndex - 1, this.promotions.Count);
                     }
                 }
@@ -894,51 +884,47 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     /// </summary>
     private RectTransform GetCenteredPanel()
     {
-        float num = float.MaxValue;
-        RectTransform result = null;
-        using (List<RectTransform>.Enumerator enumerator = this.panelsList.GetEnumerator())
+        float smallestDistance = float.MaxValue;
+        RectTransform centeredPanel = null;
+        foreach (RectTransform panel in this.panelsList)
         {
-            while (enumerator.MoveNext())
+            if (Mathf.Abs(panel.localPosition.x) + this.panelOffset / 2f < smallestDistance)
             {
-                RectTransform rectTransform = enumerator.Current;
-                if ((float)Mathf.Abs(rectTransform.localPosition.x) + this.panelOffset / 2f < num)
-                {
-                    result = rectTransform;
-                    num = (float)Mathf.Abs(rectTransform.localPosition.x);
-                }
+                centeredPanel = panel;
+                smallestDistance = Mathf.Abs(panel.localPosition.x);
             }
         }
-        return result;
+        return centeredPanel;
     }
 
     private RectTransform GetLefterPanel()
     {
-        float num = float.MaxValue;
-        RectTransform result = null;
-        foreach (RectTransform rectTransform in this.panelsList)
+        float smallestDistance = float.MaxValue;
+        RectTransform lefterPanel = null;
+        foreach (RectTransform panel in this.panelsList)
         {
-            if (rectTransform.localPosition.x < num)
+            if (panel.localPosition.x < smallestDistance)
             {
-                result = rectTransform;
-                num = rectTransform.localPosition.x;
+                lefterPanel = panel;
+                smallestDistance = panel.localPosition.x;
             }
         }
-        return result;
+        return lefterPanel;
     }
 
     private RectTransform GetRighterPanel()
     {
-        float num = float.MinValue;
-        RectTransform result = null;
-        foreach (RectTransform rectTransform in this.panelsList)
+        float highestDistance = float.MinValue;
+        RectTransform righterPanel = null;
+        foreach (RectTransform panel in this.panelsList)
         {
-            if (rectTransform.localPosition.x > num)
+            if (panel.localPosition.x > highestDistance)
             {
-                result = rectTransform;
-                num = rectTransform.localPosition.x;
+                righterPanel = panel;
+                highestDistance = panel.localPosition.x;
             }
         }
-        return result;
+        return righterPanel;
     }
 
     /// <summary>
@@ -949,10 +935,10 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     {
         for (int i = 0; i < this.promotions.Count; i++)
         {
-            CarouselPromotion value = this.promotions[i];
-            int index = UnityEngine.Random.Range(i, this.promotions.Count);
-            this.promotions[i] = this.promotions[index];
-            this.promotions[index] = value;
+            CarouselPromotion temp = this.promotions[i];
+            int randomIndex = UnityEngine.Random.Range(i, this.promotions.Count);
+            this.promotions[i] = this.promotions[randomIndex];
+            this.promotions[randomIndex] = temp;
         }
         this.promotions.Sort(delegate (CarouselPromotion iPromo1, CarouselPromotion iPromo2)
         {
@@ -967,20 +953,20 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     /// </summary>
     public int GetPromotionsHashCode()
     {
-        string text = string.Empty;
+        string bundleIds = string.Empty;
         List<CarouselPromotion> sortedPromotions = new List<CarouselPromotion>(this.promotions);
         sortedPromotions.Sort(delegate (CarouselPromotion iPromo1, CarouselPromotion iPromo2)
         {
             return iPromo1.order != iPromo2.order ? iPromo1.order.CompareTo(iPromo2.order) : string.CompareOrdinal(iPromo1.bundleId, iPromo2.bundleId);
         });
-        foreach (PromotionItem promotionItem in sortedPromotions)
+        foreach (PromotionItem promotion in sortedPromotions)
         {
-            if (promotionItem != null && promotionItem.bundleId != null)
+            if (promotion != null && promotion.bundleId != null)
             {
-                text += promotionItem.bundleId;
+                bundleIds += promotion.bundleId;
             }
         }
-        return BitConverter.ToInt32(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(text)), 0);
+        return BitConverter.ToInt32(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(bundleIds)), 0);
     }
 
     private int ComparePanelsOrder(RectTransform panelA, RectTransform panelB)
@@ -994,12 +980,12 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     /// </summary>
     private int Mod(int number, int n)
     {
-        int num = number % n;
-        if (num >= 0)
+        int remainder = number % n;
+        if (remainder >= 0)
         {
-            return num;
+            return remainder;
         }
-        return num + n;
+        return remainder + n;
     }
 
     public delegate void NotifyEndMovementCallback();
