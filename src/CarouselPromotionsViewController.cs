@@ -343,7 +343,7 @@ public class CarouselPromotionsViewController : CrossPromotionsViewController
             if (this.promotions == null)
             {
                 showOnLoadIfMustShowOnStart = true;
-                StartCoroutine(ShowOnStartTimeoutCoroutinne());
+                StartCoroutine(ShowOnStartTimeoutCoroutine());
             }
             else
             {
@@ -357,7 +357,7 @@ public class CarouselPromotionsViewController : CrossPromotionsViewController
         }
     }
 
-    private IEnumerator ShowOnStartTimeoutCoroutinne()
+    private IEnumerator ShowOnStartTimeoutCoroutine()
     {
         yield return new WaitForSeconds(showOnStartTimeout);
 
@@ -585,20 +585,20 @@ public class CarouselPromotionsViewController : CrossPromotionsViewController
     {
         panelsList.Sort(ComparePanelsOrder);
         CarouselPanelView currentCarouselPanelView;
-        int id = 0;
+        int promotionIndex = 0;
         for (int i = 0; i < panelsList.Count; i++)
         {
             // Panels are sorted left to right, so slot i shows promotion panelIndex+i, wrapped.
             // With 4 promotions and panelIndex 3, the slots show 3, 0 and 1.
-            id = Mod((panelIndex + i), promotions.Count);
+            promotionIndex = Mod((panelIndex + i), promotions.Count);
 
             currentCarouselPanelView = panelsList[i].GetComponent<CarouselPanelView>();
 
-            currentCarouselPanelView.icon.mainTexture = promotions[id].icon;
-            currentCarouselPanelView.image.mainTexture = promotions[id].image;
-            currentCarouselPanelView.order = promotions[id].order;
-            currentCarouselPanelView.url = promotions[id].url;
-            currentCarouselPanelView.title = promotions[id].title;
+            currentCarouselPanelView.icon.mainTexture = promotions[promotionIndex].icon;
+            currentCarouselPanelView.image.mainTexture = promotions[promotionIndex].image;
+            currentCarouselPanelView.order = promotions[promotionIndex].order;
+            currentCarouselPanelView.url = promotions[promotionIndex].url;
+            currentCarouselPanelView.title = promotions[promotionIndex].title;
 
         }
     }
@@ -945,32 +945,23 @@ public class CarouselPromotionsViewController : CrossPromotionsViewController
     /// </summary>
     public int GetPromotionsHashCode()
     {
-        int result = 0;
-        string temp = string.Empty;
+        string bundleIds = string.Empty;
         List<CarouselPromotion> sortedPromotions = new List<CarouselPromotion>(promotions);
         sortedPromotions.Sort((iPromo1, iPromo2) => iPromo1.order != iPromo2.order ? iPromo1.order.CompareTo(iPromo2.order) : string.CompareOrdinal(iPromo1.bundleId, iPromo2.bundleId));
         foreach(var promo in sortedPromotions)
         {
             if (promo != null && promo.bundleId!=null)
             {
-                temp += promo.bundleId;
+                bundleIds += promo.bundleId;
             }
         }
 
-        result = BitConverter.ToInt32(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(temp)), 0);
-
-        return result;
+        return BitConverter.ToInt32(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(bundleIds)), 0);
     }
 
     private int ComparePanelsOrder(UIPanel panelA, UIPanel panelB)
     {
-        int result;
-
-        Vector2 vector = panelA.GetAnchorPosition();
-        Vector2 vector2 = panelB.GetAnchorPosition();
-        result = vector.x.CompareTo(vector2.x);
-
-        return result;
+        return panelA.GetAnchorPosition().x.CompareTo(panelB.GetAnchorPosition().x);
     }
 
     /// <summary>
@@ -979,7 +970,7 @@ public class CarouselPromotionsViewController : CrossPromotionsViewController
     /// </summary>
     private int Mod(int number, int n)
     {
-        int m = number % n;
-        return (m < 0) ? m + n : m;
+        int remainder = number % n;
+        return (remainder < 0) ? remainder + n : remainder;
     }
 }
