@@ -60,8 +60,7 @@ namespace AlleTro
 
 		public static AdMobAds Create(string adUnit)
 		{
-			var bridge = new AdMobAds(adUnit);
-			return bridge;
+			return new AdMobAds(adUnit);
 		}
 
 		#endregion

@@ -184,9 +184,9 @@ namespace AlleTro
 		public static string getProductLocalizedPrice(string productId) {
 			// Returns the literal "BUY" when the product details are not loaded, so the label can
 			// still be shown.
-			var p = AndroidInAppPurchaseManager.Instance.Inventory.GetProductDetails(productId);
-			if(p != null){
-				return p.LocalizedPrice;
+			var product = AndroidInAppPurchaseManager.Instance.Inventory.GetProductDetails(productId);
+			if(product != null){
+				return product.LocalizedPrice;
 			}
 			return "BUY";
 		}
@@ -196,10 +196,10 @@ namespace AlleTro
 		/// null input.
 		/// </summary>
 		public static ProductTemplate GetProductById(string productId) {
-			var p = AndroidInAppPurchaseManager.Instance.Inventory.GetProductDetails(productId);
-			ProductTemplate pt = ProductTemplate.Cast(p);
-			if(pt != null){
-				return pt;
+			var product = AndroidInAppPurchaseManager.Instance.Inventory.GetProductDetails(productId);
+			ProductTemplate productTemplate = ProductTemplate.Cast(product);
+			if(productTemplate != null){
+				return productTemplate;
 			}
 			return null;
 		}
@@ -230,10 +230,10 @@ namespace AlleTro
 		/// results come back through OnProductConsumed.
 		/// </summary>
 		public static void ConsumeAllItems() {
-			var l=AndroidInAppPurchaseManager.Client.Inventory.Purchases;
+			var purchases=AndroidInAppPurchaseManager.Client.Inventory.Purchases;
 
-			foreach (GooglePurchaseTemplate p in l) {
-				Consume(p.SKU);
+			foreach (GooglePurchaseTemplate purchase in purchases) {
+				Consume(purchase.SKU);
 			}
 		}
 		
@@ -262,9 +262,7 @@ namespace AlleTro
 		/// is whatever the notification manager assigns.
 		/// </summary>
 		public static int ScheduleNotification(int time, string message, bool sound, int badges, string name) {//Keept the same signature for backward compatibility
-			int id = -1;
-			id = AndroidNotificationManager.Instance.ScheduleLocalNotification (name, message, time);
-			return id;
+			return AndroidNotificationManager.Instance.ScheduleLocalNotification (name, message, time);
 		}
 		
 		/// <summary>
@@ -778,11 +776,11 @@ namespace AlleTro
 		/// answers later.
 		/// </summary>
 		public static Dialog Create(string title, string message, string yes, string no) {
-			Dialog d = new Dialog();
-			AndroidDialog aDialog = AndroidDialog.Create(title, message, yes, no);
-			aDialog.ActionComplete += d.OnDialogComplete;
+			Dialog dialog = new Dialog();
+			AndroidDialog androidDialog = AndroidDialog.Create(title, message, yes, no);
+			androidDialog.ActionComplete += dialog.OnDialogComplete;
 			
-			return d;
+			return dialog;
 		}
 		
 		
@@ -805,11 +803,11 @@ namespace AlleTro
 		public Action OnComplete = delegate(){};
 
 		public static Message Create(string title, string content) {
-			Message m = new Message();
-			AndroidMessage aMessage = AndroidMessage.Create(title, content, "Ok");
-			aMessage.OnComplete += m.OnMessageComplete;
+			Message message = new Message();
+			AndroidMessage androidMessage = AndroidMessage.Create(title, content, "Ok");
+			androidMessage.OnComplete += message.OnMessageComplete;
 			
-			return m;
+			return message;
 		}
 		
 		public void OnMessageComplete() {
@@ -845,7 +843,7 @@ namespace AlleTro
 			if (androidProduct == null) {
 				return null;
 			}
-			ProductTemplate p = new ProductTemplate {
+			return new ProductTemplate {
 				SKU = androidProduct.SKU,
 				price = androidProduct.Price,
 				title = androidProduct.Title,
@@ -857,7 +855,6 @@ namespace AlleTro
 				LocalizedPrice = androidProduct.LocalizedPrice,
 				originalJson = androidProduct.OriginalJson
 			};
-			return p;
 		}
 		
 		public float GetPrice() {
