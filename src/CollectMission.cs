@@ -61,12 +61,12 @@ public class CollectMission : MonoBehaviour
     }
     public void CheckTimeCollectMission()
     {
-        if (ExeededTimeCollectMission())
+        if (ExceededTimeCollectMission())
         {
             NewMission();
         }
     }
-    public bool ExeededTimeCollectMission()
+    public bool ExceededTimeCollectMission()
     {
         return (DateTime.Now.Ticks > missionTimeOut);
     }
@@ -105,7 +105,7 @@ public class CollectMission : MonoBehaviour
     public void NewMission()
     {
         // The index only moves forward once the current mission is met or the week has run out.
-        if (IsCollectMissionDone() || ExeededTimeCollectMission())
+        if (IsCollectMissionDone() || ExceededTimeCollectMission())
         {
             SetDeadline();
             // When the last mission is reached the index stays on it, so the final mission repeats
@@ -131,16 +131,16 @@ public class CollectMission : MonoBehaviour
         // The deadline keeps the calendar day seven days from now and sets the time to 03:00:00.
         // Called on a Tuesday at 22:00, it falls on the next Tuesday at 03:00, which is under
         // seven days away.
-        DateTime dtResult = new DateTime(nextWeek.Year, nextWeek.Month, nextWeek.Day, timeSet.Hour, timeSet.Minute, timeSet.Second);
+        DateTime deadline = new DateTime(nextWeek.Year, nextWeek.Month, nextWeek.Day, timeSet.Hour, timeSet.Minute, timeSet.Second);
 
-        missionTimeOut = dtResult.Ticks;
+        missionTimeOut = deadline.Ticks;
         GameData.SaveTimeCollectMission(missionTimeOut);
         GameData.SaveToDisk();
     }
     public TimeSpan GetTimeLeft()
     {
         // A past deadline gives zero here rather than a negative span.
-        return (new TimeSpan(ExeededTimeCollectMission() ? 0 : (missionTimeOut - DateTime.Now.Ticks)));
+        return (new TimeSpan(ExceededTimeCollectMission() ? 0 : (missionTimeOut - DateTime.Now.Ticks)));
     }
     public string GetTimeLeftStr()
     {
@@ -191,9 +191,9 @@ public class CollectMission : MonoBehaviour
             }
         }
     }
-    public bool IsMissionSucceed(int nMission)
+    public bool IsMissionSucceed(int missionIndex)
     {
-        return GameData.LoadCollectMissionSucceed(nMission);
+        return GameData.LoadCollectMissionSucceed(missionIndex);
     }
     void ShowGUI()
     {

@@ -53,11 +53,11 @@ public class DailyMission : MonoBehaviour
 
     public void CheckTimeDailyMission()
     {
-        if (ExeededTimeDailyMission())
+        if (ExceededTimeDailyMission())
             NewMission();
     }
 
-    public bool ExeededTimeDailyMission()
+    public bool ExceededTimeDailyMission()
     {
         // Deadline ticks come from local time, so the comparison also uses local DateTime.Now.
         return System.DateTime.Now.Ticks > missionTimeOut;
@@ -98,7 +98,7 @@ public class DailyMission : MonoBehaviour
     {
         // Starts a new mission only when the current one is finished or has expired; otherwise the
         // call does nothing.
-        if (IsDailyMissionDone() || ExeededTimeDailyMission())
+        if (IsDailyMissionDone() || ExceededTimeDailyMission())
         {
             // The reward must be set before the symbols, because SetReward reads the done flags
             // that SetSymbols clears.
@@ -120,10 +120,10 @@ public class DailyMission : MonoBehaviour
 
         // Copies only the local hour, minute and second, so before 03:00 the deadline is today at
         // 03:00, otherwise tomorrow at 03:00.
-        System.DateTime nowUTC = new System.DateTime(1, 1, 1, now.Hour, now.Minute, now.Second, System.DateTimeKind.Utc);
+        System.DateTime nowTimeOfDay = new System.DateTime(1, 1, 1, now.Hour, now.Minute, now.Second, System.DateTimeKind.Utc);
 
         System.DateTime newMissionTime;
-        if (nowUTC.CompareTo(deadline) < 0)
+        if (nowTimeOfDay.CompareTo(deadline) < 0)
         {
             newMissionTime = new System.DateTime(now.Year, now.Month, now.Day, deadline.Hour, deadline.Minute, deadline.Second);
         }
@@ -183,7 +183,7 @@ public class DailyMission : MonoBehaviour
     public System.TimeSpan GetTimeLeft()
     {
         System.TimeSpan time;
-        if (ExeededTimeDailyMission())
+        if (ExceededTimeDailyMission())
             time = new System.TimeSpan(0);
         else
             time = new System.TimeSpan(missionTimeOut - System.DateTime.Now.Ticks);
@@ -194,14 +194,14 @@ public class DailyMission : MonoBehaviour
     {
         System.TimeSpan time = GetTimeLeft();
 
-        string dateTime = string.Empty;
+        string timeLeft = string.Empty;
         // Only the hours part is shown, so spans of 24 hours or more would lose the days; the 3
         // a.m. deadline keeps the span under a day.
-        dateTime += time.Hours < 10 ? "0" + time.Hours + ":" : time.Hours + ":";
-        dateTime += time.Minutes < 10 ? "0" + time.Minutes + ":" : time.Minutes + ":";
-        dateTime += time.Seconds < 10 ? "0" + time.Seconds : time.Seconds + string.Empty;
+        timeLeft += time.Hours < 10 ? "0" + time.Hours + ":" : time.Hours + ":";
+        timeLeft += time.Minutes < 10 ? "0" + time.Minutes + ":" : time.Minutes + ":";
+        timeLeft += time.Seconds < 10 ? "0" + time.Seconds : time.Seconds + string.Empty;
 
-        return dateTime;
+        return timeLeft;
     }
 
     public string GetSymbol1()

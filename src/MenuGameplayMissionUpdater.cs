@@ -40,7 +40,7 @@ public class MenuGameplayMissionUpdater : MonoBehaviour {
 			float missionProgress = Missions.Instance.GetMissionProgress(missionToShowIndex);
 
 			// The old suffix is always stripped first, so skipped missions show no stale progress.
-			removePregressTextFrom(missionGroupIndex);
+			removeProgressTextFrom(missionGroupIndex);
 			
 			if( Missions.Instance.IsOneRaceMission(missionToShowIndex) && !showOneRaceMissions )
 				continue;
@@ -59,9 +59,9 @@ public class MenuGameplayMissionUpdater : MonoBehaviour {
 		}
 	}
 
-	private void removePregressTextFrom(int missionLabelIndex) {
-		int indexOfTwoDots = missionLabels[missionLabelIndex].text.IndexOf(":");
-		if( indexOfTwoDots >= 0 )
-			missionLabels[missionLabelIndex].text = missionLabels[missionLabelIndex].text.Remove(indexOfTwoDots);
+	private void removeProgressTextFrom(int missionLabelIndex) {
+		int indexOfColon = missionLabels[missionLabelIndex].text.IndexOf(":");
+		if( indexOfColon >= 0 )
+			missionLabels[missionLabelIndex].text = missionLabels[missionLabelIndex].text.Remove(indexOfColon);
 	}
 }
