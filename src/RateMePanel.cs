@@ -40,14 +40,14 @@ public class RateMePanel : MonoBehaviour
     private static string PlayerPrefsFirstPlayDate = "RateMeFirstPlayDate";
     private static string PlayerPrefsLastShown = "RateMeLastShown";
     private static string PlayerPrefsNumSessions = "RateNumSessions";
-    private static string PlayerPrefsPosponed = "RateMePosponed";
+    private static string PlayerPrefsPostponed = "RateMePosponed";
     private static string PlayerPrefsCompleted = "RateMeCompleted";
     private static string PlayerPrefsNumberTimesPopUpShown = "RateMeNumberTimesPopUpShown";
 
     private int _numSessionsFirstDay;
     private int _numSecondsFirstDay;
     private int _secondsAfterFirstDay;
-    private int _secondsfterFirstDayPopUpShown;
+    private int _secondsAfterFirstDayPopUpShown;
     private float _calmConditionsDelay;
 
     private System.DateTime _calmConditionsStartedTime;
@@ -72,7 +72,7 @@ public class RateMePanel : MonoBehaviour
     private void Awake()
     {
         _completed = PlayerPrefs.GetInt(PlayerPrefsCompleted, 0) == 1;
-        _postponed = PlayerPrefs.GetInt(PlayerPrefsPosponed, 0) == 1;
+        _postponed = PlayerPrefs.GetInt(PlayerPrefsPostponed, 0) == 1;
 
 
         // An empty value means first launch, so now becomes the first play date and Save below
@@ -183,7 +183,7 @@ public class RateMePanel : MonoBehaviour
         _numSessionsFirstDay = 2;
         _numSecondsFirstDay = 240;
         _secondsAfterFirstDay = 0;
-        _secondsfterFirstDayPopUpShown = 2 * 24 * 3600;
+        _secondsAfterFirstDayPopUpShown = 2 * 24 * 3600;
         _calmConditionsDelay = 0.3f;
 
         _minPlayerLevel = 4;
@@ -195,7 +195,7 @@ public class RateMePanel : MonoBehaviour
         PlayerPrefs.SetString(PlayerPrefsFirstPlayDate, _firstPlayDate.ToString());
         PlayerPrefs.SetString(PlayerPrefsLastShown, _popUpLastShown.ToString());
         PlayerPrefs.SetInt(PlayerPrefsNumSessions, _currentNumSessionsFirstDay);
-        PlayerPrefs.SetInt(PlayerPrefsPosponed, _postponed ? 1 : 0);
+        PlayerPrefs.SetInt(PlayerPrefsPostponed, _postponed ? 1 : 0);
         PlayerPrefs.SetInt(PlayerPrefsCompleted, _completed ? 1 : 0);
 
         PlayerPrefs.SetInt(PlayerPrefsNumberTimesPopUpShown, _numberTimesPopUpShown);
@@ -376,7 +376,7 @@ public class RateMePanel : MonoBehaviour
 
     bool CheckPostponedShowConditions()
     {
-        return ((System.DateTime.Now - _popUpLastShown).TotalSeconds >= _secondsfterFirstDayPopUpShown);
+        return ((System.DateTime.Now - _popUpLastShown).TotalSeconds >= _secondsAfterFirstDayPopUpShown);
     }
     bool CheckPlayerLevel()
     {
@@ -462,9 +462,7 @@ public class RateMePanel : MonoBehaviour
 
     string ChooseEmail()
     {
-		string email = "support@studio.example";
-
-        return email;
+        return "support@studio.example";
     }
 
     public void OpenMainPanel()

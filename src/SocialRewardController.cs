@@ -56,13 +56,13 @@ public class SocialRewardController : MonoBehaviour
 		AlleTro.Bridge.OnPackageInstalled -= checkPackageInstalled;
 	}
 
-	private void checkPackageInstalled(string packageId, bool result)
+	private void checkPackageInstalled(string packageId, bool installed)
 	{
 		foreach(string socialNetwork in socialNetworkDictionary.Keys)
 		{
 			// Matches on PackageId while the check was sent with PackageName. Both hold the same
 			// string for every entry, and they must stay equal.
-			if(socialNetworkDictionary[socialNetwork].PackageId == packageId && result)
+			if(socialNetworkDictionary[socialNetwork].PackageId == packageId && installed)
 			{
 				socialNetworkDictionary[socialNetwork].PackageIsInstalled();
 			}
