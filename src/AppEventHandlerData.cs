@@ -17,7 +17,7 @@ public class AppEventHandlerData : ScriptableObject
                 instance = Resources.Load("AppEventHandlerData") as AppEventHandlerData;
                 if(instance == null)
                 {
-                    instance = CreateInstance<AppEventHandlerData>() as AppEventHandlerData;
+                    instance = CreateInstance<AppEventHandlerData>();
                 }
             }
             return instance;

@@ -88,15 +88,15 @@ public class CrashReporter : MonoBehaviour
         form.AddField("api_paste_code", message);
         form.AddField("api_user_key", "YOUR_PASTEBIN_USER_KEY");
 
-        WWW w = new WWW("http://pastebin.com/api/api_post.php", form);
-        yield return w;
-        if (!string.IsNullOrEmpty(w.error))
+        WWW request = new WWW("http://pastebin.com/api/api_post.php", form);
+        yield return request;
+        if (!string.IsNullOrEmpty(request.error))
         {
-            print(w.error);
+            print(request.error);
         }
         else
         {
-            print(w.text);
+            print(request.text);
         }
     }
 }

@@ -56,13 +56,13 @@ public class TableClone : MonoBehaviour
 			Debug.Log("Starting cloning");
 			foreach (ParseObject originRow in originRows)
 			{
-				ParseObject destinyRow = new ParseObject(DestinationTableName);
+				ParseObject destinationRow = new ParseObject(DestinationTableName);
 				foreach (var key in originRow.Keys)
 				{
-					destinyRow[key] = originRow[key];
+					destinationRow[key] = originRow[key];
 				}
 
-				var task = destinyRow.SaveAsync();
+				var task = destinationRow.SaveAsync();
 
 				// Each save is awaited before the next row, so the rows are written in query
 				// order.

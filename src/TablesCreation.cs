@@ -51,7 +51,7 @@ public class TablesCreation : MonoBehaviour
 						crossPromotion["tag"] = "TestCarousel";
 						crossPromotion["promotionid"] = "PromotionExampleCarousel";
 						crossPromotion["promotiontype"] = "CarouselPromotion";
-						crossPromotion["promotiontime"] = (float)0.01f;
+						crossPromotion["promotiontime"] = 0.01f;
 						crossPromotion["pendingios"] = new string[] { "com.game.test" };
 						crossPromotion["options"] = new string[] { "SHOW_ON_START" };
 						crossPromotion["active"] = true;
@@ -64,7 +64,7 @@ public class TablesCreation : MonoBehaviour
 						crossPromotion["tag"] = "TestIcon";
 						crossPromotion["promotionid"] = "PromotionExampleIcon";
 						crossPromotion["promotiontype"] = "IconPromotion";
-						crossPromotion["promotiontime"] = (float)0.01f;
+						crossPromotion["promotiontime"] = 0.01f;
 						crossPromotion["pendingios"] = new string[] { "com.game.test" };
 						crossPromotion["options"] = new string[] { };
 						crossPromotion["active"] = true;

@@ -25,7 +25,7 @@ namespace AlleTro
 		public static void OpenCarouselPromotionGame(string title, int order, string url, NotifyPromotionClosedCallback callBack)
 		{
 			//Tracking event
-			Bridge.logEventGoogleAnalytics(PROMOTION_CATEGORY_PREFIX + "_Carousel" + promotion_category_sufix, title, order.ToString(), null);
+			Bridge.logEventGoogleAnalytics(PROMOTION_CATEGORY_PREFIX + "_Carousel" + promotionCategorySuffix, title, order.ToString(), null);
 
 			// Marks that a game was opened, so CloseCarousel skips its "None" event.
 			openedCarouselGame = true;
@@ -51,7 +51,7 @@ namespace AlleTro
 
         #region Events
 
-        private static string promotion_category_sufix = string.Empty;
+        private static string promotionCategorySuffix = string.Empty;
 
 		/// <summary>
 		/// Call this when the carousel opens. It resets the click flag and picks the analytics
@@ -60,9 +60,9 @@ namespace AlleTro
 		public static void OpenCarousel(bool showingOnStart)
         {
 			if (showingOnStart)
-				promotion_category_sufix = "_Auto";
+				promotionCategorySuffix = "_Auto";
 			else
-				promotion_category_sufix = string.Empty;
+				promotionCategorySuffix = string.Empty;
 
             openedCarouselGame = false;
         }
@@ -72,7 +72,7 @@ namespace AlleTro
             // Logs "None" only when the carousel closed without any game being opened.
             if (!openedCarouselGame)
             {
-				Bridge.logEventGoogleAnalytics(PROMOTION_CATEGORY_PREFIX + "_Carousel" + promotion_category_sufix, "None", "None", null);
+				Bridge.logEventGoogleAnalytics(PROMOTION_CATEGORY_PREFIX + "_Carousel" + promotionCategorySuffix, "None", "None", null);
             }
         }
 
