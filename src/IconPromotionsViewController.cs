@@ -74,10 +74,10 @@ public class IconPromotionsViewController : CrossPromotionsViewController
 				// value from always showing in backend order.
 				for (int i = 0; i < iconPromotions.Count; i++)
 				{
-					IconPromotion iPromo = iconPromotions[i];
-					int nextIndex = Random.Range(i, iconPromotions.Count);
-					iconPromotions[i] = iconPromotions[nextIndex];
-					iconPromotions[nextIndex] = iPromo;
+					IconPromotion temp = iconPromotions[i];
+					int randomIndex = Random.Range(i, iconPromotions.Count);
+					iconPromotions[i] = iconPromotions[randomIndex];
+					iconPromotions[randomIndex] = temp;
 				}
 				
 				// Ascending by order, e.g. orders 2,0,1 become 0,1,2.
