@@ -106,7 +106,7 @@ public class Bomb : ObstacleType {
 		//adds the force in the up direction
 		avatar.attachedRigidbody.AddForce(Vector3.up*expansiveForce);
 		//adds forward torque
-		avatar.attachedRigidbody.AddTorque((float)2.5, 0, 1, ForceMode.Impulse);
+		avatar.attachedRigidbody.AddTorque(2.5f, 0, 1, ForceMode.Impulse);
 		// Setting life to zero makes the blast fatal for the player.
 		if( avatar.tag == "Player")
 			GameAttribute.gameAttribute.life = 0;

@@ -89,7 +89,7 @@ public class EnemyManager : MonoBehaviour
         {
             // Cycles through the prefabs, so with 3 prefabs, enemy 4 reuses the first one; the
             // prefab array must not be empty.
-            GameObject newRandomEnemy = (GameObject)Instantiate(randomEnemyPrefabs[i % randomEnemyPrefabs.Length], enemyDisabledPosition, Quaternion.identity);
+            GameObject newRandomEnemy = Instantiate(randomEnemyPrefabs[i % randomEnemyPrefabs.Length], enemyDisabledPosition, Quaternion.identity);
             newRandomEnemy.name = "EnemyRandom[" + i + "]";
             randomEnemies.Add(newRandomEnemy.GetComponent<ControllerEnemyRandom>());
         }
@@ -97,14 +97,14 @@ public class EnemyManager : MonoBehaviour
 
     private void initEnemyFollow()
     {
-        followerEnemy = ((GameObject)Instantiate(followerEnemyPrefab)).GetComponent<ControllerEnemyFollow>();
+        followerEnemy = Instantiate(followerEnemyPrefab).GetComponent<ControllerEnemyFollow>();
         followerEnemy.name = "EnemyFollow";
         followerEnemy.GetComponent<ControllerEnemyFollow>().enabled = false;
     }
 
     private void initSpecialEnemy()
     {
-        specialEnemy = ((GameObject)Instantiate(specialEnemyPrefab, enemyDisabledPosition, Quaternion.identity)).GetComponent<ControllerEnemyRandom>();
+        specialEnemy = Instantiate(specialEnemyPrefab, enemyDisabledPosition, Quaternion.identity).GetComponent<ControllerEnemyRandom>();
     }
     
 
