@@ -68,8 +68,8 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void OnPause(){
-		((EllipsoidParticleEmitter) snowParticles.GetComponent<EllipsoidParticleEmitter>()).emit = !GameAttribute.gameAttribute.pause;
-		((EllipsoidParticleEmitter) rainParticles.GetComponent<EllipsoidParticleEmitter>()).emit = !GameAttribute.gameAttribute.pause;
+		snowParticles.GetComponent<EllipsoidParticleEmitter>().emit = !GameAttribute.gameAttribute.pause;
+		rainParticles.GetComponent<EllipsoidParticleEmitter>().emit = !GameAttribute.gameAttribute.pause;
 
 		if (GameAttribute.gameAttribute.pause) {
 			SoundManager.Instance.PauseGameplaySounds ();
@@ -602,9 +602,9 @@ public class GameController : MonoBehaviour {
 
 	public void StopRandomEnemies(){
 		for (int i = 0; i < enemyRandom.Count; i++){
-			enemyRandom[i].Stop(new Vector3(0.0f, 0.0f, 0.0f));
+			enemyRandom[i].Stop(Constants.VectorZero);
 		}
-		enemyRandomXL.Stop (new Vector3(0.0f, 0.0f, 0.0f));	
+		enemyRandomXL.Stop (Constants.VectorZero);	
 	}
 
 	public List<ControllerEnemyRandom> GetEnemyRandomController(){
@@ -770,15 +770,15 @@ public class GameController : MonoBehaviour {
 				UISprite UIsprite = step.gui.GetComponent<UISprite>();
 				if (enemyRandom[0].transform.position.x > GetPlayerController().transform.position.x){
 					if (!step.gui.activeSelf) {
-						UIsprite.leftAnchor.absolute = (int)-tutorialGUIoffset;
-						UIsprite.rightAnchor.absolute = (int)-tutorialGUIoffset + UIsprite.width;
+						UIsprite.leftAnchor.absolute = -tutorialGUIoffset;
+						UIsprite.rightAnchor.absolute = -tutorialGUIoffset + UIsprite.width;
 					}
 					UIsprite.flip = UIBasicSprite.Flip.Horizontally;
 					animDirection = 1;
 				} else {
 					if (!step.gui.activeSelf) {
-						UIsprite.leftAnchor.absolute = (int)tutorialGUIoffset - UIsprite.width;
-						UIsprite.rightAnchor.absolute = (int)tutorialGUIoffset;
+						UIsprite.leftAnchor.absolute = tutorialGUIoffset - UIsprite.width;
+						UIsprite.rightAnchor.absolute = tutorialGUIoffset;
 					}
 					UIsprite.flip = UIBasicSprite.Flip.Nothing;
 					animDirection = -1;
@@ -802,15 +802,15 @@ public class GameController : MonoBehaviour {
 
 				if (step.GetId () == "left"){
 					if (!step.gui.activeSelf) {
-						UIsprite.leftAnchor.absolute = (int)tutorialGUIoffset - UIsprite.width;
-						UIsprite.rightAnchor.absolute = (int)tutorialGUIoffset;
+						UIsprite.leftAnchor.absolute = tutorialGUIoffset - UIsprite.width;
+						UIsprite.rightAnchor.absolute = tutorialGUIoffset;
 					}
 					animDirection = -1;
 					animGoingLeftOrRight = true;
 				} else if (step.GetId () == "right"){
 					if (!step.gui.activeSelf) {
-						UIsprite.leftAnchor.absolute = (int)-tutorialGUIoffset;
-						UIsprite.rightAnchor.absolute = (int)-tutorialGUIoffset + UIsprite.width;
+						UIsprite.leftAnchor.absolute = -tutorialGUIoffset;
+						UIsprite.rightAnchor.absolute = -tutorialGUIoffset + UIsprite.width;
 					}
 					animDirection = 1;
 					animGoingLeftOrRight = true;
@@ -835,24 +835,24 @@ public class GameController : MonoBehaviour {
 				// The hint arrow slides 5 units per frame and wraps back to its starting anchor
 				// once it passes the far offset. This makes a looping swipe hint.
 				if (UIsprite.leftAnchor.absolute < -tutorialGUIoffset) {
-					UIsprite.leftAnchor.absolute = (int)tutorialGUIoffset - UIsprite.width;
-					UIsprite.rightAnchor.absolute = (int)tutorialGUIoffset;
+					UIsprite.leftAnchor.absolute = tutorialGUIoffset - UIsprite.width;
+					UIsprite.rightAnchor.absolute = tutorialGUIoffset;
 				} else {
 					UIsprite.leftAnchor.absolute -= 5;
 					UIsprite.rightAnchor.absolute -= 5;
 				}
 			} else if (animDirection == 1){
 				if (UIsprite.leftAnchor.absolute > tutorialGUIoffset - UIsprite.width) {
-					UIsprite.leftAnchor.absolute = (int)-tutorialGUIoffset;
-					UIsprite.rightAnchor.absolute = (int)-tutorialGUIoffset + UIsprite.width;
+					UIsprite.leftAnchor.absolute = -tutorialGUIoffset;
+					UIsprite.rightAnchor.absolute = -tutorialGUIoffset + UIsprite.width;
 				} else {
 					UIsprite.leftAnchor.absolute += 5;
 					UIsprite.rightAnchor.absolute += 5;
 				}
 			} else if (animDirection == 0){
 				if (UIsprite.bottomAnchor.absolute > -95) {
-					UIsprite.bottomAnchor.absolute = (int)-tutorialGUIoffset + 140;
-					UIsprite.topAnchor.absolute = (int)-tutorialGUIoffset + 160 + UIsprite.width;
+					UIsprite.bottomAnchor.absolute = -tutorialGUIoffset + 140;
+					UIsprite.topAnchor.absolute = -tutorialGUIoffset + 160 + UIsprite.width;
 				} else {
 					UIsprite.bottomAnchor.absolute += 2;
 					UIsprite.topAnchor.absolute += 2;
