@@ -445,7 +445,7 @@ public class CharacterParticlesController : MonoBehaviour
     public void EnableEnemyCoin(Vector3 pos)
     {
         CharacterParticlesPool.Instance.EnemyCoin.SetActive(true);
-        enemyCoinPosition.position = new Vector3(pos.x, pos.y, pos.z);
+        enemyCoinPosition.position = pos;
         StartCoroutine(DisableParticle(CharacterParticlesPool.Instance.EnemyCoin, enemyCoinDuration));
     }
 
@@ -515,10 +515,10 @@ public class CharacterParticlesController : MonoBehaviour
         // faces the same way relative to its new anchor.
         Quaternion localRot = particle.transform.localRotation;
         particle.transform.parent = particlePosition;
-        particle.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+        particle.transform.localPosition = Constants.VectorZero;
         particle.transform.localRotation = localRot;
         // Scale is reset to 1 so a scaled anchor does not change the effect's size.
-        particle.transform.localScale = new Vector3(1, 1, 1);
+        particle.transform.localScale = Constants.VectorOne;
 
     }
     #endregion

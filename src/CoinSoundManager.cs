@@ -66,8 +66,7 @@ public class CoinSoundManager : MonoBehaviour
 	/// </summary>
 	float GetIncrementedCoinsPitch()
 	{
-		float finalPitch = (coinGetPitch.Pitch + deltaPitchC > maxPitchC) ? maxPitchC : coinGetPitch.Pitch + deltaPitchC;
-		return finalPitch;
+		return (coinGetPitch.Pitch + deltaPitchC > maxPitchC) ? maxPitchC : coinGetPitch.Pitch + deltaPitchC;
 	}
 
 }

@@ -185,7 +185,7 @@ public class ControllerEnemyRandom : Controller
 
 		// Records whether the player caused the stop, by matching the hitter's name to the
 		// player's name.
-		stopByPlayer = GameController.instace.GetPlayerController () == null ? false : enemyHit == GameController.instace.GetPlayerController ().name;
+		stopByPlayer = GameController.instace.GetPlayerController () != null && enemyHit == GameController.instace.GetPlayerController ().name;
 
 		TurnHeadLightsOff ();
 		TurnPoliceLightsOff ();
@@ -1076,7 +1076,7 @@ public class ControllerEnemyRandom : Controller
 		// the game speed, and it is used as the Lerp rate toward the player's chest.
 		float maxSpeed = GameAttribute.gameAttribute.speed * 2;
 		while (isLoop) {
-			coin.transform.position = Vector3.Lerp (coin.transform.position, player.transform.position + new Vector3 (0, .5f, 0), (speed) * Time.smoothDeltaTime);
+			coin.transform.position = Vector3.Lerp (coin.transform.position, player.transform.position + new Vector3 (0, .5f, 0), speed * Time.smoothDeltaTime);
 
 			if (speed < maxSpeed) {
 				speed += GameAttribute.gameAttribute.speed / 30;

@@ -287,7 +287,7 @@ public class GameAttribute : MonoBehaviour {
 			if (GameController.instace.GetPlayerController().IsFullMultiplyActive())
 				addScoreMultiplyReward += GameController.instace.raceMultiplyValue;
 			
-			text = text + string.Empty + (addScore * addScoreMultiplyReward);
+			text = text + (addScore * addScoreMultiplyReward);
 			float auxAddScoreMultiply = addScore * addScoreMultiplyReward;
 			
 			//MAX SCORE
