@@ -216,11 +216,11 @@ public class ControllerEnemyFollow : Controller
                 // Deceleration starts at speed + speedInc and drops 15 units per second of
                 // slowdown; with speedInc 2 the floor is speed + 1, so the approach ends about
                 // 0.067 s after catching up.
-                float temp = GameAttribute.gameAttribute.speed + speedInc - 15 * deltaTime;
+                float slowedSpeed = GameAttribute.gameAttribute.speed + speedInc - 15 * deltaTime;
 
-                if (temp > GameAttribute.gameAttribute.speed + speedInc / 2)
+                if (slowedSpeed > GameAttribute.gameAttribute.speed + speedInc / 2)
                 {
-                    speedMove = temp;
+                    speedMove = slowedSpeed;
                 }
                 else
                 {

@@ -288,15 +288,13 @@ public class ControllerEnemyRandom : Controller
 			// taken only if the far lane is still free of obstacles and characters, and it is
 			// always cleared.
 			if (directInputNext != DirectionInput.Null) {
-				// posLeft is built from the right lane X and posRight from the left lane X. The
-				// names are crossed but the checks below pair them consistently.
-				Vector3 posLeft = new Vector3 (GameController.instace.GetRightLaneX (), transform.position.y, transform.position.z);
-				Vector3 posRight = new Vector3 (GameController.instace.GetLeftLaneX (), transform.position.y, transform.position.z);
+				Vector3 rightLanePos = new Vector3 (GameController.instace.GetRightLaneX (), transform.position.y, transform.position.z);
+				Vector3 leftLanePos = new Vector3 (GameController.instace.GetLeftLaneX (), transform.position.y, transform.position.z);
 
-				right = CheckSideObstacle (posLeft);
-				left = CheckSideObstacle (posRight);
-				if (directInputNext == DirectionInput.Right && !right && !CheckCharacter (posLeft, Position.Right, distCheckCharacter) ||
-					directInputNext == DirectionInput.Left && !left && !CheckCharacter (posRight, Position.Left, distCheckCharacter)) {
+				right = CheckSideObstacle (rightLanePos);
+				left = CheckSideObstacle (leftLanePos);
+				if (directInputNext == DirectionInput.Right && !right && !CheckCharacter (rightLanePos, Position.Right, distCheckCharacter) ||
+					directInputNext == DirectionInput.Left && !left && !CheckCharacter (leftLanePos, Position.Left, distCheckCharacter)) {
 					directInputPrev = directInput;
 					directInput = directInputNext;
 				}
@@ -914,21 +912,21 @@ public class ControllerEnemyRandom : Controller
 			}
 		} else {
 
-			float speedLimitDistor;
+			float speedLimit;
 			if (GameAttribute.gameAttribute.speed < GameAttribute.gameAttribute.GetSpeedWithoutEffects ()) {
-				speedLimitDistor = GameAttribute.gameAttribute.speed;
+				speedLimit = GameAttribute.gameAttribute.speed;
 			} else {
-				speedLimitDistor = GameAttribute.gameAttribute.GetSpeedWithoutEffects ();
+				speedLimit = GameAttribute.gameAttribute.GetSpeedWithoutEffects ();
 			}
 
 			// Early in a race, once the enemyStayDuration since reaching the player has passed,
 			// the car slowly decelerates so the player can pull ahead of it.
 			if (GameController.instace.raceTime < GameController.instace.enemyStayTime && !GameController.instace.IsDoingTutorial () && !reachingPlayer && GameController.instace.raceTime - reachedPlayerTime > GameController.instace.enemyStayDuration) {
 				speedMove -= speedAdd * .1f;
-			} else if (speedMove + speedAdd * 2 < speedLimitDistor) {
+			} else if (speedMove + speedAdd * 2 < speedLimit) {
 				speedMove += speedAdd * 2;
 			} else {
-				speedMove = speedLimitDistor;
+				speedMove = speedLimit;
 			}
 		}
 	}
@@ -1000,9 +998,9 @@ public class ControllerEnemyRandom : Controller
 		return stopByPlayer;
 	}
 
-	public void SetCrossRoad (Building c)
+	public void SetCrossRoad (Building crossRoad)
 	{
-		crossRoad = c;
+		this.crossRoad = crossRoad;
 	}
 
 	private bool IsNearCrossRoad (float beforeDistZ, float afterDistZ)

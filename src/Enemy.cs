@@ -10,18 +10,18 @@ public class Enemy : Obstacle {
 		bool blocked = false;
 		
 		if (!GameAttribute.gameAttribute.ageless && GameAttribute.gameAttribute.life > 0) {
-			ControllerEnemyRandom cer = gameObject.GetComponent<ControllerEnemyRandom>();
+			ControllerEnemyRandom enemyRandom = gameObject.GetComponent<ControllerEnemyRandom>();
 			if (!player.IsSprintActive()) {
 				blocked = !player.IsShieldActive();
 				// The enemy counts as playing only when it is neither running nor stopped by the
 				// player. Only a playing enemy can cause a front-hit death.
-				bool enemyPlaying = !cer.IsRunning() && !cer.StopByPlayer();
+				bool enemyPlaying = !enemyRandom.IsRunning() && !enemyRandom.StopByPlayer();
 				player.hitDir = GetHitDir(player);
 				
 				// A hit from above scores the enemy instead of hurting the runner, so it is tested
 				// before the front hit.
 				if (AboveHit(player)) {
-					player.AddEnemyScoreAndCoins(GameController.Instance.scoreAddEnemy, GameController.Instance.coinsAddEnemy, cer);
+					player.AddEnemyScoreAndCoins(GameController.Instance.scoreAddEnemy, GameController.Instance.coinsAddEnemy, enemyRandom);
 				} else if (FrontHit(player, Vector3.Dot(player.transform.forward, GetHitDir(player))) && enemyPlaying && enemyIsNotFlyingOverPlayer(player)) {
 					checkIfPlayerCollisionIsSavedByShield(player, playerDeathByFrontHit);
 					
@@ -63,7 +63,7 @@ public class Enemy : Obstacle {
 			
 			// Plain enemies always play their own hit sound. Others play the death sound once life
 			// is gone.
-			if (tag == "Enemy" && !cer.isEnemyRandomXL) {
+			if (tag == "Enemy" && !enemyRandom.isEnemyRandomXL) {
 				SoundManager.Instance.ForcePlay("EnemyHit");
 			} else {
 				if (GameAttribute.gameAttribute.life <= 0) {
