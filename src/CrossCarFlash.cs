@@ -35,10 +35,10 @@ public class CrossCarFlash : BusHorn
         return false;
     }
 
-    private bool CharacterAtFrontCondition(Controller ch, Vector3 myMax, Vector3 myMin)
+    private bool CharacterAtFrontCondition(Controller character, Vector3 myMax, Vector3 myMin)
     {
-        Vector3 max = ch.GetBoxMax();
-        Vector3 min = ch.GetBoxMin();
+        Vector3 max = character.GetBoxMax();
+        Vector3 min = character.GetBoxMin();
 
         float dist = 1.8f;
         float sep = 1.0f;

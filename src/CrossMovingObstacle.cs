@@ -193,10 +193,10 @@ public class CrossMovingObstacle : ObstacleType {
 				}
 				Vector3 move=Constants.VectorZero;
 				// Braking starts within 3 units of the target line.
-				float distToBreak=3;
+				float distToBrake=3;
 				if(GameController.instace.nearCrossStop
 					&& CharacterNearCross(GameController.instace.nearCrossDistBefore,GameController.instace.nearCrossDistAfter)){
-					if(dist<distToBreak
+					if(dist<distToBrake
 						|| ((LookRight(transform.forward,Vector3.right)	&& crossRoad.GetStopRightDone())
 							|| (LookLeft(transform.forward,Vector3.right)	&& crossRoad.GetStopLeftDone()))){
 						// The distance at the start of braking is stored once, so porc goes from 0
@@ -257,10 +257,10 @@ public class CrossMovingObstacle : ObstacleType {
 		// Only entries returned by crossRoad are considered. The direction tested is the
 		// wrapping vehicle's own, so every vehicle counts. If none are returned, the result
 		// comes from the sentinel 10000.
-		Item[] rightItems=crossRoad.GetItems();
+		Item[] crossItems=crossRoad.GetItems();
 		float leftPos=10000;
-		for(int i=0;i<rightItems.Length;i++){
-			Item item=rightItems[i];
+		for(int i=0;i<crossItems.Length;i++){
+			Item item=crossItems[i];
 			if(LookRight(transform.forward,transform.parent.right)){
 				if(item.transform.localPosition.x<leftPos){
 					leftPos=item.transform.localPosition.x;
@@ -272,10 +272,10 @@ public class CrossMovingObstacle : ObstacleType {
 	}
 
 	float GetCrossRightPos(){
-		Item[] leftItems=crossRoad.GetItems();
+		Item[] crossItems=crossRoad.GetItems();
 		float rightPos=-10000;
-		for(int i=0;i<leftItems.Length;i++){
-			Item item=leftItems[i];
+		for(int i=0;i<crossItems.Length;i++){
+			Item item=crossItems[i];
 			if(LookLeft(transform.forward,transform.parent.right)){
 				if(item.transform.localPosition.x>rightPos){
 					rightPos=item.transform.localPosition.x;
@@ -295,7 +295,7 @@ public class CrossMovingObstacle : ObstacleType {
 		}
 
 		Vector3 front=GetCrossItemFront();
-		float long_item=GetCrossItemLong();
+		float itemLength=GetCrossItemLong();
 
 		float porc=0.05f;
 		float[] cross=GameController.Instance.GetCrossBorders();
@@ -360,9 +360,9 @@ public class CrossMovingObstacle : ObstacleType {
 		if(front.x>=cross[order]-porc && front.x<=cross[order]+porc){
 			//I'm in position, I'm going to center to better correct
 			if(LookRight(transform.forward,Vector3.right)){
-				transform.position=new Vector3(cross[order]-long_item,transform.position.y,transform.position.z);
+				transform.position=new Vector3(cross[order]-itemLength,transform.position.y,transform.position.z);
 			}else if(LookLeft(transform.forward,Vector3.right)){
-				transform.position=new Vector3(cross[order]+long_item,transform.position.y,transform.position.z);
+				transform.position=new Vector3(cross[order]+itemLength,transform.position.y,transform.position.z);
 			}
 			dist=0;
 			return true;
@@ -406,9 +406,9 @@ public class CrossMovingObstacle : ObstacleType {
 		return false;
 	}
 
-	bool CharacterNearCrossCondition(Controller ch,Vector3 myMax,Vector3 myMin,float beforeDistZ,float afterDistZ){
-		Vector3 itemMax=ch.GetBoxMax();
-		Vector3 itemMin=ch.GetBoxMin();
+	bool CharacterNearCrossCondition(Controller character,Vector3 myMax,Vector3 myMin,float beforeDistZ,float afterDistZ){
+		Vector3 itemMax=character.GetBoxMax();
+		Vector3 itemMin=character.GetBoxMin();
 		// Z ranges overlap when the runner is within beforeDistZ before the crossing or afterDistZ
 		// after it.
 		if(itemMax.z>=crossRoad.GetCrossMin().z-beforeDistZ
@@ -420,18 +420,18 @@ public class CrossMovingObstacle : ObstacleType {
 
 	bool CrossItemNear(){
 		Item[] allItems=crossRoad.GetItems();
-		foreach(Item i in allItems){
-			if(i!=this){
-				if(LookRight(transform.forward,Vector3.right) && i.LookRight(i.transform.forward,Vector3.right)){
-					float dist=i.transform.position.x-GetCrossItemFront().x;
+		foreach(Item other in allItems){
+			if(other!=this){
+				if(LookRight(transform.forward,Vector3.right) && other.LookRight(other.transform.forward,Vector3.right)){
+					float dist=other.transform.position.x-GetCrossItemFront().x;
 					// A vehicle less than one lane width ahead in the same direction counts as
 					// blocking.
 					if(dist>0 && dist<GameController.instace.GetSizeLaneX()){
 						return true;
 					}
 				}
-				if(LookLeft(transform.forward,Vector3.right) && i.LookLeft(i.transform.forward,Vector3.right)){
-					float dist=GetCrossItemFront().x-i.transform.position.x;
+				if(LookLeft(transform.forward,Vector3.right) && other.LookLeft(other.transform.forward,Vector3.right)){
+					float dist=GetCrossItemFront().x-other.transform.position.x;
 					if(dist>0 && dist<GameController.instace.GetSizeLaneX()){
 						return true;
 					}
@@ -443,11 +443,11 @@ public class CrossMovingObstacle : ObstacleType {
 
 	public Vector3 GetCrossItemFront(){
 		Vector3 front=transform.position;
-		float long_item=GetCrossItemLong();
+		float itemLength=GetCrossItemLong();
 		if(LookRight(transform.forward,Vector3.right)){
-			front.x=transform.position.x+long_item;
+			front.x=transform.position.x+itemLength;
 		}else if(LookLeft(transform.forward,Vector3.right)){
-			front.x=transform.position.x-long_item;
+			front.x=transform.position.x-itemLength;
 		}
 		return front;
 	}
@@ -457,13 +457,13 @@ public class CrossMovingObstacle : ObstacleType {
 	/// the pivot. This assumes the vehicle's length lies along its local z.
 	/// </summary>
 	public float GetCrossItemLong(){
-		float long_x=0;
+		float itemLength=0;
 		if(LookRight(transform.forward,Vector3.right)){
-			long_x=(GetBoxSize().z)+(GetBoxMin().x-transform.position.x);
+			itemLength=(GetBoxSize().z)+(GetBoxMin().x-transform.position.x);
 		}else if(LookLeft(transform.forward,Vector3.right)){
-			long_x=(GetBoxSize().z)+(transform.position.x-GetBoxMax().x);
+			itemLength=(GetBoxSize().z)+(transform.position.x-GetBoxMax().x);
 		}
-		return long_x;
+		return itemLength;
 	}
 
 	/// <summary>
