@@ -266,12 +266,12 @@ public class GameAttribute : MonoBehaviour {
 	
 	//Speed functions
 	public float GetSpeedWithoutEffects () {
-		float speed = starterSpeed + GameController.instace.GetSpeedTotalInc ();
+		float speedWithoutEffects = starterSpeed + GameController.instace.GetSpeedTotalInc ();
 		// Clamped to speedMax, e.g. 5 plus 20 with a max of 20 gives 20.
-		if (speed > GameController.instace.speedMax) {
-			speed = GameController.instace.speedMax;		
+		if (speedWithoutEffects > GameController.instace.speedMax) {
+			speedWithoutEffects = GameController.instace.speedMax;		
 		}
-		return speed;
+		return speedWithoutEffects;
 	}
 	
 	
@@ -288,12 +288,12 @@ public class GameAttribute : MonoBehaviour {
 				addScoreMultiplyReward += GameController.instace.raceMultiplyValue;
 			
 			text = text + (addScore * addScoreMultiplyReward);
-			float auxAddScoreMultiply = addScore * addScoreMultiplyReward;
+			float multipliedScore = addScore * addScoreMultiplyReward;
 			
 			//MAX SCORE
-			if (distance + auxAddScoreMultiply < GameController.instace.scoreMax ) {		
-				distance += auxAddScoreMultiply;
-				Missions.instance.AddDistance (auxAddScoreMultiply);
+			if (distance + multipliedScore < GameController.instace.scoreMax ) {		
+				distance += multipliedScore;
+				Missions.instance.AddDistance (multipliedScore);
 				
 				GUIController.instance.TextAdd (text, false);
 			}
@@ -301,15 +301,15 @@ public class GameAttribute : MonoBehaviour {
 	}
 	
 	public void AddCoins (float coinAmount) {
-		int auxiliarCoinMultiply = GameController.Instance.coinMultiplyValue;
+		int coinMultiply = GameController.Instance.coinMultiplyValue;
 		if (GameController.Instance.coinsx2)
-			auxiliarCoinMultiply = auxiliarCoinMultiply * 2;
+			coinMultiply = coinMultiply * 2;
 		
 		// The cast applies before multiplying, so 1.7 coins count as 1 here but as 1.7 times the
 		// multiplier in missions.
-		coin += (int)coinAmount * auxiliarCoinMultiply;
+		coin += (int)coinAmount * coinMultiply;
 		
-		Missions.Instance.AddCoins(coinAmount*auxiliarCoinMultiply);
+		Missions.Instance.AddCoins(coinAmount*coinMultiply);
 		
 		GUIController.instance.HighlightCoinIcon ();
 	}

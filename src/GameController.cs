@@ -235,20 +235,20 @@ public class GameController : MonoBehaviour {
 		enemyRandomXL.transform.position = posStartEnemies;
 	}
 
-	public void GotImpulse(int num){
-		ShopCharacter.instance.SetImpulsesOwned(ShopCharacter.instance.GetImpulsesOwned() + num);
+	public void GotImpulse(int amount){
+		ShopCharacter.instance.SetImpulsesOwned(ShopCharacter.instance.GetImpulsesOwned() + amount);
 		GameData.SaveImpulses (ShopCharacter.instance.GetImpulsesOwned());
 		GameData.SaveToDisk ();
 	}
 
-	public void GotShield(int num){
-		ShopCharacter.instance.SetShieldsOwned(ShopCharacter.instance.GetShieldsOwned() + num);
+	public void GotShield(int amount){
+		ShopCharacter.instance.SetShieldsOwned(ShopCharacter.instance.GetShieldsOwned() + amount);
 		GameData.SaveShields (ShopCharacter.instance.GetShieldsOwned());
 		GameData.SaveToDisk ();
 	}
 
-	public void GotFullMultiply(int num){
-		ShopCharacter.instance.SetFullMultiplysOwned(ShopCharacter.instance.GetFullMultiplysOwned() + num);
+	public void GotFullMultiply(int amount){
+		ShopCharacter.instance.SetFullMultiplysOwned(ShopCharacter.instance.GetFullMultiplysOwned() + amount);
 		GameData.SaveFullMultiplys (ShopCharacter.instance.GetFullMultiplysOwned());
 		GameData.SaveToDisk ();
 	}
@@ -634,8 +634,8 @@ public class GameController : MonoBehaviour {
 			return id_NeverChange;
 		}
 
-		public void SetDone(bool d){
-			done = d;
+		public void SetDone(bool done){
+			this.done = done;
 		}
 
 		public bool IsDone(){
@@ -767,20 +767,20 @@ public class GameController : MonoBehaviour {
 			// reached the player. Otherwise input is blocked, so the player waits for it.
 			if (enemyRandInitialized && enemyRandom[0].IsRunning () && !enemyRandom[0].IsReachingPlayer() && step.gui != null){
 				player.EnableInput ();
-				UISprite UIsprite = step.gui.GetComponent<UISprite>();
+				UISprite sprite = step.gui.GetComponent<UISprite>();
 				if (enemyRandom[0].transform.position.x > GetPlayerController().transform.position.x){
 					if (!step.gui.activeSelf) {
-						UIsprite.leftAnchor.absolute = -tutorialGUIoffset;
-						UIsprite.rightAnchor.absolute = -tutorialGUIoffset + UIsprite.width;
+						sprite.leftAnchor.absolute = -tutorialGUIoffset;
+						sprite.rightAnchor.absolute = -tutorialGUIoffset + sprite.width;
 					}
-					UIsprite.flip = UIBasicSprite.Flip.Horizontally;
+					sprite.flip = UIBasicSprite.Flip.Horizontally;
 					animDirection = 1;
 				} else {
 					if (!step.gui.activeSelf) {
-						UIsprite.leftAnchor.absolute = tutorialGUIoffset - UIsprite.width;
-						UIsprite.rightAnchor.absolute = tutorialGUIoffset;
+						sprite.leftAnchor.absolute = tutorialGUIoffset - sprite.width;
+						sprite.rightAnchor.absolute = tutorialGUIoffset;
 					}
-					UIsprite.flip = UIBasicSprite.Flip.Nothing;
+					sprite.flip = UIBasicSprite.Flip.Nothing;
 					animDirection = -1;
 				}
 				step.gui.SetActive (true);
@@ -798,19 +798,19 @@ public class GameController : MonoBehaviour {
 		} else if (step.GetId () != "shield") {
 			// Each new hint appears half a second after the previous step was done.
 			if (instace.raceTime - tutorialStepDoneTime > 0.5f && step.gui != null){
-				UISprite UIsprite = step.gui.GetComponent<UISprite>();
+				UISprite sprite = step.gui.GetComponent<UISprite>();
 
 				if (step.GetId () == "left"){
 					if (!step.gui.activeSelf) {
-						UIsprite.leftAnchor.absolute = tutorialGUIoffset - UIsprite.width;
-						UIsprite.rightAnchor.absolute = tutorialGUIoffset;
+						sprite.leftAnchor.absolute = tutorialGUIoffset - sprite.width;
+						sprite.rightAnchor.absolute = tutorialGUIoffset;
 					}
 					animDirection = -1;
 					animGoingLeftOrRight = true;
 				} else if (step.GetId () == "right"){
 					if (!step.gui.activeSelf) {
-						UIsprite.leftAnchor.absolute = -tutorialGUIoffset;
-						UIsprite.rightAnchor.absolute = -tutorialGUIoffset + UIsprite.width;
+						sprite.leftAnchor.absolute = -tutorialGUIoffset;
+						sprite.rightAnchor.absolute = -tutorialGUIoffset + sprite.width;
 					}
 					animDirection = 1;
 					animGoingLeftOrRight = true;
@@ -830,32 +830,32 @@ public class GameController : MonoBehaviour {
 		}
 
 		if (animGoingLeftOrRight && step.gui != null) {
-			UISprite UIsprite = step.gui.GetComponent<UISprite>();
+			UISprite sprite = step.gui.GetComponent<UISprite>();
 			if (animDirection == -1){
 				// The hint arrow slides 5 units per frame and wraps back to its starting anchor
 				// once it passes the far offset. This makes a looping swipe hint.
-				if (UIsprite.leftAnchor.absolute < -tutorialGUIoffset) {
-					UIsprite.leftAnchor.absolute = tutorialGUIoffset - UIsprite.width;
-					UIsprite.rightAnchor.absolute = tutorialGUIoffset;
+				if (sprite.leftAnchor.absolute < -tutorialGUIoffset) {
+					sprite.leftAnchor.absolute = tutorialGUIoffset - sprite.width;
+					sprite.rightAnchor.absolute = tutorialGUIoffset;
 				} else {
-					UIsprite.leftAnchor.absolute -= 5;
-					UIsprite.rightAnchor.absolute -= 5;
+					sprite.leftAnchor.absolute -= 5;
+					sprite.rightAnchor.absolute -= 5;
 				}
 			} else if (animDirection == 1){
-				if (UIsprite.leftAnchor.absolute > tutorialGUIoffset - UIsprite.width) {
-					UIsprite.leftAnchor.absolute = -tutorialGUIoffset;
-					UIsprite.rightAnchor.absolute = -tutorialGUIoffset + UIsprite.width;
+				if (sprite.leftAnchor.absolute > tutorialGUIoffset - sprite.width) {
+					sprite.leftAnchor.absolute = -tutorialGUIoffset;
+					sprite.rightAnchor.absolute = -tutorialGUIoffset + sprite.width;
 				} else {
-					UIsprite.leftAnchor.absolute += 5;
-					UIsprite.rightAnchor.absolute += 5;
+					sprite.leftAnchor.absolute += 5;
+					sprite.rightAnchor.absolute += 5;
 				}
 			} else if (animDirection == 0){
-				if (UIsprite.bottomAnchor.absolute > -95) {
-					UIsprite.bottomAnchor.absolute = -tutorialGUIoffset + 140;
-					UIsprite.topAnchor.absolute = -tutorialGUIoffset + 160 + UIsprite.width;
+				if (sprite.bottomAnchor.absolute > -95) {
+					sprite.bottomAnchor.absolute = -tutorialGUIoffset + 140;
+					sprite.topAnchor.absolute = -tutorialGUIoffset + 160 + sprite.width;
 				} else {
-					UIsprite.bottomAnchor.absolute += 2;
-					UIsprite.topAnchor.absolute += 2;
+					sprite.bottomAnchor.absolute += 2;
+					sprite.topAnchor.absolute += 2;
 				}
 			}
 		}
