@@ -55,14 +55,14 @@ public class AnimatorController : MonoBehaviour
 
         // Throws if none of the three controller components is present, since characterAnimator
         // stays null.
-        RuntimeAnimatorController rac = characterAnimator.runtimeAnimatorController;
-        for (int i = 0; i < rac.animationClips.Length; i++)
+        RuntimeAnimatorController runtimeController = characterAnimator.runtimeAnimatorController;
+        for (int i = 0; i < runtimeController.animationClips.Length; i++)
         {
             // A dead clip of zero length counts as absent, and the search stops at the first clip
             // with this name.
-            if (rac.animationClips[i].name == "Character_Dead")
+            if (runtimeController.animationClips[i].name == "Character_Dead")
             {
-                if (rac.animationClips[i].length > 0)
+                if (runtimeController.animationClips[i].length > 0)
                 {
                     hasDeadAnimation = true;
                 }

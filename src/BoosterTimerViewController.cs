@@ -166,9 +166,9 @@ public class BoosterTimerViewController : MonoBehaviour
 		{
 			foreach(Transform child in item.transform)
 			{
-				UISprite aux = child.gameObject.GetComponent<UISprite>();
-				if(aux != null)
-					aux.enabled = true;
+				UISprite sprite = child.gameObject.GetComponent<UISprite>();
+				if(sprite != null)
+					sprite.enabled = true;
 			}
 			itemIcon.enabled = true;
 			itemIcon.GetComponent<TweenScale>().ResetToBeginning();
@@ -182,9 +182,9 @@ public class BoosterTimerViewController : MonoBehaviour
 		{
 			foreach(Transform child in item.transform)
 			{
-				UISprite aux = child.gameObject.GetComponent<UISprite>();
-				if(aux != null)
-					aux.enabled = false;
+				UISprite sprite = child.gameObject.GetComponent<UISprite>();
+				if(sprite != null)
+					sprite.enabled = false;
 			}	
 			itemIcon.enabled = false;
 		}

@@ -132,15 +132,15 @@ public class CharacterParticlesController : MonoBehaviour
 
     private void initNitroParticleSystem()
     {
-        ParticleSystem[] ChildrenNitroParticles = CharacterParticlesPool.Instance.Nitro.GetComponentsInChildren<ParticleSystem>();
+        ParticleSystem[] childNitroParticles = CharacterParticlesPool.Instance.Nitro.GetComponentsInChildren<ParticleSystem>();
         
         // One extra slot holds the root ParticleSystem of the nitro object, which goes last. With
         // 2 children the array has 3 entries, indices 0 and 1 for the children and 2 for the root.
-        nitroParticles = new ParticleSystem[ChildrenNitroParticles.Length+1];
+        nitroParticles = new ParticleSystem[childNitroParticles.Length+1];
 
-        for (int i = 0; i < ChildrenNitroParticles.Length; i++)
+        for (int i = 0; i < childNitroParticles.Length; i++)
         {
-            ParticleSystem childNitro = ChildrenNitroParticles[i];
+            ParticleSystem childNitro = childNitroParticles[i];
             // Children start with emission off, so activating the nitro object alone shows nothing
             // until EnableNitro turns emission on.
             childNitro.enableEmission = false;
@@ -230,23 +230,23 @@ public class CharacterParticlesController : MonoBehaviour
     private void setFirePosition()
     {
         //Left Fire
-        Transform LeftFirePosition = CharacterParticlesPool.Instance.NitroFires[0].transform;
+        Transform leftFire = CharacterParticlesPool.Instance.NitroFires[0].transform;
 
         //Right Fire
-        Transform RightFirePosition = CharacterParticlesPool.Instance.NitroFires[1].transform;
+        Transform rightFire = CharacterParticlesPool.Instance.NitroFires[1].transform;
        
         if (!isBike) {
-            LeftFirePosition.position = nitroFirePosition.position;
+            leftFire.position = nitroFirePosition.position;
             // A car mirrors the left fire across world x = 0, so a left fire at x = 0.6 puts the
             // right one at x = -0.6. This mirror only matches the vehicle while it is centred on x
             // = 0.
-            RightFirePosition.position = new Vector3(-nitroFirePosition.position.x, nitroFirePosition.position.y, nitroFirePosition.position.z);
+            rightFire.position = new Vector3(-nitroFirePosition.position.x, nitroFirePosition.position.y, nitroFirePosition.position.z);
         }
         else
         {
              // A bike has a single exhaust, so both fires share the nitro's x at the fire anchor's
              // height and depth.
-             RightFirePosition.position = LeftFirePosition.position = new Vector3(CharacterParticlesPool.Instance.Nitro.transform.position.x, nitroFirePosition.position.y, nitroFirePosition.position.z);
+             rightFire.position = leftFire.position = new Vector3(CharacterParticlesPool.Instance.Nitro.transform.position.x, nitroFirePosition.position.y, nitroFirePosition.position.z);
         }
       
     }

@@ -40,12 +40,12 @@ public class EnemyManager : MonoBehaviour
 
     public List<GameObject> GetAllRandomEnemies()
     {
-        List<GameObject> AllRandomEnemies=new List<GameObject>();
+        List<GameObject> allRandomEnemies=new List<GameObject>();
         foreach (ControllerEnemyRandom enemy in randomEnemies)
         {
-            AllRandomEnemies.Add(enemy.gameObject);
+            allRandomEnemies.Add(enemy.gameObject);
         }
-        return AllRandomEnemies;
+        return allRandomEnemies;
     }
     public ControllerEnemyRandom SpecialEnemy { get { return specialEnemy; } }
     public GameObject SpecialEnemyObject { get { return specialEnemy.gameObject; } }

@@ -36,7 +36,7 @@ public class EnemyPerception : MonoBehaviour
     }
 
     private Controller player;
-    private bool behavoiurStarted;
+    private bool behaviourStarted;
 
     private KeyValuePair<float,float> customRange;
     public void setCustomRange(float minDistance, float maxDistance)
@@ -51,18 +51,18 @@ public class EnemyPerception : MonoBehaviour
     public void StartBehaviour()
     {
         customRange = new KeyValuePair<float, float>(0, 0);
-        behavoiurStarted = true;
+        behaviourStarted = true;
         player = GameController.Instance.GetPlayerController();
     }
 
     public void StopBehaviour()
     {
-        behavoiurStarted = false;
+        behaviourStarted = false;
     }
 
     void FixedUpdate()
     {
-        if (!behavoiurStarted || player == null) return;
+        if (!behaviourStarted || player == null) return;
 
         // Fires on every FixedUpdate while the condition holds, not just once when it first
         // becomes true.
