@@ -670,10 +670,10 @@ public class GameController : MonoBehaviour {
 			tutorialStepDoneTime = 0;
             tutorialPoliceInitialized = false;
 
-            foreach (TutorialStep tutorialStep in tutorialSteps){
-				tutorialStep.SetDone (false);
-				if (tutorialStep.gui != null) {
-					tutorialStep.gui.SetActive (false);
+            foreach (TutorialStep step in tutorialSteps){
+				step.SetDone (false);
+				if (step.gui != null) {
+					step.gui.SetActive (false);
 				}
 			}
 
@@ -696,9 +696,9 @@ public class GameController : MonoBehaviour {
 	}
 
 	public void TutorialHide(){
-		foreach (TutorialStep tutorialStep in tutorialSteps){
-			if (tutorialStep.gui != null) {
-				tutorialStep.gui.SetActive (false);
+		foreach (TutorialStep step in tutorialSteps){
+			if (step.gui != null) {
+				step.gui.SetActive (false);
 			}
 		}
 
@@ -713,25 +713,25 @@ public class GameController : MonoBehaviour {
 	private void TutorialUpdateGUI(){
 		if (tutorialStep < tutorialSteps.Length) {
 			bool stepShown = false;
-			foreach (TutorialStep tutorialStep in tutorialSteps) {
+			foreach (TutorialStep step in tutorialSteps) {
 
-				if (tutorialStep.IsDone () || IsInCorrectTutorialLane()) {
-					if (tutorialStep.gui != null) {
-						tutorialStep.gui.SetActive (false);
+				if (step.IsDone () || IsInCorrectTutorialLane()) {
+					if (step.gui != null) {
+						step.gui.SetActive (false);
 					}
 				} else {
 					if (stepShown){
-						if (tutorialStep.gui != null) {
-							tutorialStep.gui.SetActive (false);
+						if (step.gui != null) {
+							step.gui.SetActive (false);
 						}
 					} else {
-						if (tutorialStep.gui == null) {
+						if (step.gui == null) {
                             GUIController.Instance.DisableTutorialBack ();
 							GUIController.instance.DisableTutorialText ();
 						}
 						stepShown = true;
 
-						TutorialGUIStep (tutorialStep);
+						TutorialGUIStep (step);
 					}
 				}
 			}
@@ -914,9 +914,9 @@ public class GameController : MonoBehaviour {
 	}
 	public IEnumerator EndTutorial(){
 
-		foreach (TutorialStep tutorialStep in tutorialSteps){
-			if (tutorialStep.gui != null) {
-				tutorialStep.gui.SetActive (false);
+		foreach (TutorialStep step in tutorialSteps){
+			if (step.gui != null) {
+				step.gui.SetActive (false);
 			}
 		}
 
