@@ -17,9 +17,9 @@ public class ColliderSpawnCheck : MonoBehaviour {
         instance = this;
     }
 
-	public void SetPlayer(GameObject pl)
+	public void SetPlayer(GameObject player)
 	{
-		player = pl;
+		this.player = player;
 	}	
 	public void Update () 
 	{	

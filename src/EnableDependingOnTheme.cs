@@ -25,10 +25,10 @@ public class EnableDependingOnTheme : MonoBehaviour {
 				&& themesWhereTargetsWillBeEnabled[index] != PatternSystem.instance.CurrentThemeId; 
 			       index++);
 
-		enableObejctsIf(index != themesWhereTargetsWillBeEnabled.Length);
+		enableObjectsIf(index != themesWhereTargetsWillBeEnabled.Length);
 	}
 
-	private void enableObejctsIf(bool condition) {
+	private void enableObjectsIf(bool condition) {
 		for (int i = 0; i < targetObjects.Length; i++) {
 			// Every target must be assigned, or this throws.
 			targetObjects[i].SetActive(condition);

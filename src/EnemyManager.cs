@@ -11,7 +11,7 @@ public class EnemyManager : MonoBehaviour
     /// Off-screen spot where pooled enemies wait until they are used.
     /// </summary>
     private static readonly Vector3 enemyDisabledPosition = new Vector3(-100, -100, -100);
-    // Enemy persefabs
+    // Enemy prefabs
     [SerializeField]
     private GameObject[] randomEnemyPrefabs;
     /// <summary>
@@ -27,7 +27,7 @@ public class EnemyManager : MonoBehaviour
     private ControllerEnemyRandom specialEnemy;
     private ControllerEnemyFollow followerEnemy;
 
-    // Singlentonn
+    // Singleton
     private static EnemyManager instance;
 
     //Max number of enemies instantiated
