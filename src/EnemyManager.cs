@@ -11,7 +11,7 @@ public class EnemyManager : MonoBehaviour
     /// Off-screen spot where pooled enemies wait until they are used.
     /// </summary>
     private static readonly Vector3 enemyDisabledPosition = new Vector3(-100, -100, -100);
-    // Enemy persefabs
+    // Enemy prefabs
     [SerializeField]
     private GameObject[] randomEnemyPrefabs;
     /// <summary>
@@ -27,7 +27,7 @@ public class EnemyManager : MonoBehaviour
     private ControllerEnemyRandom specialEnemy;
     private ControllerEnemyFollow followerEnemy;
 
-    // Singlentonn
+    // Singleton
     private static EnemyManager instance;
 
     //Max number of enemies instantiated
@@ -40,12 +40,12 @@ public class EnemyManager : MonoBehaviour
 
     public List<GameObject> GetAllRandomEnemies()
     {
-        List<GameObject> AllRandomEnemies=new List<GameObject>();
+        List<GameObject> allRandomEnemies=new List<GameObject>();
         foreach (ControllerEnemyRandom enemy in randomEnemies)
         {
-            AllRandomEnemies.Add(enemy.gameObject);
+            allRandomEnemies.Add(enemy.gameObject);
         }
-        return AllRandomEnemies;
+        return allRandomEnemies;
     }
     public ControllerEnemyRandom SpecialEnemy { get { return specialEnemy; } }
     public GameObject SpecialEnemyObject { get { return specialEnemy.gameObject; } }
@@ -89,7 +89,7 @@ public class EnemyManager : MonoBehaviour
         {
             // Cycles through the prefabs, so with 3 prefabs, enemy 4 reuses the first one; the
             // prefab array must not be empty.
-            GameObject newRandomEnemy = (GameObject)Instantiate(randomEnemyPrefabs[i % randomEnemyPrefabs.Length], enemyDisabledPosition, Quaternion.identity);
+            GameObject newRandomEnemy = Instantiate(randomEnemyPrefabs[i % randomEnemyPrefabs.Length], enemyDisabledPosition, Quaternion.identity);
             newRandomEnemy.name = "EnemyRandom[" + i + "]";
             randomEnemies.Add(newRandomEnemy.GetComponent<ControllerEnemyRandom>());
         }
@@ -97,14 +97,14 @@ public class EnemyManager : MonoBehaviour
 
     private void initEnemyFollow()
     {
-        followerEnemy = ((GameObject)Instantiate(followerEnemyPrefab)).GetComponent<ControllerEnemyFollow>();
+        followerEnemy = Instantiate(followerEnemyPrefab).GetComponent<ControllerEnemyFollow>();
         followerEnemy.name = "EnemyFollow";
         followerEnemy.GetComponent<ControllerEnemyFollow>().enabled = false;
     }
 
     private void initSpecialEnemy()
     {
-        specialEnemy = ((GameObject)Instantiate(specialEnemyPrefab, enemyDisabledPosition, Quaternion.identity)).GetComponent<ControllerEnemyRandom>();
+        specialEnemy = Instantiate(specialEnemyPrefab, enemyDisabledPosition, Quaternion.identity).GetComponent<ControllerEnemyRandom>();
     }
     
 
