@@ -217,12 +217,12 @@ public static class HostGame
 		var banners = Object.FindObjectsOfType<ShopBannerController>().Where(b => b.IsBannerOpen).Select(b => b.name).ToList();
 		if (banners.Count > 0) sb.Append("banners open: " + string.Join(" ", banners) + "\n");
 		var ga = GameAttribute.gameAttribute;
-		if (ga != null && GameController.instace != null && GameController.instace.IsPlaying())
-			sb.Append(FormattableString.Invariant($"distance: {ga.distance:0.0} speed: {ga.speed:0.00} life: {ga.life} coins: {ga.coin} bills: {ga.bill} lane: {GameController.instace.GetPlayerController()?.GetPositionStand()} tunnel: {(GameController.instace.GetPlayerController()?.IsTunnel() == true ? "yes" : "no")}\n"));
-		if (BossManager.Instance != null && GameController.instace != null && GameController.instace.IsPlaying())
-			sb.Append(FormattableString.Invariant($"race time: {GameController.instace.raceTime:0.0} boss: {(BossManager.Instance.BossHasAppeared ? "yes" : "no")} level: {BossManager.Instance.GameLevel}\n"));
-		if (PatternSystem.instance != null && GameController.instace != null && GameController.instace.IsPlaying())
-			sb.Append("items ahead: " + Object.FindObjectsOfType<Item>().Count(i => i.GetComponent<Controller>() == null && i.transform.position.z > GameController.instace.player.transform.position.z)
+		if (ga != null && GameController.instance != null && GameController.instance.IsPlaying())
+			sb.Append(FormattableString.Invariant($"distance: {ga.distance:0.0} speed: {ga.speed:0.00} life: {ga.life} coins: {ga.coin} bills: {ga.bill} lane: {GameController.instance.GetPlayerController()?.GetPositionStand()} tunnel: {(GameController.instance.GetPlayerController()?.IsTunnel() == true ? "yes" : "no")}\n"));
+		if (BossManager.Instance != null && GameController.instance != null && GameController.instance.IsPlaying())
+			sb.Append(FormattableString.Invariant($"race time: {GameController.instance.raceTime:0.0} boss: {(BossManager.Instance.BossHasAppeared ? "yes" : "no")} level: {BossManager.Instance.GameLevel}\n"));
+		if (PatternSystem.instance != null && GameController.instance != null && GameController.instance.IsPlaying())
+			sb.Append("items ahead: " + Object.FindObjectsOfType<Item>().Count(i => i.GetComponent<Controller>() == null && i.transform.position.z > GameController.instance.player.transform.position.z)
 				+ " pattern: " + PatternSystem.instance.CurrentItemPatternIndex + " theme: " + PatternSystem.instance.CurrentThemeId + "\n");
 		if (SoundManager.Instance != null && SoundManager.Instance.GetAudioWithName("MainMusic") is Audio.Audio music)
 			sb.Append(FormattableString.Invariant($"music: volume {music.Volume:0.00} pitch {music.Pitch:0.00} "));

@@ -147,7 +147,7 @@ public class AppEventHandler : MonoBehaviour
         PlayerPrefs.SetInt("AddRaces", GetAddRaces() + 1);
     }
 
-    public static void RasetAddRaces()
+    public static void ResetAddRaces()
     {
         PlayerPrefs.SetInt("AddRaces", 0);
     }

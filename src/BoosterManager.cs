@@ -21,7 +21,7 @@ public class BoosterManager : MonoBehaviour
 
     void Update()
     {
-        if (GameController.instace.IsInitialized() && GameController.instace.PlayerIsRunning())
+        if (GameController.instance.IsInitialized() && GameController.instance.PlayerIsRunning())
             boosterTime += Time.deltaTime;
     }
 

@@ -69,14 +69,14 @@ public class BoosterTimerViewController : MonoBehaviour
 			// The peak is raised if the sprint is extended, so the bar shrinks from the new
 			// maximum; for example, 3 s left of a 6 s peak gives 0.5.
 			if(GameController.Instance.GetPlayerController().sprintTime > nitroTime)
-				nitroTime = GameController.instace.GetPlayerController().sprintTime;
+				nitroTime = GameController.instance.GetPlayerController().sprintTime;
 
 			if(!nitroEnable)
 			{
 				// This runs before nitroEnable is set, so the booster state passed in decides
 				// whether the nitro bar stacks under it.
 				PowerUpDisplayController.Instance.SetNitroTimerPosition(boosterTime > 0f);
-				nitroTime = GameController.instace.GetPlayerController().sprintTime;
+				nitroTime = GameController.instance.GetPlayerController().sprintTime;
 				nitroEnable = true;
 				// The sprint bar always uses the ItemSprint entry, while the booster bar uses
 				// whatever ChangeIcon last selected.
@@ -89,7 +89,7 @@ public class BoosterTimerViewController : MonoBehaviour
 			}
 			else
 			{
-				sprintBar.value = GameController.instace.GetPlayerController().sprintTime/nitroTime;
+				sprintBar.value = GameController.instance.GetPlayerController().sprintTime/nitroTime;
 			}
 		} 
 		else if(nitroEnable)
@@ -108,7 +108,7 @@ public class BoosterTimerViewController : MonoBehaviour
 		if (GameController.Instance.GetPlayerController () != null && GameController.Instance.GetPlayerController().boosterTime > 0.0f) 
 		{
 			if(GameController.Instance.GetPlayerController().boosterTime > boosterTime)
-				boosterTime = GameController.instace.GetPlayerController().boosterTime;
+				boosterTime = GameController.instance.GetPlayerController().boosterTime;
 
 			if(!boosterEnabled)
 			{

@@ -94,7 +94,7 @@ public class BossManager : MonoBehaviour
         bossTime = 0f;
         nextLaneChange = laneChangeTime;
         helicopter.gameObject.SetActive(true);
-        helicopter.transform.position = new Vector3(0f, bossHeight, player.position.z + CameraFollow.instace.TargetDistance - 5f);
+        helicopter.transform.position = new Vector3(0f, bossHeight, player.position.z + CameraFollow.instance.TargetDistance - 5f);
         helicopter.SpeedOffset = approachSpeed;
         helicopter.StartRunning(LanePosition.Middle);
         perception.StartBehaviour();

@@ -56,7 +56,7 @@ public class Building : MonoBehaviour
 
     public void ChooseStop()
     {
-        GameController.CrossStop[] stops = GameController.instace.crossStops;
+        GameController.CrossStop[] stops = GameController.instance.crossStops;
         stop = stops != null && stops.Length > 0 ? stops[Random.Range(0, stops.Length)] : new GameController.CrossStop();
         stopRightDone = stopLeftDone = false;
         rightItemToStop = leftItemToStop = null;

@@ -26,6 +26,6 @@ public class BusHorn : MonoBehaviour
 
     protected virtual bool IsNear()
     {
-        return Mathf.Abs(GameController.instace.GetPlayerController().transform.position.z - transform.position.z) < nearDistance;
+        return Mathf.Abs(GameController.instance.GetPlayerController().transform.position.z - transform.position.z) < nearDistance;
     }
 }

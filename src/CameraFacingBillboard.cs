@@ -5,6 +5,6 @@ public class CameraFacingBillboard : MonoBehaviour
 	void Update()
 	{
 		// The object turns toward the camera every frame, with its up vector kept on world up.
-		transform.LookAt(CameraFollow.instace.transform, Vector3.up);
+		transform.LookAt(CameraFollow.instance.transform, Vector3.up);
 	}
 }

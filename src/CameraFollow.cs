@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class CameraFollow : MonoBehaviour
 {
-    public static CameraFollow instace;
+    public static CameraFollow instance;
 
     public float distanceDefault = -6f;
     public float distanceSmall = -4.8f;
@@ -26,7 +26,7 @@ public class CameraFollow : MonoBehaviour
 
     void Awake()
     {
-        instace = this;
+        instance = this;
         TargetDistance = distanceDefault;
     }
 
@@ -47,7 +47,7 @@ public class CameraFollow : MonoBehaviour
     public void Reset()
     {
         shake = 0;
-        if (target != null && GameController.instace.IsInitialized())
+        if (target != null && GameController.instance.IsInitialized())
         {
             offset = FollowOffset();
             transform.rotation = Forward();

@@ -152,7 +152,7 @@ public class Controller : MonoBehaviour
         if (gameAttribute.pause || !gameAttribute.isPlaying || !PatternSystem.instance.GetLoadingComplete())
             return;
         // A used impulse (ShopCharacter.UseImpulse counts it) sprints once the consumables panel is closed.
-        if (GameController.instace.raceTapTurbo > tapTurbo && !GUIController.instance.IsPanelConsumibles())
+        if (GameController.instance.raceTapTurbo > tapTurbo && !GUIController.instance.IsPanelConsumibles())
         {
             tapTurbo++;
             StartSprint();
@@ -172,7 +172,7 @@ public class Controller : MonoBehaviour
     protected virtual void GetItem(Item item)
     {
         item.ItemGet(this);
-        GameController gameController = GameController.instace;
+        GameController gameController = GameController.instance;
         GameAttribute gameAttribute = GameAttribute.gameAttribute;
         if (gameAttribute.life <= 0)
             return;
@@ -257,7 +257,7 @@ public class Controller : MonoBehaviour
     void StartSprint()
     {
         sprintTime = sprintDuration;
-        GameController.instace.TutorialStepDone("nitro", "Nitro");
+        GameController.instance.TutorialStepDone("nitro", "Nitro");
         if (!sprinting)
         {
             sprinting = true;
@@ -272,7 +272,7 @@ public class Controller : MonoBehaviour
     /// </summary>
     void UpdatePowerUps(float deltaTime)
     {
-        GameController gameController = GameController.instace;
+        GameController gameController = GameController.instance;
         if (sprinting && (sprintTime -= deltaTime) <= 0)
         {
             sprinting = false;
@@ -361,7 +361,7 @@ public class Controller : MonoBehaviour
             vSpeed = jumpSpeed;
             if (animatorController)
                 animatorController.CharacterJump(IsSprintActive());
-            GameController.instace.TutorialStepDone("jump", "Jump");
+            GameController.instance.TutorialStepDone("jump", "Jump");
         }
     }
 
@@ -421,7 +421,7 @@ public class Controller : MonoBehaviour
         if (animatorController)
             animatorController.CharacterDead();
         yield return new WaitForSeconds(deadWait);
-        GameController gameController = GameController.instace;
+        GameController gameController = GameController.instance;
         if (gameController.IsDoingTutorial())
         {
             gameController.SaveMe();
@@ -449,7 +449,7 @@ public class Controller : MonoBehaviour
         fullMultiply = false;
         tunnel = false;
         inputEnabled = true;
-        tapTurbo = GameController.instace.raceTapTurbo;
+        tapTurbo = GameController.instance.raceTapTurbo;
         GameAttribute.gameAttribute.multiplyValue = 1;
         if (magnet)
             magnet.SetActive(false);
@@ -532,7 +532,7 @@ public class Controller : MonoBehaviour
                 positionStand = lanePrev;
                 lanePrev = Position.Null;
                 if (IsPlayer)
-                    GameController.instace.GetEnemyFollowController().PopInput();
+                    GameController.instance.GetEnemyFollowController().PopInput();
             }
         }
         if (directInput != DirectionInput.Null)
@@ -551,7 +551,7 @@ public class Controller : MonoBehaviour
                 }
                 if (IsPlayer)
                 {
-                    GameController gameController = GameController.instace;
+                    GameController gameController = GameController.instance;
                     gameController.GetEnemyFollowController().PushInput(directInput);
                     if (gameController.IsDoingTutorial() && newLane == Position.Left)
                         gameController.PassFirstStep();
@@ -687,7 +687,7 @@ public class Controller : MonoBehaviour
 
     public float GetCurrentLaneX()
     {
-        GameController gameController = GameController.instace;
+        GameController gameController = GameController.instance;
         switch (positionStand)
         {
             case Position.Left: return gameController.GetLeftLaneX();
@@ -836,8 +836,8 @@ public class Controller : MonoBehaviour
 
     public void StartShield()
     {
-        shieldHits = GameController.instace.shieldHits;
-        GameController.instace.TutorialStepDone("shield", "Shield");
+        shieldHits = GameController.instance.shieldHits;
+        GameController.instance.TutorialStepDone("shield", "Shield");
         particles.EnableShield();
     }
 
@@ -873,7 +873,7 @@ public class Controller : MonoBehaviour
 
     public void ResetImpulses()
     {
-        GameController gameController = GameController.instace;
+        GameController gameController = GameController.instance;
         gameController.raceTapTurbo = 0;
         gameController.raceShieldHits = 0;
         gameController.ResetFullMultiplyValue();
@@ -882,7 +882,7 @@ public class Controller : MonoBehaviour
 
     public void AddEnemyScoreAndCoins(float score, int coins, ControllerEnemyRandom enemy = null)
     {
-        GameController gameController = GameController.instace;
+        GameController gameController = GameController.instance;
         bool isEnemyXL = enemy != null && enemy.isEnemyRandomXL;
         GameAttribute.gameAttribute.ScoreAdd(isEnemyXL ? gameController.scoreAddEnemyXL : score, "POLICE\n+");
         GameAttribute.gameAttribute.AddCoins(isEnemyXL ? gameController.coinsAddEnemyXL : coins);

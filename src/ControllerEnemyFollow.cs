@@ -108,7 +108,7 @@ public class ControllerEnemyFollow : Controller
     {
         enabled = true;
         firstRun = true;
-        speedAdd = GameController.instace.speedAdd * 2;
+        speedAdd = GameController.instance.speedAdd * 2;
         gameObject.SetActive(true);
         ReStart();
     }
@@ -143,7 +143,7 @@ public class ControllerEnemyFollow : Controller
                     yield return new WaitForFixedUpdate();
             }
 
-            Controller playerController = GameController.instace.GetPlayerController();
+            Controller playerController = GameController.instance.GetPlayerController();
 
             positionStand = playerController.GetPositionStand();
 
@@ -164,7 +164,7 @@ public class ControllerEnemyFollow : Controller
             // On the first run the vehicle keeps its placed position and only later runs are moved
             // in behind the player.
             if(firstRun == false)
-                transform.position = new Vector3(playerController.GetCurrentLaneX(), height, GameController.instace.GetPlayerController().transform.position.z + CameraFollow.instace.TargetDistance);
+                transform.position = new Vector3(playerController.GetCurrentLaneX(), height, GameController.instance.GetPlayerController().transform.position.z + CameraFollow.instance.TargetDistance);
             
             transform.localRotation = Quaternion.LookRotation(Vector3.forward,Vector3.up);
 
@@ -208,7 +208,7 @@ public class ControllerEnemyFollow : Controller
         {
             // Once the follow distance is reached, slowingDown latches so the slowdown continues
             // even if the gap opens again before the speed settles.
-            if (transform.position.z >= GameController.instace.GetPlayerController().transform.position.z - GameController.instace.GetEnemyFollowDistance() || slowingDown == true)
+            if (transform.position.z >= GameController.instance.GetPlayerController().transform.position.z - GameController.instance.GetEnemyFollowDistance() || slowingDown == true)
             {
                 slowingDown = true;
                 deltaTime += Time.deltaTime;
@@ -244,7 +244,7 @@ public class ControllerEnemyFollow : Controller
 
                 // The stop also ends once the vehicle falls more than one unit behind the camera,
                 // so it does not keep braking off screen.
-                if (speedMove <= 0 || GameController.instace.cameraFol.transform.position.z - 1 > transform.position.z)
+                if (speedMove <= 0 || GameController.instance.cameraFol.transform.position.z - 1 > transform.position.z)
                 {
                     EndStop();
                 }
@@ -301,7 +301,7 @@ public class ControllerEnemyFollow : Controller
             input.Add(dir);
             // input and inputPos are kept in step, one position per direction; PopInput and
             // IAInput rely on both lists having the same count.
-            inputPos.Add(GameController.instace.GetPlayerController().transform.position.z);
+            inputPos.Add(GameController.instance.GetPlayerController().transform.position.z);
         }
     }
     public void PopInput()

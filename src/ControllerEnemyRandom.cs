@@ -120,7 +120,7 @@ public class ControllerEnemyRandom : Controller
 				animatorController.CharacterRun ();
 			}
 
-			Vector3 playerPos = GameController.instace.GetPlayerController ().transform.position;
+			Vector3 playerPos = GameController.instance.GetPlayerController ().transform.position;
 			// Cars spawn 55 units ahead of the player. The spawn is refused when ValidatePos finds
 			// the spot too close to something.
 			float posZ = playerPos.z + 55;
@@ -185,7 +185,7 @@ public class ControllerEnemyRandom : Controller
 
 		// Records whether the player caused the stop, by matching the hitter's name to the
 		// player's name.
-		stopByPlayer = GameController.instace.GetPlayerController () != null && enemyHit == GameController.instace.GetPlayerController ().name;
+		stopByPlayer = GameController.instance.GetPlayerController () != null && enemyHit == GameController.instance.GetPlayerController ().name;
 
 		TurnHeadLightsOff ();
 		TurnPoliceLightsOff ();
@@ -215,7 +215,7 @@ public class ControllerEnemyRandom : Controller
 
 		visibleDistDual = visibleDist * 1.5f;
 		// Acceleration per frame is four times the controller's speedAdd.
-		speedAdd = GameController.instace.speedAdd * 4;
+		speedAdd = GameController.instance.speedAdd * 4;
 		transform.position = position;
 		gameObject.SetActive (true);
 	}
@@ -229,25 +229,25 @@ public class ControllerEnemyRandom : Controller
 
 	private float ChooseLane ()
 	{
-		if (GameController.instace.IsDoingTutorial ()) {
-			if (GameController.instace.tutorialStep <= GameController.instace.GetTutorialStepInd ("enemy")) {
+		if (GameController.instance.IsDoingTutorial ()) {
+			if (GameController.instance.tutorialStep <= GameController.instance.GetTutorialStepInd ("enemy")) {
 				SetPositionStand (Position.Right);
-				return GameController.instace.GetRightLaneX ();
+				return GameController.instance.GetRightLaneX ();
 			} else {
 				SetPositionStand (Position.Left);
-				return GameController.instace.GetLeftLaneX ();
+				return GameController.instance.GetLeftLaneX ();
 			}
 		} else {
 			int pos = Random.Range (0, 3);
 			if (pos == 0) {
 				SetPositionStand (Position.Right);
-				return GameController.instace.GetRightLaneX ();
+				return GameController.instance.GetRightLaneX ();
 			} else if (pos == 1) {
 				SetPositionStand (Position.Left);
-				return GameController.instace.GetLeftLaneX ();
+				return GameController.instance.GetLeftLaneX ();
 			} else if (pos == 2) {
 				SetPositionStand (Position.Middle);
-				return GameController.instace.GetMiddleLaneX ();
+				return GameController.instance.GetMiddleLaneX ();
 			}
 		}
 		return 0;
@@ -272,7 +272,7 @@ public class ControllerEnemyRandom : Controller
 		if (IsChangingLane ()) {
 			// While the car is mid-change into the player's lane, the remembered previous
 			// direction is replayed, which steers it back out.
-			if (GameController.instace.GetPlayerController ().GetPositionStand () == GetPositionStand () && directInputPrev != DirectionInput.Null) {
+			if (GameController.instance.GetPlayerController ().GetPositionStand () == GetPositionStand () && directInputPrev != DirectionInput.Null) {
 				directInput = directInputPrev;
 				directInputPrev = DirectionInput.Null;
 			}
@@ -288,8 +288,8 @@ public class ControllerEnemyRandom : Controller
 			// taken only if the far lane is still free of obstacles and characters, and it is
 			// always cleared.
 			if (directInputNext != DirectionInput.Null) {
-				Vector3 rightLanePos = new Vector3 (GameController.instace.GetRightLaneX (), transform.position.y, transform.position.z);
-				Vector3 leftLanePos = new Vector3 (GameController.instace.GetLeftLaneX (), transform.position.y, transform.position.z);
+				Vector3 rightLanePos = new Vector3 (GameController.instance.GetRightLaneX (), transform.position.y, transform.position.z);
+				Vector3 leftLanePos = new Vector3 (GameController.instance.GetLeftLaneX (), transform.position.y, transform.position.z);
 
 				right = CheckSideObstacle (rightLanePos);
 				left = CheckSideObstacle (leftLanePos);
@@ -314,7 +314,7 @@ public class ControllerEnemyRandom : Controller
 					if (GetPositionStand () == Position.Middle) {
 						if (!midCheckLeft) {
 							bool changedLane = false;
-							pos.x = GameController.instace.GetLeftLaneX ();
+							pos.x = GameController.instance.GetLeftLaneX ();
 							left = CheckSideObstacle (pos);
 							character = CheckCharacter (pos, Position.Left, distCheckCharacter);
 
@@ -330,7 +330,7 @@ public class ControllerEnemyRandom : Controller
 							}
 
 							if (!changedLane) {
-								pos.x = GameController.instace.GetRightLaneX ();
+								pos.x = GameController.instance.GetRightLaneX ();
 								right = CheckSideObstacle (pos);
 								character = CheckCharacter (pos, Position.Right, distCheckCharacter);
 								if (!character && !right) {
@@ -347,7 +347,7 @@ public class ControllerEnemyRandom : Controller
 							midCheckLeft = true;
 						} else {
 							bool changedLane = false;
-							pos.x = GameController.instace.GetRightLaneX ();
+							pos.x = GameController.instance.GetRightLaneX ();
 							right = CheckSideObstacle (pos);
 							character = CheckCharacter (pos, Position.Right, distCheckCharacter);
 
@@ -363,7 +363,7 @@ public class ControllerEnemyRandom : Controller
 							}
 
 							if (!changedLane) {
-								pos.x = GameController.instace.GetLeftLaneX ();
+								pos.x = GameController.instance.GetLeftLaneX ();
 								left = CheckSideObstacle (pos);
 								character = CheckCharacter (pos, Position.Left, distCheckCharacter);
 								if (!character && !left) {
@@ -379,7 +379,7 @@ public class ControllerEnemyRandom : Controller
 							midCheckLeft = false;
 						}
 					} else if (positionStand == Position.Left) {
-						pos.x = GameController.instace.GetMiddleLaneX ();
+						pos.x = GameController.instance.GetMiddleLaneX ();
 						right = CheckSideObstacle (pos);
 						if (!right) {
 							character = CheckCharacter (pos, Position.Middle, distCheckCharacter);
@@ -392,7 +392,7 @@ public class ControllerEnemyRandom : Controller
 									directInputPrev = directInput;
 									directInput = DirectionInput.Right;
 								} else if ((frontExt.GetComponent<Item> ().GetBoxMin ().z - GetBoxMax ().z > visibleDistDual / 1.5f && reachingPlayerBlocked) || (frontExt.GetComponent<Item> ().GetBoxMin ().z - GetBoxMax ().z > visibleDist / 1.5f && !reachingPlayerBlocked)) {
-									pos.x = GameController.instace.GetRightLaneX ();
+									pos.x = GameController.instance.GetRightLaneX ();
 									character = CheckCharacter (pos, Position.Right, distCheckCharacter);
 									// Because && binds tighter than ||, forceChangeLayer alone is
 									// enough to allow the two-lane move, even when a character is
@@ -409,7 +409,7 @@ public class ControllerEnemyRandom : Controller
 							}
 						}
 					} else if (positionStand == Position.Right) {
-						pos.x = GameController.instace.GetMiddleLaneX ();
+						pos.x = GameController.instance.GetMiddleLaneX ();
 						left = CheckSideObstacle (pos);
 						if (!left) {
 							character = CheckCharacter (pos, Position.Middle, distCheckCharacter);
@@ -422,7 +422,7 @@ public class ControllerEnemyRandom : Controller
 									directInputPrev = directInput;
 									directInput = DirectionInput.Left;
 								} else if ((frontExt.GetComponent<Item> ().GetBoxMin ().z - GetBoxMax ().z > visibleDistDual / 1.5f && reachingPlayerBlocked) || (frontExt.GetComponent<Item> ().GetBoxMin ().z - GetBoxMax ().z > visibleDist / 1.5f && !reachingPlayerBlocked)) {
-									pos.x = GameController.instace.GetLeftLaneX ();
+									pos.x = GameController.instance.GetLeftLaneX ();
 									character = CheckCharacter (pos, Position.Left, distCheckCharacter);
 									if (!character && CheckFrontObstacle (pos, false) == null || forceChangeLayer) {
 										if (FixPlayerBlocked ()) {
@@ -499,7 +499,7 @@ public class ControllerEnemyRandom : Controller
 		Vector3 min = it.GetBoxMin ();
 		// The lane test probes the centre and both points half a lane (less 0.1) to either side,
 		// so wide obstacles that straddle lanes are caught.
-		float dist = GameController.instace.GetSizeLaneX () / 2 - .1f;
+		float dist = GameController.instance.GetSizeLaneX () / 2 - .1f;
 		bool ramp = it.IsRamp;
 		bool rampCheck = ramp && min.z - GetBoxMax ().z < visibleDist;
 
@@ -639,7 +639,7 @@ public class ControllerEnemyRandom : Controller
 	{
 		Vector3 myMax = GetBoxMax ();
 		Vector3 myMin = GetBoxMin ();
-		Controller player = GameController.instace.GetPlayerController ();
+		Controller player = GameController.instance.GetPlayerController ();
 		Vector3 max = player.GetBoxMax ();
 		Vector3 min = player.GetBoxMin ();
 
@@ -647,8 +647,8 @@ public class ControllerEnemyRandom : Controller
 			return true;
 		}
 
-		for (int i = 0; i < GameController.instace.GetEnemyRandomController ().Count; i++) {
-			ControllerEnemyRandom enemy = GameController.instace.GetEnemyRandomController () [i];
+		for (int i = 0; i < GameController.instance.GetEnemyRandomController ().Count; i++) {
+			ControllerEnemyRandom enemy = GameController.instance.GetEnemyRandomController () [i];
 			max = enemy.GetBoxMax ();
 			min = enemy.GetBoxMin ();
 
@@ -660,7 +660,7 @@ public class ControllerEnemyRandom : Controller
 			}
 		}
 
-		ControllerEnemyRandom enemyXL = GameController.instace.GetEnemyRandomControllerXL ();
+		ControllerEnemyRandom enemyXL = GameController.instance.GetEnemyRandomControllerXL ();
 		max = enemyXL.GetBoxMax ();
 		min = enemyXL.GetBoxMin ();
 
@@ -696,16 +696,16 @@ public class ControllerEnemyRandom : Controller
 		// that point, by less than dist.
 		float posBack = transform.position.z + GetBoxCenter ().z - GetBoxSize ().z / 2;
 
-		if (GameController.instace.GetPlayerController ().GetPositionStand () == originStand) {
-			if (posBack - GameController.instace.GetPlayerController ().transform.position.z < dist) {
-				if (posBack - GameController.instace.GetPlayerController ().transform.position.z > 0) {
+		if (GameController.instance.GetPlayerController ().GetPositionStand () == originStand) {
+			if (posBack - GameController.instance.GetPlayerController ().transform.position.z < dist) {
+				if (posBack - GameController.instance.GetPlayerController ().transform.position.z > 0) {
 					return true;
 				}
 			}
 		}
 
-		for (int i = 0; i < GameController.instace.GetEnemyRandomController ().Count; i++) {
-			ControllerEnemyRandom enemy = GameController.instace.GetEnemyRandomController () [i];
+		for (int i = 0; i < GameController.instance.GetEnemyRandomController ().Count; i++) {
+			ControllerEnemyRandom enemy = GameController.instance.GetEnemyRandomController () [i];
 			if (enemy.transform.position != transform.position && enemy.IsRunning () && enemy.GetPositionStand () == originStand) {
 				if (posBack - enemy.transform.position.z < dist) {
 					if (posBack - enemy.transform.position.z > 0) {
@@ -715,7 +715,7 @@ public class ControllerEnemyRandom : Controller
 			}
 		}
 
-		ControllerEnemyRandom enemyXL = GameController.instace.GetEnemyRandomControllerXL ();
+		ControllerEnemyRandom enemyXL = GameController.instance.GetEnemyRandomControllerXL ();
 		if (enemyXL.transform.position != transform.position && enemyXL.IsRunning () && enemyXL.GetPositionStand () == originStand) {
 			if (posBack - enemyXL.transform.position.z < dist) {
 				if (posBack - enemyXL.transform.position.z > 0) {
@@ -731,7 +731,7 @@ public class ControllerEnemyRandom : Controller
 		float botLimit = 5;
 		// Cars more than 5 units behind the camera are stopped and their physics is turned off,
 		// which makes them available for reuse.
-		if (GameController.instace.cameraFol.transform.position.z - botLimit > transform.position.z) {
+		if (GameController.instance.cameraFol.transform.position.z - botLimit > transform.position.z) {
 			if (PhysicsEnabled () || IsRunning ()) {
 				Stop (new Vector3 ());
 				DisablePhysics ();
@@ -758,8 +758,8 @@ public class ControllerEnemyRandom : Controller
 				distZ = GetBoxSize ().z * 20;
 				distZLess = GetBoxSize ().z * 20;
 			} else if (it.itemType == Item.TypeItem.Cross_Moving_Obstacle) {
-				distZ = GameController.instace.nearCrossDistAfter + 10;
-				distZLess = GameController.instace.nearCrossDistBefore + 10;
+				distZ = GameController.instance.nearCrossDistAfter + 10;
+				distZLess = GameController.instance.nearCrossDistBefore + 10;
 			} else {
 				distZ = GetBoxSize ().z * 5;
 				distZLess = GetBoxSize ().z * 10;
@@ -812,7 +812,7 @@ public class ControllerEnemyRandom : Controller
 	{
 		if (reachingPlayer) {
 			if (magnet != null && !magnet.activeSelf) {
-				if (transform.position.z - GameController.instace.GetPlayerController ().transform.position.z < 30) {
+				if (transform.position.z - GameController.instance.GetPlayerController ().transform.position.z < 30) {
 					magnet.SetActive (true);
 				}
 			}
@@ -829,7 +829,7 @@ public class ControllerEnemyRandom : Controller
 			// A blocked player behind lets the car dodge only while it is not on a ramp and moves
 			// faster than the base speed minus speedAdd. Once nothing is behind, the blocked flag
 			// is cleared.
-			return reachingPlayerBlocked && speedMove > GameAttribute.gameAttribute.GetSpeedWithoutEffects () - GameController.instace.speedAdd && !IsRamp ();
+			return reachingPlayerBlocked && speedMove > GameAttribute.gameAttribute.GetSpeedWithoutEffects () - GameController.instance.speedAdd && !IsRamp ();
 		} else {
 			reachingPlayerBlocked = false;
 			return false;
@@ -872,8 +872,8 @@ public class ControllerEnemyRandom : Controller
 			// zReach is moved forward by however far the player has travelled since the last
 			// frame, so the target stays at a fixed offset from the player. For example, zReach
 			// 102 with zPlayer 100 becomes 107 once the player reaches 105.
-			zReach += GameController.instace.GetPlayerController ().transform.position.z - zPlayer;
-			zPlayer = GameController.instace.GetPlayerController ().transform.position.z;
+			zReach += GameController.instance.GetPlayerController ().transform.position.z - zPlayer;
+			zPlayer = GameController.instance.GetPlayerController ().transform.position.z;
 
 			// While the car is still ahead of its moving target it keeps approaching. Once it
 			// falls behind, it switches to following mode and records the time it reached the
@@ -882,7 +882,7 @@ public class ControllerEnemyRandom : Controller
 				Transform frontExt = CheckFrontRamp (transform.position);
 				// Near a ramp, a crossroad, or a blocked player behind, the car speeds up toward
 				// the player's base speed instead of slowing, so it clears that spot quickly.
-				if (reachingPlayerBlocked || frontExt != null || IsRamp () || IsNearCrossRoad (GameController.instace.nearCrossDistBefore, GameController.instace.nearCrossDistAfter)) {
+				if (reachingPlayerBlocked || frontExt != null || IsRamp () || IsNearCrossRoad (GameController.instance.nearCrossDistBefore, GameController.instance.nearCrossDistAfter)) {
 					float speedAddFast = speedAdd * 2;
 					if (speedMove + speedAddFast < GameAttribute.gameAttribute.GetSpeedWithoutEffects ()) {
 						speedMove += speedAddFast;
@@ -891,7 +891,7 @@ public class ControllerEnemyRandom : Controller
 					}
 				} else {
 					float speedIni = 0;
-					if (GameController.instace.IsDoingTutorial ()) {
+					if (GameController.instance.IsDoingTutorial ()) {
 						speedIni = GameAttribute.gameAttribute.GetSpeedWithoutEffects () / 3;
 					} else {
 						speedIni = GameAttribute.gameAttribute.GetSpeedWithoutEffects () / 2;
@@ -908,7 +908,7 @@ public class ControllerEnemyRandom : Controller
 			} else {
 				reachingPlayer = false;
 				reachingPlayerBlocked = false;
-				reachedPlayerTime = GameController.instace.raceTime;
+				reachedPlayerTime = GameController.instance.raceTime;
 			}
 		} else {
 
@@ -921,7 +921,7 @@ public class ControllerEnemyRandom : Controller
 
 			// Early in a race, once the enemyStayDuration since reaching the player has passed,
 			// the car slowly decelerates so the player can pull ahead of it.
-			if (GameController.instace.raceTime < GameController.instace.enemyStayTime && !GameController.instace.IsDoingTutorial () && !reachingPlayer && GameController.instace.raceTime - reachedPlayerTime > GameController.instace.enemyStayDuration) {
+			if (GameController.instance.raceTime < GameController.instance.enemyStayTime && !GameController.instance.IsDoingTutorial () && !reachingPlayer && GameController.instance.raceTime - reachedPlayerTime > GameController.instance.enemyStayDuration) {
 				speedMove -= speedAdd * .1f;
 			} else if (speedMove + speedAdd * 2 < speedLimit) {
 				speedMove += speedAdd * 2;
@@ -1066,7 +1066,7 @@ public class ControllerEnemyRandom : Controller
 		float scY = coin.transform.localScale.y / 10;
 		float scZ = coin.transform.localScale.z / 10;
 
-		Controller player = GameController.instace.GetPlayerController ();
+		Controller player = GameController.instance.GetPlayerController ();
 		player.particles.EnableEnemyCoin (coin.transform.position + new Vector3 (0, 0, 2));
 		bool isLoop = true;
 		float speed = 0;

@@ -18,17 +18,17 @@ public class CrossCarFlash : BusHorn
 
         // Checks the player first, then each random enemy, then the XL enemy; the first match
         // returns true.
-        if (CharacterAtFrontCondition(GameController.instace.GetPlayerController(), max, min))
+        if (CharacterAtFrontCondition(GameController.instance.GetPlayerController(), max, min))
             return true;
 
-        System.Collections.Generic.List<ControllerEnemyRandom> enemies = GameController.instace.GetEnemyRandomController();
+        System.Collections.Generic.List<ControllerEnemyRandom> enemies = GameController.instance.GetEnemyRandomController();
         for (int i = 0; i < enemies.Count; i++)
         {
             if (CharacterAtFrontCondition(enemies[i], max, min))
                 return true;
         }
 
-        ControllerEnemyRandom leader = GameController.instace.GetEnemyRandomControllerXL();
+        ControllerEnemyRandom leader = GameController.instance.GetEnemyRandomControllerXL();
         if (CharacterAtFrontCondition(leader, max, min))
             return true;
 

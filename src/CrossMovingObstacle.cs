@@ -40,7 +40,7 @@ public class CrossMovingObstacle : ObstacleType {
 					|| type==TypeItem.Cross_Moving_Obstacle
 					|| type==TypeItem.Vertical_Obstacle
 					|| type==TypeItem.TunnelWall){
-					Controller controller=GameController.instace.GetPlayerController();
+					Controller controller=GameController.instance.GetPlayerController();
 					// A random enemy only crashes the crossing when it is less than distEnemyCrash
 					// ahead of the player in z. Any other collider always crashes it.
 					if(collider.GetComponent<ControllerEnemyRandom>()==null
@@ -61,7 +61,7 @@ public class CrossMovingObstacle : ObstacleType {
 					|| type==TypeItem.Cross_Moving_Obstacle
 					|| type==TypeItem.Vertical_Obstacle
 					|| type==TypeItem.TunnelWall){
-					Controller controller=GameController.instace.GetPlayerController();
+					Controller controller=GameController.instance.GetPlayerController();
 					if(collider.GetComponent<ControllerEnemyRandom>()==null
 						|| collider.transform.position.z-controller.transform.position.z<distEnemyCrash){
 						ResetCrossMovingItem();
@@ -73,7 +73,7 @@ public class CrossMovingObstacle : ObstacleType {
 					// Kinematic runners are ignored, so only physics-driven bodies stop the
 					// vehicle.
 					if(!collider.GetComponent<Rigidbody>().isKinematic){
-						Controller controller=GameController.instace.GetPlayerController();
+						Controller controller=GameController.instance.GetPlayerController();
 						if(collider.GetComponent<ControllerEnemyRandom>()==null
 							|| collider.transform.position.z-controller.transform.position.z<distEnemyCrash){
 							ResetCrossMovingItem();
@@ -89,7 +89,7 @@ public class CrossMovingObstacle : ObstacleType {
 
 	public override void ItemGet(Controller controller){
 		base.ItemGet(controller);
-		Controller avatar=GameController.instace.GetPlayerController();
+		Controller avatar=GameController.instance.GetPlayerController();
 		// A crash marks both stop sides as done, which prevents the other vehicles from taking a
 		// stop slot.
 		if(controller.GetType()!=typeof(ControllerEnemyRandom)
@@ -172,8 +172,8 @@ public class CrossMovingObstacle : ObstacleType {
 			bool isPositionToStop=IsPositionToStop(ref dist);
 			// The vehicle stops when a runner is near and it is at a stop position, or when
 			// another vehicle is right in front of it.
-			if((GameController.instace.nearCrossStop
-					&& CharacterNearCross(GameController.instace.nearCrossDistBefore,GameController.instace.nearCrossDistAfter)
+			if((GameController.instance.nearCrossStop
+					&& CharacterNearCross(GameController.instance.nearCrossDistBefore,GameController.instance.nearCrossDistAfter)
 				    && isPositionToStop)
 				|| CrossItemNear()){
 				StopAnimation();
@@ -183,7 +183,7 @@ public class CrossMovingObstacle : ObstacleType {
 				if(crossStopped){
 					// After a stop, the vehicle is only released if the road is intact and still
 					// ahead of the player. Otherwise it stays reset.
-					if(crossRoad.GetCrashed() || crossRoad.transform.position.z<GameController.instace.GetPlayerController().transform.position.z){
+					if(crossRoad.GetCrashed() || crossRoad.transform.position.z<GameController.instance.GetPlayerController().transform.position.z){
 						ResetCrossMovingItem();
 						return;
 					}else{
@@ -194,8 +194,8 @@ public class CrossMovingObstacle : ObstacleType {
 				Vector3 move=Constants.VectorZero;
 				// Braking starts within 3 units of the target line.
 				float distToBrake=3;
-				if(GameController.instace.nearCrossStop
-					&& CharacterNearCross(GameController.instace.nearCrossDistBefore,GameController.instace.nearCrossDistAfter)){
+				if(GameController.instance.nearCrossStop
+					&& CharacterNearCross(GameController.instance.nearCrossDistBefore,GameController.instance.nearCrossDistAfter)){
 					if(dist<distToBrake
 						|| ((LookRight(transform.forward,Vector3.right)	&& crossRoad.GetStopRightDone())
 							|| (LookLeft(transform.forward,Vector3.right)	&& crossRoad.GetStopLeftDone()))){
@@ -231,7 +231,7 @@ public class CrossMovingObstacle : ObstacleType {
 				// Speed rises with the game's total speed increase divided by 15, and 0.02 matches
 				// a 50 Hz step. The result is taken per frame, so it does not depend on frame
 				// time.
-				move=transform.forward*(speedMove+(GameController.instace.GetSpeedTotalInc()/15))*0.02f;
+				move=transform.forward*(speedMove+(GameController.instance.GetSpeedTotalInc()/15))*0.02f;
 				iniBrake=move;
 				transform.Translate(move,Space.World);
 				if(move.magnitude<0.001f){
@@ -380,15 +380,15 @@ public class CrossMovingObstacle : ObstacleType {
 		Vector3 myMax=GetBoxMax();
 		Vector3 myMin=GetBoxMin();
 		//player
-		if(CharacterNearCrossCondition(GameController.instace.GetPlayerController(),myMax,myMin,beforeDistZ,afterDistZ)){
+		if(CharacterNearCrossCondition(GameController.instance.GetPlayerController(),myMax,myMin,beforeDistZ,afterDistZ)){
 			return true;
 		}
 		//Enemy follow
-		if(GameController.instace.GetEnemyFollowController().IsRunning() && CharacterNearCrossCondition(GameController.instace.GetEnemyFollowController(),myMax,myMin,beforeDistZ,afterDistZ)){
+		if(GameController.instance.GetEnemyFollowController().IsRunning() && CharacterNearCrossCondition(GameController.instance.GetEnemyFollowController(),myMax,myMin,beforeDistZ,afterDistZ)){
 			return true;
 		}
 		//Enemy random
-		List<ControllerEnemyRandom> enemyRandomCtrls=GameController.instace.GetEnemyRandomController();
+		List<ControllerEnemyRandom> enemyRandomCtrls=GameController.instance.GetEnemyRandomController();
 		for(int i=0;i<enemyRandomCtrls.Count;i++){
 			if(enemyRandomCtrls[i].IsRunning() && CharacterNearCrossCondition(enemyRandomCtrls[i],myMax,myMin,beforeDistZ,afterDistZ)){
 				// The enemy that triggered the check is linked to this road. Checking stops at the
@@ -398,7 +398,7 @@ public class CrossMovingObstacle : ObstacleType {
 			}
 		}
 		//Enemy random XL
-		ControllerEnemyRandom xl=GameController.instace.GetEnemyRandomControllerXL();
+		ControllerEnemyRandom xl=GameController.instance.GetEnemyRandomControllerXL();
 		if(xl.IsRunning() && CharacterNearCrossCondition(xl,myMax,myMin,beforeDistZ,afterDistZ)){
 			xl.SetCrossRoad(crossRoad);
 			return true;
@@ -426,13 +426,13 @@ public class CrossMovingObstacle : ObstacleType {
 					float dist=other.transform.position.x-GetCrossItemFront().x;
 					// A vehicle less than one lane width ahead in the same direction counts as
 					// blocking.
-					if(dist>0 && dist<GameController.instace.GetSizeLaneX()){
+					if(dist>0 && dist<GameController.instance.GetSizeLaneX()){
 						return true;
 					}
 				}
 				if(LookLeft(transform.forward,Vector3.right) && other.LookLeft(other.transform.forward,Vector3.right)){
 					float dist=GetCrossItemFront().x-other.transform.position.x;
-					if(dist>0 && dist<GameController.instace.GetSizeLaneX()){
+					if(dist>0 && dist<GameController.instance.GetSizeLaneX()){
 						return true;
 					}
 				}

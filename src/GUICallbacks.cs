@@ -31,7 +31,7 @@ public class GUICallbacks : MonoBehaviour
     /// </summary>
     public void OnClickGPSaveMe()
     {
-        if (ShopCharacter.instance.TryToBuyWithGameCurrency(CurrencyType.Buck, GameController.instace.GetSaveMeCost(), "SaveMe", "SaveMe"))
+        if (ShopCharacter.instance.TryToBuyWithGameCurrency(CurrencyType.Buck, GameController.instance.GetSaveMeCost(), "SaveMe", "SaveMe"))
             ContinueRace();
         else
             GameData.SaveBuyingNutsFromSaveMe(true);
@@ -39,7 +39,7 @@ public class GUICallbacks : MonoBehaviour
 
     public void OnGPSaveMeVideoComplete()
     {
-        GameController.instace.ResumeSaveMeCountDown();
+        GameController.instance.ResumeSaveMeCountDown();
         ContinueRace();
     }
 
@@ -56,6 +56,6 @@ public class GUICallbacks : MonoBehaviour
     private void ContinueRace()
     {
         GUIController.instance.SaveMeOff();
-        GameController.instace.SaveMe();
+        GameController.instance.SaveMe();
     }
 }

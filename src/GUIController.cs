@@ -682,7 +682,7 @@ public class GUIController : MonoBehaviour {
 				}
 		
 		// In-race labels refresh at most once per 0.01 s, and only while playing.
-		if (GameController.instace.IsPlaying() &&  Time.time - updateTime > 0.01f){
+		if (GameController.instance.IsPlaying() &&  Time.time - updateTime > 0.01f){
 			updateTime = Time.time;
 			score.text = string.Empty + (int)GameAttribute.gameAttribute.distance;
 			coins.text = string.Empty + GameAttribute.gameAttribute.coin;
@@ -1754,9 +1754,9 @@ public class GUIController : MonoBehaviour {
 	/*-----PANEL SHOP-----*/
 	public void OpenPanelShop(){
 		// Opening the shop during a race ends the race first.
-		if(GameController.instace.IsPlaying()){
+		if(GameController.instance.IsPlaying()){
 			cameraScore.SetActive(false);
-			GameController.instace.EndPlaying();
+			GameController.instance.EndPlaying();
 		}
 		HideAll();
 		panelShop.SetActive(true);
@@ -1993,7 +1993,7 @@ public class GUIController : MonoBehaviour {
 	public void OpenPanelBuyBoxInfo(){
 		// The follow camera is switched off while the info panel is shown and switched back on in
 		// ClosePanelBuyBoxInfo.
-		CameraFollow.instace.gameObject.GetComponent<Camera>().enabled = false;
+		CameraFollow.instance.gameObject.GetComponent<Camera>().enabled = false;
 		this.panelBuyBox.SetActive(false);
 		this.box.SetActive(false);
 		this.panelBuyBoxInfo.SetActive(true);
@@ -2138,7 +2138,7 @@ public class GUIController : MonoBehaviour {
 	}
 	
 	public void ClosePanelBuyBoxInfo(){
-		CameraFollow.instace.gameObject.GetComponent<Camera>().enabled = true;
+		CameraFollow.instance.gameObject.GetComponent<Camera>().enabled = true;
 		this.panelBuyBox.SetActive(true);
 		this.box.SetActive(true);
 		// Sampling "Open" at time 0 and stopping puts the box back in its closed pose before
@@ -2313,9 +2313,9 @@ public class GUIController : MonoBehaviour {
 	
 	public void Play(){
 		HideAll();
-		GameController.instace.EndPlaying();
-		GameController.instace.StopCoroutine ("Play");
-		GameController.instace.StartCoroutine("Play");
+		GameController.instance.EndPlaying();
+		GameController.instance.StopCoroutine ("Play");
+		GameController.instance.StartCoroutine("Play");
 	}
 	
 	public void StartPlaying(){
@@ -2335,7 +2335,7 @@ public class GUIController : MonoBehaviour {
 
 		ShowScoreReward();
 		HideHud();
-		GameController.instace.TutorialHide();
+		GameController.instance.TutorialHide();
 		this.textAdd.gameObject.SetActive(false);
 		BoosterTimerViewController.Instance.StartPlaying ();
 		this.score.text = string.Empty + 0;
@@ -2360,15 +2360,15 @@ public class GUIController : MonoBehaviour {
 	/// </summary>
 	public void Home(){
 		AudioListener.volume = 1;
-		if(GameController.instace.IsDoingTutorial()){
-			GameController.instace.StopCoroutine("EndTutorial");
-			GameController.instace.TutorialInit();
+		if(GameController.instance.IsDoingTutorial()){
+			GameController.instance.StopCoroutine("EndTutorial");
+			GameController.instance.TutorialInit();
 			this.goAnim.SetActive(false);
 		}
 		GameController.Instance.GetPlayerController ().ResetImpulses ();
         GameAttribute.gameAttribute.isPlaying = false;
 		this.OpenPanelIni();
-		GameController.instace.EndPlaying();
+		GameController.instance.EndPlaying();
 		SettingMaterial.instance.ResetCurve();
 		
 		SetTotalBills (GameData.LoadBill ());
@@ -2411,7 +2411,7 @@ public class GUIController : MonoBehaviour {
 			}
 		}
 		// The box reward opens only when at least one magic box was picked up during the run.
-		if(GameController.instace.magicBoxCount > 0){
+		if(GameController.instance.magicBoxCount > 0){
 			OpenPanelReward(GUIController.RewardType.Box);
 			while(IsPanelReward()){
 				if(Time.timeScale == 0){
@@ -2468,7 +2468,7 @@ public class GUIController : MonoBehaviour {
 		// most once per score screen.
 		GameController.Instance.StartCoroutine (GameController.Instance.OnScorePanelOpened ());
 		bool labelsUpdated = false;
-		while(GameController.instace.IsPlaying()){
+		while(GameController.instance.IsPlaying()){
 			if(!labelsUpdated){
 				int ncoin = 0;
 				int nbill = 0;
@@ -2488,7 +2488,7 @@ public class GUIController : MonoBehaviour {
 				// The loop also stops if play ends, for example when the player leaves the score
 				// screen during the count.
 				while((ncoin < GameAttribute.gameAttribute.coin || nbill < GameAttribute.gameAttribute.bill 
-				       || nscore < GameAttribute.gameAttribute.distance) && GameController.instace.IsPlaying()){
+				       || nscore < GameAttribute.gameAttribute.distance) && GameController.instance.IsPlaying()){
 					finalScore.text = string.Empty + nscore;
 					finalCoins.text = string.Empty + ncoin;
 					finalBills.text = string.Empty + nbill;
@@ -2622,13 +2622,13 @@ public class GUIController : MonoBehaviour {
 	/// </summary>
 	public void ShowScoreReward(){
 		if(Missions.instance.GetScoreMultiplyReward() > 1 || 
-			(GameController.instace.GetPlayerController() != null &&
-			GameController.instace.GetPlayerController().IsFullMultiplyActive())){
+			(GameController.instance.GetPlayerController() != null &&
+			GameController.instance.GetPlayerController().IsFullMultiplyActive())){
 			int multiplier = Missions.instance.GetScoreMultiplyReward();
-			if(GameController.instace.GetPlayerController() != null &&
-			GameController.instace.GetPlayerController().IsMultiplyActive()){multiplier *= 2;}
-			if(GameController.instace.GetPlayerController() != null &&
-			GameController.instace.GetPlayerController().IsFullMultiplyActive()){multiplier += GameController.instace.raceMultiplyValue; }
+			if(GameController.instance.GetPlayerController() != null &&
+			GameController.instance.GetPlayerController().IsMultiplyActive()){multiplier *= 2;}
+			if(GameController.instance.GetPlayerController() != null &&
+			GameController.instance.GetPlayerController().IsFullMultiplyActive()){multiplier += GameController.instance.raceMultiplyValue; }
 			this.x2score.text = "X" + multiplier;
 			this.x2score.color = Color.white;
 		}else{
@@ -2794,16 +2794,16 @@ public class GUIController : MonoBehaviour {
 
 	public void StartScoreX2(){
 		if(Missions.instance.GetScoreMultiplyReward() <= 1 && 
-			(GameController.instace.GetPlayerController() == null ||
-			!GameController.instace.GetPlayerController().IsFullMultiplyActive())){
+			(GameController.instance.GetPlayerController() == null ||
+			!GameController.instance.GetPlayerController().IsFullMultiplyActive())){
 			x2score.gameObject.SetActive(true);
 		}
 		// While a score boost runs, the label shows (mission reward, plus the race value under
 		// full multiply) times the attribute's multiply value; for example, a reward of 2 with a
 		// multiply value of 2 shows X4.
 		int multiplier = Missions.instance.GetScoreMultiplyReward();
-		if(GameController.instace.GetPlayerController() != null &&
-		GameController.instace.GetPlayerController().IsFullMultiplyActive()){ multiplier += GameController.instace.raceMultiplyValue; }
+		if(GameController.instance.GetPlayerController() != null &&
+		GameController.instance.GetPlayerController().IsFullMultiplyActive()){ multiplier += GameController.instance.raceMultiplyValue; }
 		multiplier = multiplier * GameAttribute.Instance.multiplyValue;
 		x2score.text = "X" + multiplier;
 		x2score.color = Color.white;
@@ -2813,7 +2813,7 @@ public class GUIController : MonoBehaviour {
 	public void FlashScore(){
 		// Alternates white and yellow every 0.2 s while the multiplier is active. The player
 		// controller must exist, which holds while playing.
-		if(GameController.instace.GetPlayerController().IsMultiplyActive() && Time.time - x2ColorTime > 0.2f){
+		if(GameController.instance.GetPlayerController().IsMultiplyActive() && Time.time - x2ColorTime > 0.2f){
 			if(x2score.color == Color.white){
 				x2score.color = Color.yellow;
 			}else{
@@ -2825,13 +2825,13 @@ public class GUIController : MonoBehaviour {
 	
 	public void EndScoreX2(){
 		if(Missions.instance.GetScoreMultiplyReward() <= 1 &&
-			(GameController.instace.GetPlayerController() == null ||
-			 !GameController.instace.GetPlayerController().IsFullMultiplyActive())){
+			(GameController.instance.GetPlayerController() == null ||
+			 !GameController.instance.GetPlayerController().IsFullMultiplyActive())){
 			x2score.text = "X1";
 		}else{
 			int multiplier = Missions.instance.GetScoreMultiplyReward();
-		if(GameController.instace.GetPlayerController() != null &&
-		GameController.instace.GetPlayerController().IsFullMultiplyActive()){ multiplier += GameController.instace.raceMultiplyValue; }
+		if(GameController.instance.GetPlayerController() != null &&
+		GameController.instance.GetPlayerController().IsFullMultiplyActive()){ multiplier += GameController.instance.raceMultiplyValue; }
 			x2score.text = "X" + multiplier;
 			x2score.color = Color.white;
 		}
@@ -2862,7 +2862,7 @@ public class GUIController : MonoBehaviour {
 	/// Never shown during the tutorial. Showing it restarts its timer.
 	/// </summary>
 	public void ShowConsumiblesBtt(){
-		if(!GameController.instace.IsDoingTutorial()){
+		if(!GameController.instance.IsDoingTutorial()){
 			showConsumibles.SetActive(true);
 			showConsumiblesTime = 0;
 		}
@@ -2887,7 +2887,7 @@ public class GUIController : MonoBehaviour {
 				this.showConsumiblesBtt.defaultColor = Color.white;
 				this.showConsumiblesLabel.color = Color.white;
 			}
-			if(GameController.instace.IsPlaying()){
+			if(GameController.instance.IsPlaying()){
 				showConsumiblesTime += Time.deltaTime;
 				if(showConsumiblesTime > showConsumiblesDuration || 
 				   GameAttribute.gameAttribute.life <= 0){
@@ -3077,7 +3077,7 @@ public class GUIController : MonoBehaviour {
 		// for the first save in this run, and it takes the left half while the bucks buttons move
 		// to the right half. Otherwise the bucks buttons are centred between 0.25 and 0.75.
 		if(GameData.LoadUsedSaveMe()){
-			this.saveMeCostBills.text = string.Empty + GameController.instace.GetSaveMeCost();
+			this.saveMeCostBills.text = string.Empty + GameController.instance.GetSaveMeCost();
 			if(GameAttribute.gameAttribute.saveMeCount == 0){
 				this.saveMeVideo.gameObject.SetActive(true);
 				this.saveMeBucksButtons.leftAnchor.Set(0.01f,0);
@@ -3104,13 +3104,13 @@ public class GUIController : MonoBehaviour {
 		}
 		panelPlay.SetActive(false);
 		panelSaveMe.SetActive(true);
-		GameController.instace.TutorialHide();
+		GameController.instance.TutorialHide();
 		SoundManager.Instance.Play("SaveMe");
 	}
 	
 	public void SaveMeUpdate(float time){
 		// The fill is the share of save-me time left; for example, 2.5 s of 5 s gives 0.5.
-		this.saveMeCountDown.fillAmount = time/GameController.instace.saveMeTime;
+		this.saveMeCountDown.fillAmount = time/GameController.instance.saveMeTime;
 	}
 	
 	public void SaveMeOff(){

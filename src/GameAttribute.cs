@@ -75,7 +75,7 @@ public class GameAttribute : MonoBehaviour {
 	}
 	
 	public void ActiveShakeCamera () {
-		CameraFollow.instace.ActiveShake();
+		CameraFollow.instance.ActiveShake();
 	}
 	
 	#region SideHit
@@ -84,10 +84,10 @@ public class GameAttribute : MonoBehaviour {
 		firstTimeHitCounter = firstTime;
 
 		// Starts the follower enemy; it is stopped when the counter loop ends.
-		StartCoroutine (GameController.instace.GetEnemyFollowController ().Run ());
+		StartCoroutine (GameController.instance.GetEnemyFollowController ().Run ());
 
 		// In the tutorial the reset timer equals the slow value, read before it is reset below.
-		if (GameController.instace.IsDoingTutorial())
+		if (GameController.instance.IsDoingTutorial())
 			sideHitCounterReset = sideHitCounterSlow;
 		else if (firstTime)
 			sideHitCounterReset = starterFirstSideHitCounterReset;
@@ -127,7 +127,7 @@ public class GameAttribute : MonoBehaviour {
 				yield return null;
 		}
 
-		GameController.instace.GetEnemyFollowController().Stop ();
+		GameController.instance.GetEnemyFollowController().Stop ();
 
 		// Covers the loop ending early on a restored side hit before the slow period ran out.
 		if (SideHitRestored() && speedRestored == false) {
@@ -152,19 +152,19 @@ public class GameAttribute : MonoBehaviour {
 	}
 	
 	public bool StarterFirstSideHitDone () {
-		return (GameController.instace.raceTime>starterFirstSideHitCounterReset);
+		return (GameController.instance.raceTime>starterFirstSideHitCounterReset);
 	}
 	#endregion
 	
 	//Pause Functions
 	public void Pause () {
-		GameController.instace.GetPlayerController ().Animation (0);
-        GameController.instace.GetPlayerController ().particles.PauseNitro ();
-		GameController.instace.GetEnemyFollowController ().Animation (0);
-		foreach (ControllerEnemyRandom controller in GameController.instace.GetEnemyRandomController ()) {
+		GameController.instance.GetPlayerController ().Animation (0);
+        GameController.instance.GetPlayerController ().particles.PauseNitro ();
+		GameController.instance.GetEnemyFollowController ().Animation (0);
+		foreach (ControllerEnemyRandom controller in GameController.instance.GetEnemyRandomController ()) {
 			controller.Animation (0);	
 		}
-		GameController.instace.GetEnemyRandomControllerXL ().Animation (0);
+		GameController.instance.GetEnemyRandomControllerXL ().Animation (0);
 
 		SoundManager.Instance.PlayPauseMusic();
 		pause = true;
@@ -176,13 +176,13 @@ public class GameAttribute : MonoBehaviour {
 	public void Resume () {
 		// Volume is forced to full on resume, whatever value it had before.
 		AudioListener.volume = 1;
-		GameController.instace.GetPlayerController ().Animation (GameController.instace.GetPlayerController ().GetAnimationSpeed ());
-		GameController.instace.GetPlayerController ().particles.ResumeNitro ();
-		GameController.instace.GetEnemyFollowController ().Animation (GameController.instace.GetEnemyFollowController ().GetAnimationSpeed ());
-		foreach (ControllerEnemyRandom controller in GameController.instace.GetEnemyRandomController ()) {
+		GameController.instance.GetPlayerController ().Animation (GameController.instance.GetPlayerController ().GetAnimationSpeed ());
+		GameController.instance.GetPlayerController ().particles.ResumeNitro ();
+		GameController.instance.GetEnemyFollowController ().Animation (GameController.instance.GetEnemyFollowController ().GetAnimationSpeed ());
+		foreach (ControllerEnemyRandom controller in GameController.instance.GetEnemyRandomController ()) {
 			controller.Animation (controller.GetAnimationSpeed ());
 		}
-		GameController.instace.GetEnemyRandomControllerXL ().Animation (GameController.instace.GetEnemyRandomControllerXL ().GetAnimationSpeed ());
+		GameController.instance.GetEnemyRandomControllerXL ().Animation (GameController.instance.GetEnemyRandomControllerXL ().GetAnimationSpeed ());
 
 		SoundManager.Instance.StopPauseMusic();
         pause = false; 
@@ -194,12 +194,12 @@ public class GameAttribute : MonoBehaviour {
 	public void Reset () {
 		PatternSystem.instance.ResetCounters ();
 		ResetSceneElements ();
-		if (CameraFollow.instace != null) {
-			CameraFollow.instace.Reset ();
+		if (CameraFollow.instance != null) {
+			CameraFollow.instance.Reset ();
 		}
 		ResetController ();
-		if (GameController.instace.GetPlayerController () != null) {
-			GameController.instace.GetPlayerController ().EndFullMultiply();
+		if (GameController.instance.GetPlayerController () != null) {
+			GameController.instance.GetPlayerController ().EndFullMultiply();
 		}
 		// Stops the side-hit coroutines this object started, after the controllers are reset.
 		StopAllCoroutines ();
@@ -245,19 +245,19 @@ public class GameAttribute : MonoBehaviour {
 	}
 	
 	public void ResetController () {
-		if (GameController.instace.GetPlayerController () != null) {
-			GameController.instace.GetPlayerController ().Reset ();
-			GameController.instace.GetPlayerController().jumpTime=0;
-			GameController.instace.GetPlayerController().magnetTime=0;
-			GameController.instace.GetPlayerController().scoreMultiplyTime=0;
-			GameController.instace.GetPlayerController().sprintTime=0;
-			GameController.instace.GetPlayerController().DisablePhysics ();
-			GameController.instace.GetPlayerController().particles.DisableAll();
-			GameController.instace.GetPlayerController().GetAnimatorController().PlayerIdle();
+		if (GameController.instance.GetPlayerController () != null) {
+			GameController.instance.GetPlayerController ().Reset ();
+			GameController.instance.GetPlayerController().jumpTime=0;
+			GameController.instance.GetPlayerController().magnetTime=0;
+			GameController.instance.GetPlayerController().scoreMultiplyTime=0;
+			GameController.instance.GetPlayerController().sprintTime=0;
+			GameController.instance.GetPlayerController().DisablePhysics ();
+			GameController.instance.GetPlayerController().particles.DisableAll();
+			GameController.instance.GetPlayerController().GetAnimatorController().PlayerIdle();
 		}
-		if (GameController.instace.GetEnemyFollowController () != null) {
-			GameController.instace.GetEnemyFollowController ().Reset ();
-	    	GameController.instace.GetEnemyFollowController ().DisablePhysics ();
+		if (GameController.instance.GetEnemyFollowController () != null) {
+			GameController.instance.GetEnemyFollowController ().Reset ();
+	    	GameController.instance.GetEnemyFollowController ().DisablePhysics ();
 		}
 
 		SoundManager.Instance.FadeOut ("Nitro", 0.5f);
@@ -266,10 +266,10 @@ public class GameAttribute : MonoBehaviour {
 	
 	//Speed functions
 	public float GetSpeedWithoutEffects () {
-		float speedWithoutEffects = starterSpeed + GameController.instace.GetSpeedTotalInc ();
+		float speedWithoutEffects = starterSpeed + GameController.instance.GetSpeedTotalInc ();
 		// Clamped to speedMax, e.g. 5 plus 20 with a max of 20 gives 20.
-		if (speedWithoutEffects > GameController.instace.speedMax) {
-			speedWithoutEffects = GameController.instace.speedMax;		
+		if (speedWithoutEffects > GameController.instance.speedMax) {
+			speedWithoutEffects = GameController.instance.speedMax;		
 		}
 		return speedWithoutEffects;
 	}
@@ -277,21 +277,21 @@ public class GameAttribute : MonoBehaviour {
 	
 	public void ScoreAdd (float addScore, string text) {
 		//ON TUTORIAL, NO SUMAMOS DISTANCIA
-		if (!GameController.instace.IsDoingTutorial()) {
+		if (!GameController.instance.IsDoingTutorial()) {
 			int addScoreMultiplyReward = Missions.instance.GetScoreMultiplyReward ();
 			
 			//MULTPLY BY SPRINT
-			if (GameController.instace.GetPlayerController().IsMultiplyActive())
+			if (GameController.instance.GetPlayerController().IsMultiplyActive())
 				addScoreMultiplyReward = addScoreMultiplyReward * multiplyValue;
 			//MULTPLY BY ITEM
-			if (GameController.instace.GetPlayerController().IsFullMultiplyActive())
-				addScoreMultiplyReward += GameController.instace.raceMultiplyValue;
+			if (GameController.instance.GetPlayerController().IsFullMultiplyActive())
+				addScoreMultiplyReward += GameController.instance.raceMultiplyValue;
 			
 			text = text + (addScore * addScoreMultiplyReward);
 			float multipliedScore = addScore * addScoreMultiplyReward;
 			
 			//MAX SCORE
-			if (distance + multipliedScore < GameController.instace.scoreMax ) {		
+			if (distance + multipliedScore < GameController.instance.scoreMax ) {		
 				distance += multipliedScore;
 				Missions.instance.AddDistance (multipliedScore);
 				

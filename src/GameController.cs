@@ -18,12 +18,12 @@ public class GameController : MonoBehaviour {
 
 	void Awake(){
 		// The static instance is assigned in Awake so other scripts can reach it from their Start.
-		instace = this;
+		instance = this;
 
-		instace.billParticles.SetActive (false);
-		instace.roadParticles.SetActive (false);
-		instace.newspaperParticles.SetActive (false);
-		instace.dustParticles.SetActive (false);
+		instance.billParticles.SetActive (false);
+		instance.roadParticles.SetActive (false);
+		instance.newspaperParticles.SetActive (false);
+		instance.dustParticles.SetActive (false);
 	}
 
 	void Start(){
@@ -131,10 +131,10 @@ public class GameController : MonoBehaviour {
 		// The chasing enemy keeps the same closeness as the camera: near vehicles use the small
 		// follow distance.
 		if (Purchases.PurchasesManager.Instance.Vehicles [ShopCharacter.instance.GetSelectedCar ()].CameraNearer) {
-			CameraFollow.instace.TargetDistance = CameraFollow.instace.distanceSmall;
+			CameraFollow.instance.TargetDistance = CameraFollow.instance.distanceSmall;
             enemyFollowDistance = enemyFollowDistanceSmall;
 		} else {
-			CameraFollow.instace.TargetDistance = CameraFollow.instace.distanceDefault;
+			CameraFollow.instance.TargetDistance = CameraFollow.instance.distanceDefault;
             enemyFollowDistance = enemyFollowDistanceDefault;
         }
 
@@ -177,7 +177,7 @@ public class GameController : MonoBehaviour {
 	private void InitParticles(){
 		cloudParticles.transform.position = new Vector3 (cloudParticles.transform.position.x,
 														cloudParticles.transform.position.y,
-														CameraFollow.instace.transform.position.z + 90.0f);
+														CameraFollow.instance.transform.position.z + 90.0f);
 		cloudParticles.SetActive (true);
 
 		billParticles.SetActive (false);
@@ -258,7 +258,7 @@ public class GameController : MonoBehaviour {
 		if (updateGame && gameplay && PlayerIsRunning()) {
 			// Random enemies are created once per race, after initEnemyRandomTime seconds. In the
 			// tutorial they also wait until the "enemy" step is reached plus 1 second.
-			if (!enemyRandInitialized && EnemyManager.Instance.MaxRandomEnemies > 0 && instace.raceTime > initEnemyRandomTime){
+			if (!enemyRandInitialized && EnemyManager.Instance.MaxRandomEnemies > 0 && instance.raceTime > initEnemyRandomTime){
 				// GetTutorialStepInd returns -1 when there is no "enemy" step, which makes this
 				// test true from the start.
 				if (!IsDoingTutorial() || (tutorialStep >= GetTutorialStepInd("enemy") && raceTime - tutorialStepDoneTime > 1.0f)){
@@ -286,10 +286,10 @@ public class GameController : MonoBehaviour {
 		// multiplied. With a mission reward of 1, raceMultiplyValue 1 and multiplyValue 2, the
 		// result is (1 + 1) * 2 = 4.
 		float scoreMultiply = Missions.instance.GetScoreMultiplyReward();
-		if (instace.GetPlayerController().IsFullMultiplyActive ()){
-			scoreMultiply += instace.raceMultiplyValue;
+		if (instance.GetPlayerController().IsFullMultiplyActive ()){
+			scoreMultiply += instance.raceMultiplyValue;
 		}
-		if (instace.GetPlayerController().IsMultiplyActive ()){
+		if (instance.GetPlayerController().IsMultiplyActive ()){
 			scoreMultiply *= GameAttribute.gameAttribute.multiplyValue;
 		}
 		float dist = GameAttribute.gameAttribute.speed * Time.deltaTime * scoreMultiply;
@@ -326,7 +326,7 @@ public class GameController : MonoBehaviour {
 			}
 			// A sprint may push speed above speedMax. It is clamped back only when no sprint is
 			// active.
-			if (GameAttribute.gameAttribute.speed >= speedMax && !instace.GetPlayerController ().IsSprintActive ()){
+			if (GameAttribute.gameAttribute.speed >= speedMax && !instance.GetPlayerController ().IsSprintActive ()){
 				GameAttribute.gameAttribute.speed = speedMax;
 			}
 
@@ -340,7 +340,7 @@ public class GameController : MonoBehaviour {
 			return;
 		}
 
-		if (enemyRandInitialized && instace.raceTime > initEnemyRandomTime + 0.1f){
+		if (enemyRandInitialized && instance.raceTime > initEnemyRandomTime + 0.1f){
 			// Spawn checks happen at most once every 2 seconds after the last successful run, and
 			// each check succeeds with newEnemyOdds percent. Time.time is used here, so time spent
 			// paused still counts toward the gap.
@@ -348,7 +348,7 @@ public class GameController : MonoBehaviour {
 				if (Random.Range(0, 100) < newEnemyOdds){
 					// During the tutorial a random enemy may spawn only while the police-hit count
 					// still equals its value at tutorial start, and only once.
-					if (!instace.IsDoingTutorial() || (Missions.Instance.PoliceHits == policeHitsBeforeTutorialStart && tutorialPoliceInitialized == false)){
+					if (!instance.IsDoingTutorial() || (Missions.Instance.PoliceHits == policeHitsBeforeTutorialStart && tutorialPoliceInitialized == false)){
 
 						int i = 0;
 						bool enemyRun = false;
@@ -424,7 +424,7 @@ public class GameController : MonoBehaviour {
 	private void UpdateParticles(){
 		cloudParticles.transform.position = new Vector3 (cloudParticles.transform.position.x,
 														cloudParticles.transform.position.y,
-														CameraFollow.instace.transform.position.z + 90.0f);
+														CameraFollow.instance.transform.position.z + 90.0f);
 	}
 
 	public void SetWaitTimeSaveMe(){
@@ -454,7 +454,7 @@ public class GameController : MonoBehaviour {
 	public void SaveMe(){
 		// Stops the death sequence that was started by name, so the player is not finished off
 		// after being saved.
-		instace.GetPlayerController ().StopCoroutine ("Dead");
+		instance.GetPlayerController ().StopCoroutine ("Dead");
 
         // In the tutorial, a crash restarts the tutorial without charging the player or counting a
         // save.
@@ -481,17 +481,17 @@ public class GameController : MonoBehaviour {
 
 		GameAttribute.gameAttribute.ResetAttributesSaveMe ();
 		GameAttribute.gameAttribute.ResetSceneElements ();
-		CameraFollow.instace.Reset ();
+		CameraFollow.instance.Reset ();
 		StopRandomEnemies ();
 		ResetEnemies ();
 		GameAttribute.gameAttribute.ResetController ();
 		// After the reset, speed goes back to the base value without temporary effects, so a boost
 		// active at the crash does not carry over.
 		GameAttribute.gameAttribute.speed = GameAttribute.gameAttribute.GetSpeedWithoutEffects ();
-		instace.GetPlayerController ().UpdateAnimationSpeed (1.0f);
-		instace.GetPlayerController ().EnableUpdateAction ();
-		instace.GetPlayerController ().StartCoroutine (instace.GetPlayerController ().Flashing ());
-		instace.GetPlayerController ().GetAnimatorController ().CharacterRun ();
+		instance.GetPlayerController ().UpdateAnimationSpeed (1.0f);
+		instance.GetPlayerController ().EnableUpdateAction ();
+		instance.GetPlayerController ().StartCoroutine (instance.GetPlayerController ().Flashing ());
+		instance.GetPlayerController ().GetAnimatorController ().CharacterRun ();
 		GetEnemyFollowController ().TurnPoliceLightsOff ();
 		GetEnemyFollowController ().EnableUpdateAction ();
 
@@ -543,7 +543,7 @@ public class GameController : MonoBehaviour {
 
 		if (AppEventHandler.GetAddRaces () >= AppEventHandler.RacesBetweenAds) {
 			if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
-				if (!instace.noAds) {
+				if (!instance.noAds) {
 
 					// WaitForSeconds does not advance while timeScale is 0, so a fixed-update
 					// yield comes first.
@@ -564,7 +564,7 @@ public class GameController : MonoBehaviour {
 					}
 
 					AppEventHandler.ResetAdvertisingTimer ();
-					AppEventHandler.RasetAddRaces ();
+					AppEventHandler.ResetAddRaces ();
 					isVideoAd = !isVideoAd;
 				}
 			}
@@ -797,7 +797,7 @@ public class GameController : MonoBehaviour {
 			}
 		} else if (step.GetId () != "shield") {
 			// Each new hint appears half a second after the previous step was done.
-			if (instace.raceTime - tutorialStepDoneTime > 0.5f && step.gui != null){
+			if (instance.raceTime - tutorialStepDoneTime > 0.5f && step.gui != null){
 				UISprite sprite = step.gui.GetComponent<UISprite>();
 
 				if (step.GetId () == "left"){
@@ -898,7 +898,7 @@ public class GameController : MonoBehaviour {
 					// The step index moves to the step after the one just completed, not one past
 					// the current index.
 					tutorialStep = index + 1;
-					tutorialStepDoneTime = instace.raceTime;
+					tutorialStepDoneTime = instance.raceTime;
 					Bridge.logEventGoogleAnalytics ("Tutorial", "Step" + tutorialStep, label);
 					break;
 				} else if (tutorialSteps[index].GetId () != idStepDone && !tutorialSteps[index].IsDone ()) {
@@ -962,12 +962,12 @@ public class GameController : MonoBehaviour {
 
 	public void PassFirstStep() {
 		inStep1 = true;
-        instace.TutorialStepDone ("left", "SlideLeft");
+        instance.TutorialStepDone ("left", "SlideLeft");
     }
 
 	public void PassSecondStep (){
 		inStep2 = true;
-        instace.TutorialStepDone ("right", "SlideRightx2");
+        instance.TutorialStepDone ("right", "SlideRightx2");
     }
 
 	public bool IsSecondStepPassed(){
@@ -1050,7 +1050,7 @@ public class GameController : MonoBehaviour {
 		SoundManager.Instance.Play ("Bank");
 
 		float animIniTime = Time.time;
-		float animLength = CameraFollow.instace.transform.GetComponent<Animation>().GetClip("Ini").length;
+		float animLength = CameraFollow.instance.transform.GetComponent<Animation>().GetClip("Ini").length;
 		float delta = 0.017f;
 		VehicleData[] vehicles = PurchasesManager.Instance.Vehicles;
 
@@ -1100,7 +1100,7 @@ public class GameController : MonoBehaviour {
 		MainMenuSceneController.Instance.EndAnimation ();
 		InitCamera ();
 
-		while (!CameraFollow.instace.IsLookingForward ()) {
+		while (!CameraFollow.instance.IsLookingForward ()) {
 			if (Time.timeScale == 0) {
 				yield return new WaitForFixedUpdate ();
 			} else {
@@ -1158,10 +1158,10 @@ public class GameController : MonoBehaviour {
 
 	[Space(10)]
 	[Header ("------ INSTANCE ------")]
-    public static GameController instace;
+    public static GameController instance;
     public static GameController Instance {
         get {
-            return instace;
+            return instance;
         }
     }
 

@@ -10,7 +10,7 @@ public class Magnet : MonoBehaviour {
         Coin coin = collider.GetComponent<Coin>();
         if (collider.tag == "Item" && coin != null) {
             if (transform.parent.tag == "Player") {
-                coin.StartCoroutine(coin.UseAbsorb(GameController.instace.GetPlayerController()));
+                coin.StartCoroutine(coin.UseAbsorb(GameController.instance.GetPlayerController()));
             }
             else if (transform.parent.tag == "Enemy" &&  //Solo absorbe monedas que no han sido lanzadas
                 !coin.useAbsorb) {

@@ -84,10 +84,10 @@ public class MainMenuSceneController : MonoBehaviour {
 
 		cameraCurrentDistanceToVehicle 	= cameraInitialDistanceToVehicles;
 		cameraCurrentZ 					= cameraInitialZ;
-		CameraFollow.instace.transform.localRotation = Quaternion.Euler(cameraRotation.x, cameraRotation.y, cameraRotation.z);
+		CameraFollow.instance.transform.localRotation = Quaternion.Euler(cameraRotation.x, cameraRotation.y, cameraRotation.z);
 		// Rotation is set first because CamPos offsets the camera backwards along its own forward
 		// vector.
-		CameraFollow.instace.transform.localPosition = CamPos(CameraFollow.instace.transform.forward);
+		CameraFollow.instance.transform.localPosition = CamPos(CameraFollow.instance.transform.forward);
 
 		// Rewind, Play, Sample, Stop poses each animation on its first frame without letting it
 		// run.
@@ -158,22 +158,22 @@ public class MainMenuSceneController : MonoBehaviour {
 				yield return 0;
 		}
 
-		GameController.instace.billParticles.SetActive(true);
+		GameController.instance.billParticles.SetActive(true);
 		// The bill particles sit 2.5 units behind the camera on Z; Update keeps this offset every
 		// frame.
-		GameController.instace.billParticles.transform.position = new Vector3( GameController.instace.billParticles.transform.position.x, GameController.instace.billParticles.transform.position.y, CameraFollow.instace.transform.position.z - 2.5f );
-		GameController.instace.roadParticles.SetActive(true);
-		GameController.instace.newspaperParticles.SetActive(true);
-		GameController.instace.dustParticles.SetActive(true);
-		GameController.instace.dustParticles.transform.position = new Vector3( GameController.instace.dustParticles.transform.position.x, GameController.instace.dustParticles.transform.position.y, CameraFollow.instace.transform.position.z );
+		GameController.instance.billParticles.transform.position = new Vector3( GameController.instance.billParticles.transform.position.x, GameController.instance.billParticles.transform.position.y, CameraFollow.instance.transform.position.z - 2.5f );
+		GameController.instance.roadParticles.SetActive(true);
+		GameController.instance.newspaperParticles.SetActive(true);
+		GameController.instance.dustParticles.SetActive(true);
+		GameController.instance.dustParticles.transform.position = new Vector3( GameController.instance.dustParticles.transform.position.x, GameController.instance.dustParticles.transform.position.y, CameraFollow.instance.transform.position.z );
 	}
 
 	void Update() {
 		CamSpring();
 		if (lightsMainMenu) 
 			PlayerHeadLights();
-		GameController.instace.billParticles.transform.position = new Vector3( GameController.instace.billParticles.transform.position.x, GameController.instace.billParticles.transform.position.y, CameraFollow.instace.transform.position.z - 2.5f );
-		GameController.instace.dustParticles.transform.position = new Vector3( GameController.instace.dustParticles.transform.position.x, GameController.instace.dustParticles.transform.position.y, CameraFollow.instace.transform.position.z );
+		GameController.instance.billParticles.transform.position = new Vector3( GameController.instance.billParticles.transform.position.x, GameController.instance.billParticles.transform.position.y, CameraFollow.instance.transform.position.z - 2.5f );
+		GameController.instance.dustParticles.transform.position = new Vector3( GameController.instance.dustParticles.transform.position.x, GameController.instance.dustParticles.transform.position.y, CameraFollow.instance.transform.position.z );
 	}
 
 	/// <summary>
@@ -208,7 +208,7 @@ public class MainMenuSceneController : MonoBehaviour {
 				}
 			}
 
-			CameraFollow.instace.transform.position = CamPos(CameraFollow.instace.transform.forward);
+			CameraFollow.instance.transform.position = CamPos(CameraFollow.instance.transform.forward);
 		}
 	}
 
@@ -301,7 +301,7 @@ public class MainMenuSceneController : MonoBehaviour {
 			EnemyManager.Instance.FollowerEnemy.gameObject.GetComponent<ControllerEnemyFollow>().TurnHeadLightsOff();
 		}
 
-		CameraFollow.instace .GetComponent<Animation>().Play("Ini");
+		CameraFollow.instance .GetComponent<Animation>().Play("Ini");
 
 		for (int i = 0; i < this.bankDoors.Length; i++) {
 			this.bankDoors[i].Play();
@@ -311,8 +311,8 @@ public class MainMenuSceneController : MonoBehaviour {
 			this.bankPolices[i].Play();
 		}
 
-		if (GameController.instace.GetPlayerController() != null) {
-			GameController.instace.GetPlayerController().DisablePilot();
+		if (GameController.instance.GetPlayerController() != null) {
+			GameController.instance.GetPlayerController().DisablePilot();
 		}
 	}
 	
@@ -322,7 +322,7 @@ public class MainMenuSceneController : MonoBehaviour {
 	
 	public void EndAnimation() {
 		anim = false;
-		CameraFollow.instace.GetComponent<Animation>().Stop();
+		CameraFollow.instance.GetComponent<Animation>().Stop();
 	}
 	
 	public bool IsEnemyAnimation() {

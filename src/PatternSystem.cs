@@ -107,7 +107,7 @@ public class PatternSystem : MonoBehaviour
 
     void Update()
     {
-        GameController gameController = GameController.instace;
+        GameController gameController = GameController.instance;
         if (gameController == null || gameController.GetPlayerController() == null || !loadingComplete || !GameAttribute.gameAttribute.isPlaying)
             return;
         float playerZ = gameController.GetPlayerController().transform.position.z;
@@ -159,7 +159,7 @@ public class PatternSystem : MonoBehaviour
             GameObject itemObject = Take(string.IsNullOrEmpty(patternItem.prefab) ? patternItem.type.ToString() : patternItem.prefab);
             if (itemObject == null)
                 continue;
-            itemObject.transform.position += new Vector3(patternItem.lane * GameController.instace.GetSizeLaneX(), 0, nextZ + patternItem.distance);
+            itemObject.transform.position += new Vector3(patternItem.lane * GameController.instance.GetSizeLaneX(), 0, nextZ + patternItem.distance);
             itemObject.SetActive(true);
             foreach (Item item in itemObject.GetComponentsInChildren<Item>(true))
             {
@@ -180,7 +180,7 @@ public class PatternSystem : MonoBehaviour
     /// </summary>
     private bool TimedItemDue(Item.TypeItem type)
     {
-        GameController gameController = GameController.instace;
+        GameController gameController = GameController.instance;
         switch (type)
         {
             case Item.TypeItem.Bill:
@@ -275,7 +275,7 @@ public class PatternSystem : MonoBehaviour
     /// </summary>
     public void ResetCounters()
     {
-        tutorial = GameController.instace.IsDoingTutorial();
+        tutorial = GameController.instance.IsDoingTutorial();
         patternCount = 0;
         layFromPlayer = true;
         laidPatterns.Clear();

@@ -20,7 +20,7 @@ public class RandomSpeedAnimator : MonoBehaviour
     {
         // While playing, night doubles the base speed. Otherwise night uses the base speed and day
         // uses half of it, so night is always twice day.
-        if (GameController.instace.IsPlaying())
+        if (GameController.instance.IsPlaying())
         {
             if (SettingMaterial.instance.IsNight())
             {

@@ -57,7 +57,7 @@ public class SettingMaterial : MonoBehaviour {
         offsetIni = offset;
         brightnessIni = brightness;
         fogIniR = RenderSettings.fogColor.r;
-        clouds = GameController.instace.cloudParticles.GetComponent<ParticleSystem>();
+        clouds = GameController.instance.cloudParticles.GetComponent<ParticleSystem>();
         cloudsAlpha = clouds.startColor.a;
         InitCurve();
         StartCoroutine (ChangeCurve());
@@ -164,9 +164,9 @@ public class SettingMaterial : MonoBehaviour {
         nightTime = Time.time + dayDuration;
         dayTime = -1;
         nightMode = Weather.Rain;
-        GameController.instace.rainParticles.SetActive(false);
-        GameController.instace.snowParticles.SetActive(false);
-        GameController.instace.lightningParticles.SetActive(false);
+        GameController.instance.rainParticles.SetActive(false);
+        GameController.instance.snowParticles.SetActive(false);
+        GameController.instance.lightningParticles.SetActive(false);
     }
     
     void UpdateNight()
@@ -220,13 +220,13 @@ public class SettingMaterial : MonoBehaviour {
                 nightMode = Random.Range(0,3) == 0 ? Weather.Rain : Weather.Snow;
                 // If nightfall happens inside a tunnel, the weather is held back; the tunnel block
                 // below turns it on when the player leaves the tunnel.
-                if (GameController.instace.GetPlayerController() != null && GameController.instace.GetPlayerController().IsTunnel())
+                if (GameController.instance.GetPlayerController() != null && GameController.instance.GetPlayerController().IsTunnel())
                 {
                     doingTunnel = true;
                 } else if (!doingTunnel)
                 {
                     EnableWeather();
-                    GameController.instace.lightningParticles.SetActive(true);
+                    GameController.instance.lightningParticles.SetActive(true);
                     SoundManager.Instance.Play("Rain");
                 }
             }
@@ -262,9 +262,9 @@ public class SettingMaterial : MonoBehaviour {
                 // with the defaults, before the fade finishes.
                 if (brightness > brightnessIni - partFactor)
                 {
-                    GameController.instace.rainParticles.SetActive(false);
-                    GameController.instace.snowParticles.SetActive(false);
-                    GameController.instace.lightningParticles.SetActive(false);
+                    GameController.instance.rainParticles.SetActive(false);
+                    GameController.instance.snowParticles.SetActive(false);
+                    GameController.instance.lightningParticles.SetActive(false);
                     SoundManager.Instance.Stop("Rain");
                 }
                 RenderSettings.fogColor = new Color(RenderSettings.fogColor.r + fogInc, RenderSettings.fogColor.g + fogInc, RenderSettings.fogColor.b + fogInc);
@@ -278,13 +278,13 @@ public class SettingMaterial : MonoBehaviour {
 
         // Pauses rain, snow, lightning and the rain sound while the player is in a tunnel at
         // night, and restores them on exit. If day arrives first, the flag just clears.
-        if (GameController.instace != null && GameController.instace.GetPlayerController() != null)
+        if (GameController.instance != null && GameController.instance.GetPlayerController() != null)
         {
-            if (IsNight() && GameController.instace.GetPlayerController().IsTunnel() && !doingTunnel)
+            if (IsNight() && GameController.instance.GetPlayerController().IsTunnel() && !doingTunnel)
             {
-                GameController.instace.rainParticles.SetActive(false);
-                GameController.instace.snowParticles.SetActive(false);
-                GameController.instace.lightningParticles.SetActive(false);
+                GameController.instance.rainParticles.SetActive(false);
+                GameController.instance.snowParticles.SetActive(false);
+                GameController.instance.lightningParticles.SetActive(false);
                 SoundManager.Instance.Stop("Rain");
                 doingTunnel = true;
             } else if (doingTunnel)
@@ -292,10 +292,10 @@ public class SettingMaterial : MonoBehaviour {
                 if (!IsNight())
                 {
                     doingTunnel = false;
-                } else if (!GameController.instace.GetPlayerController().IsTunnel())
+                } else if (!GameController.instance.GetPlayerController().IsTunnel())
                 {
                     EnableWeather();
-                    GameController.instace.lightningParticles.SetActive(true);
+                    GameController.instance.lightningParticles.SetActive(true);
                     SoundManager.Instance.Play("Rain");
                     doingTunnel = false;
                 }
@@ -366,31 +366,31 @@ public class SettingMaterial : MonoBehaviour {
         {
             if (nightMode == Weather.Rain)
             {
-                GameController.instace.rainParticles.SetActive(true);
-                GameController.instace.snowParticles.SetActive(false);
+                GameController.instance.rainParticles.SetActive(true);
+                GameController.instance.snowParticles.SetActive(false);
             } else
             {
-                GameController.instace.rainParticles.SetActive(false);
-                GameController.instace.snowParticles.SetActive(true);
+                GameController.instance.rainParticles.SetActive(false);
+                GameController.instance.snowParticles.SetActive(true);
             }
         }
     }
 
     public void DisableWeather()
     {
-        GameController.instace.rainParticles.SetActive(false);
-        GameController.instace.snowParticles.SetActive(false);
+        GameController.instance.rainParticles.SetActive(false);
+        GameController.instance.snowParticles.SetActive(false);
     }
 
     public void SnowMoving()
     {
         // Moves the snow to z 15; SnowNormal puts it back at 10.
-        GameController.instace.snowParticles.transform.localPosition = new Vector3(GameController.instace.snowParticles.transform.localPosition.x, GameController.instace.snowParticles.transform.localPosition.y, 15);
+        GameController.instance.snowParticles.transform.localPosition = new Vector3(GameController.instance.snowParticles.transform.localPosition.x, GameController.instance.snowParticles.transform.localPosition.y, 15);
     }
 
     public void SnowNormal()
     {
-        GameController.instace.snowParticles.transform.localPosition = new Vector3(GameController.instace.snowParticles.transform.localPosition.x, GameController.instace.snowParticles.transform.localPosition.y, 10);
+        GameController.instance.snowParticles.transform.localPosition = new Vector3(GameController.instance.snowParticles.transform.localPosition.x, GameController.instance.snowParticles.transform.localPosition.y, 10);
     }
 
     public void ThunderSound()
@@ -399,7 +399,7 @@ public class SettingMaterial : MonoBehaviour {
         {
             // lightningTime counts time while lightning is active and wraps at 30, giving a 30 s
             // loop with thunder at seconds 1, 11, 20 and 22.
-            if (GameController.instace.lightningParticles.activeSelf && lightningTime < 30)
+            if (GameController.instance.lightningParticles.activeSelf && lightningTime < 30)
             {
                 lightningTime += Time.time - lastTime;
             }

@@ -565,7 +565,7 @@ public class ShopCharacter : MonoBehaviour {
 		// The int Range excludes the top value, so amount is 0 to 100 (101 values). The tiers are
 		// 0–35 (36 values), 36–58 (23), 59–76 (18), 77–91 (15) and 92–100 (9).
 		int amount=UnityEngine.Random.Range(0,101);
-		if (random<24f && shieldsOwned < GameController.instace.consumibleItemsMax)
+		if (random<24f && shieldsOwned < GameController.instance.consumibleItemsMax)
 		{
 			item.item = BoxItem.Shield;
 			if (amount < 36)
@@ -590,7 +590,7 @@ public class ShopCharacter : MonoBehaviour {
 			}
 			AddShields(item.amount);
 		}
-		else if (random<48f && impulsesOwned < GameController.instace.consumibleItemsMax)
+		else if (random<48f && impulsesOwned < GameController.instance.consumibleItemsMax)
 		{
 			item.item = BoxItem.Impulse;
 			if (amount < 36)
@@ -615,7 +615,7 @@ public class ShopCharacter : MonoBehaviour {
 			}
 			AddImpulses(item.amount);
 		}
-		else if (random<72f && fullMultiplysOwned < GameController.instace.consumibleItemsMax)
+		else if (random<72f && fullMultiplysOwned < GameController.instance.consumibleItemsMax)
 		{
 			item.item = BoxItem.FullMultiply;
 			if (amount < 36)
@@ -726,7 +726,7 @@ public class ShopCharacter : MonoBehaviour {
 	/// multiplier purchases follow the same rule.
 	/// </summary>
 	public bool BuyImpulse(int minimunPackIndex=1){
-		if(impulsesOwned>=GameController.instace.consumibleItemsMax)
+		if(impulsesOwned>=GameController.instance.consumibleItemsMax)
 			return false;
 		
 		if(!TryToBuyWithGameCurrency(impulse.priceType,impulse.price,"Item_SpeedBoost","BuyConsumibles_Impulse"))
@@ -802,7 +802,7 @@ public class ShopCharacter : MonoBehaviour {
 	#endregion
 	#region Shield
 	public bool BuyShield(int minimunPackIndex=1){
-		if(shieldsOwned>=GameController.instace.consumibleItemsMax)
+		if(shieldsOwned>=GameController.instance.consumibleItemsMax)
 			return false;
 		
 		if(!TryToBuyWithGameCurrency(shield.priceType,shield.price,"Item_Shield","BuyConsumibles_Shield"))
@@ -836,9 +836,9 @@ public class ShopCharacter : MonoBehaviour {
 		GameController.Instance.raceShieldHits++;
 		shieldsOwned--;
 		
-		if(GameController.instace.IsDoingTutorial()){
+		if(GameController.instance.IsDoingTutorial()){
 			GUIController.instance.SetShieldAmount(shieldsOwned);
-			GameController.instace.GetPlayerController().StartShield();
+			GameController.instance.GetPlayerController().StartShield();
 			
 		}
 		while(GUIController.instance.IsPanelConsumibles() || GameAttribute.gameAttribute.pause || IsUsingImpulse()){
@@ -859,7 +859,7 @@ public class ShopCharacter : MonoBehaviour {
 			Missions.Instance.OnPlayerUsesShield();
 		}
 		
-		GameController.instace.GetPlayerController().StartShield();
+		GameController.instance.GetPlayerController().StartShield();
 
 		usingShield = false;
 	}
@@ -881,7 +881,7 @@ public class ShopCharacter : MonoBehaviour {
 	#endregion
 	#region FullMultiply
 	public bool BuyFullMultiply(int minimunPackIndex=1){
-		if(fullMultiplysOwned>=GameController.instace.consumibleItemsMax)
+		if(fullMultiplysOwned>=GameController.instance.consumibleItemsMax)
 			return false;
 
 		if(!TryToBuyWithGameCurrency(fullMultiply.priceType,fullMultiply.price,"Item_Multiplier","BuyConsumibles_Multiplier"))
@@ -933,7 +933,7 @@ public class ShopCharacter : MonoBehaviour {
 		
 
 		
-		GameController.instace.GetPlayerController().FullMultiply();
+		GameController.instance.GetPlayerController().FullMultiply();
 
 		usingFullMultiply = false;
 	}
@@ -959,28 +959,28 @@ public class ShopCharacter : MonoBehaviour {
 	/// </summary>
 	public void BuyNoAds(){
 		
-		GameController.instace.noAds=true;
+		GameController.instance.noAds=true;
 		GameData.SaveNoAds(true);
 		GameData.SaveToDisk();
 	}
 	
 	public void RefundNoAds(){
 		
-		GameController.instace.noAds=false;
+		GameController.instance.noAds=false;
 		GameData.SaveNoAds(false);
 		GameData.SaveToDisk();
 	}
 
 	public void BuyCoinsx2(){
 
-			GameController.instace.coinsx2=true;
+			GameController.instance.coinsx2=true;
 			GameData.SaveCoinsx2(true);
 			GameData.SaveToDisk();
 	}
 	
 	public void RefundCoinsx2(){
 	
-		GameController.instace.coinsx2=false;
+		GameController.instance.coinsx2=false;
 		GameData.SaveCoinsx2(false);
 		GameData.SaveToDisk();
 	}
@@ -1032,7 +1032,7 @@ public class ShopCharacter : MonoBehaviour {
 		if (GameData.LoadBuyingNutsFromSaveMe())
           {
               GameData.SaveBuyingNutsFromSaveMe(false);
-              if (GameController.instace.IsPlaying() && GameAttribute.gameAttribute.life <= 0)
+              if (GameController.instance.IsPlaying() && GameAttribute.gameAttribute.life <= 0)
               {
                   Invoke("DoSaveMe", 0.1f);
               }
@@ -1042,7 +1042,7 @@ public class ShopCharacter : MonoBehaviour {
 
 	private void DoSaveMe()
     {
-        GameController.instace.ResumeSaveMeCountDown();
+        GameController.instance.ResumeSaveMeCountDown();
         GUICallbacks.instance.OnClickGPSaveMe();
     }
 
@@ -1130,7 +1130,7 @@ public class ShopCharacter : MonoBehaviour {
 				if(Application.platform==RuntimePlatform.IPhonePlayer || Application.platform==RuntimePlatform.Android){
 					if(Bridge.isAvailableHZIncentivizedAd("save-me")){
 					
-						GameController.instace.PauseSaveMeCountDown();
+						GameController.instance.PauseSaveMeCountDown();
 						Bridge.showHZIncentivizedAd("save-me");
 						Bridge.logEventGoogleAnalytics("Ads","Show Rewarded", "save-me", null);
 					}else{

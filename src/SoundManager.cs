@@ -106,7 +106,7 @@ public class SoundManager : MonoBehaviour
         audioLibrary[mainMusicName].Pitch = 0.85f;
         audioLibrary[mainMusicName].Volume = 0.15f;
 
-        GameController.instace.GetPlayerController().GetComponent<AudioSource>().enabled = false;
+        GameController.instance.GetPlayerController().GetComponent<AudioSource>().enabled = false;
     }
     public void StopPauseMusic()
     {
@@ -122,7 +122,7 @@ public class SoundManager : MonoBehaviour
             switchMusic(mainMusicName, currentMusicName, 0.15f);
         }
 
-        GameController.instace.GetPlayerController().GetComponent<AudioSource>().enabled = true;
+        GameController.instance.GetPlayerController().GetComponent<AudioSource>().enabled = true;
     }
     public void BackToHome()
     {
@@ -131,7 +131,7 @@ public class SoundManager : MonoBehaviour
 
         currentMusicName = mainMusicName;
 
-        GameController.instace.GetPlayerController().GetComponent<AudioSource>().enabled = false;
+        GameController.instance.GetPlayerController().GetComponent<AudioSource>().enabled = false;
     }
 
     private void switchMusic(string from, string to, float fadeTime)

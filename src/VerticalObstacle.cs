@@ -36,21 +36,21 @@ public class VerticalObstacle : ObstacleType {
 
 
 	public override void Enable() {
-		float lastDropTime = GameController.instace.verticalObstacleTime;
-		float minDropInterval = GameController.instace.verticalObstacleMinTime;
+		float lastDropTime = GameController.instance.verticalObstacleTime;
+		float minDropInterval = GameController.instance.verticalObstacleMinTime;
 		
 		// There are three phases. Before IniTime nothing spawns, since raceTime - 0 > raceTime is
 		// false. Up to MoreTime, spawns are spaced by MinTime. Past MoreTime, minDropInterval is 0, so
 		// any raceTime later than the last spawn passes.
-		if (GameController.instace.raceTime >= GameController.instace.verticalObstacleIniTime && GameController.instace.raceTime <= GameController.instace.verticalObstacleMoreTime) {
-			lastDropTime = GameController.instace.verticalObstacleTime;
-			minDropInterval = GameController.instace.verticalObstacleMinTime;
-		} else if (GameController.instace.raceTime > GameController.instace.verticalObstacleMoreTime) {
-			lastDropTime = GameController.instace.verticalObstacleTime;
+		if (GameController.instance.raceTime >= GameController.instance.verticalObstacleIniTime && GameController.instance.raceTime <= GameController.instance.verticalObstacleMoreTime) {
+			lastDropTime = GameController.instance.verticalObstacleTime;
+			minDropInterval = GameController.instance.verticalObstacleMinTime;
+		} else if (GameController.instance.raceTime > GameController.instance.verticalObstacleMoreTime) {
+			lastDropTime = GameController.instance.verticalObstacleTime;
 			minDropInterval = 0;
 		} else {
 			lastDropTime = 0;
-			minDropInterval = GameController.instace.raceTime;
+			minDropInterval = GameController.instance.raceTime;
 		}
 
 		// The crash mark from a previous drop is hidden on every Enable, even rejected ones.
@@ -58,7 +58,7 @@ public class VerticalObstacle : ObstacleType {
 			textureVerticalCrashing.SetActive(false);
 		}
 		
-		if (GameController.instace.raceTime - lastDropTime > minDropInterval) {
+		if (GameController.instance.raceTime - lastDropTime > minDropInterval) {
             base.Enable();
 
 			if (particlesVerticalFalling != null) {
@@ -77,7 +77,7 @@ public class VerticalObstacle : ObstacleType {
 			StartCoroutine(UseVerticalMovingItem());
 
             // Later spacing counts from this spawn.
-            GameController.instace.verticalObstacleTime = GameController.instace.raceTime;
+            GameController.instance.verticalObstacleTime = GameController.instance.raceTime;
 		} else {
 			base.Disable();
 			

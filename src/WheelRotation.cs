@@ -17,7 +17,7 @@ public class WheelRotation : MonoBehaviour {
 		if(updateCount < 1 && rotate){
 			// Spins when there is no player, or when the wheel is within 25 units along z and no
 			// more than 3 units beyond the outer lane edges.
-			if(GameController.instace.GetPlayerController() == null || Mathf.Abs(GameController.instace.GetPlayerController().transform.position.z - transform.position.z) < 25 && transform.position.x > GameController.instace.GetLeftLaneX() - (GameController.instace.GetSizeLaneX()/2) - 3 && transform.position.x < GameController.instace.GetRightLaneX() + (GameController.instace.GetSizeLaneX()/2) + 3){
+			if(GameController.instance.GetPlayerController() == null || Mathf.Abs(GameController.instance.GetPlayerController().transform.position.z - transform.position.z) < 25 && transform.position.x > GameController.instance.GetLeftLaneX() - (GameController.instance.GetSizeLaneX()/2) - 3 && transform.position.x < GameController.instance.GetRightLaneX() + (GameController.instance.GetSizeLaneX()/2) + 3){
 				if(t < 1){
 					// With tSpeed 0.07 and speed 1, one turn takes about 15 steps, which is about
 					// 30 frames.

@@ -164,28 +164,28 @@ namespace Purchases
 
         public void BuyNoAds()
         {
-            GameController.instace.noAds = true;
+            GameController.instance.noAds = true;
             GameData.SaveNoAds(true);
             GameData.SaveToDisk();
         }
 
         public void RefundNoAds()
         {
-            GameController.instace.noAds = false;
+            GameController.instance.noAds = false;
             GameData.SaveNoAds(false);
             GameData.SaveToDisk();
         }
 
         public void BuyCoinsx2()
         {
-            GameController.instace.coinsx2 = true;
+            GameController.instance.coinsx2 = true;
             GameData.SaveCoinsx2(true);
             GameData.SaveToDisk();
         }
 
         public void RefundCoinsx2()
         {
-            GameController.instace.coinsx2 = false;
+            GameController.instance.coinsx2 = false;
             GameData.SaveCoinsx2(false);
             GameData.SaveToDisk();
         }

@@ -3,7 +3,7 @@ using Xunit;
 
 public class CameraBossTests
 {
-	static GameController Game => GameController.instace;
+	static GameController Game => GameController.instance;
 	static Transform Player => Game.GetPlayerController().transform;
 
 	// A returning player starts a race from the menu (GUIController.Play, as OnClickPlay does) and waits for the intro to end.
@@ -29,7 +29,7 @@ public class CameraBossTests
 	public void J3_IntroEndsWithTheCameraBehindThePlayerAndTheFollowerComesInThere()
 	{
 		Race();
-		var cam = CameraFollow.instace;
+		var cam = CameraFollow.instance;
 		Assert.True(cam.IsLookingForward());
 		Assert.Equal(cam.distanceDefault, cam.TargetDistance);
 		Assert.True(cam.TargetDistance < 0);
@@ -82,7 +82,7 @@ public class CameraBossTests
 	{
 		Race("click ShopCharacter.BuyCar 2");
 		Assert.Equal(2, ShopCharacter.instance.GetSelectedCar());
-		Assert.Equal(CameraFollow.instace.distanceSmall, CameraFollow.instace.TargetDistance);
+		Assert.Equal(CameraFollow.instance.distanceSmall, CameraFollow.instance.TargetDistance);
 		Assert.Equal(Game.enemyFollowDistanceSmall, Game.GetEnemyFollowDistance());
 	}
 
@@ -90,7 +90,7 @@ public class CameraBossTests
 	public void CameraShakesThenSettlesAndResetsBehindThePlayerInARaceButLetsGoForTheMenu()
 	{
 		Race();
-		var cam = CameraFollow.instace;
+		var cam = CameraFollow.instance;
 		HostGame.Run("seconds 3");
 		Vector3 rest = cam.transform.position - Player.position;
 		cam.ActiveShake();

@@ -14,9 +14,9 @@ public class ControllerTests
 		HostGame.ToMenu();
 		Random.InitState(7);
 		HostGame.Run("click GUICallbacks.OnClickPlay");
-		for (int i = 0; i < 3000 && !GameController.instace.IsInitialized(); i++)
+		for (int i = 0; i < 3000 && !GameController.instance.IsInitialized(); i++)
 			EngineLoop.Step();
-		return GameController.instace.GetPlayerController();
+		return GameController.instance.GetPlayerController();
 	}
 
 	static Item Put(Item.TypeItem type, Controller p, float ahead, float x = 0)
@@ -31,7 +31,7 @@ public class ControllerTests
 	public void J4_SwipeChangesLaneAndTheFollowerReplaysIt()
 	{
 		var p = Race();
-		var f = GameController.instace.GetEnemyFollowController();
+		var f = GameController.instance.GetEnemyFollowController();
 		HostGame.Run("frames 10\nswipe left");
 		Assert.Equal(Controller.Position.Left, p.GetPositionStand());
 		Assert.Equal(Controller.Position.Middle, f.GetPositionStand());
@@ -135,7 +135,7 @@ public class ControllerTests
 	{
 		var p = Race();
 		HostGame.Run("seconds 3\nkey LeftArrow\nframes 20\nclick ShopCharacter.UseShield\nframes 5");
-		var r = GameController.instace.GetEnemyRandomController()[0];
+		var r = GameController.instance.GetEnemyRandomController()[0];
 		var thrown = Put(Item.TypeItem.Throw, p, r.transform.position.z - p.transform.position.z + 3);
 		var cross = Object.Instantiate(Resources.Load<GameObject>("Items/Cross_Moving_Obstacle"));
 		cross.transform.position = new Vector3(p.GetCurrentLaneX() - 4, 0, p.transform.position.z + 5);
@@ -190,8 +190,8 @@ public class ControllerTests
 	public void J6_AVerticalObstacleWithoutParticlesOrCrashMarkSpawnsAndFalls()
 	{
 		var p = Race();
-		GameController.instace.verticalObstacleIniTime = 0;
-		GameController.instace.verticalObstacleMinTime = 0;
+		GameController.instance.verticalObstacleIniTime = 0;
+		GameController.instance.verticalObstacleMinTime = 0;
 		var v = Object.Instantiate(Resources.Load<GameObject>("Items/Vertical_Obstacle")).GetComponent<VerticalObstacle>();
 		v.particlesVerticalFalling = v.particlesVerticalCrashing = v.textureVerticalCrashing = null;
 		v.transform.position = new Vector3(p.GetCurrentLaneX(), 0, p.transform.position.z + 40);
@@ -252,7 +252,7 @@ public class ControllerTests
 	public void ASideHitUndoesTheLaneChangeAndSetsThePoliceOn()
 	{
 		var p = Race();
-		var f = GameController.instace.GetEnemyFollowController();
+		var f = GameController.instance.GetEnemyFollowController();
 		Ga.ageless = true;
 		HostGame.Run("seconds 11");
 		Assert.False(f.IsRunning());
@@ -302,7 +302,7 @@ public class ControllerTests
 	public void J7_J14_RandomPoliceSpawnStealCoinsDodgeAndRideLevelUntouchedAndAJumpOntoOneScoresCountsAndGivesCoinsBack()
 	{
 		var p = Race();
-		var gc = GameController.instace;
+		var gc = GameController.instance;
 		HostGame.Run("seconds 3\nkey LeftArrow\nframes 20");
 		var r = gc.GetEnemyRandomController()[0];
 		Assert.True(r.IsRunning());
@@ -347,9 +347,9 @@ public class ControllerTests
 	static GameController Tutorial()
 	{
 		HostGame.Start();
-		for (int i = 0; i < 3000 && !(GameController.instace != null && GameController.instace.IsInitialized()); i++)
+		for (int i = 0; i < 3000 && !(GameController.instance != null && GameController.instance.IsInitialized()); i++)
 			EngineLoop.Step();
-		return GameController.instace;
+		return GameController.instance;
 	}
 
 	[Fact]

@@ -22,8 +22,8 @@ public class EconomyTests
 	{
 		for (int i = 0; i < 1800 && !GUIController.instance.IsPanelSaveMe(); i++)
 		{
-			var p = GameController.instace.GetPlayerController();
-			if (i % 30 == 29 && GameController.instace.IsInitialized() && GameAttribute.gameAttribute.life > 0)
+			var p = GameController.instance.GetPlayerController();
+			if (i % 30 == 29 && GameController.instance.IsInitialized() && GameAttribute.gameAttribute.life > 0)
 			{
 				var it = Object.Instantiate(Resources.Load<GameObject>("Items/Obstacle")).GetComponent<Item>();
 				it.transform.position = new Vector3(p.GetCurrentLaneX(), 0.75f, p.transform.position.z + 5);
@@ -183,7 +183,7 @@ public class EconomyTests
 		Assert.Equal(0, GameData.LoadBill());
 		Assert.False(gui.IsPanelSaveMe());
 		Assert.True(GameAttribute.gameAttribute.isPlaying);
-		Assert.Equal(2, GameController.instace.GetSaveMeCost());
+		Assert.Equal(2, GameController.instance.GetSaveMeCost());
 		UntilSaveMe();
 		HostGame.Run("click GUICallbacks.OnClickGPSaveMe\nframes 2");
 		Assert.True(gui.IsPanelSaveMe());

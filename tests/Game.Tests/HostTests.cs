@@ -34,7 +34,7 @@ public class HostTests
 		HostGame.Start();
 		var bar = HostGame.Find<UISlider>();
 		float half = -1f, last = 0f;
-		for (int i = 0; i < 100 && GameController.instace == null; i++)
+		for (int i = 0; i < 100 && GameController.instance == null; i++)
 		{
 			EngineLoop.Step();
 			if (!PatternSystem.instance.GetLoadingComplete()) half = bar.value;

@@ -13,11 +13,11 @@ public class PatternTests
 		HostGame.Start(file);
 		HostGame.ToMenu();
 		HostGame.Run("click GUICallbacks.OnClickPlay");
-		for (int i = 0; i < 3000 && !GameController.instace.IsInitialized(); i++)
+		for (int i = 0; i < 3000 && !GameController.instance.IsInitialized(); i++)
 			EngineLoop.Step();
 		GameAttribute.gameAttribute.ageless = true;
 		HostGame.Run("frames 2");
-		return GameController.instace.player.transform;
+		return GameController.instance.player.transform;
 	}
 
 	static Item[] Laid() => Object.FindObjectsOfType<Item>().Where(i => i.GetComponent<Controller>() == null).ToArray();
@@ -56,7 +56,7 @@ public class PatternTests
 			foreach (Item it in Laid())
 				seen.Add(it is Bomb ? "Bomb" : it is ObstacleType o && o.IsRamp ? "Ramp" : it.itemType.ToString());
 		}
-		Assert.True(GameController.instace.raceTime < BoosterManager.Instance.boosterMinTime);
+		Assert.True(GameController.instance.raceTime < BoosterManager.Instance.boosterMinTime);
 		Assert.Contains("TunnelExit", seen);
 		Assert.DoesNotContain("ItemBooster", seen);
 		Assert.Superset(new HashSet<string> { "ItemMultiplyX5", "ItemMultiplyX10", "ItemCoinMultiplyX5", "ItemCoinMultiplyX10", "ItemBillMultiply", "Bomb", "Ramp" }, seen);
@@ -96,7 +96,7 @@ public class PatternTests
 	{
 		HostGame.Start(HostTests.ReturningPlayer());
 		HostGame.ToMenu();
-		var clouds = GameController.instace.cloudParticles.GetComponent<ParticleSystem>();
+		var clouds = GameController.instance.cloudParticles.GetComponent<ParticleSystem>();
 		HostGame.Run("seconds 75");
 		Assert.True(SettingMaterial.instance.IsNight());
 		Assert.InRange(clouds.startColor.r, 0f, 0.5f);

@@ -100,13 +100,13 @@ public class ShopAndPromptTests
 	{
 		Menu();
 		HostGame.Run("click GUICallbacks.OnClickPlay");
-		for (int i = 0; i < 3000 && !GameController.instace.IsInitialized(); i++) EngineLoop.Step();
-		return GameController.instace.GetPlayerController();
+		for (int i = 0; i < 3000 && !GameController.instance.IsInitialized(); i++) EngineLoop.Step();
+		return GameController.instance.GetPlayerController();
 	}
 
 	static void Pick(Item.TypeItem type, int n)
 	{
-		var p = GameController.instace.GetPlayerController();
+		var p = GameController.instance.GetPlayerController();
 		for (int k = 1; k <= n; k++)
 		{
 			var it = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Items/" + type)).GetComponent<Item>();
