@@ -19,7 +19,7 @@ public class AnchorModelToNGUI : MonoBehaviour {
 		
 		// Depth is set 2 units beyond the 3D camera's near plane so ScreenToWorldPoint yields a
 		// point in front of it rather than at the camera itself.
-		screenPositionInGUI.z = cameraGUI3D.GetComponent<Camera>().nearClipPlane + 2; 
+		screenPositionInGUI.z = cameraGUI3D.nearClipPlane + 2; 
 		
 		this.transform.position = cameraGUI3D.ScreenToWorldPoint(screenPositionInGUI);
 	}	

@@ -8,7 +8,7 @@ public class BoxTimer : MonoBehaviour {
 
 
 	void Start(){
-		timerLabel = this.GetComponent(typeof(UILabel)) as UILabel;
+		timerLabel = this.GetComponent<UILabel>();
 	}
 
 	void Update () {
@@ -23,8 +23,7 @@ public class BoxTimer : MonoBehaviour {
 	}
 
 	private void updateTimer(){
-		int secondsTillNextFreeBox = getSecondsTillNextFreeBox ();
-		updateTimerLabel (secondsTillNextFreeBox);
+		updateTimerLabel (getSecondsTillNextFreeBox ());
 	}
 
 	/// <summary>

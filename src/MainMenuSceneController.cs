@@ -335,12 +335,12 @@ public class MainMenuSceneController : MonoBehaviour {
 
 	public void EnablePilot(){
 		Controller playerController = this.purchasesManager.Vehicles[ShopCharacter.Instance.GetSelectedCar()].Vehicle.GetComponent<Controller>();
-		playerController.GetComponent<Controller>().EnablePilot();
+		playerController.EnablePilot();
 	}
 
 	public void DisablePilot(){
 		Controller playerController = this.purchasesManager.Vehicles[ShopCharacter.Instance.GetSelectedCar()].Vehicle.GetComponent<Controller>();
-		playerController.GetComponent<Controller>().DisablePilot();
+		playerController.DisablePilot();
 	}
 
 	/// <summary>
