@@ -8,7 +8,7 @@ public class Dialog : MonoBehaviour
 {
 	private static Dialog instance = null;
 
-    public System.Action<bool> OnComplete = (bool a) => { };
+    public System.Action<bool> OnComplete = (bool accepted) => { };
 
     public static Dialog GetInstance()
     {
@@ -27,7 +27,7 @@ public class Dialog : MonoBehaviour
         GUIController.instance.OpenPanelDialog(title, message, yes, no);
         // Clearing the callback drops any handler left by an earlier dialog; callers assign theirs
         // after Create returns.
-        d.OnComplete = (bool a) => { };
+        d.OnComplete = (bool accepted) => { };
         return d;
     }
 
@@ -35,7 +35,7 @@ public class Dialog : MonoBehaviour
     {
         Dialog d = GetInstance();
         GUIController.instance.OpenPanelDialog(title, message, "OK", string.Empty);
-        d.OnComplete = (bool a) => { };
+        d.OnComplete = (bool accepted) => { };
         return d;
     }
 

@@ -46,7 +46,7 @@ namespace Purchases
 
             // Real-money purchases are not logged here, only soft-currency ones; the event number
             // is the index plus 1.
-            if (logAnalytics == true && currency != CurrencyType.RealMoney)
+            if (logAnalytics && currency != CurrencyType.RealMoney)
             {
                 AlleTro.Bridge.logEventGoogleAnalytics("pur_" + (index + 1) + "_Skin_" + id, price.ToString(), currency.ToString(), null);
             }

@@ -160,7 +160,7 @@ namespace Purchases
                 GameData.SaveToDisk();
             }
 
-            if (logAnalytics == true && currency != CurrencyType.RealMoney)
+            if (logAnalytics && currency != CurrencyType.RealMoney)
             {
                 // The analytics event uses "Dinos" as the label for vehicles.
                 AlleTro.Bridge.logEventGoogleAnalytics("pur_" + (index + 1) + "_Dinos_" + id, price.ToString(), currency.ToString(), null);
