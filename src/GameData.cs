@@ -222,52 +222,52 @@ public class GameData : MonoBehaviour
 		return bool.Parse (PlayerPrefs.GetString ("Tutorial", "True"));
 	}
 
-	public static void SaveUnlockCar (bool isEnabled, int i)
+	public static void SaveUnlockCar (bool isEnabled, int vehicleIndex)
 	{
 		if (isEnabled)
-			PlayerPrefs.SetString ("Player_" + i, "True");
+			PlayerPrefs.SetString ("Player_" + vehicleIndex, "True");
 		else
-			PlayerPrefs.SetString ("Player_" + i, "False");
+			PlayerPrefs.SetString ("Player_" + vehicleIndex, "False");
 	}
-	public static bool LoadUnlockCar (int i)
+	public static bool LoadUnlockCar (int vehicleIndex)
 	{
-		return bool.Parse (PlayerPrefs.GetString ("Player_" + i, "False"));
+		return bool.Parse (PlayerPrefs.GetString ("Player_" + vehicleIndex, "False"));
 	}
 
-	public static void SaveUnlockCarBox (bool isEnabled, int i)
+	public static void SaveUnlockCarBox (bool isEnabled, int vehicleIndex)
 	{
 		if (isEnabled)
-			PlayerPrefs.SetString ("PlayerBox_" + i, "True");
+			PlayerPrefs.SetString ("PlayerBox_" + vehicleIndex, "True");
 		else
-			PlayerPrefs.SetString ("PlayerBox_" + i, "False");
+			PlayerPrefs.SetString ("PlayerBox_" + vehicleIndex, "False");
 	}
-	public static bool LoadUnlockCarBox (int i)
+	public static bool LoadUnlockCarBox (int vehicleIndex)
 	{
-		return bool.Parse (PlayerPrefs.GetString ("PlayerBox_" + i, "False"));
+		return bool.Parse (PlayerPrefs.GetString ("PlayerBox_" + vehicleIndex, "False"));
 	}
 
-	public static void SaveUnlockSkin (bool isEnabled, int i)
+	public static void SaveUnlockSkin (bool isEnabled, int characterIndex)
 	{
 		if (isEnabled)
-			PlayerPrefs.SetString ("Skin_" + i, "True");
+			PlayerPrefs.SetString ("Skin_" + characterIndex, "True");
 		else
-			PlayerPrefs.SetString ("Skin_" + i, "False");
+			PlayerPrefs.SetString ("Skin_" + characterIndex, "False");
 	}
-	public static bool LoadUnlockSkin (int i)
+	public static bool LoadUnlockSkin (int characterIndex)
 	{
-		return bool.Parse (PlayerPrefs.GetString ("Skin_" + i, "False"));
+		return bool.Parse (PlayerPrefs.GetString ("Skin_" + characterIndex, "False"));
 	}
 
-	public static void SaveUnlockSkinBox (bool isEnabled, int i)
+	public static void SaveUnlockSkinBox (bool isEnabled, int characterIndex)
 	{
 		if (isEnabled)
-			PlayerPrefs.SetString ("SkinBox_" + i, "True");
+			PlayerPrefs.SetString ("SkinBox_" + characterIndex, "True");
 		else
-			PlayerPrefs.SetString ("SkinBox_" + i, "False");
+			PlayerPrefs.SetString ("SkinBox_" + characterIndex, "False");
 	}
-	public static bool LoadUnlockSkinBox (int i)
+	public static bool LoadUnlockSkinBox (int characterIndex)
 	{
-		return bool.Parse (PlayerPrefs.GetString ("SkinBox_" + i, "False"));
+		return bool.Parse (PlayerPrefs.GetString ("SkinBox_" + characterIndex, "False"));
 	}
 
 	/// <summary>
@@ -542,9 +542,9 @@ public class GameData : MonoBehaviour
 		return saveTime == "" ? -1 : long.Parse (saveTime);
 	}
 	
-	public static void SaveDailyMissionReward (int i)
+	public static void SaveDailyMissionReward (int reward)
 	{
-		PlayerPrefs.SetInt ("DailyMissionReward",i);
+		PlayerPrefs.SetInt ("DailyMissionReward",reward);
 	}
 	public static int LoadDailyMissionReward ()
 	{
@@ -641,9 +641,9 @@ public class GameData : MonoBehaviour
 	}
 
 	// Mision de coleccionar
-	public static void SaveCollectMission (int i)
+	public static void SaveCollectMission (int missionIndex)
 	{
-		PlayerPrefs.SetInt ("CollectMission",i);
+		PlayerPrefs.SetInt ("CollectMission",missionIndex);
 	}
 	public static int LoadCollectMission ()
 	{
@@ -653,9 +653,9 @@ public class GameData : MonoBehaviour
 	/// <summary>
 	/// Flushes immediately, unlike the other collect-mission setters.
 	/// </summary>
-	public static void SaveCollectAmount (int i)
+	public static void SaveCollectAmount (int amount)
 	{
-		PlayerPrefs.SetInt ("CollectAmount",i);
+		PlayerPrefs.SetInt ("CollectAmount",amount);
 		PlayerPrefs.Save();
 	}
 	public static int LoadCollectAmount ()
@@ -702,9 +702,9 @@ public class GameData : MonoBehaviour
 		return bool.Parse (PlayerPrefs.GetString ("CollectMission" + (missionIndex + 1) + "Succeed", "False"));
 	}
 	
-	public static void SavePack (int i)
+	public static void SavePack (int bannerIndex)
 	{
-		PlayerPrefs.SetInt ("Pack",i);
+		PlayerPrefs.SetInt ("Pack",bannerIndex);
 	}
 	public static int LoadPack ()
 	{
@@ -722,9 +722,9 @@ public class GameData : MonoBehaviour
 		return bool.Parse (PlayerPrefs.GetString (socialNetworkName + "Button", "False"));
 	}
 
-	public static void SaveFreeBoxCount (int i)
+	public static void SaveFreeBoxCount (int count)
 	{
-		PlayerPrefs.SetInt ("FreeBoxCount", i);
+		PlayerPrefs.SetInt ("FreeBoxCount", count);
 	}
 	public static int LoadFreeBoxCount ()
 	{
