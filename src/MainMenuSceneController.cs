@@ -129,9 +129,9 @@ public class MainMenuSceneController : MonoBehaviour {
 		InitSkinDommy();
 	}
 
-	void initPlayerPos(int i){
-		this.purchasesManager.Vehicles[i].Vehicle.transform.position         	= this.playerInitialPosition;
-		this.purchasesManager.Vehicles[i].Vehicle.transform.localRotation     	= Constants.RotationZero;
+	void initPlayerPos(int carIndex){
+		this.purchasesManager.Vehicles[carIndex].Vehicle.transform.position         	= this.playerInitialPosition;
+		this.purchasesManager.Vehicles[carIndex].Vehicle.transform.localRotation     	= Constants.RotationZero;
 	}
 
 	public void InitSkinDommy(){
