@@ -229,9 +229,9 @@ public class RateMePanel : MonoBehaviour
         switch (_currentState)
         {
             case RateMeState.INIT:
-                if (_completed == false)
+                if (!_completed)
                 {
-                    if (_postponed == true)
+                    if (_postponed)
                     {
                         _currentState = RateMeState.POSTPONED;
                     }
@@ -253,7 +253,7 @@ public class RateMePanel : MonoBehaviour
                 }
                 break;
             case RateMeState.FIRSTDAY:
-                if (CheckFirstDay() == false)
+                if (!CheckFirstDay())
                 {
                     _currentState = RateMeState.RESTDAYS;
                 }
@@ -288,12 +288,12 @@ public class RateMePanel : MonoBehaviour
                 }
                 break;
             case RateMeState.SHOWING:
-                if (_userAnswer == true)
+                if (_userAnswer)
                 {
                     _userAnswer = false;
                     _currentState = RateMeState.SHOWINGCOMPLETED;
                 }
-                else if (_isOpen == false)
+                else if (!_isOpen)
                 {
                     // Each frame with the panel closed increments the count and reopens it, so
                     // closing without an answer reopens it next frame.
@@ -308,7 +308,7 @@ public class RateMePanel : MonoBehaviour
                 _calmConditionsStart = false;
                 _calmConditionsStartedTime = System.DateTime.Now;
 
-                if (_completed == true)
+                if (_completed)
                 {
                     _currentState = RateMeState.COMPLETED;
                 }
@@ -396,7 +396,7 @@ public class RateMePanel : MonoBehaviour
         Debug.Log("IsBannerOpen" + shopBannerController.IsBannerOpen);
         return ((GUIController.Instance.IsPanelIni() || GUIController.Instance.IsPanelScore())
                 && !(GUIController.Instance.IsPanelNews() || GUIController.Instance.IsPanelReward())
-                && shopBannerController.IsBannerOpen == false);
+                && !shopBannerController.IsBannerOpen);
     }
 
     /// <summary>
@@ -405,21 +405,21 @@ public class RateMePanel : MonoBehaviour
     /// </summary>
     bool CheckCalmConditionsTime()
     {
-        if (CheckCalmConditions() == false)
+        if (!CheckCalmConditions())
         {
             Debug.Log("Not calmConditionStart");
             _calmConditionsStart = false;
         }
         else
         {
-            if (_calmConditionsStart == false)
+            if (!_calmConditionsStart)
             {
                 Debug.Log("calmConditionStarted");
                 _calmConditionsStart = true;
                 _calmConditionsStartedTime = System.DateTime.Now;
             }
 
-            if (_calmConditionsStart == true)
+            if (_calmConditionsStart)
             {
                 if ((System.DateTime.Now - _calmConditionsStartedTime).TotalSeconds > _calmConditionsDelay)
                 {
@@ -462,12 +462,12 @@ public class RateMePanel : MonoBehaviour
 
     string ChooseEmail()
     {
-        return "support@studio.example";
+        return GUICallbacks.StudioMail;
     }
 
     public void OpenMainPanel()
     {
-        if (_isOpen == false)
+        if (!_isOpen)
         {
             if (panelRateMe)
             {
