@@ -174,16 +174,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
     {
         get
         {
-            bool result;
-            if (dragging)
-            {
-                result = (Mathf.Abs(lastDeltaInputPosition.x) > minMoveToDrag);
-            }
-            else
-            {
-                result = false;
-            }
-            return result;
+            return dragging && Mathf.Abs(lastDeltaInputPosition.x) > minMoveToDrag;
         }
     }
 
@@ -280,7 +271,6 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
         Dictionary<string, string> optionsDictionary = loadedPromotion.GetOptionsDictionary();
         int timesToShowOnStart = CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_INFINITE_TIMES;
         int promotionsHashCode = this.GetPromotionsHashCode();
-        bool result;
         if (optionsDictionary.ContainsKey(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_KEY))
         {
             if (optionsDictionary.ContainsKey(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY))
@@ -299,7 +289,7 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
             }
             // The version key always exists here after the reset above, so this reads the stored
             // count.
-            int oldTimesToShowOnStart = (!PlayerPrefs.HasKey(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_VERSION_KEY)) ? 0 : PlayerPrefs.GetInt(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY);
+            int oldTimesToShowOnStart = PlayerPrefs.HasKey(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_VERSION_KEY) ? PlayerPrefs.GetInt(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY) : 0;
             if (PlayerPrefs.HasKey(CarouselPromotionsViewControllerUnityUI.SHOW_ON_START_TIMES_KEY))
             {
                 // For example, with timesToShowOnStart = 2 the carousel shows on the first two
@@ -310,13 +300,8 @@ public class CarouselPromotionsViewControllerUnityUI : CrossPromotionsViewContro
                     return true;
                 }
             }
-            result = false;
         }
-        else
-        {
-            result = false;
-        }
-        return result;
+        return false;
     }
 
     private void Update()
