@@ -718,7 +718,7 @@ public class CarouselPromotionsViewController : CrossPromotionsViewController
         // The rest targets are recomputed once per gesture (while initPanning is false) or
         // whenever a swipe adds an offset. Otherwise targets changed by a wrap would be
         // overwritten every frame.
-        if (offset != 0 || (offset == 0 && initPanning == false))
+        if (offset != 0 || (offset == 0 && !initPanning))
         {
             initPanning = true;
 

@@ -182,12 +182,10 @@ public class DailyMission : MonoBehaviour
 
     public System.TimeSpan GetTimeLeft()
     {
-        System.TimeSpan time;
         if (ExceededTimeDailyMission())
-            time = new System.TimeSpan(0);
+            return new System.TimeSpan(0);
         else
-            time = new System.TimeSpan(missionTimeOut - System.DateTime.Now.Ticks);
-        return time;
+            return new System.TimeSpan(missionTimeOut - System.DateTime.Now.Ticks);
     }
 
     public string GetTimeLeftStr()

@@ -49,7 +49,7 @@ public class SoundManager : MonoBehaviour
         Audio.Audio audio = audioLibrary[audioName];
 
         // Music always restarts; other types are left alone if already playing.
-        if (audioLibrary[audioName].Type != Audio.Type.Music)
+        if (audio.Type != Audio.Type.Music)
         {
             audio.Play();
         }
