@@ -165,19 +165,19 @@ public class SocialRewardController : MonoBehaviour
 		socialNetworkDictionary.Add("Facebook", new SocialNetworkInfo(
 			"https://www.facebook.com/ExampleStudioPage", 
 			facebookPackageId, 
-			"com.facebook.katana", 
+			facebookPackageId, 
 			facebookPackageUrl));
 
 		socialNetworkDictionary.Add("Twitter", new SocialNetworkInfo(
 			"https://twitter.com/examplestudiopage",
 			twitterPackageId,
-			"com.twitter.android",
+			twitterPackageId,
 			"twitter://user?user_id=123456789"));
 
 		socialNetworkDictionary.Add("GooglePlus", new SocialNetworkInfo(
 			"https://plus.google.com/+ExampleStudioPage/posts",
 			googlePlusPackageId,
-			"com.google.android.apps.plus",
+			googlePlusPackageId,
 			"https://plus.google.com/+ExampleStudioPage/posts"));
 	}
 }
