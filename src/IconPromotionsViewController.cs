@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// View controller for the icon promotions clien
+/// View controller for the icon promotions client
 /// </summary>
 public class IconPromotionsViewController : CrossPromotionsViewController
 {
@@ -141,7 +141,7 @@ public class IconPromotionsViewController : CrossPromotionsViewController
 
 	#endregion
 
-	#region Expsoed methods
+	#region Exposed methods
 
 	public void OnClick()
 	{
