@@ -24,11 +24,11 @@ public class RateUs : MonoBehaviour
         {
             bool isValid = JsonNode.ParseJsonString(www.text).ContainsKey("results");
             Debug.Log("Json: " + www.text + " " + isValid);
-            var Info = JsonNode.ParseJsonString(www.text);
-            Debug.Log("trackID: " + Info["results"][0]["trackId"].ToJsonPrettyPrintString());
+            var info = JsonNode.ParseJsonString(www.text);
+            Debug.Log("trackID: " + info["results"][0]["trackId"].ToJsonPrettyPrintString());
             // Throws if results is empty or trackId is missing. The catch logs only in debug
             // builds and leaves appID unchanged.
-            appID = (int)Info["results"][0]["trackId"];
+            appID = (int)info["results"][0]["trackId"];
             Debug.Log(appID);
         }
         catch (Exception e)
