@@ -13,16 +13,16 @@ public class CoinRotation : MonoBehaviour {
             
             // The three animation flags are checked one by one, so one pickup may restart more
             // than one animation.
-            if (collect.itemRotate == true)
+            if (collect.itemRotate)
             {
                 collect.ItemInitRotate();
                 
             }
-            if (collect.itemBackRotate == true)
+            if (collect.itemBackRotate)
             {
                 collect.ItemBackInitRotate();
             }
-            if(collect.itemBackScale == true)
+            if(collect.itemBackScale)
             {
                 collect.ItemBackInitScale();
             }

@@ -41,14 +41,14 @@ public class ControllerEnemyFollow : Controller
     {
         if (GameAttribute.gameAttribute.life > 0)
         {
-            if (GameAttribute.gameAttribute.pause == false && GameAttribute.gameAttribute.isPlaying == true && PatternSystem.instance.GetLoadingComplete() == true)
+            if (!GameAttribute.gameAttribute.pause && GameAttribute.gameAttribute.isPlaying && PatternSystem.instance.GetLoadingComplete())
             {
                 if(IsRunning())
                     UpdateGroundInfo();
             }
         }
 
-        if (updateAction == true)
+        if (updateAction)
             UpdateAction();
 
     }
@@ -62,7 +62,7 @@ public class ControllerEnemyFollow : Controller
     {
         if (GameAttribute.gameAttribute.life > 0)
         {
-            if (GameAttribute.gameAttribute.pause == false && GameAttribute.gameAttribute.isPlaying == true && PatternSystem.instance.GetLoadingComplete() == true && running == true)
+            if (!GameAttribute.gameAttribute.pause && GameAttribute.gameAttribute.isPlaying && PatternSystem.instance.GetLoadingComplete() && running)
             {
                 UpdateHeadLights();
                 IAInput();
@@ -85,7 +85,7 @@ public class ControllerEnemyFollow : Controller
         EndStop();
         // When timeScale is 0, yield return 0 would wait on frames and Skid would barely move, so
         // fixed updates drive the loop instead.
-        while (Skid() == true)
+        while (Skid())
         {
             if (Time.timeScale == 0)
                 yield return new WaitForFixedUpdate();
@@ -125,11 +125,11 @@ public class ControllerEnemyFollow : Controller
 
     public IEnumerator Run()
     {
-        if (running == false)
+        if (!running)
         {
             running = true;
 
-            if (firstRun == false)
+            if (!firstRun)
             {
                 //Tirar um pouco atraso caso o inimigo esteja com a velocidade muito alta
                 if (Time.timeScale == 0)
@@ -163,7 +163,7 @@ public class ControllerEnemyFollow : Controller
             
             // On the first run the vehicle keeps its placed position and only later runs are moved
             // in behind the player.
-            if(firstRun == false)
+            if(!firstRun)
                 transform.position = new Vector3(playerController.GetCurrentLaneX(), height, GameController.instance.GetPlayerController().transform.position.z + CameraFollow.instance.TargetDistance);
             
             transform.localRotation = Quaternion.LookRotation(Vector3.forward,Vector3.up);
@@ -185,7 +185,7 @@ public class ControllerEnemyFollow : Controller
 
     public void Stop()
     {
-        if (running == true)
+        if (running)
         {
             stoping = true;
         }
@@ -208,7 +208,7 @@ public class ControllerEnemyFollow : Controller
         {
             // Once the follow distance is reached, slowingDown latches so the slowdown continues
             // even if the gap opens again before the speed settles.
-            if (transform.position.z >= GameController.instance.GetPlayerController().transform.position.z - GameController.instance.GetEnemyFollowDistance() || slowingDown == true)
+            if (transform.position.z >= GameController.instance.GetPlayerController().transform.position.z - GameController.instance.GetEnemyFollowDistance() || slowingDown)
             {
                 slowingDown = true;
                 deltaTime += Time.deltaTime;
@@ -236,7 +236,7 @@ public class ControllerEnemyFollow : Controller
         }
         else
         {
-            if (stoping == true)
+            if (stoping)
             {
                 // Braking removes speedAdd every frame, not per second, so the stop time depends
                 // on the frame rate; speedAdd is set to twice the game's speedAdd in Enable.

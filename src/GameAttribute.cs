@@ -104,7 +104,7 @@ public class GameAttribute : MonoBehaviour {
 		speedRestored = false;
 
 		// Ends when both timers expire, life runs out, or side hits are back at the maximum.
-		while ((sideHitCounterReset>0 || sideHitCounterSlow>0) && life > 0 && SideHitRestored() == false)
+		while ((sideHitCounterReset>0 || sideHitCounterSlow>0) && life > 0 && !SideHitRestored())
 		{
 			/* * * * to synchronize tutorial fade out and start side hit * * * */
 			if (!gameAttribute.pause && gameAttribute.isPlaying) {
@@ -114,7 +114,7 @@ public class GameAttribute : MonoBehaviour {
 			}
 			
 			// Speed is restored once when the slow period expires, even if the loop keeps running.
-			if (speedRestored == false && sideHitCounterSlow <= 0){
+			if (!speedRestored && sideHitCounterSlow <= 0){
 				speed += restoreSpeed;
 				speedRestored = true;
 			}
@@ -130,7 +130,7 @@ public class GameAttribute : MonoBehaviour {
 		GameController.instance.GetEnemyFollowController().Stop ();
 
 		// Covers the loop ending early on a restored side hit before the slow period ran out.
-		if (SideHitRestored() && speedRestored == false) {
+		if (SideHitRestored() && !speedRestored) {
 			speed += restoreSpeed;
 			speedRestored = true;
 		}

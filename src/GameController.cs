@@ -348,7 +348,7 @@ public class GameController : MonoBehaviour {
 				if (Random.Range(0, 100) < newEnemyOdds){
 					// During the tutorial a random enemy may spawn only while the police-hit count
 					// still equals its value at tutorial start, and only once.
-					if (!instance.IsDoingTutorial() || (Missions.Instance.PoliceHits == policeHitsBeforeTutorialStart && tutorialPoliceInitialized == false)){
+					if (!instance.IsDoingTutorial() || (Missions.Instance.PoliceHits == policeHitsBeforeTutorialStart && !tutorialPoliceInitialized)){
 
 						int i = 0;
 						bool enemyRun = false;
@@ -356,7 +356,7 @@ public class GameController : MonoBehaviour {
 						// Ramp-up phase. While numEnemies is within the schedule arrays, below
 						// MaxRandomEnemies and no wave has started, one more random enemy slot
 						// opens each time raceTime passes moreEnemiesTime.
-						if (numEnemies <= moreEnemiesTimeMin.Length && numEnemies < EnemyManager.Instance.MaxRandomEnemies && enemyWaves == false){
+						if (numEnemies <= moreEnemiesTimeMin.Length && numEnemies < EnemyManager.Instance.MaxRandomEnemies && !enemyWaves){
 							if (raceTime > moreEnemiesTime){
                                 // The last increment can push numEnemies to
                                 // moreEnemiesTimeMin.Length. Skipping the lookup then keeps the
@@ -368,7 +368,7 @@ public class GameController : MonoBehaviour {
 								numEnemies++;
 							}
 						} else {
-							if (enemyWaves == false) {
+							if (!enemyWaves) {
 								enemyWaves = true;
 								waveEnemiesTime = raceTime + Random.Range (waveEnemiesDurationMin, waveEnemiesDurationMax);
 							}

@@ -17,7 +17,7 @@ public class ItemPatternDisplay : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (PatternSystem.instance.GetLoadingComplete() == true)
+        if (PatternSystem.instance.GetLoadingComplete())
         {
             for (int i = 0; i < patternIndexes.Length; i++)
             {

@@ -56,7 +56,7 @@ public class MovingObstacle : ObstacleType {
 			} else if (collider.tag == "Player" ||
 			          (collider.tag == "Enemy" && collider.GetComponent<ControllerEnemyRandom>() != null)) {
 				// Kinematic bodies pass through without stopping it.
-				if (collider.GetComponent<Rigidbody>().isKinematic == false) {
+				if (!collider.GetComponent<Rigidbody>().isKinematic) {
 					ResetMovingItem();
 				}
 			}

@@ -59,7 +59,7 @@ public class PoliceSiren : MonoBehaviour
     void Update()
     {
         // Flares stay at brightness 0 until the delay has passed.
-        if (shouldTurnOnLights == true)
+        if (shouldTurnOnLights)
         {
             if (blueOn)         //Blue sirena on
             {
