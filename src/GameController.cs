@@ -1008,7 +1008,7 @@ public class GameController : MonoBehaviour {
 		return 1.8f;
 	}
 	public float GetSizeLaneX(){
-		return 1.8f;
+		return LanePosition.LaneSize;
 	}
 
 	/// <summary>

@@ -54,8 +54,8 @@ public class PatternSystem : MonoBehaviour
 
     private class Laid
     {
-        public string type;
-        public GameObject obj;
+        public string prefabName;
+        public GameObject itemObject;
     }
 
     private readonly Dictionary<string, List<GameObject>> pools = new Dictionary<string, List<GameObject>>();
@@ -131,7 +131,7 @@ public class PatternSystem : MonoBehaviour
         }
         for (int i = laid.Count - 1; i >= 0; i--)
         {
-            if (laid[i].obj.transform.position.z < playerZ - recycleBehind)
+            if (laid[i].itemObject.transform.position.z < playerZ - recycleBehind)
                 Recycle(i);
         }
         while (laidPatterns.Count > 1 && laidPatterns[1].Key <= playerZ)
@@ -228,7 +228,7 @@ public class PatternSystem : MonoBehaviour
             itemObject = Instantiate(prefab);
         }
         itemObject.transform.position = prefab.transform.position;
-        laid.Add(new Laid { type = prefabName, obj = itemObject });
+        laid.Add(new Laid { prefabName = prefabName, itemObject = itemObject });
         return itemObject;
     }
 
@@ -236,10 +236,10 @@ public class PatternSystem : MonoBehaviour
     {
         Laid laidObject = laid[i];
         laid.RemoveAt(i);
-        foreach (Item item in laidObject.obj.GetComponentsInChildren<Item>(true))
+        foreach (Item item in laidObject.itemObject.GetComponentsInChildren<Item>(true))
             item.Disable();
-        laidObject.obj.SetActive(false);
-        pools[laidObject.type].Add(laidObject.obj);
+        laidObject.itemObject.SetActive(false);
+        pools[laidObject.prefabName].Add(laidObject.itemObject);
     }
 
     private void ChangeTheme(int themeId)
