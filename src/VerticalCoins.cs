@@ -72,8 +72,8 @@ public class VerticalCoins : ObstacleType {
 
 
 	public override void Enable() {
-		float lastDropTime = GameController.Instance.verticalCoinsTime;
-		float minDropInterval = GameController.Instance.verticalCoinsMinTime;
+		float lastDropTime;
+		float minDropInterval;
 		
 		// Before verticalCoinsIniTime, raceTime - 0 > raceTime is false, so nothing spawns. After
 		// that a bag spawns only once more than verticalCoinsMinTime has passed since the last

@@ -36,8 +36,8 @@ public class VerticalObstacle : ObstacleType {
 
 
 	public override void Enable() {
-		float lastDropTime = GameController.instance.verticalObstacleTime;
-		float minDropInterval = GameController.instance.verticalObstacleMinTime;
+		float lastDropTime;
+		float minDropInterval;
 		
 		// There are three phases. Before IniTime nothing spawns, since raceTime - 0 > raceTime is
 		// false. Up to MoreTime, spawns are spaced by MinTime. Past MoreTime, minDropInterval is 0, so
@@ -62,7 +62,7 @@ public class VerticalObstacle : ObstacleType {
             base.Enable();
 
 			if (particlesVerticalFalling != null) {
-				particlesVerticalFalling.gameObject.SetActive(false);
+				particlesVerticalFalling.SetActive(false);
 			}
 			DisableCrashingParticles();
 			
@@ -202,7 +202,7 @@ public class VerticalObstacle : ObstacleType {
 	public void PauseFallingParticles() {
 		if (particlesVerticalFalling != null && !fallingParticlesPause) {
 			foreach (ParticleSystem particle in fallingParticles) {
-				particle.GetComponent<ParticleSystem>().Pause();
+				particle.Pause();
 			}
 			
 			fallingParticlesPause = true;
@@ -212,7 +212,7 @@ public class VerticalObstacle : ObstacleType {
 	public void ResumeFallingParticles() {
 		if (particlesVerticalFalling != null && fallingParticlesPause) {
 			foreach (ParticleSystem particle in fallingParticles) {
-				particle.GetComponent<ParticleSystem>().Play();
+				particle.Play();
 			}
 			
 			fallingParticlesPause = false;
