@@ -148,16 +148,22 @@ public class ControllerTests
 		Assert.True(thrown.transform.position.y < -50);
 	}
 
+	// A crossroad laid ahead of the player, its crossing cars (right-going, then left-going) enabled.
+	static CrossMovingObstacle[] Crossroad(Controller p, float ahead)
+	{
+		var cross = Object.Instantiate(Resources.Load<GameObject>("Items/Cross_Moving_Obstacle"));
+		cross.transform.position = new Vector3(0, 0, p.transform.position.z + ahead);
+		var cars = cross.GetComponentsInChildren<CrossMovingObstacle>();
+		foreach (var car in cars)
+			car.Enable();
+		return cars;
+	}
+
 	[Fact]
 	public void J6_ACrossingCarCrossesAsThePlayerNearsAndSparesTheLaneItLeavesFree()
 	{
 		var p = Race();
-		var cross = Object.Instantiate(Resources.Load<GameObject>("Items/Cross_Moving_Obstacle"));
-		cross.transform.position = new Vector3(0, 0, p.transform.position.z + 30);
-		var cars = cross.GetComponentsInChildren<CrossMovingObstacle>();
-		foreach (var car in cars)
-			car.Enable();
-		var left = cars[1];
+		var left = Crossroad(p, 30)[1];
 		float x = left.transform.position.x, sideHit = Ga.sideHit;
 		HostGame.Run("seconds 1\nkey RightArrow\nseconds 3");
 		Assert.NotEqual(x, left.transform.position.x);
@@ -165,16 +171,11 @@ public class ControllerTests
 		Assert.InRange(left.GetBoxMin().x, -2.8f, -1.8f);
 		Assert.InRange(left.GetBoxMax().x, 0f, 1f);
 		HostGame.Run("seconds 3.5");
-		Assert.True(p.transform.position.z > cross.transform.position.z + 5);
+		Assert.True(p.transform.position.z > left.transform.parent.position.z + 5);
 		Assert.Equal(1, Ga.life);
 		Assert.Equal(sideHit, Ga.sideHit);
 		// Far ahead, a car heading left that passes its limit wraps to the right and crosses the lanes again.
-		var far = Object.Instantiate(Resources.Load<GameObject>("Items/Cross_Moving_Obstacle"));
-		far.transform.position = new Vector3(0, 0, p.transform.position.z + 150);
-		var farCars = far.GetComponentsInChildren<CrossMovingObstacle>();
-		foreach (var car in farCars)
-			car.Enable();
-		var wrapping = farCars[1];
+		var wrapping = Crossroad(p, 150)[1];
 		wrapping.transform.localPosition = new Vector3(-15.1f, 0, wrapping.transform.localPosition.z);
 		float least = float.MaxValue, most = float.MinValue;
 		for (int i = 0; i < 60; i++)
